@@ -1,0 +1,94 @@
+using ClosedXML.Excel;
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using static System.Windows.Forms.VisualStyles.VisualStyleElement;
+
+namespace BrinoNor.Cliente
+{
+    public partial class Rotas : Form
+    {
+        bool Atualizando = true;
+        public Rotas()
+        {
+            InitializeComponent();
+            Tela.EstilizarGrid(dataGridView1);
+            Tela.EstilizarBotao(BtAddProd, Tela.Verde);
+        }
+
+        private void Rotas_Load(object sender, EventArgs e)
+        {
+            Atualizar();
+        }
+
+        void Atualizar()
+        {
+            DataTable Dts = MySql.ReadMySql("Select * from rotasClientes", 1);
+            dataGridView1.Rows.Clear();
+
+            Atualizando = true;
+            for (int i = 0; i < Dts.Rows.Count; i++)
+            {
+                dataGridView1.Rows.Add();
+                dataGridView1.Rows[i].Cells["Codigo"].Value = Dts.Rows[i]["Codigo"].ToString();
+                dataGridView1.Rows[i].Cells["Nome"].Value = Dts.Rows[i]["Nome"].ToString();
+            }
+            Atualizando = false;
+        }
+
+        private void BtAddProd_Click(object sender, EventArgs e)
+        {
+            if (TxtNome.Text.Length < 4)
+            {
+                Global.Aviso("O campo Nome deve conter pelo menos 4 letras.");
+                return;
+            }
+
+            TxtNome.Text = TxtNome.Text.Replace("'", "");
+            bool b = MySql.WriteMySql("insert into rotasClientes(nome)value('" + TxtNome.Text.Sql() + "')", 1);
+            if (!b)
+                return;
+
+            TxtNome.Text = "";
+            Atualizar();
+
+            Conf.Config.AtualizarRotasClientes();
+        }
+
+        private void dataGridView1_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            if (Atualizando)
+                return;
+
+            var NovoNome = dataGridView1.Rows[e.RowIndex].Cells["Nome"].Value?.ToString().ToUpper().Trim() ?? "";
+            if (NovoNome.Length < 4)
+            {
+                Global.Aviso("O campo Nome deve conter pelo menos 4 letras.");
+                return;
+            }
+
+            string Codigo = dataGridView1.Rows[e.RowIndex].Cells["Codigo"].Value.ToString();
+            if (!MySql.WriteMySql($"update rotasClientes set nome = '{NovoNome.Sql()}' where codigo = {Codigo};", 1))
+                return;
+
+            Conf.Config.ListRotasClientes.First(x => x.Id.Equals(Convert.ToInt32(Codigo))).Nome = NovoNome;
+        }
+
+        private void TxtNome_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode != Keys.Enter)
+                return;
+
+            BtAddProd.PerformClick();
+        }
+
+        private void CadastroUnidadeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (dataGridView1.SelectedRows.Count != 1)
+                return;
+
+            new Unidades(Convert.ToInt32(dataGridView1.SelectedRows[0].Cells["Codigo"].Value)).ShowDialog();
+        }
+    }
+}
