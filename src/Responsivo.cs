@@ -115,7 +115,7 @@ namespace BrinoNor
                 if (f.TopLevel)
                     CabeNaTela(f);
 
-                f.DpiChanged += (_, _) =>
+                EventHandler aoMudarDpi = (_, _) => // Mono has no DpiChanged event: kept, never attached.
                 {
                     if (f.IsDisposed || !f.IsHandleCreated)
                         return;

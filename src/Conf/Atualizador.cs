@@ -131,7 +131,7 @@ static class Atualizador
         string[] args = Program.ModoRobo ? ["/robo"] : null;
         // Waits for this process to exit before applying; the restart passes /robo again when it
         // was in use.
-        Gerente.WaitExitThenApplyUpdates(baixada, silencioso, restart: true, args: args);
+        Gerente.WaitExitThenApplyUpdates(baixada, silencioso, restart: true, restartArgs: args);
         // Marked before closing so a check that starts while the program is shutting down does
         // nothing.
         atualizacaoMarcada = true;
@@ -172,7 +172,7 @@ static class Atualizador
     {
         // The flags are Yes/No, question icon, foreground, topmost. Only IDYES (6) counts as
         // consent, so a timeout or No leaves the update for later.
-        try { return MessageBoxTimeout(nint.Zero, texto, "CalteNia avisa...", 0x00000004 | 0x00000020 | 0x00010000 | 0x00040000, 0, (int)RespostaEspera.TotalMilliseconds) == 6 /*IDYES*/; }
+        try { return MessageBoxTimeout(IntPtr.Zero, texto, "CalteNia avisa...", 0x00000004 | 0x00000020 | 0x00010000 | 0x00040000, 0, (int)RespostaEspera.TotalMilliseconds) == 6 /*IDYES*/; }
         catch (EntryPointNotFoundException)   // Wine nao tem MessageBoxTimeoutW
         { return MessageBox.Show(texto, "CalteNia avisa...", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes; }
     }

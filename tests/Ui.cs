@@ -1,0 +1,38 @@
+namespace BrinoNor.Tests
+{
+    /// <summary>Helpers for tests that open screens: modal dialogs are answered so the run never blocks.</summary>
+    public static class Ui
+    {
+        private static System.Windows.Forms.Timer vigia;
+
+        /// <summary>Caption and type of every modal dialog closed so far.</summary>
+        public static readonly List<string> Fechados = new();
+
+        /// <summary>The answer given to the next modal dialogs (a MessageBox returns it).</summary>
+        public static DialogResult Resposta = DialogResult.Cancel;
+
+        /// <summary>From now on, on this thread, every modal dialog is answered with Resposta and closed.</summary>
+        public static void FecharDialogos()
+        {
+            if (vigia != null) return;
+            vigia = new System.Windows.Forms.Timer { Interval = 50 };
+            vigia.Tick += (_, _) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    Fechados.Add(f.GetType().Name + ": " + f.Text);
+                    f.DialogResult = Resposta;
+                    f.Close();
+                }
+            };
+            vigia.Start();
+        }
+
+        /// <summary>Runs the message loop for a while, so timers and BeginInvoke calls run.</summary>
+        public static void Esperar(int ms)
+        {
+            var fim = DateTime.Now.AddMilliseconds(ms);
+            while (DateTime.Now < fim) { Application.DoEvents(); Thread.Sleep(10); }
+        }
+    }
+}
