@@ -22,7 +22,7 @@ namespace BrinoNor
         private readonly TextBox _txt;
         private readonly DataGridView _grid;
         private readonly Func<string, DataTable> _buscar;
-        private readonly Timer _timer;
+        private readonly System.Windows.Forms.Timer _timer;
         private bool _bloquear;
 
         /// <summary>Quantos caracteres antes de começar a buscar. Seja conservador com tabelas grandes.</summary>
@@ -89,7 +89,7 @@ namespace BrinoNor
                     ForeColor = Color.Black
                 }
             };
-            _timer = new Timer { Interval = atrasoMs };
+            _timer = new System.Windows.Forms.Timer { Interval = atrasoMs };
             _timer.Tick += (s, e) => { _timer.Stop(); Buscar(); };
 
             _txt.TextChanged += Txt_TextChanged;

@@ -1,3 +1,5 @@
+using BrinoNorBancos = BrinoNor.Boletos.Bancos.Bancos;
+
 /// <summary>
 /// Slip account settings; nested objects are created up front so their properties can be set
 /// without null checks.

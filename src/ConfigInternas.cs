@@ -20,7 +20,7 @@ namespace BrinoNor
         public ConfigInternas()
         {
             InitializeComponent();
-            Tela.EstilizarDialogo(this, null, BtFechar, Tela.Azul, grade: false);
+            Tela.EstilizarDialogo(this, null, BtFechar, Tela.Azul);
             Tela.EstilizarBotao(BtSalvarMysql, Tela.Verde);
             Tela.EstilizarBotao(BtSalvarUsuarios, Tela.Verde);
             Tela.EstilizarBotao(BtBaixarOfice2010);
@@ -450,7 +450,7 @@ namespace BrinoNor
                 rbRede, rbLocal, cbAdmin,
                 btnCriar, btnCancelar
             });
-            Tela.EstilizarDialogo(f, btnCriar, btnCancelar, grade: true);
+            Tela.EstilizarDialogo(f, btnCriar, btnCancelar);
             btnCancelar.Click += (s, ev) => f.Close();
             btnCriar.Click += (s, ev) =>
             {
@@ -594,7 +594,7 @@ namespace BrinoNor
             Button ok = new() { Text = "OK", Location = new Point(246, y), Size = new Size(110, 40) };
             Button cancelar = new() { Text = "CANCELAR", Location = new Point(366, y), Size = new Size(110, 40) };
             p.Controls.AddRange(new Control[] { titulo2, ajuda, l1, t1, l2, t2, ok, cancelar });
-            Tela.EstilizarDialogo(f, ok, cancelar, grade: true);
+            Tela.EstilizarDialogo(f, ok, cancelar);
             string? resultado = null;
             cancelar.Click += (s, ev) => f.Close();
             ok.Click += (s, ev) =>

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using BrinoNor.Conf;
 using ClosedXML.Excel;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 
 namespace BrinoNor
 {

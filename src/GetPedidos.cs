@@ -130,7 +130,7 @@ namespace BrinoNor
         /// On first run this writes the default pack words to the file. Later runs read only the
         /// file, trimmed and lower-cased, with blank lines ignored.
         /// </summary>
-        private static List<string> GetListUnComMult()
+        internal static List<string> GetListUnComMult()
         {
             string pasta = Path.Combine(Global.DiretorioConfigInterno, "PedidosAut");
             string caminho = Path.Combine(pasta, "ListUnComMult.txt");
@@ -173,7 +173,7 @@ namespace BrinoNor
         /// <summary>
         /// The same scheme as GetListUnComMult, applied to the unit words that never multiply.
         /// </summary>
-        private static List<string> GetListUnSemMult()
+        internal static List<string> GetListUnSemMult()
         {
             string pasta = Path.Combine(Global.DiretorioConfigInterno, "PedidosAut");
             string caminho = Path.Combine(pasta, "ListUnSemMult.txt");

@@ -81,13 +81,13 @@ namespace BrinoNor
                     AjustarAlturaMenu();
                 }
             };
-            DpiChangedBeforeParent += delegate
+            EventHandler antesDoDpi = delegate // Mono has no DpiChangedBeforeParent event: kept, never attached.
             {
                 // Before the DPI change the menu returns to full size, so that the automatic
                 // scaling starts from the real measurements and not from a zoomed layout.
                 VoltarMenuCheio();
             };
-            DpiChangedAfterParent += delegate
+            EventHandler depoisDoDpi = delegate // Mono has no DpiChangedAfterParent event: kept, never attached.
             {
                 if (IsHandleCreated && !IsDisposed)
                 {
@@ -296,7 +296,7 @@ namespace BrinoNor
                 MenuCheio[c] = (c.Top, c.Height, c.Font);
             }
             GarantirAlturaDosBotoes();
-            DpiDoMenu = DeviceDpi;
+            DpiDoMenu = this.DeviceDpi;
             MenuPuro = true;
         }
 
@@ -372,13 +372,13 @@ namespace BrinoNor
         // a janela mudou de tela (ou a escala): remede o menu e recalcula tudo
         private void AcompanharDpi()
         {
-            if (IsDisposed || MenuCheio.Count == 0 || DpiDoMenu <= 0 || DeviceDpi == DpiDoMenu)
+            if (IsDisposed || MenuCheio.Count == 0 || DpiDoMenu <= 0 || this.DeviceDpi == DpiDoMenu)
             {
                 return;
             }
             // The ratio of new to old DPI rescales everything. Moving from 96 to 144 gives 1.5, so
             // a 232 px menu becomes 348 px.
-            float fator = (float)DeviceDpi / DpiDoMenu;
+            float fator = (float)this.DeviceDpi / DpiDoMenu;
             Escala *= fator;
             LarguraMenu = (int)Math.Round(LarguraMenu * fator);
             LarguraRecolhido = E(60);
@@ -397,7 +397,7 @@ namespace BrinoNor
                         FonteDoMenu(letra, letra.SizeInPoints * fator));
                 }
                 GarantirAlturaDosBotoes();
-                DpiDoMenu = DeviceDpi;
+                DpiDoMenu = this.DeviceDpi;
             }
             MenuZoom = -1f;
             AjustarAlturaMenu();
@@ -602,7 +602,7 @@ namespace BrinoNor
                 {
                     $"quando: {DateTime.Now:dd/MM/yyyy HH:mm:ss}",
                     $"tela: {tela.Bounds.Width}x{tela.Bounds.Height}  area util: {tela.WorkingArea.Width}x{tela.WorkingArea.Height}  telas: {Screen.AllScreens.Length}",
-                    $"dpi do monitor: {DeviceDpi}  dpi do sistema: {real}  modo: {Application.HighDpiMode}  escala do desenho: {CurrentAutoScaleDimensions.Height / AutoScaleDimensions.Height:0.###}  Escala: {Escala:0.###}",
+                    $"dpi do monitor: {this.DeviceDpi}  dpi do sistema: {real}  modo: {Application.HighDpiMode}  escala do desenho: {CurrentAutoScaleDimensions.Height / AutoScaleDimensions.Height:0.###}  Escala: {Escala:0.###}",
                     $"menu: altura {PanelMenu.ClientSize.Height}  visível {MenuDisponivel}  fora da tela {Math.Max(0, MenuParteEscondida)}  cheio {MenuAlturaCheia}  zoom {zoom:0.###}  letra reduzida: {(reduziu ? "sim" : "não")}  recolhido: {(MenuRecolhido ? "sim" : "não")}",
                     $"botão '{bt.Text}': {bt.Width}x{bt.Height}  letra {bt.Font.SizeInPoints:0.#}pt  texto {texto.Width}x{texto.Height}  ícone {bt.Image?.Width ?? 0}px"
                 };
@@ -1075,7 +1075,7 @@ namespace BrinoNor
         }
         private void ComprasToolStripMenuItem_Click(object? sender, EventArgs e)
         {
-            Abrir(ComprasMensaisToolStripMenuItem, "COMPRAS MENSAIS", () => new Pedidos());
+            Abrir(ComprasMensaisToolStripMenuItem, "COMPRAS MENSAIS", () => new AcertosMensais.Pedidos());
         }
 
         // relatório de notas fiscais eletrônicas na opção
@@ -1098,7 +1098,7 @@ namespace BrinoNor
         }
         private void ProdutosToolStripMenuItem_Click(object? sender, EventArgs e)
         {
-            Abrir(produtosToolStripMenuItem, "PRODUTOS", () => new Produtos(panelFormularios));
+            Abrir(produtosToolStripMenuItem, "PRODUTOS", () => new Prod.Produtos(panelFormularios));
         }
         private void FornecedoresToolStripMenuItem_Click(object? sender, EventArgs e)
         {
@@ -1114,7 +1114,7 @@ namespace BrinoNor
         }
         private void FerramentasToolStripMenuItem_Click(object? sender, EventArgs e)
         {
-            Abrir(FerramentasToolStripMenuItem1, "FERRAMENTAS", () => new Ferramentas());
+            Abrir(FerramentasToolStripMenuItem1, "FERRAMENTAS", () => new Gastos.Ferramentas());
         }
         private void ConfiguraçõesToolStripMenuItem_Click(object? sender, EventArgs e)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 
 namespace BrinoNor
 {
@@ -79,7 +80,7 @@ namespace BrinoNor
         /// largurasExtras — (opcional) larguras das colunas que a consulta traz além
         ///                 dos 2 primeiros campos (código e texto).
         /// </summary>
-        public ListaSugestoes(Form tela, TextBox txt, Func<string, DataTable> buscar, int minCaracteres, params int[] largurasExtras)
+        public ListaSugestoes(Form tela, TextBox txt, Func<string, DataTable> buscar, int minCaracteres = 1, params int[] largurasExtras)
         {
             Tela = tela; Txt = txt; Buscar = buscar; MinCaracteres = minCaracteres;
 

@@ -200,7 +200,7 @@ namespace BrinoNor
         private void Login_Load(object sender, EventArgs e)
         {
             Conf.Config.Desserealizar();
-            Class.MySql.ender_mysql = "server = " + Conf.Config.ConfigSistema.Host + ";user id = root;" + Conf.SenhaBanco.ParteConexao + "port = " + Conf.Config.ConfigSistema.Porta + ";database = " + Conf.Config.ConfigSistema.DataBase + ";";
+            MySql.ender_mysql = "server = " + Conf.Config.ConfigSistema.Host + ";user id = root;" + Conf.SenhaBanco.ParteConexao + "port = " + Conf.Config.ConfigSistema.Porta + ";database = " + Conf.Config.ConfigSistema.DataBase + ";";
             if (Conf.Config.OpçaoAcess.Cpf.Length > 0)
                 TxtCpf.Text = Conf.Config.OpçaoAcess.Cpf;
             if (Conf.Config.OpçaoAcess.Senha.Length > 0)

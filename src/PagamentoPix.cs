@@ -270,7 +270,7 @@ namespace BrinoNor
             LbStatus = new Label();
             panel1 = new Panel();
             BtTentarNovamente = new Button();
-            ImageQrCode.BeginInit();
+            ((ISupportInitialize)ImageQrCode).BeginInit();
             panel1.SuspendLayout();
             SuspendLayout();
             // 
@@ -369,7 +369,7 @@ namespace BrinoNor
             Name = "PagamentoPix";
             StartPosition = FormStartPosition.CenterParent;
             Load += PagamentoPix_Load;
-            ImageQrCode.EndInit();
+            ((ISupportInitialize)ImageQrCode).EndInit();
             panel1.ResumeLayout(false);
             ResumeLayout(false);
         }

@@ -3,7 +3,7 @@ using ACBrLib.NFe;
 using BrinoNor.Conf;
 using BrinoNor.Nfe;
 using ClosedXML.Excel;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -370,7 +370,7 @@ namespace BrinoNor
 
                     // An empty string from SendMensage means success and deletes the message. Any
                     // other text counts as an error.
-                    if ((await WatsApp.SendMensage(Msg, Cel, Delay)).Length == 0)
+                    if ((await WatsApp.SendMensage(Msg, Cel, Delay, false)).Length == 0)
                     {
                         MySql.WriteMySql($"DELETE FROM MsgEnviarWhatsApp WHERE Id = {Id}");
                     }
@@ -1326,7 +1326,7 @@ namespace BrinoNor
             int margens = guias.Sum(g => g.Margin.Horizontal);
             // The minimum tab width is 120 px at 120 DPI and scales with DPI. For example, at 96
             // DPI it is 96.
-            int minimo = (int)Math.Round(120 * (DeviceDpi / 120.0));
+            int minimo = (int)Math.Round(120 * (this.DeviceDpi / 120.0));
             // The maximum is the widest title but never above 1.5 times the drawn width or below
             // the drawn width. The clamp keeps each tab at least at the minimum even when the row
             // is too narrow.

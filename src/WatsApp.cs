@@ -63,7 +63,7 @@ namespace BrinoNor
                 ? $"data:{mime};name={fileInfo.Name};base64,{base64}"
                 : $"data:{(extensao == ".xlsx" ? "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" : extensao == ".csv" ? "text/csv" : "application/pdf")};name={fileInfo.Name};base64,{base64}";
 
-            string uri = imagem ? "https://gate.whapi.cloud/messages/image" : "https://gate.whapi.cloud/messages/document";
+            string uri = WhatsApp.WhapiApi.Endereco + (imagem ? "messages/image" : "messages/document");
             // Images go to the image endpoint without Filename. Everything else goes to the
             // document endpoint.
             var dados = imagem
@@ -156,7 +156,7 @@ namespace BrinoNor
 
                 using HttpRequestMessage request = new();
                 request.Method = HttpMethod.Post;
-                request.RequestUri = new Uri("https://gate.whapi.cloud/messages/document");
+                request.RequestUri = new Uri(WhatsApp.WhapiApi.Endereco + "messages/document");
                 request.Headers.Add("accept", "application/json");
                 request.Headers.Add("authorization", $"Bearer {apiKey}");
 
@@ -238,7 +238,7 @@ namespace BrinoNor
 
                     var request = new HttpRequestMessage();
                     request.Method = HttpMethod.Post;
-                    request.RequestUri = new Uri("https://gate.whapi.cloud/messages/document");
+                    request.RequestUri = new Uri(WhatsApp.WhapiApi.Endereco + "messages/document");
                     request.Headers.Add("accept", "application/json");
                     request.Headers.Add("authorization", $"Bearer {apiKey}");
 
@@ -324,7 +324,7 @@ namespace BrinoNor
             {
                 using HttpRequestMessage request = new();
                 request.Method = HttpMethod.Post;
-                request.RequestUri = new Uri("https://gate.whapi.cloud/messages/text");
+                request.RequestUri = new Uri(WhatsApp.WhapiApi.Endereco + "messages/text");
                 request.Headers.Add("accept", "application/json");
                 // This send has no fallback to the shared token, so an empty key is sent as is.
                 request.Headers.Add("authorization", $"Bearer {(Venda ? BrinoNor.Conf.Config.ConfigWhatsApp.ApiKey : BrinoNor.Conf.Config.ConfigWhatsApp.ApiKeyCompra)}");

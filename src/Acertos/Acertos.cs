@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BrinoNor.Conf;
-using BrinoNor.Utils;
 
 namespace BrinoNor.Acertos
 {

@@ -14,6 +14,15 @@ namespace BrinoNor.Acertos
         List<KeyValuePair<int, string>> ListMdlFrete { get; set; }
         string UfDestino;
         private const string ArquivoUltimosDados =@"C:\Microsoft Explorer\Usuarios pt-BR\NfeTest.txt";
+
+        public OutrasInfNfe(string listPedidos, string ufDestino)
+        {
+            InitializeComponent();
+            ListPedidos = listPedidos;
+            UfDestino = ufDestino;
+            // Modalidade do frete da NF-e (modFrete).
+            ListMdlFrete = [new(0, "EMITENTE (CIF)"), new(1, "DESTINATÁRIO (FOB)"), new(2, "TERCEIROS"), new(9, "SEM FRETE")];
+        }
        
         private void OutrasInfNfe_Load(object sender, EventArgs e)
         {
@@ -76,7 +85,7 @@ namespace BrinoNor.Acertos
                 Obs = TxtObs.Text,
                 IdEmissor = Config.ListEmissorNfe[CbEmissorNfe.SelectedIndex].Id,
             };
-            EmissaoNfe.EmitirNfe(ListPedidos, this, InfoNfe.IdEmissor, UfDestino, InfoNfe, IncVolume: false);
+            EmissaoNfe.EmitirNfe(ListPedidos, this, InfoNfe.IdEmissor, UfDestino, InfoNfe);
         }
 
         private void BtCancelar_Click(object sender, EventArgs e)

@@ -1511,4 +1511,11 @@ namespace BrinoNor.Acertos
             PerformLayout();
         }
     }
+
+    /// <summary>An edit queued for Salvar, with the order whose VlNota it changes.</summary>
+    public class QueryCodPed
+    {
+        public string Query { get; set; } = "";
+        public string CodPed { get; set; } = "";
+    }
 }

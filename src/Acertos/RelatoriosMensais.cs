@@ -1,6 +1,6 @@
 using System.Data;
 using BrinoNor.Boletos;
-using BrinoNor.Conf.Config;
+using static BrinoNor.Conf.Config;
 using BrinoNor.Impressao;
 
 namespace BrinoNor.Acertos {

@@ -1,11 +1,9 @@
-using MySqlX.XDevAPI.Relational;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using iTextSharp.text.pdf;
-using BrinoNor.Modules;
 using BrinoNor.Properties;
 
 namespace BrinoNor.Acertos

@@ -198,7 +198,7 @@ public class Pedidos : Form, ITelaResponsiva
         Pesquisar();
     }
     /// <summary>Converte um valor em pixels a 96 dpi para o dpi da tela</summary>
-    int Px(int valor) => (int)Math.Round(valor * DeviceDpi / 96d);
+    int Px(int valor) => (int)Math.Round(valor * this.DeviceDpi / 96d);
 
     void AjustarLayout()
     {

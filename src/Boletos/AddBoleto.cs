@@ -11,7 +11,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using static Global;
+using static BrinoNor.Global;
 
 namespace BrinoNor.Boletos
 {
@@ -107,7 +107,7 @@ namespace BrinoNor.Boletos
             Titulo.TipoDesconto = (TipoDesconto)(CmbTpDesc.SelectedItem ?? TipoDesconto.tdNaoConcederDesconto);
             Titulo.ValorDesconto = Convert.ToDecimal(TxtVlDesc.Text);
 
-            Titulo.CodigoMoraJuros = (CodigoJuros)(CmbCodMoraJuros.SelectedItem ?? CodigoJuros.cjTaxaMensal);
+            Titulo.CodigoMoraJuros = (CodigoJuros)(CmbCodMoraJuros.SelectedItem ?? CodigoJuros.Taxa_Mensal);
             Titulo.ValorMoraJuros = Convert.ToDecimal(TxtVlMoraJuros.Text);
             Titulo.DataMoraJuros = new DateTime(DataMoraJuros.Value.Year, DataMoraJuros.Value.Month, DataMoraJuros.Value.Day);
 
@@ -140,8 +140,8 @@ namespace BrinoNor.Boletos
             Titulo.Instrucao2 = "11";
             JurosMulta.Normalizar(Titulo);
 
-            Titulo.TipoImpressao = TipoImpressao.Normal;
-            Titulo.CarteiraEnvio = CarteiraEnvio.CedenteBanco;
+            Titulo.TipoImpressao = TipoImpressao.tipNormal;
+            Titulo.CarteiraEnvio = CarteiraEnvio.tceCedente;
             if (PathArquivoIni.Length > 0)
             {
                 File.WriteAllText(PathArquivoIni, JsonConvert.SerializeObject(Titulo));
@@ -176,8 +176,8 @@ namespace BrinoNor.Boletos
                 File.WriteAllText(PathTitulo, JsonConvert.SerializeObject(Titulo));
 
                 string Valor = TxtVlBoleto.Text.Replace(',', '.');
-                string Comandos = $"Insert into Boletos(Cliente,NumBoleto,SeuNumero,CaminhoTitulo,VlBoleto,Venc,IdCliente)value" +
-                    $"('{EscaparSql(TxtNome.Text)}','{NumBoleto}','{EscaparSql(Titulo.SeuNumero ?? "")}','{EscaparSql(PathTitulo.Replace("\\", "/"))}',{Valor},'{DataVencimento:yyyy-MM-dd}',{CodCliente});";
+                string Comandos = $"Insert into Boletos(Cliente,NumBoleto,SeuNumero,CaminhoTitulo,VlBoleto,Venc,IdCliente,IdEmissor)value" +
+                    $"('{EscaparSql(TxtNome.Text)}','{NumBoleto}','{EscaparSql(Titulo.SeuNumero ?? "")}','{EscaparSql(PathTitulo.Replace("\\", "/"))}',{Valor},'{DataVencimento:yyyy-MM-dd}',{CodCliente},{ConfigCedente.Id});";
                 foreach (DataRow Rcon in MySql.ReadMySql($"SELECT contato FROM ContatosClientesAuto where IdCliente = {CodCliente}", 1).Rows)
                 {
                     string JsonContato = (string)Rcon["Contato"];
@@ -266,7 +266,7 @@ namespace BrinoNor.Boletos
         }
         private void IniciarArquivoIni()
         {
-            if (ValidaCPF(Titulo.Pagador.CNPJCPF))
+            if (ValidaCpf(Titulo.Pagador.CNPJCPF))
             {
                 CbPessoaFisica.Checked = true;
             }

@@ -76,9 +76,9 @@ namespace BrinoNor.Boletos
 
             var sql = $"UPDATE user_boletos SET Infor = '{Infor}',NomeBanco = '{configBoleto.Cedente.Banco}' WHERE id = {Id}";
             var idUser = MySql.WriteMySql(sql, 1);
-            // WriteMySql is treated as returning true on failure, so this method returns true only
+            // WriteMySql returns true when the update ran, so this method returns true only
             // when that call reports no error.
-            if (!idUser)
+            if (idUser)
             {
                 return true;
             }
@@ -247,7 +247,7 @@ namespace BrinoNor.Boletos
         public int NumeroParcela { get; set; }
         public bool Aceite { get; set; }
         public int QuantidadeDiasFloat { get; set; }
-        public Pagador Pagador { get; set; } = new Pagador();
+        public PagadorSicoob Pagador { get; set; } = new PagadorSicoob();
         public int TipoJurosMora { get; set; }
         public int TipoMulta { get; set; }
         public int IdentificacaoEmissaoBoleto { get; set; }
@@ -262,7 +262,7 @@ namespace BrinoNor.Boletos
         public string QrCode { get; set; } = "";
     }
 
-    public class Pagador
+    public class PagadorSicoob
     {
         public string Nome { get; set; } = "";
         public string NumeroCpfCnpj { get; set; } = "";

@@ -1,7 +1,7 @@
 using ACBrLib.Boleto;
 using BrinoNor.Boletos.Bancos;
 using BrinoNor.Cliente;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.ConfigGerais;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -12,7 +12,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text.Json;
 using System.Windows.Forms;
-using WinForms.DataVisualization;
 
 
 namespace BrinoNor.Boletos;
@@ -36,7 +35,7 @@ public partial class EmitirBoleto : Form
         // when the save succeeds.
         CbDataVendaPadrao.CheckedChanged += (a, b) =>
         {
-            if (!ConfigGeral.SetConfigGeral<bool>(x => x.Config_Boleto.DataVendaPadrao, CbDataVendaPadrao.Checked)) return;
+            if (!SetConfigGeral<bool>(x => x.Config_Boleto.DataVendaPadrao, CbDataVendaPadrao.Checked)) return;
             ConfigGeral.Config_Boleto.DataVendaPadrao = CbDataVendaPadrao.Checked;
             Iniciar();
         };
@@ -46,7 +45,7 @@ public partial class EmitirBoleto : Form
         // screen shows.
         CbUnicoBoleto.CheckedChanged += (a, b) =>
         {
-            if (!ConfigGeral.SetConfigGeral<bool>(x => x.Config_Boleto.UnicoBoletoMesmoCliente, CbUnicoBoleto.Checked)) return;
+            if (!SetConfigGeral<bool>(x => x.Config_Boleto.UnicoBoletoMesmoCliente, CbUnicoBoleto.Checked)) return;
             ConfigGeral.Config_Boleto.UnicoBoletoMesmoCliente = CbUnicoBoleto.Checked;
             Iniciar();
         };
@@ -71,7 +70,7 @@ public partial class EmitirBoleto : Form
     private static string ListaCodigos(string codigos)
     {
         return string.Join(",", (codigos ?? "")
-            .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+            .Split(',').Select(c => c.Trim()).Where(c => c.Length > 0)
             .Select(c => long.Parse(c.Trim('\'').Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture)));
     }
     private void EmitirBoleto_Load(object sender, EventArgs e)
@@ -351,9 +350,9 @@ public partial class EmitirBoleto : Form
                 // "190,5". The comma is swapped so MySQL reads it as a number.
                 string ValorFormatado = vlBoleto.ToString().Replace(',', '.');
 
-                string sqlInsert = $"Insert into Boletos(Cliente,NumBoleto,SeuNumero,CaminhoTitulo,VlBoleto,Venc,IdCliente,IdVenda,NotaFiscal)value" +
+                string sqlInsert = $"Insert into Boletos(Cliente,NumBoleto,SeuNumero,CaminhoTitulo,VlBoleto,Venc,IdCliente,IdVenda,NotaFiscal,IdEmissor)value" +
                     $"('{MySqlConnector.MySqlHelper.EscapeString(ApelidoCliente)}',{NumBoleto},'{MySqlConnector.MySqlHelper.EscapeString(titulo.SeuNumero)}','{MySqlConnector.MySqlHelper.EscapeString(pathIni.Replace("\\", "/"))}',{ValorFormatado},'{dataVenc:yyyy-MM-dd}'," +
-                    $"{CodCliente},'{MySqlConnector.MySqlHelper.EscapeString(IdVenda)}','{MySqlConnector.MySqlHelper.EscapeString(NotaFiscal)}');";
+                    $"{CodCliente},'{MySqlConnector.MySqlHelper.EscapeString(IdVenda)}','{MySqlConnector.MySqlHelper.EscapeString(NotaFiscal)}',{ConfigCedente.Id});";
 
                 var TbContatos = MySql.ReadMySql($"SELECT contato FROM ContatosClientesAuto where IdCliente = {CodCliente}", 1);
                 foreach (DataRow rowContato in TbContatos.Rows)

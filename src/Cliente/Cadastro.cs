@@ -102,7 +102,7 @@ namespace BrinoNor.Cliente
             string rota = Config.ListRotasClientes
                 .First(x => x.Nome.Equals(CbRotas.Text)).Id.ToString();
             int idEmissor = IdEmissorEscolhido();
-            int idRede = CbRedes.SelectedIndex >= 0 ? Redes.ListRedes[CbRedes.SelectedIndex].Id : 0;
+            int idRede = CbRedes.SelectedIndex >= 0 ? Conf.Redes.ListRedes[CbRedes.SelectedIndex].Id : 0;
             string descPadrao = UpDownDesconto.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string sql =
                 "insert into clientes(nome,apelido,bairro,ender,cidade,compl,cel,cep,ie,email,tel,estado,cpf,kg,rota,prazo,numero,cMun,IdEmissorNfe,Filtro1,Filtro2,Filtro3,IdRede,descPadrao)value"
@@ -139,7 +139,7 @@ namespace BrinoNor.Cliente
             string rota = Config.ListRotasClientes
                 .First(x => x.Nome.Equals(CbRotas.Text)).Id.ToString();
             int idEmissor = IdEmissorEscolhido();
-            int idRede = CbRedes.SelectedIndex >= 0 ? Redes.ListRedes[CbRedes.SelectedIndex].Id : 0;
+            int idRede = CbRedes.SelectedIndex >= 0 ? Conf.Redes.ListRedes[CbRedes.SelectedIndex].Id : 0;
             string descPadrao = UpDownDesconto.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string sql =
                 $"update clientes set nome='{nome}',apelido='{apelido}',bairro='{bairro}',ender='{ender}',cidade='{cidade}',compl='{compl}',cel='{cel}',cep='{cep}',ie='{ie}'," +
@@ -210,7 +210,7 @@ namespace BrinoNor.Cliente
             }
 
             int ok = ligarA > 0
-                ? VinculoCadastro.Ligar(cliente, ligarA)
+                ? (VinculoCadastro.Ligar(cliente, ligarA) ? 1 : 0)
                 : VinculoCadastro.CriarFornecedorDoCliente(
                     cliente, Config.ListRotasForn.FirstOrDefault()?.Id ?? 1);
 

@@ -1,7 +1,7 @@
 using BrinoNor.Promoçao;
 using System.ComponentModel;
 using System.Data;
-using static BrinoNor.Conf;
+using BrinoNor.Conf;
 
 namespace BrinoNor.Cliente
 {
@@ -38,7 +38,7 @@ namespace BrinoNor.Cliente
         {
             CbRedes.Items.Add("TODAS");
             CbRotas.Items.Add("TODAS");
-            CbRedes.Items.AddRange([.. Redes.ListRedes.Select(x => x.Nome)]);
+            CbRedes.Items.AddRange([.. Conf.Redes.ListRedes.Select(x => x.Nome)]);
             CbRotas.Items.AddRange([.. Config.ListRotasClientes.Select(x => x.Nome)]);
             CbRedes.SelectedIndex = 0;
             CbRotas.SelectedIndex = 0;
@@ -96,7 +96,7 @@ namespace BrinoNor.Cliente
             string FiltroRota = "";
             // Index 0 is "TODAS", which adds no filter. First throws if the selected name is no
             // longer in the list.
-            if (CbRedes.SelectedIndex > 0) FiltroRede = $" and IdRede = {Redes.ListRedes.First(x => x.Nome.Equals(CbRedes.Text)).Id}";
+            if (CbRedes.SelectedIndex > 0) FiltroRede = $" and IdRede = {Conf.Redes.ListRedes.First(x => x.Nome.Equals(CbRedes.Text)).Id}";
             if (CbRotas.SelectedIndex > 0) FiltroRota = $" and Rota = {Config.ListRotasClientes.First(x => x.Nome.Equals(CbRotas.Text)).Id}";
 
             // A code lookup ignores the search text and the chain and route filters. An edited row
@@ -219,7 +219,7 @@ namespace BrinoNor.Cliente
         private void PreencherListas(Cadastro cadastro)
         {
             cadastro.CbUf.Items.AddRange([.. Global.ListUf.Select(x => x.Nome)]);
-            cadastro.CbRedes.Items.AddRange([.. Redes.ListRedes.Select(x => x.Nome)]);
+            cadastro.CbRedes.Items.AddRange([.. Conf.Redes.ListRedes.Select(x => x.Nome)]);
             cadastro.CbRotas.Items.AddRange([.. Config.ListRotasClientes.Select(x => x.Nome)]);
             cadastro.CbEmissorNfe.Items.AddRange([.. Config.ListEmissorNfe.Select(x => x.Apelido)]);
         }
@@ -299,12 +299,12 @@ namespace BrinoNor.Cliente
             Edit.CbFiltro2.Checked = Convert.ToBoolean(R["Filtro2"]);
             Edit.CbFiltro3.Checked = Convert.ToBoolean(R["Filtro3"]);
 
-            Rotas? Rota = Config.ListRotasClientes.FirstOrDefault(x => x.Id.Equals(CodRota));
+            Conf.Rotas? Rota = Config.ListRotasClientes.FirstOrDefault(x => x.Id.Equals(CodRota));
             if (Rota != null) Edit.CbRotas.SelectedItem = Rota.Nome;
 
             Edit.CbUf.SelectedItem = R["Estado"].ToString();
 
-            Redes? Rede = Redes.ListRedes.FirstOrDefault(x => x.Id.Equals(CodRede));
+            Conf.Redes? Rede = Conf.Redes.ListRedes.FirstOrDefault(x => x.Id.Equals(CodRede));
             // A chain code of 0 means no chain, and the combo is left unselected.
             if (CodRede > 0 && Rede != null) Edit.CbRedes.SelectedItem = Rede.Nome;
 

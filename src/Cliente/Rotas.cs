@@ -46,7 +46,7 @@ namespace BrinoNor.Cliente
             }
 
             TxtNome.Text = TxtNome.Text.Replace("'", "");
-            bool b = MySql.WriteMySql("insert into rotasClientes(nome)value('" + TxtNome.Text.Sql() + "')", 1);
+            bool b = MySql.WriteMySql("insert into rotasClientes(nome)value('" + Tela.Sql(TxtNome.Text) + "')", 1);
             if (!b)
                 return;
 
@@ -69,7 +69,7 @@ namespace BrinoNor.Cliente
             }
 
             string Codigo = dataGridView1.Rows[e.RowIndex].Cells["Codigo"].Value.ToString();
-            if (!MySql.WriteMySql($"update rotasClientes set nome = '{NovoNome.Sql()}' where codigo = {Codigo};", 1))
+            if (!MySql.WriteMySql($"update rotasClientes set nome = '{Tela.Sql(NovoNome)}' where codigo = {Codigo};", 1))
                 return;
 
             Conf.Config.ListRotasClientes.First(x => x.Id.Equals(Convert.ToInt32(Codigo))).Nome = NovoNome;

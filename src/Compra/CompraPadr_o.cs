@@ -120,7 +120,7 @@ public class CompraPadrão : Form, ITelaResponsiva
     }
 
     // ------------------------------------------------------------ layout responsivo da tela cheia ----
-    private int Px(int valor) => (int)Math.Round(valor * DeviceDpi / 96.0);
+    private int Px(int valor) => (int)Math.Round(valor * this.DeviceDpi / 96.0);
 
     private void AjustarLayout()
     {

@@ -173,7 +173,7 @@ static class Atualizador
         // The flags are Yes/No, question icon, foreground, topmost. Only IDYES (6) counts as
         // consent, so a timeout or No leaves the update for later.
         try { return MessageBoxTimeout(IntPtr.Zero, texto, "CalteNia avisa...", 0x00000004 | 0x00000020 | 0x00010000 | 0x00040000, 0, (int)RespostaEspera.TotalMilliseconds) == 6 /*IDYES*/; }
-        catch (EntryPointNotFoundException)   // Wine nao tem MessageBoxTimeoutW
+        catch (Exception ex) when (ex is EntryPointNotFoundException or DllNotFoundException)   // Wine nao tem MessageBoxTimeoutW
         { return MessageBox.Show(texto, "CalteNia avisa...", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes; }
     }
 

@@ -90,6 +90,7 @@ namespace BrinoNor.Conf
     /// escopo LocalMachine: o dado fica amarrado à máquina, não ao perfil.</summary>
     private static byte[] Dpapi(byte[] dados, bool proteger) {
       byte[] ent = Encoding.UTF8.GetBytes(Entropia);
+      return proteger ? System.Security.Cryptography.ProtectedData.Protect(dados, ent, System.Security.Cryptography.DataProtectionScope.LocalMachine) : System.Security.Cryptography.ProtectedData.Unprotect(dados, ent, System.Security.Cryptography.DataProtectionScope.LocalMachine);
       // Math.Max(1, ...) gives empty text a valid buffer while cbData stays 0, so an empty string
       // round-trips to an empty string.
       var inBlob = new DATA_BLOB {

@@ -58,6 +58,7 @@ namespace BrinoNor.Conf {
 
         // Criptografa usando DPAPI
         private static byte[] EncryptKey(byte[] key, string senha = "") {
+            return System.Security.Cryptography.ProtectedData.Protect(key, string.IsNullOrEmpty(senha) ? null : System.Text.Encoding.UTF8.GetBytes(senha), System.Security.Cryptography.DataProtectionScope.CurrentUser);
             DATA_BLOB inBlob = new();
             DATA_BLOB outBlob = new();
             DATA_BLOB entropyBlob = new();
@@ -105,6 +106,7 @@ namespace BrinoNor.Conf {
 
         // Descriptografa a chave
         private static byte[] DecryptKey(byte[] encryptedKey, string senha = "") {
+            return System.Security.Cryptography.ProtectedData.Unprotect(encryptedKey, string.IsNullOrEmpty(senha) ? null : System.Text.Encoding.UTF8.GetBytes(senha), System.Security.Cryptography.DataProtectionScope.CurrentUser);
             DATA_BLOB inBlob = new();
             DATA_BLOB outBlob = new();
             DATA_BLOB entropyBlob = new();

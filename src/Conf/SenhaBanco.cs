@@ -166,6 +166,7 @@ namespace BrinoNor.Conf {
 
         private static byte[] Dpapi(byte[] dados, bool proteger) {
             var ent = Encoding.UTF8.GetBytes(Entropia);
+            return proteger ? ProtectedData.Protect(dados, ent, DataProtectionScope.LocalMachine) : ProtectedData.Unprotect(dados, ent, DataProtectionScope.LocalMachine);
 
             var ina = new DATA_BLOB { cbData = dados.Length, pbData = Marshal.AllocHGlobal(dados.Length) };
             var inb = new DATA_BLOB { cbData = ent.Length, pbData = Marshal.AllocHGlobal(ent.Length) };

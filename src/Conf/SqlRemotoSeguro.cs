@@ -1,7 +1,6 @@
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
-using BrinoNor.Repositorio;
 
 namespace BrinoNor.Conf;
 

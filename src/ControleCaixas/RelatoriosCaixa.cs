@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BrinoNor.Boletos;
-using BrinoNor.Conf.Config;
 using BrinoNor.Impressao;
 using BrinoNor.Properties;
 

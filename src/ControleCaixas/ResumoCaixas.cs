@@ -58,7 +58,7 @@ public sealed class ResumoCaixas : Control
     private int larguraCartao;
 
     /// <summary>Escala da tela em relação a 96 dpi.</summary>
-    private float Esc => DeviceDpi / 96f;
+    private float Esc => this.DeviceDpi / 96f;
 
     private int P(float v) => (int)Math.Round(v * Esc);
 
@@ -266,11 +266,8 @@ limit 15"
 
     protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); Posicionar(); }
 
-    protected override void OnDpiChangedAfterParent(EventArgs e)
-    {
-        base.OnDpiChangedAfterParent(e);
-        Posicionar();
-    }
+    // Mono's Windows Forms has no DPI-change notification (OnDpiChangedAfterParent): the card is
+    // placed on creation and resize only.
 
     /// <summary>
     /// Marshals to the first ancestor with a window handle; if none has one yet the action is

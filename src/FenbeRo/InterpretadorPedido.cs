@@ -751,9 +751,9 @@ public static class InterpretadorPedido {
 
   /// <summary>Interpreta o pedido em itens estruturados.</summary>
   public static List<Item> Interpretar(string texto, List<GetProdutos> produtos,
-                                        IEnumerable<string> unidadesComMult, IEnumerable<string> unidadesSemMult) {
+                                        IEnumerable<string> listUnComMult, IEnumerable<string> listUnSemMult) {
     List<string> tokens = Tokenizar(texto);
-    Leitor ler = new Leitor(tokens, produtos, unidadesComMult, unidadesSemMult);
+    Leitor ler = new Leitor(tokens, produtos, listUnComMult, listUnSemMult);
     return ler.Ler();
   }
 

@@ -180,6 +180,6 @@ public sealed class Memoria
 
     /// <summary>Frase legível do que sabe — vai pro prompt da IA e pra tela.</summary>
     public string Descricao() => Tipo == MemoriaCliente.TipoEmbalagem
-        ? $"1 {Unidade} de {(NomeProduto.Length > 0 ? NomeProduto : "produto " + IdProd)} = {Valor.Fmt()} unidades"
+        ? $"1 {Unidade} de {(NomeProduto.Length > 0 ? NomeProduto : "produto " + IdProd)} = {LinhaPedido.Fmt(Valor)} unidades"
         : Texto;
 }

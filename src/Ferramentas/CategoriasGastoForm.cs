@@ -1,4 +1,4 @@
-using BrinoNor.Global;using BrinoNor.Gastos.Veiculos;using static BrinoNor.Global.Tela;using static BrinoNor.Global.Global;
+using BrinoNor.Gastos.Veiculos;using static BrinoNor.Tela;using static BrinoNor.Global;
 namespace BrinoNor.Ferramentas;
 /// <summary>
 /// Editor das palavras-chave de cada categoria de gasto: primeira categoria cuja palavra
@@ -54,7 +54,7 @@ public class CategoriasGastoForm : Form
             if (nome.Length == 0) continue;
             // Both comma and semicolon split keywords; blanks and surrounding spaces are
             // discarded, e.g. "pneu;, oleo ," gives [pneu, oleo].
-            lista.Add(new GastosCategorias.Categoria { Nome = nome, Palavras = pals.Split(new[] { ',', ';' }, StringSplitOptions.TrimEntries | StringSplitOptions.RemoveEmptyEntries).ToList() });
+            lista.Add(new GastosCategorias.Categoria { Nome = nome, Palavras = pals.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Where(p => p.Length > 0).ToList() });
         }
         // On failure the form stays open with the edits intact; DialogResult is set to OK only
         // after a successful save.

@@ -135,7 +135,7 @@ Ordem int default 0)");
     {
         // Commas, semicolons and line breaks all separate keywords; duplicates collapse after
         // normalizing, so "roca" and "roça" count once.
-        return texto.Split(new[] { ',', ';', '\n' }, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+        return texto.Split(new[] { ',', ';', '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim()).Where(p => p.Length > 0)
             .Select(Normalizar).Where(p => p.Length > 0).Distinct().ToList();
     }
 

@@ -173,7 +173,7 @@ namespace BrinoNor.Forn
             // A chosen client is linked directly. Otherwise a new client is created from the
             // supplier, using the first client route and NF-e issuer, or 1 when either list is
             // empty.
-            bool ok = ((cliente > 0) ? Conf.VinculoCadastro.Ligar(cliente, fornecedor)
+            bool ok = ((cliente > 0) ? (Conf.VinculoCadastro.Ligar(cliente, fornecedor) ? 1 : 0)
                                      : Conf.VinculoCadastro.CriarClienteDoFornecedor(
                                          fornecedor,
                                          Conf.Config.ListRotasClientes.FirstOrDefault()?.Id ?? 1,

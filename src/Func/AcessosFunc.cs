@@ -35,7 +35,7 @@ internal static class AcessosFunc
             return itens;
         }
 
-        var valores = texto.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+        var valores = texto.Split(',').Select(v => v.Trim()).Where(v => v.Length > 0).ToArray();
         for (var i = 0; i < valores.Length; i++)
         {
             var valor = valores[i];

@@ -141,7 +141,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
         else if (RbPendentes.Checked) filtro += " and Pago = false";
 
         DataTable tb = MySql.ReadMySql(
-            "SELECT Codigo,Valor,Obs,Data,Pago from Gastos where " + filtro + " order by Data desc, Codigo desc", Modulo.Sistema);
+            "SELECT Codigo,Valor,Obs,Data,Pago from Gastos where " + filtro + " order by Data desc, Codigo desc", 1);
 
         // A table with no columns is treated as a failed read, and the grid and pending changes
         // stay as they were.
@@ -374,7 +374,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
         if (Pendentes.Count == 0) return;
 
         // uma transação só: todas as alterações andam juntas ou nenhuma anda
-        if (!MySql.WriteMySqlTransaction([.. Pendentes.Values], Modulo.Sistema)) return;
+        if (!MySql.WriteMySqlTransaction([.. Pendentes.Values], 1)) return;
 
         // Changes are cleared only after the transaction succeeds. On failure they stay pending so
         // the user can try again.
@@ -394,7 +394,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
     {
         RelatorioArquivo.MenuExportar(BtExportar, "Gastos", () =>
         {
-            var categorias = Ferramentas.GastosCategorias.Carregar();
+            var categorias = GastosCategorias.Carregar();
 
             // Only visible rows are exported, so an active category filter also applies to the
             // export.
@@ -433,7 +433,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
                     System.Globalization.DateTimeStyles.None, out DateTime data);
 
                 rel.Linhas.Add([
-                    data, descricao, Ferramentas.GastosCategorias.Classificar(descricao, categorias),
+                    data, descricao, GastosCategorias.Classificar(descricao, categorias),
                     valor, ehPago ? "PAGO" : "PENDENTE"
                 ]);
             }
@@ -469,7 +469,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
 
         string periodo = $"Gastos de {DataInicio.Value:dd/MM/yyyy} a {DataFinal.Value:dd/MM/yyyy}";
 
-        using var resumo = new Ferramentas.ResumoGastosForm(itens, periodo);
+        using var resumo = new ResumoGastosForm(itens, periodo);
         resumo.ShowDialog(this);
 
         // A null or empty choice means the dialog closed without picking a category, and the grid
@@ -512,7 +512,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
     /// </summary>
     private void FiltrarPorCategoria(string categoria)
     {
-        var categorias = Ferramentas.GastosCategorias.Carregar();
+        var categorias = GastosCategorias.Carregar();
         // The blank new row is switched off so it does not appear among the filtered rows.
         // Pesquisar turns it back on.
         DgvGastos.AllowUserToAddRows = false;
@@ -521,7 +521,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
         foreach (DataGridViewRow row in DgvGastos.Rows)
         {
             if (row.IsNewRow) continue;
-            bool ok = Ferramentas.GastosCategorias.Classificar(row.Cells["Descrição"].Value?.ToString() ?? "", categorias) == categoria;
+            bool ok = GastosCategorias.Classificar(row.Cells["Descrição"].Value?.ToString() ?? "", categorias) == categoria;
             row.Visible = ok;
             if (ok) qtd++;
         }

@@ -62,7 +62,7 @@ namespace BrinoNor.Impressao
             var conf = ConfigDoc.Atual;
             // Font sizes are clamped so extreme configured values cannot break the layout: name
             // between 10 and 28, info between 6 and 13.
-            var fNome = new FonteDoc(Math.Clamp(conf.FontNome, 10, 28), bold: true);
+            var fNome = new FonteDoc(Math.Clamp(conf.FontNome, 10, 28), negrito: true);
             var fInfo = new FonteDoc(Math.Clamp(conf.FontCabeçario, 6, 13));
             var nomeTexto = conf.Nome.Trim(); // texto do cabeçalho = SÓ o nome fantasia (orçamento nunca usa Razão Social)
             double altNome = nomeTexto.Length > 0 ? p.AlturaLinha(fNome) : 0; // nome vazio não ocupa altura
@@ -156,7 +156,7 @@ namespace BrinoNor.Impressao
             var msgSup = conf.MsgSuperior.Replace("\r", "").Trim();
             if (msgSup.Length > 0)
             {
-                var fMsg = new FonteDoc(fInfo.Tamanho, itálico: true);
+                var fMsg = new FonteDoc(fInfo.Tamanho, italico: true);
                 double altMsg = p.AlturaLinha(fMsg);
                 y += 4;
                 foreach (var linha in msgSup.Split('\n'))

@@ -13,7 +13,7 @@ using System.Net.Mail;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using BrinoNor.Conf.Config;
+using static BrinoNor.Conf.Config;
 using BrinoNor.Func;
 using BrinoNor.WhatsApp;
 

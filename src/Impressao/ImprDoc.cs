@@ -9,7 +9,13 @@ namespace BrinoNor.Impressao
     /// <summary>
     /// Size and style of a font, independent of any particular renderer.
     /// </summary>
-    internal readonly record struct FonteDoc(double Tamanho, bool Negrito = false, bool Italico = false);
+    internal readonly record struct FonteDoc
+    {
+        public double Tamanho { get; init; }
+        public bool Negrito { get; init; }
+        public bool Italico { get; init; }
+        public FonteDoc(double tamanho, bool negrito = false, bool italico = false) { Tamanho = tamanho; Negrito = negrito; Italico = italico; }
+    }
 
     internal sealed class ColunaDoc
     {
@@ -21,8 +27,8 @@ namespace BrinoNor.Impressao
         /// typically with Flex columns taking the remaining width.
         /// </summary>
         public double Largura;
-        public ColunaDoc(string titulo, AlinhaDoc alinha, bool flex = false)
-        { Titulo = titulo; Alinha = alinha; Flex = flex; }
+        public ColunaDoc(string titulo, AlinhaDoc alinha, bool ocultavel = false)
+        { Titulo = titulo; Alinha = alinha; Flex = ocultavel; }
     }
 
     /// <summary>
@@ -42,8 +48,8 @@ namespace BrinoNor.Impressao
         public string Rotulo;
         public string Valor;
         public bool Destaque;
-        public TotalDoc(string rotulo, string valor, bool destaque = false)
-        { Rotulo = rotulo; Valor = valor; Destaque = destaque; }
+        public TotalDoc(string rotulo, string valor, bool Destaque = false)
+        { Rotulo = rotulo; Valor = valor; this.Destaque = Destaque; }
     }
 
     internal sealed class ObsDoc

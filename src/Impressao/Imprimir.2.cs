@@ -11,8 +11,6 @@ namespace BrinoNor.Impressao
 {
     public partial class Imprimir : Form
     {
-        private static TipoPapel TipoPapelDefinido;
-        private static BrinoNor.Impressao.ConfigImpr configImpr;
 
         //Mantém somente os códigos numéricos da lista
         private static string FiltrarIds(string lista)

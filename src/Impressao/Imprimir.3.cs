@@ -1,4 +1,4 @@
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.ConfigGerais;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,12 +10,9 @@ namespace BrinoNor.Impressao
 {
     using System.Windows.Forms;
 
-    using static BrinoNor.Conf.ConfigGerais.ConfigGeral;
 
     public partial class Imprimir : Form
     {
-        static TipoPapel TipoPapelDefinido;
-        static ConfigImpr configImpr;
 
         /// <summary>
         /// Page handler for the by-date statement on normal paper. Each call prints one page; the

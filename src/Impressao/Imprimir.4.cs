@@ -1,10 +1,6 @@
 using System.Data;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
-using BrinoNor.Cadastros;
-using BrinoNor.Class;
-using BrinoNor.Fiscal;
-using BrinoNor.Gerenciador;
 using Microsoft.Win32;
 using QRCoder;
 
@@ -12,8 +8,6 @@ namespace BrinoNor.Impressao
 {
     public partial class Imprimir : Form
     {
-        private static TipoPapel TipoPapelDefinido;
-        private static ConfigImpr configImpr;
 
         /// <summary>
         /// Keeps only digits, commas, hyphens and whitespace, so a list like "12, 15,18" passes

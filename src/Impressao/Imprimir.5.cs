@@ -1,6 +1,4 @@
-using BrinoNor.Conf.ConfigGerais;
-using BrinoNor.Global;
-using BrinoNor.Parametros;
+using static BrinoNor.Conf.ConfigGerais;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
@@ -14,8 +12,6 @@ namespace BrinoNor.Impressao
     {
         #region Declarar Variaveis
 
-        private static TipoPapel TipoPapelDefinido;
-        private static ConfigImpr configImpr;
         #endregion
 
         #region Filtrar lista de códigos
@@ -113,7 +109,7 @@ namespace BrinoNor.Impressao
             // the counters reset. Later pages reuse the rows that are left.
             if (TbClientes.Rows.Count == 0)
             {
-                TbClientes = Global.Global.MySql.ReadMySql(QueryCliente, Venda, 1);
+                TbClientes = MySql.ReadMySql(QueryCliente, Venda, 1);
                 ImpressaoAtual = 1;
                 QntImpressao = TbClientes.Rows.Count;
             }
@@ -202,7 +198,7 @@ namespace BrinoNor.Impressao
                    + " group by Id order by "+ OrdemImpr + " desc";
                 #endregion
 
-                TbProdutos = Global.Global.MySql.ReadMySql(Query, Venda, 1);
+                TbProdutos = MySql.ReadMySql(Query, Venda, 1);
             }
             #endregion
             // Walks backwards so RemoveAt(i) never shifts a row that is still to be read. The
@@ -252,7 +248,7 @@ namespace BrinoNor.Impressao
             #region Verificar Número
             // The house number is added only when it is numeric and greater than zero. Purchases
             // always pass "", so it never shows for them.
-            if (Global.Global.E_numero(Numero) && Convert.ToDecimal(Numero) > 0)
+            if (Global.E_numero(Numero) && Convert.ToDecimal(Numero) > 0)
             {
                 ender += " - N° " + Numero;
             }
@@ -482,8 +478,8 @@ namespace BrinoNor.Impressao
             #region Carregar TbProdutos
             if (TbProdutos.Rows.Count == 0)
             {
-                TbProdutos = Global.Global.MySql.ReadMySql(QueryCliente, Venda, 1);
-                if (Global.Global.MySql.Error)
+                TbProdutos = MySql.ReadMySql(QueryCliente, Venda, 1);
+                if (MySql.Error)
                 {
                     return;
                 }
@@ -783,7 +779,7 @@ namespace BrinoNor.Impressao
                     }
                 }
                 #endregion
-                TbProdutos = Global.Global.MySql.ReadMySql(QueryCliente, Venda, 1);
+                TbProdutos = MySql.ReadMySql(QueryCliente, Venda, 1);
             }
             #endregion
             // Same reverse walk as the per-order slip, but this one breaks after more than 50
@@ -961,7 +957,7 @@ namespace BrinoNor.Impressao
             string Query = $"select Apelido as 'Ape' from vendasPed join clientes on vendasPed.IdCliente = clientes.codigo where vendasPed.codigo in({FiltrarCodigos(ListPedidos)})"
             + " group by vendasPed.codigo order by vendasped.Ordem,vendasPed.codigo";
 
-            TbProdutos = Global.Global.MySql.ReadMySql(Query, Venda, 1);
+            TbProdutos = MySql.ReadMySql(Query, Venda, 1);
             int PosY = 0;
             Font fonte = new("Arial", 9, (FontStyle.Bold));
             SolidBrush brush = new(Color.Black);

@@ -5,15 +5,11 @@ using System.Text.Json;
 using System.IO;
 using System.Net.Http;
 using System.Windows.Forms;
-using BrinoNor.DataBase;
-using BrinoNor.Configs;
-using BrinoNor.Utils;
 
 namespace BrinoNor.Impressao
 {
     public partial class Imprimir : Form
     {
-        private static ConfigImpr configImpr;
         /// <summary>
         /// Builds the address, contact and e-mail text for the header and hands it to the layout
         /// chosen by TipoCabeçario. Returns the height used so the caller can start drawing below

@@ -1,17 +1,13 @@
 using BrinoNor.Impressao;
-using Controller;
-using Database;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using Model;
-using Model.objetos;
 using PdfiumViewer;
 using System.IO;
 using System.Windows.Forms;
-using static Database.InfoDBController;
-using static Database.InfoFormatacao;
-using static Database.InfoImpr;
-using static Funcoes.Funcoes;
+using static BrinoNor.MySql;
+using static BrinoNor.Impressao.EstiloDoc;
+using static BrinoNor.Impressao.ConfigImpr;
+using static BrinoNor.Global;
 using static System.IO.File;
 using static System.Net.Mime.MediaTypeNames;
 

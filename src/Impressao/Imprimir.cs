@@ -1,5 +1,5 @@
 using BrinoNor.Conf;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.ConfigGerais;
 using MySqlConnector;
 using PdfSharp;
 using PdfSharp.Drawing;
@@ -277,9 +277,6 @@ namespace BrinoNor.Impressao
                 Task.Run(ImprimirEtiquetaNome);
             }
         }
-
-        private static TipoPapel TipoPapelDefinido = TipoPapel.PapelTermico80;
-        private static ConfigImpr configImpr = null!;
 
         private void DefinirPapel(int tipo)
         {

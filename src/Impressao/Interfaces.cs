@@ -11,7 +11,7 @@ namespace BrinoNor.Impressao
         /// </summary>
         double Medir(string texto, FonteDoc fonte);
         double AlturaLinha(FonteDoc fonte);
-        void Texto(string texto, FonteDoc fonte, Color cor, double x, double y, double largura, AlinhaDoc alinha);
+        void Texto(string texto, FonteDoc fonte, Color cor, double x, double y, double largura, AlinhaDoc alinha = AlinhaDoc.Esquerda);
         void Retangulo(double x, double y, double largura, double altura, Color? fundo, Color? borda = null, double espessura = 0.6);
         void Linha(double x1, double y1, double x2, double y2, Color cor, double espessura);
         /// <summary>Logo carregada, ou null se não houver.</summary>

@@ -286,13 +286,13 @@ internal sealed class LayoutDoc
             else if (lin.Tipo == TipoLinhaDoc.Subtotal)
             {
                 var fSub = new FonteDoc(FTabela.Tamanho, negrito: true);
-                double bl = y + (h - p.AlturaLinha(fSub)) / 2;
+                double blS = y + (h - p.AlturaLinha(fSub)) / 2;
                 // The subtotal value is aligned under the last column. This assumes Colunas is not
                 // empty.
                 double wVal = Doc.Colunas[^1].Largura;
                 p.Linha(Margem, y, Margem + Conteudo, y, EstiloDoc.Borda, 0.6);
-                p.Texto(lin.Texto, fSub, EstiloDoc.Suave, Margem + Padding, bl, Conteudo - wVal - Padding * 2, AlinhaDoc.Direita);
-                p.Texto(lin.Valor, fSub, EstiloDoc.Texto, Margem + Conteudo - wVal + Padding, bl, wVal - Padding * 2, AlinhaDoc.Direita);
+                p.Texto(lin.Texto, fSub, EstiloDoc.Suave, Margem + Padding, blS, Conteudo - wVal - Padding * 2, AlinhaDoc.Direita);
+                p.Texto(lin.Valor, fSub, EstiloDoc.Texto, Margem + Conteudo - wVal + Padding, blS, wVal - Padding * 2, AlinhaDoc.Direita);
                 y += h;
             }
             else

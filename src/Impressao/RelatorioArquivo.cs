@@ -7,7 +7,7 @@ using BrinoNor.Func;
 using ClosedXML.Excel;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf.IO;
-using BrinoNor.Conf.Config;
+using static BrinoNor.Conf.Config;
 
 namespace BrinoNor.Impressao
 {

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Globalization;
 using BrinoNor.Conf;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.ConfigGerais;
 using PdfSharp.Pdf;
 
 namespace BrinoNor.Impressao

@@ -4,7 +4,7 @@ using ACBrLib.Core.DFe;
 using ACBrLib.Core.NFe;
 using ACBrLib.NFe;
 using BrinoNor.Properties;
-using static BrinoNor.Helpers;
+using static BrinoNor.Nfe.Helpers;
 
 namespace BrinoNor.Nfe;
 
@@ -195,7 +195,7 @@ public class ConfigNfe : Form
 
     private void BtnSelectLog_Click(object sender, EventArgs e)
     {
-        txtLogomarca.Text = OpenFile("Image files (*.bmp, *.jpeg, *.png) | *.bmp; *.jpeg; *.png", "Abrir", returnName: true);
+        txtLogomarca.Text = OpenFile("Image files (*.bmp, *.jpeg, *.png) | *.bmp; *.jpeg; *.png", "Abrir");
         Image image = Image.FromFile(txtLogomarca.Text);
         ACBrNFe.Config.DANFe.LogoMarca.Altura = image.Height;
         ACBrNFe.Config.DANFe.LogoMarca.Largura = image.Width;
@@ -206,7 +206,7 @@ public class ConfigNfe : Form
     private void BtnSelecionarCertificado_Click(object sender, EventArgs e)
     {
         string filter = "Arquivos PFX (*.pfx)|*.pfx|Todos os Arquivos (*.*)|*.*";
-        string text = OpenFile(filter, "Abrir", returnName: true);
+        string text = OpenFile(filter, "Abrir");
         if (File.Exists(text))
         {
             byte[] inArray = File.ReadAllBytes(text);

@@ -4,7 +4,7 @@ using ACBrLib.NFe;
 using BrinoNor.Boletos;
 using BrinoNor.Cliente;
 using BrinoNor.Conf;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.ConfigGerais;
 using BrinoNor.Impressao;
 using BrinoNor.Prod;
 using PdfiumViewer;
@@ -233,11 +233,7 @@ namespace BrinoNor.Nfe
 
             if (ListNfe.Count == 1 && !Automatico)
             {
-                int X = 1;
-                List<string> Lista = new(X);
-                CollectionsMarshal.SetCount(Lista, X);
-                Span<string> ListSpan = CollectionsMarshal.AsSpan(Lista);
-                ListSpan[0] = ListNfe[0].CaminhoXml;
+                List<string> Lista = new() { ListNfe[0].CaminhoXml };
 
                 ImprimirDanf(Lista, IdEmissor.ToString());
             }

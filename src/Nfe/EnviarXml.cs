@@ -1,16 +1,12 @@
 using System;
 using System.IO.Compression;
 using System.Windows.Forms;
-using BrinoNor.Auxiliar;
-using BrinoNor.Class;
 using BrinoNor.Cliente;
 using ACBrLib.Core;
 using ACBrLib.Core.NFe;
-using BrinoNor.Classes.Nfe;
 using ACBrLib.Core.DFe;
 using ACBrLib.NFe;
-using BrinoNor.Class.NFe;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 
 namespace BrinoNor.Nfe
 {

@@ -1,6 +1,6 @@
 using ACBrLib.Core.DFe;
 using BrinoNor;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.ConfigGerais;
 using BrinoNor.Properties;
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Tsol = BrinoNor.Nfe.Tela;
+using Tsol = BrinoNor.Tela;
 
 namespace BrinoNor.Nfe
 {
@@ -172,12 +172,6 @@ namespace BrinoNor.Nfe
         // inutilização depende disso).
         List<DataGridViewRow> Selecionadas() =>
             dataGridView1.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index).ToList();
-
-        /// <summary>
-        /// A null cell reads as an empty string, so callers compare text without null checks.
-        /// </summary>
-        static string Celula(DataGridViewRow row, string coluna) =>
-            row.Cells[coluna].Value?.ToString() ?? "";
 
         /// <summary>Caminho do XML como está no banco. Há caminho antigo com barra "/"
         /// (o Windows não achava o arquivo) — vira "\" antes de usar.</summary>
@@ -447,16 +441,15 @@ namespace BrinoNor.Nfe
                         {
                             // Modelo, série and year come from the group's first key; grouping
                             // guarantees every item shares them.
-                            string msg = Inutilizacao.Inutilizar(
-                                r0.Cpf, r0.Cnpj, ctn, r0.Emissor, logCnpj,
-                                r0.Chave.Substring(2, 2), int.Parse(r0.Chave.Substring(20, 2)),
-                                2000 + int.Parse(r0.Chave.Substring(2, 2)),
-                                int.Parse(r0.Chave.Substring(22, 3)),
-                                faixa.ini, faixa.fim, just, cel);
+                            var res = Inutilizacao.Inutilizar(int.Parse(r0.Cnpj), r0.Cpf,
+                                2000 + int.Parse(r0.Chave.Substring(2, 2)), int.Parse(r0.Chave.Substring(20, 2)),
+                                int.Parse(r0.Chave.Substring(22, 3)), faixa, just);
+                            string env = res.Ok && res.Xml != null ? await Inutilizacao.EnviarWhatsApp(cel, new List<string> { res.Xml }, $"série {r0.Chave.Substring(22, 3)}, número(s) {faixa}") : "";
+                            string msg = (res.Ok ? "✅ " : "❌ ") + res.Mensagem + (env.Length > 0 ? " (" + env + ")" : "");
                             // Success is read from the ✅ prefix of Inutilizacao's message; any
                             // other text counts as failure and has ❌/⚠ stripped for display.
                             bool ok = msg.StartsWith("✅");
-                            foreach (var x in aInut.Where(x => x.nNfe >= faixa.ini && x.nNfe <= faixa.fim))
+                            foreach (var x in aInut.Where(x => x.nNfe >= faixa.Ini && x.nNfe <= faixa.Fim))
                             {
                                 if (ok)
                                 {
@@ -474,6 +467,13 @@ namespace BrinoNor.Nfe
                     NaTela(() => { Ocupado = false; MostrarCarregando(false, "CARREGANDO..."); Pesquisar(); });
                 });
             }
+        }
+
+        /// <summary>Mostra na linha de cada nota o motivo de não ter sido inutilizada.</summary>
+        void MarcarRejeicao(IEnumerable<(DataGridViewRow r, string Cnpj, string Cpf, string Emissor, string Chave, int nNfe)> itens, string motivo)
+        {
+            foreach (var x in itens)
+                DefinirStatus(x.r, motivo);
         }
 
         // 3) ---- CANCELAR ---

@@ -1,8 +1,6 @@
 using ACBrLib.NFe;
 using BrinoNor.Func;
-using BrinoNor.Funcoes;
 using BrinoNor.Impressao;
-using BrinoNor.Improvements;
 using BrinoNor.Properties;
 using Newtonsoft.Json;
 using PdfSharp.Pdf;
@@ -216,7 +214,7 @@ namespace BrinoNor.Nfe
                 Cel = MeuWhatsApp;
                 Aviso = "Danf - " + Apelido;
             }
-            bool enviado = await WatsApp.SendPdfMensage(Aviso, Cel, caminhoPdf);
+            bool enviado = await WatsApp.SendPdfMensage(Aviso, Cel, caminhoPdf, true);
             MarcarEnvio(Danf.GuidAtual, enviado ? Resources.DoneGreen24x24 : Resources.Aviso24x24);
         }
 
@@ -640,15 +638,6 @@ namespace BrinoNor.Nfe
         {
             // The flag is passed inverted into MontarRelatorio and as is to the exporter.
             RelatorioArquivo.Exportar(dataGridView1, "NotasFiscais", () => MontarRelatorio(!pdf), pdf);
-        }
-
-        class DanfGerada
-        {
-            public string NNfe = "";
-            public string Cliente = "";
-            public string Cel = "";
-            public string Pdf = "";
-            public Guid Guid;
         }
     }
 }

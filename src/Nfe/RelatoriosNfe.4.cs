@@ -45,24 +45,24 @@ namespace BrinoNor.Nfe
             {
                 // Number and date become typed values when they parse, so the spreadsheet can sort
                 // them; otherwise the raw text is kept.
-                string num0 = TextoCelula(row, "nNfe");
-                string data = TextoCelula(row, "Data");
-                string codVenda = TextoCelula(row, "CodVenda");
+                string num0 = Celula(row, "nNfe");
+                string data = Celula(row, "Data");
+                string codVenda = Celula(row, "CodVenda");
                 List<object> l =
                 [
                     long.TryParse(num0, out long n) ? n : num0,
                     DateTime.TryParse(data, br, DateTimeStyles.None, out DateTime d) ? d.Date : data,
-                    TextoCelula(row, "Cliente"),
-                    TextoCelula(row, "Emissor"),
+                    Celula(row, "Cliente"),
+                    Celula(row, "Emissor"),
                     codVenda.Trim('0').Length == 0 ? "" : codVenda,
-                    Tela.Dec(row.Cells["VlNota"].Value), TextoCelula(row, "Status")
+                    Tela.Dec(row.Cells["VlNota"].Value), Celula(row, "Status")
                 ];
                 // The spreadsheet gets two extra cells, Obs and access key; the columns added
                 // below must match this order and count.
                 if (excel)
                 {
-                    l.Add(TextoCelula(row, "Obs"));
-                    l.Add(TextoCelula(row, "ChaveNfe"));
+                    l.Add(Celula(row, "Obs"));
+                    l.Add(Celula(row, "ChaveNfe"));
                 }
                 linhas.Add(l.ToArray());
             }

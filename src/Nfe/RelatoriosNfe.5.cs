@@ -1,9 +1,5 @@
 using ACBrLib.NFe;
 using BrinoNor.Conf;
-using BrinoNor.EscPosEpson;
-using BrinoNor.Imagem;
-using BrinoNor.Infra;
-using BrinoNor.Nfce;
 using BrinoNor.Properties;
 using Newtonsoft.Json;
 using QRCoder;
@@ -15,8 +11,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Windows.Forms;
-using static BrinoNor.Seguranca;
-using BrinoNor.NFCE;
 
 
 
@@ -105,10 +99,10 @@ namespace BrinoNor.Nfe
         static string Celula(DataGridViewRow r, string coluna) => r.Cells[coluna].Value?.ToString()?.Trim() ?? "";
 
         /// <summary>Status da nota (texto da coluna).</summary>
-        static string Status(object[] l) => l[6]?.ToString() ?? "";
+        static string SituacaoLinha(object[] l) => l[6]?.ToString() ?? "";
 
         /// <summary>Valor da nota; zero quando a coluna não vem como decimal.</summary>
-        static decimal Valor(object[] l) => l[5] is decimal v ? v : 0m;
+        static decimal ValorLinha(object[] l) => l[5] is decimal v ? v : 0m;
 
 
 

@@ -141,9 +141,9 @@ namespace BrinoNor.Nfe
         {
             // ItensWhats is called once per menu because a ToolStripItem belongs to only one
             // owner; adding the same item to a second menu would remove it from the first.
-            MenuWhats.Items.AddRange(ItensWhats());
+            MenuWhats.Items.AddRange(MenuEnviarLote());
 
-            DanfWatsAppToolStripMenuItem.DropDownItems.AddRange(ItensWhats());
+            DanfWatsAppToolStripMenuItem.DropDownItems.AddRange(MenuEnviarLote());
 
             // The same merge action is built twice, once for the context menu and once for the
             // "more" menu, for the same ownership reason.
@@ -233,8 +233,8 @@ namespace BrinoNor.Nfe
 
         private void Centralizar()
         {
-            LbCarregando.Location = CentroDoGrid(LbCarregando);
-            Point g = dataGridView1.Location, p = CentroDoGrid(LbStatusSefaz);
+            LbCarregando.Location = PosicaoCentro(LbCarregando);
+            Point g = dataGridView1.Location, p = PosicaoCentro(LbStatusSefaz);
             // The SEFAZ label is not a child of the grid, so the grid's own offset is added to the
             // centred point.
             LbStatusSefaz.Location = new Point(g.X + p.X, g.Y + p.Y);

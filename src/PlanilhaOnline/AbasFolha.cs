@@ -37,7 +37,7 @@ sealed internal class AbasFolha : Control
     /// <summary>
     /// Layout sizes are in 96-DPI pixels; at 144 DPI the scale is 1.5, so Px(26) gives 39.
     /// </summary>
-    float Escala => DeviceDpi / 96f;
+    float Escala => this.DeviceDpi / 96f;
     int Px(int v) => (int)Math.Round(v * Escala);
 
     public void Definir(List<ResumoAba> lista, int idAtual)

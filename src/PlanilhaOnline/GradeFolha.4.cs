@@ -12,7 +12,7 @@ internal sealed partial class GradeFolha : Control
         var p = pincel;
         CancelarPincel();
         if (p == null) return;
-        var (r1, c1, r2, c2) = LimitarAoUsado(Selecao, criar: true);
+        var (r1, c1, r2, c2) = LimitarAoUsado(Selecao, incluirVisivel: true);
         // A single target cell grows to the brush size, capped at the last row (99999) and column
         // (701). Example: a 3x2 brush at row 5, column 2 paints rows 5 to 7 and columns 2 to 3.
         if (r1 == r2 && c1 == c2) { r2 = Math.Min(99999, r1 + p.GetLength(0) - 1); c2 = Math.Min(701, c1 + p.GetLength(1) - 1); }
@@ -29,7 +29,7 @@ internal sealed partial class GradeFolha : Control
                 // style are skipped, so undo holds only real changes.
                 if (novo != atual) lista.Add(new MudancaCelula(r, c, cel?.Entrada ?? "", atual, cel?.Entrada ?? "", novo));
             }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
         SelecionarIntervalo(r1, c1, r2, c2);
         // Conditional rules copied with the brush are passed on with the painted range and its
         // top-left corner as the anchor.
@@ -67,7 +67,7 @@ internal sealed partial class GradeFolha : Control
             var novo = atual with { Formato = Valores.FormatoComCasas(casas, Valores.SemMilhar(atual.Formato)) };
             if (novo != atual) lista.Add(new MudancaCelula(r, c, cel?.Entrada ?? "", atual, cel?.Entrada ?? "", novo));
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
     }
 
     // Número fixo de casas. Moeda, porcentagem e data com valor ficam como estão.
@@ -86,7 +86,7 @@ internal sealed partial class GradeFolha : Control
             if (novo != atual)
                 lista.Add(new MudancaCelula(r, c, cel?.Entrada ?? "", atual, cel?.Entrada ?? "", novo));
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
     }
     public void AlternarMilhar()
     {
@@ -114,7 +114,7 @@ internal sealed partial class GradeFolha : Control
             if (novo != atual)
                 lista.Add(new MudancaCelula(r, c, cel?.Entrada ?? "", atual, cel?.Entrada ?? "", novo));
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
     }
 
     // Dados > Classificar faixa. Se só uma célula está marcada, pega a tabela usada inteira.
@@ -161,11 +161,11 @@ internal sealed partial class GradeFolha : Control
         Comparison<int> cmp = (a, b) =>
         {
             var va = Folha.Celula(a, chave)?.Valor; var vb = Folha.Celula(b, chave)?.Valor;
-            int pa = Velho(va), pb = Velho(vb);
+            int pa = Criterio(va), pb = Criterio(vb);
             // Rank 4 goes to the same end whatever the direction, since this return ignores
             // crescente.
             if (pa == 4 || pb == 4) return pa.CompareTo(pb);
-            // Rows are grouped by the rank from Velho first, and values are compared only within
+            // Rows are grouped by the rank from Criterio first, and values are compared only within
             // the same rank.
             int cmp2 = pa != pb ? pa.CompareTo(pb) : MotorFormulas.Comparar(va, vb);
             return crescente ? cmp2 : -cmp2;
@@ -196,7 +196,7 @@ internal sealed partial class GradeFolha : Control
                 lista.Add(new MudancaCelula(destino, c, cd?.Entrada ?? "", cd?.Estilo ?? EstiloCelula.Padrao, no, inovo));
             }
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
         SelecionarIntervalo(r1, c1, r2, c2);
         string sentido = crescente ? "de A a Z" : "de Z a A";
         // Rows are shown 1-based, so r1 + 1 is the number the user sees.
@@ -223,7 +223,7 @@ internal sealed partial class GradeFolha : Control
             if (cel != null && (cel.Entrada?.Length ?? 0) > 0)
                 lista.Add(new MudancaCelula(r, c, cel.Entrada, cel.Estilo, "", cel.Estilo));
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
     }
 
     public void LimparTudo()
@@ -237,7 +237,7 @@ internal sealed partial class GradeFolha : Control
             if (cel != null && (cel.Entrada.Length > 0 || cel.Estilo != EstiloCelula.Padrao))
                 lista.Add(new MudancaCelula(r, c, cel.Entrada, cel.Estilo, "", EstiloCelula.Padrao));
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
     }
 
     // Escreve um lote de uma vez.
@@ -256,7 +256,7 @@ internal sealed partial class GradeFolha : Control
             // The existing style is kept; only the entry changes.
             mudancas.Add(new MudancaCelula(r, c, cel?.Entrada ?? "", estilo, novo, estilo));
         }
-        AplicarLocal(mudancas, registrarDesfazer: true);
+        AplicarLocal(mudancas, registrar: true);
         return mudancas.Count;
     }
 
@@ -267,7 +267,8 @@ internal sealed partial class GradeFolha : Control
         ConfirmarSeEditando();
         int l = LinhaAtual, c = ColunaAtual;
         // Tries above first, then to the left, the same order as Excel.
-        string? intervalo = Tenta(-1, 0, l, c) ?? Tenta(0, -1, l, c);
+        var a = new Fronteira { l = l, c = c };
+        string? intervalo = Auto(-1, 0, ref a) ?? Auto(0, -1, ref a);
         if (intervalo == null) return "Não achei números logo acima nem à esquerda desta célula.";
         DefinirEntrada(l, c, $"=SOMA({intervalo})");
         return "";
@@ -318,11 +319,11 @@ internal sealed partial class GradeFolha : Control
         // Several parts must share the same columns or the same rows so they can join into one
         // rectangle. Distinct removes overlaps, and Order keeps the sheet's order.
         if (lim.Count == 1)
-            (rs, cs) = (Sequencia(lim[0].Item1, lim[0].Item3).ToList(), Sequencia(lim[0].Item2, lim[0].Item4).ToList());
+            (rs, cs) = (DeAte(lim[0].Item1, lim[0].Item3).ToList(), DeAte(lim[0].Item2, lim[0].Item4).ToList());
         else if (lim.All(f => f.Item2 == lim[0].Item2 && f.Item4 == lim[0].Item4)) // mesma coluna: empilha as linhas
-            (rs, cs) = (lim.SelectMany(f => Sequencia(f.Item1, f.Item3)).Distinct().Order().ToList(), Sequencia(lim[0].Item2, lim[0].Item4).ToList());
+            (rs, cs) = (lim.SelectMany(f => DeAte(f.Item1, f.Item3)).Distinct().Order().ToList(), DeAte(lim[0].Item2, lim[0].Item4).ToList());
         else if (lim.All(f => f.Item1 == lim[0].Item1 && f.Item3 == lim[0].Item3)) // mesma linha: junta as colunas
-            (rs, cs) = (Sequencia(lim[0].Item1, lim[0].Item3).ToList(), lim.SelectMany(f => Sequencia(f.Item2, f.Item4)).Distinct().Order().ToList());
+            (rs, cs) = (DeAte(lim[0].Item1, lim[0].Item3).ToList(), lim.SelectMany(f => DeAte(f.Item2, f.Item4)).Distinct().Order().ToList());
         else
         {
             MessageBox.Show("Não dá para copiar assim.\n\nQuando você marca várias partes (Ctrl + clique), elas precisam estar nas mesmas colunas (ex.: linhas inteiras) ou nas mesmas linhas.", "Planilha", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -390,7 +391,7 @@ internal sealed partial class GradeFolha : Control
             // Cut also resets the style, not just the content.
             if (cel != null) lista.Add(new MudancaCelula(r, c, cel.Entrada, cel.Estilo, "", EstiloCelula.Padrao));
         }
-        AplicarLocal(lista, registrarDesfazer: true);
+        AplicarLocal(lista, registrar: true);
     }
 
     public void Colar() => ColarEspecial(ModoColar.Tudo, false);
@@ -417,11 +418,11 @@ internal sealed partial class GradeFolha : Control
             // Primeiro o que foi copiado aqui dentro: traz fórmula e estilo junto.
             if (LerInterno(dados) is Recorte recorte && recorte.E is { Count: > 0 })
             {
-                ColarRecorte(recorte, modo, transpor, logo: true);
+                ColarRecorte(recorte, modo, transpor, mostrarOpcoes: true);
                 return;
             }
             // Depois o que veio de fora: só o texto, sem visual.
-            if (modo is ModoColar.Formatos or ModoColar.FormatacaoCondicional)
+            if (modo is ModoColar.Formatos or ModoColar.SoCondicional)
             {
                 MessageBox.Show("O que está copiado não veio da planilha, então não tem visual nem formatação condicional para colar.\n\nCopie as células aqui da planilha (Ctrl+C) e escolha de novo.", "Colar especial", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
@@ -445,7 +446,7 @@ internal sealed partial class GradeFolha : Control
                         lista.Add(new MudancaCelula(dr, dc, cel?.Entrada ?? "", cel?.Estilo ?? EstiloCelula.Padrao,
                             blocoTxt[lin][col], cel?.Estilo ?? EstiloCelula.Padrao));
                     }
-                AplicarLocal(lista, registrarDesfazer: true);
+                AplicarLocal(lista, registrar: true);
                 // Rows can differ in length, so the widest row sets the selection width, with at
                 // least 1.
                 var bloco = blocoTxt.Count == 0 ? 1 : blocoTxt.Max(x => x.Count);

@@ -317,8 +317,8 @@ namespace BrinoNor.PlanilhaOnline
                 var tt = new ToolStripMenuItem("Transpor (linhas viram colunas)") { Tag = "transpor" };
                 tt.Click += (_, _) => { if (ultimaColagem is { } a) TrocarColagem(a.Modo, !a.Transpor); };
                 menuOpcoesColar.Items.Add(tt);
-                menuOpcoesColar.Opening += MarcarModoColar;
-                IconesMenuFolha.Aplicar(menuOpcoesColar.Items, IconesFolha.Px(DeviceDpi, 16), Color.FromArgb(50, 60, 75)!);
+                menuOpcoesColar.Opening += csp;
+                IconesMenuFolha.Aplicar(menuOpcoesColar.Items, IconesFolha.Px(this.DeviceDpi, 16), Color.FromArgb(50, 60, 75)!);
                 btOpcoesColar.Click += (_, _) => menuOpcoesColar.Show(btOpcoesColar, new Point(0, btOpcoesColar.Height));
                 Controls.Add(btOpcoesColar);
             }
@@ -429,7 +429,7 @@ namespace BrinoNor.PlanilhaOnline
                     foreach (ToolStripMenuItem t in this.menuOpcoesPreen.Items.OfType<ToolStripMenuItem>())
                         t.Checked = this.ultimoPreen?.Modo == (ModoPreencher)t.Tag!;
                 };
-                IconesMenuFolha.Aplicar(this.menuOpcoesPreen.Items, IconesFolha.Px(DeviceDpi, 16), Color.FromArgb(50, 60, 75)!);
+                IconesMenuFolha.Aplicar(this.menuOpcoesPreen.Items, IconesFolha.Px(this.DeviceDpi, 16), Color.FromArgb(50, 60, 75)!);
                 this.btOpcoesPreen.Click += (_, _) => this.menuOpcoesPreen.Show(this.btOpcoesPreen, new Point(0, this.btOpcoesPreen.Height));
                 this.Controls.Add(this.btOpcoesPreen);
             }

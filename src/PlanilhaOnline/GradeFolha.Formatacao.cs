@@ -1,4 +1,3 @@
-using BrinoNor.Compartilhado;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -46,19 +45,19 @@ partial class GradeFolha
                         // sides at once and gets every bit.
                         if (!(cima || baixo || esq || dir)) break;
                         bool gr = tipo == TipoBorda.ExternaGrossa;
-                        Mudar(l, c, b => { if (cima) b = ComSinalGrossura(b, 2, true, gr); if (baixo) b = ComSinalGrossura(b, 8, true, gr); if (esq) b = ComSinalGrossura(b, 1, true, gr); if (dir) b = ComSinalGrossura(b, 4, true, gr); return b; });
+                        Mudar(l, c, b => { if (cima) b = Grossura(b, 2, true, gr); if (baixo) b = Grossura(b, 8, true, gr); if (esq) b = Grossura(b, 1, true, gr); if (dir) b = Grossura(b, 4, true, gr); return b; });
                         break;
-                    case TipoBorda.Baixo: if (!baixo) break; Mudar(l, c, b => ComSinalGrossura(b, 8, true, false)); break;
+                    case TipoBorda.Baixo: if (!baixo) break; Mudar(l, c, b => Grossura(b, 8, true, false)); break;
                     case TipoBorda.Nenhuma:
                         Mudar(l, c, _ => 0);
                         // A shared edge can be drawn from either cell, so clearing only this cell
                         // would leave the line visible. Each outer edge also clears the facing
                         // side of the neighbour: bottom (8) above, top (2) below, right (4) to the
                         // left, left (1) to the right.
-                        if (cima) Mudar(l - 1, c, b => ComSinalGrossura(b, 8, false, false));
-                        if (baixo) Mudar(l + 1, c, b => ComSinalGrossura(b, 2, false, false));
-                        if (esq) Mudar(l, c - 1, b => ComSinalGrossura(b, 4, false, false));
-                        if (dir) Mudar(l, c + 1, b => ComSinalGrossura(b, 1, false, false));
+                        if (cima) Mudar(l - 1, c, b => Grossura(b, 8, false, false));
+                        if (baixo) Mudar(l + 1, c, b => Grossura(b, 2, false, false));
+                        if (esq) Mudar(l, c - 1, b => Grossura(b, 4, false, false));
+                        if (dir) Mudar(l, c + 1, b => Grossura(b, 1, false, false));
                         break;
                 }
             }

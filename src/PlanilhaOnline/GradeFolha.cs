@@ -141,7 +141,7 @@ internal sealed partial class GradeFolha : Control
 
     /// <summary>Pixels de tela por pixel lógico da folha: o DPI do monitor
     /// vezes o zoom do painel.</summary>
-    private float Escala => DeviceDpi / 96f * zoom;
+    private float Escala => this.DeviceDpi / 96f * zoom;
 
     /// <summary>Descarta as quebras e o avaliador condicional guardados; é
     /// preciso chamar isto sempre que o dado ou a formatação mudarem.</summary>
@@ -239,16 +239,6 @@ internal sealed partial class GradeFolha : Control
     private int AreaDireita => ClientSize.Width - (barraV.Visible ? barraV.Width : 0);
 
     private int AreaBaixo => ClientSize.Height - (barraH.Visible ? barraH.Height : 0);
-
-    protected override void OnDpiChangedAfterParent(EventArgs e)
-    {
-        base.OnDpiChangedAfterParent(e);
-        editor.Font = Font;
-        foreach (var f in fontes.Values) f.Dispose();
-        fontes.Clear();
-        AtualizarBarras();
-        Invalidate();
-    }
 
     private Font Fonte(EstiloCelula e)
     {
@@ -619,7 +609,7 @@ internal sealed partial class GradeFolha : Control
         // This is a cheap width estimate (chars x point size in pixels x 0.62). It gates the
         // costly MeasureText calls: text estimated under three quarters of the area is drawn as
         // is, without measuring.
-        int estimada = (int)(texto.Length * fonte.SizeInPoints * DeviceDpi / 72f * 0.62f);
+        int estimada = (int)(texto.Length * fonte.SizeInPoints * this.DeviceDpi / 72f * 0.62f);
 
         if (est.Reduzir && !est.Quebrar && estimada > area.Width * 0.75 && area.Width > 0)
         {

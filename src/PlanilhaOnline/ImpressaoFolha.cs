@@ -57,7 +57,7 @@ internal sealed class ImpressaoFolha : PrintDocument
 
     /// <summary>Área impressa da folha: o intervalo escolhido, a configuração da aba
     /// ou, por último, tudo que está usado.</summary>
-    public static (int l1, int c1, int l2, int c2)? Area(Folha f, (int l1, int c1, int l2, int c2)? intervalo)
+    public static (int l1, int c1, int l2, int c2)? Area(Folha f, (int l1, int c1, int l2, int c2)? intervalo = null)
     {
         if (intervalo is { } i) return i;
         var (uL, uC) = f.UsadoComConteudo();

@@ -3,7 +3,7 @@ namespace BrinoNor.PlanilhaOnline;
 // Mudanças feitas por outra pessoa numa aba: células novas/editadas/apagadas, tamanhos de linhas/colunas,
 // congelamentos, nome, exclusão e configuração de impressão.
 internal sealed record MudancasRemotas(
-    List<(int Linha, int Coluna, string Valor, EstiloCelula Estilo, string Formula)> Celulas,
+    List<(int l, int c, string texto, EstiloCelula estilo, string ed)> Celulas,
     List<(char Modo, int Linha, int Coluna)> Tamanhos,
     int CongelarLinhas,
     int CongelarColunas,

@@ -35,7 +35,39 @@ internal sealed class DialogoWhatsApp : Form
         }
     }
     public string Mensagem => txtMensagem.Text.Trim();
-    public string Destino { get; private set; }
+    public string Destino { get; private set; } = "";
+
+    public DialogoWhatsApp(List<Cadastro> clientes, string mensagem)
+    {
+        this.clientes = clientes;
+        achados = new List<Cadastro>();
+        Text = "Mandar pelo WhatsApp"; StartPosition = FormStartPosition.CenterParent;
+        FormBorderStyle = FormBorderStyle.FixedDialog; MaximizeBox = MinimizeBox = false; ShowIcon = false;
+        AutoSize = true; AutoSizeMode = AutoSizeMode.GrowAndShrink;
+        BackColor = Tela.FundoPainel; ForeColor = Color.White; Font = new Font("Segoe UI", 10f);
+        TextBox Caixa(int w, int h = 0) => new() { Width = w, Height = h > 0 ? h : 26, Multiline = h > 0, BackColor = Tela.FundoCampo, ForeColor = Color.White, BorderStyle = BorderStyle.FixedSingle };
+        txtBusca = Caixa(420);
+        lista = new ListBox { Width = 420, Height = 150, BackColor = Tela.FundoCampo, ForeColor = Color.White, BorderStyle = BorderStyle.FixedSingle };
+        lbCliente = new Label { AutoSize = true, ForeColor = Color.Silver, Margin = new Padding(0, 6, 0, 0) };
+        txtNumero = Caixa(200);
+        txtMensagem = Caixa(420, 70);
+        txtMensagem.Text = mensagem;
+        var enviar = new Button { Text = "Enviar", Size = new Size(110, 38), Margin = new Padding(0, 12, 6, 0) };
+        var cancelar = new Button { Text = "Cancelar", Size = new Size(110, 38), DialogResult = DialogResult.Cancel, Margin = new Padding(0, 12, 0, 0) };
+        Tela.EstilizarBotao(enviar, Tela.Verde); Tela.EstilizarBotao(cancelar);
+        var bts = new FlowLayoutPanel { AutoSize = true, Margin = new Padding(0) };
+        bts.Controls.AddRange([enviar, cancelar]);
+        var painel = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = false, Padding = new Padding(18, 4, 18, 14) };
+        painel.Controls.AddRange([Rotulo("Cliente (nome ou código) ou o número"), txtBusca, lista, lbCliente,
+            Rotulo("Número (com DDD)"), txtNumero, Rotulo("Mensagem"), txtMensagem, bts]);
+        Controls.Add(painel);
+        CancelButton = cancelar;
+        txtBusca.TextChanged += Busca_TextChanged;
+        txtBusca.KeyDown += Busca_KeyDown;
+        lista.SelectedIndexChanged += Lista_SelectedIndexChanged;
+        lista.DoubleClick += Lista_DoubleClick;
+        enviar.Click += Enviar_Click;
+    }
 
     private void Procurar()
     {
@@ -168,7 +200,7 @@ internal sealed class TelaLocalizar : Form
         cbOnde.Items.AddRange(["Nesta aba", "Só nas células selecionadas"]);
         cbOnde.SelectedIndex = temSelecao ? 1 : 0;
 
-        int px = IconesFolha.Px(DeviceDpi, 16);
+        int px = IconesFolha.Px(this.DeviceDpi, 16);
         static Button Botao(string t, string icone, Color? cor = null, int w = 150, int px = 0)
         {
             Button b = new() { Text = icone == null ? t : " " + t, Size = new Size(w, 34), Margin = new Padding(0, 0, 8, 6), TextImageRelation = TextImageRelation.ImageBeforeText };

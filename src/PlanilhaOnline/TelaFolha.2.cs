@@ -100,7 +100,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
     {
         // px must be set before anything else here, since Ic, the border icons, ImageScalingSize
         // and the combo widths all read it.
-        px = IconesFolha.Px(DeviceDpi, 16);                       // painel + áreas de clique seguem o DPI
+        px = IconesFolha.Px(this.DeviceDpi, 16);                       // painel + áreas de clique seguem o DPI
         foreach (var br in new[] { barra, barra2 })
         {
             br.Renderer = new RendererEscuro();                   // a barra é escura
@@ -114,19 +114,19 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         var bt = new ToolStripButton("Planilhas")
         { ToolTipText = "Voltar para a lista de planilhas", Font = new Font("Segoe UI", 9f, FontStyle.Bold), Image = Ic("chevron-left"), ForeColor = Color.White };
         // The first button on the bar leaves the editor and goes back to the list of sheets.
-        bt.Click += (_, _) => Recolher();
+        bt.Click += (_, _) => MostrarInicio();
         barra.Items.Add(bt);
 
         // o jeito fácil de gerenciar: as planilhas novas e o Excel (antigo) ficam num menu
         {
             var m = Menu("Arquivo", "Criar, renomear, Excel e imprimir", "file-spreadsheet");
             m.DropDownItems.Add(Item("Nova planilha…", (_, _) => NovaPlanilha(), "file-plus"));
-            m.DropDownItems.Add(Item("Renomear esta planilha…", (_, _) => RenomearPlanilha(), "pencil"));
-            m.DropDownItems.Add(Item("Excluir esta planilha…", (_, _) => ExcluirPlanilha(), "trash-2"));
+            m.DropDownItems.Add(Item("Renomear esta planilha…", (_, _) => RenomearPasta(), "pencil"));
+            m.DropDownItems.Add(Item("Excluir esta planilha…", (_, _) => ExcluirPasta(), "trash-2"));
             m.DropDownItems.Add(new ToolStripSeparator());
             m.DropDownItems.Add(Item("Importar do Excel (vira uma planilha nova)…",
-                (_, _) => { if (ImportarNovaPlanilha()) RefazerPendencias(true); }, "file-up"));
-            m.DropDownItems.Add(Item("Exportar para Excel (todas as abas)…", (_, _) => Exportar(), "file-down"));
+                (_, _) => ImportarExcel(), "file-up"));
+            m.DropDownItems.Add(Item("Exportar para Excel (todas as abas)…", (_, _) => ExportarExcel(), "file-down"));
             m.DropDownItems.Add(new ToolStripSeparator());
             m.DropDownItems.Add(Item("Imprimir… (Ctrl+P)", (_, _) => Imprimir(), "printer"));
         }
@@ -140,60 +140,40 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         // pincel: copia o visual das células onde está e cola onde clicar
         btPincel = Bt("", "Pincel de formatação: copia o visual das células selecionadas; depois clique ou arraste onde quer colar (Esc cancela)",
             () => AlternarPincel(), "paintbrush");
-        grade.PincelMudou += () => AtualizarPincel();
+        grade.PincelMudou += () => btPincel.Checked = grade.PincelAtivo;
         // DESFAZER e REFAZER de verdade: as regras condicionais anotadas na desfeita/refeita
-        grade.RegrasRestauradas += regras =>
-        {
-            foreach (var r in regras)
-            {
-                // Maps the rule's Coluna text to a tab index: "Clientes" is 1, "Produtos" is 2,
-                // and any other value, including null, falls to tab 0.
-                int ci = r.Coluna switch { "Clientes" => 1, "Produtos" => 2, _ => 0 };
-                // Drops any rule with the same Id before adding the restored one, so undo or redo
-                // never leaves two copies. The restored rule ends up last in the list.
-                Aba(ci).Regras.RemoveAll(x => x.Id == r.Id);
-                Aba(ci).Regras.Add(r);
-            }
-            SalvarAba(abaAtual);
-        };
+        grade.RegrasRestauradas += regras => SalvarRegras(regras ?? []);
         // COPIAR/COLAR também leva as condicionais junto
-        grade.RegrasCopiadas += (regras, de, para, dimensoes) =>
-        {
-            // Clears the Id on the copied rule objects themselves, before they are adjusted and
-            // pasted. This keeps them from matching the Ids of rules in the source area.
-            foreach (var r in regras) r.Id = 0;                       // IDs novos (não bate com outra área)
-            ColarRegrasAjustadas(abaAtual, regras, de, para, dimensoes);
-            SalvarAba(abaAtual);
-        };
+        grade.RegrasCopiadas += (regras, de, para, ancora) => SalvarRegras(RegraCondicional.Colar(RegrasDaAba(), regras, de, para, ancora));
         var liImpar = Menu("", "Limpar: conteúdo, formatação ou tudo", "eraser");
         liImpar.DropDownItems.Add(Item("Limpar tudo (conteúdo e visual)", (_, _) => grade.LimparTudo(), "eraser"));
-        liImpar.DropDownItems.Add(Item("Limpar o conteúdo (Delete)", (_, _) => grade.LimparCelulas(), null));
+        liImpar.DropDownItems.Add(Item("Limpar o conteúdo (Delete)", (_, _) => grade.Limpar(), null));
         liImpar.DropDownItems.Add(Item("Limpar a formatação", (_, _) => grade.LimparFormatacao(), "paint-bucket"));
         // só as CONDICIONAIS (como no Excel, Página Inicial > Limpar Regras)
         liImpar.DropDownItems.Add(new ToolStripSeparator());
         liImpar.DropDownItems.Add(Item("Limpar as regras condicionais das células selecionadas",
-            (_, _) => grade.LimparRegrasCondicionais(), "highlighter"));
+            (_, _) => LimparRegras(true), "highlighter"));
         Sep();
         var ins = Menu("Inserir", "Inserir linhas, colunas, cliente ou produto (Ctrl + \"+\")", "square-plus");
-        ins.DropDownItems.Add(Item("Linha acima", (_, _) => grade.InserirAcima(), "rows-3"));
-        ins.DropDownItems.Add(Item("Linha abaixo", (_, _) => grade.InserirAbaixo()));
-        ins.DropDownItems.Add(Item("Coluna à esquerda", (_, _) => grade.InserirNaEsquerda(), "columns-3"));
-        ins.DropDownItems.Add(Item("Coluna à direita", (_, _) => grade.InserirNaDireita()));
+        ins.DropDownItems.Add(Item("Linha acima", (_, _) => InserirLinhas(true), "rows-3"));
+        ins.DropDownItems.Add(Item("Linha abaixo", (_, _) => InserirLinhas(false)));
+        ins.DropDownItems.Add(Item("Coluna à esquerda", (_, _) => InserirColunas(true), "columns-3"));
+        ins.DropDownItems.Add(Item("Coluna à direita", (_, _) => InserirColunas(false)));
         ins.DropDownItems.Add(Item("Células copiadas (empurra para baixo ou para a direita)",
-            (_, _) => grade.InserirCopiadas(), "copy"));
+            (_, _) => InserirCopiadas(), "copy"));
         ins.DropDownItems.Add(new ToolStripSeparator());
-        ins.DropDownItems.Add(Item("Cliente (com código e nome)…", (_, _) => TrocarPreenchimento(PrepPlanilha.ModClientes)));
-        ins.DropDownItems.Add(Item("Produto (com código e nome)…", (_, _) => TrocarPreenchimento(PrepPlanilha.ModProdutos)));
+        ins.DropDownItems.Add(Item("Cliente (com código e nome)…", (_, _) => InserirCadastro(TipoCadastro.Cliente)));
+        ins.DropDownItems.Add(Item("Produto (com código e nome)…", (_, _) => InserirCadastro(TipoCadastro.Produto)));
         var exc = Menu("Excluir", "Excluir linhas ou colunas (Ctrl + \"-\")", "square-minus");
-        exc.DropDownItems.Add(Item("Linhas selecionadas", (_, _) => grade.ExcluirLinhas(), "rows-3"));
-        exc.DropDownItems.Add(Item("Colunas selecionadas", (_, _) => grade.ExcluirColunas(), "columns-3"));
+        exc.DropDownItems.Add(Item("Linhas selecionadas", (_, _) => ExcluirLinhas(), "rows-3"));
+        exc.DropDownItems.Add(Item("Colunas selecionadas", (_, _) => ExcluirColunas(), "columns-3"));
         Sep();
         // CLASSIFICAR: como no Excel (Dados > Classificar de A a Z / de Z a A)
         {
             var cla = Menu("Classificar", "Pôr as linhas em ordem pela coluna da célula selecionada (o cabeçalho congelado fica no lugar)",
                 "arrow-down-a-z");
-            cla.DropDownItems.Add(Item("De A a Z (do menor para o maior)", (_, _) => ClassificarPor(false), "arrow-down-a-z"));
-            cla.DropDownItems.Add(Item("De Z a A (do maior para o menor)", (_, _) => ClassificarPor(true), "arrow-up-z-a"));
+            cla.DropDownItems.Add(Item("De A a Z (do menor para o maior)", (_, _) => Classificar(true), "arrow-down-a-z"));
+            cla.DropDownItems.Add(Item("De Z a A (do maior para o menor)", (_, _) => Classificar(false), "arrow-up-z-a"));
         }
         // LOCALIZAR e SUBSTITUIR (Ctrl+F / Ctrl+H)
         Bt("", "Localizar e substituir (Ctrl+F / Ctrl+H)", () => AbrirLocalizar(), "search");
@@ -202,10 +182,10 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         Sep();
         var cong = Menu("Congelar", "Deixar linhas/colunas fixas ao rolar", "snowflake");
         cong.DropDownItems.Add(Item("Congelar até a célula atual (linhas acima e colunas à esquerda)",
-            (_, _) => grade.CongelarAte()));
-        cong.DropDownItems.Add(Item("Congelar a primeira linha", (_, _) => grade.CongelarPrimeiraLinha()));
-        cong.DropDownItems.Add(Item("Congelar a primeira coluna", (_, _) => grade.CongelarPrimeiraColuna()));
-        cong.DropDownItems.Add(Item("Descongelar", (_, _) => grade.Descongelar()));
+            (_, _) => grade.Congelar(grade.LinhaAtual, grade.ColunaAtual)));
+        cong.DropDownItems.Add(Item("Congelar a primeira linha", (_, _) => grade.Congelar(1, 0)));
+        cong.DropDownItems.Add(Item("Congelar a primeira coluna", (_, _) => grade.Congelar(0, 1)));
+        cong.DropDownItems.Add(Item("Descongelar", (_, _) => grade.Congelar(0, 0)));
         // OCULTAR colunas e linhas, como no Excel (também no botão direito em cima das letras/números)
         {
             var oculta = Menu("Ocultar", "Ocultar e reexibir linhas ou colunas (como no Excel). Também no botão direito em cima das letras/números", "eye-off");
@@ -215,7 +195,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
             oculta.DropDownItems.Add(Item("Reexibir colunas (selecione as colunas em volta)", (_, _) => Reexibir('C'), "eye"));
             oculta.DropDownItems.Add(Item("Reexibir linhas (selecione as linhas em volta)", (_, _) => Reexibir('L')));
             oculta.DropDownItems.Add(Item("Reexibir tudo desta aba", (_, _) =>
-            { grade.ReexibirTudo(); PrepararAbaNova(); DepoisDeMexer(); }));
+            { ReexibirTudo(); DepoisDeMexer(); }));
         }
         // a DIREÇÃO da seleção quando a pessoa aperta Enter, igualzinho no Excel (e COM MEMÓRIA:
         // cada aba guarda a preferência da pessoa)
@@ -227,26 +207,26 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
             // Copies the loop variable. In C# a for-loop variable is shared across iterations, so
             // a lambda capturing dir directly would see 4 after the loop ends.
             int d = dir;
-            direcoes[dir] = Item(nomesDirecao[dir], (_, _) => DefinirDirecao(d));
+            direcoes[dir] = Item(nomesDirecao[dir], (_, _) => AplicarImpressao(grade.Folha.Impressao with { EnterVai = d }));
         }
         enter.DropDownItems.AddRange(direcoes);
         // The check marks are refreshed each time the menu opens, because the chosen direction is
         // kept per tab and can differ from the last time the menu was shown.
-        enter.DropDownOpening += (_, _) => LembrarMenuDirecao();
+        enter.DropDownOpening += (_, _) => { for (int i = 0; i < 4; i++) direcoes[i].Checked = grade.Folha.Impressao.EnterVai == i; };
         var ajusta = Menu("Ajustar", "Largura e altura pelo conteúdo", "move-horizontal");
-        ajusta.DropDownItems.Add(Item("Largura da coluna pelo conteúdo", (_, _) => grade.AjustarColunas()));
-        ajusta.DropDownItems.Add(Item("Altura da linha pelo conteúdo", (_, _) => grade.AjustarLinha()));
+        ajusta.DropDownItems.Add(Item("Largura da coluna pelo conteúdo", (_, _) => grade.AjustarLargura()));
+        ajusta.DropDownItems.Add(Item("Altura da linha pelo conteúdo", (_, _) => grade.AjustarAltura()));
         Sep();
         // FORMATAÇÃO CONDICIONAL: a célula muda de cor/barra conforme o valor (igualzinho no Excel)
         MontarMenuCondicional(Menu("Condicional", "Formatação condicional: a célula muda de cor conforme o valor (como no Excel e no Google Planilhas)", "highlighter"));
         var exibir = Menu("Exibir", "O que aparece na tela", "eye");
         var vGrade = Item("Linhas de grade", (_, _) => { verGrade = !verGrade; grade.MostrarGrade = verGrade; DepoisDeMexer(); }, "grid-3x3");
-        var vQuebras = Item("Quebras de página", (_, _) => { grade.MostrarQuebras = !grade.MostrarQuebras; DepoisDeMexer(); }, "scissors-line-dashed");
-        var vMarcas = Item("Marcas do que os outros alteraram", (_, _) => { grade.MostrarMarcas = !grade.MostrarMarcas; DepoisDeMexer(); });
+        var vQuebras = Item("Quebras de página", (_, _) => { AlternarQuebras(); DepoisDeMexer(); }, "scissors-line-dashed");
+        var vMarcas = Item("Marcas do que os outros alteraram", (_, _) => { grade.MostrarAlteracoes = !grade.MostrarAlteracoes; DepoisDeMexer(); });
         exibir.DropDownItems.AddRange(new ToolStripItem[] { vGrade, vQuebras, vMarcas });
         // The three check marks are read fresh on every open, so changes made elsewhere, such as
         // the Quebras button, show up correctly.
-        exibir.DropDownOpening += (_, _) => { vGrade.Checked = verGrade; vQuebras.Checked = grade.MostrarQuebras; vMarcas.Checked = grade.MostrarMarcas; };
+        exibir.DropDownOpening += (_, _) => { vGrade.Checked = verGrade; vQuebras.Checked = verQuebras; vMarcas.Checked = grade.MostrarAlteracoes; };
         // Applies the saved grid-lines setting once at build time. After that, only the menu
         // toggle changes it.
         grade.MostrarGrade = verGrade;
@@ -260,14 +240,14 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         {
             var quebras = Menu("", "Opções das quebras de página e da área de impressão", "settings-2");
             quebras.DropDownItems.Add(Item("Voltar as quebras de página ao automático",
-                (_, _) => { grade.Quebras = (7, 1); DepoisDeMexer(); }));
+                (_, _) => { AplicarImpressao(grade.Folha.Impressao with { QuebrasLinhas = [], QuebrasColunas = [] }); DepoisDeMexer(); }));
             quebras.DropDownItems.Add(Item("Área de impressão = o que está selecionado",
-                (_, _) => { grade.Grade.Planilha.PrintAreas.Clear(); grade.Grade.Planilha.PrintAreas.Add(grade.Grade.Selecao.RangeAddress.ToString()); DepoisDeMexer(); }));
+                (_, _) => { var (l1, c1, l2, c2) = grade.Selecao; AplicarImpressao(grade.Folha.Impressao with { Area = [l1, c1, l2, c2] }); DepoisDeMexer(); }));
             quebras.DropDownItems.Add(Item("Imprimir tudo (tirar a área de impressão)",
-                (_, _) => { grade.Grade.Planilha.PrintAreas.Clear(); DepoisDeMexer(); }));
+                (_, _) => { AplicarImpressao(grade.Folha.Impressao with { Area = null }); DepoisDeMexer(); }));
             quebras.DropDownItems.Add(new ToolStripSeparator());
             quebras.DropDownItems.Add(Item("Repetir em cada página as linhas de cima até a selecionada",
-                (_, _) => { grade.Grade.Planilha.PageSetup.SetRowsToRepeatAtTop(1, grade.Grade.Selecao.FirstRow().RowNumber()); DepoisDeMexer(); }));
+                (_, _) => { AplicarImpressao(grade.Folha.Impressao with { RepetirLinhas = grade.Selecao.l1 + 1 }); DepoisDeMexer(); }));
         }
         // From here on, items go on the second bar: font, size, styles, colors, borders, alignment
         // and number format.
@@ -280,10 +260,10 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         MontarFontes(cbFonte.ComboBox);
         // SelectionChangeCommitted fires only when the user picks from the list, so setting the
         // font box from code does not reapply a font to the selection.
-        cbFonte.ComboBox.SelectionChangeCommitted += (_, _) => grade.AplicarFonte((string)cbFonte.SelectedItem);
+        cbFonte.ComboBox.SelectionChangeCommitted += (_, _) => AplicarFonte((string)cbFonte.SelectedItem);
         // Enter applies whatever was typed, even a name not in the list. SuppressKeyPress keeps
         // the Enter key from being processed further.
-        cbFonte.KeyDown += (_, e) => { if (e.KeyCode == Keys.Enter) { grade.AplicarFonte((string)cbFonte.Text); e.SuppressKeyPress = true; } };
+        cbFonte.KeyDown += (_, e) => { if (e.KeyCode == Keys.Enter) { AplicarFonte((string)cbFonte.Text); e.SuppressKeyPress = true; } };
         barra2.Items.Add(cbFonte);
         cbTamanho = new ToolStripComboBox { AutoSize = false, Width = 50 * px / 16, DropDownStyle = ComboBoxStyle.DropDown, ToolTipText = "Tamanho da letra",
             FlatStyle = FlatStyle.Flat };
@@ -291,10 +271,10 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         cbTamanho.Items.AddRange(new object[] { "8", "9", "10", "11", "12", "14", "16", "18", "20", "24", "28", "36" });
         // This uses SelectedIndexChanged, unlike the font box, so it also fires when SelectedIndex
         // or SelectedItem is changed from code.
-        cbTamanho.SelectedIndexChanged += (_, _) => grade.AplicarTamanho((string)cbTamanho.SelectedItem);
+        cbTamanho.SelectedIndexChanged += (_, _) => AplicarTamanho((string)cbTamanho.SelectedItem);
         // As with the font box, Enter applies the typed text, so sizes outside the list reach
         // AplicarTamanho as raw strings.
-        cbTamanho.KeyDown += (_, e) => { if (e.KeyCode == Keys.Enter) { grade.AplicarTamanho((string)cbTamanho.Text); e.SuppressKeyPress = true; } };
+        cbTamanho.KeyDown += (_, e) => { if (e.KeyCode == Keys.Enter) { AplicarTamanho((string)cbTamanho.Text); e.SuppressKeyPress = true; } };
         barra2.Items.Add(cbTamanho);
         btN = Bt("", "Negrito (Ctrl+N)", () => grade.AlternarNegrito(), "bold");
         btI = Bt("", "Itálico (Ctrl+I)", () => grade.AlternarItalico(), "italic");
@@ -302,9 +282,9 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         // CORES (estilo mobile): clicar aplica NA HORA; a seta abre a GALERIA de cores
         Sep();
         btPreencher = BotaoDeCor("Cor de fundo (clique = a última cor; seta = escolher)", false,
-            (Color? c) => grade.AplicarFundo(c), "Sem preenchimento", "paint-bucket");
+            (Color? c) => AplicarFundo(c), "Sem preenchimento", "paint-bucket");
         btCorLetra = BotaoDeCor("Cor da letra (clique = a última cor; seta = escolher)", true,
-            (Color? c) => grade.AplicarCorLetra(c), "Automática (preta)", "baseline");
+            (Color? c) => AplicarCorLetra(c), "Automática (preta)", "baseline");
         // BORDAS (como no Excel): ícone = a região das bordas com o tracinho preto
         var bordar = Menu("", "Bordas pretas nas células selecionadas");
         // No icon name is given to Menu here, so the border picture is set afterwards and the
@@ -322,29 +302,29 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
             bordar.DropDownItems.Add(li);
         }
         Sep();
-        btEsq = Bt("", "Alinhar à esquerda", () => grade.AplicarAlinhamento(XLAlignmentHorizontalValues.Left), "align-left");
-        btCentro = Bt("", "Centralizar", () => grade.AplicarAlinhamento(XLAlignmentHorizontalValues.Center), "align-center");
-        btDir = Bt("", "Alinhar à direita", () => grade.AplicarAlinhamento(XLAlignmentHorizontalValues.Right), "align-right");
+        btEsq = Bt("", "Alinhar à esquerda", () => Alinhar(AlinhaH.Esquerda), "align-left");
+        btCentro = Bt("", "Centralizar", () => Alinhar(AlinhaH.Centro), "align-center");
+        btDir = Bt("", "Alinhar à direita", () => Alinhar(AlinhaH.Direita), "align-right");
         var valrt = Menu("", "Alinhamento vertical (em cima, no meio, embaixo)", "align-vertical-justify-center");
-        valrt.DropDownItems.Add(Item("Em cima", (_, _) => grade.AplicarAlinhamentoVertical(XLAlignmentVerticalValues.Top), null));
-        valrt.DropDownItems.Add(Item("No meio", (_, _) => grade.AplicarAlinhamentoVertical(XLAlignmentVerticalValues.Center)));
-        valrt.DropDownItems.Add(Item("Embaixo", (_, _) => grade.AplicarAlinhamentoVertical(XLAlignmentVerticalValues.Bottom)));
+        valrt.DropDownItems.Add(Item("Em cima", (_, _) => grade.AplicarEstilo(e => e with { AlinhaV = AlinhaV.Cima }), null));
+        valrt.DropDownItems.Add(Item("No meio", (_, _) => grade.AplicarEstilo(e => e with { AlinhaV = AlinhaV.Meio })));
+        valrt.DropDownItems.Add(Item("Embaixo", (_, _) => grade.AplicarEstilo(e => e with { AlinhaV = AlinhaV.Baixo })));
         Sep();
         btGirar = Bt("", "Girar 90°: texto em pé (de baixo para cima), como os nomes dos produtos no cabeçalho",
             () => GirarTexto(), "rotate-ccw-square");
         btQuebrar = Bt("", "Quebrar texto: o texto comprido quebra em várias linhas dentro da célula",
-            () => grade.QuebrarTexto(), "wrap-text");
+            () => { bool v = !grade.EstiloAtivo.Quebrar; grade.AplicarEstilo(e => e with { Quebrar = v }); }, "wrap-text");
         btReduzir = Bt("", "Reduzir para caber: a letra diminui para o texto caber na largura da célula (como no Excel)",
-            () => grade.ReduzirParaCaber(), "shrink");
+            () => { bool v = !grade.EstiloAtivo.Reduzir; grade.AplicarEstilo(e => e with { Reduzir = v }); }, "shrink");
         // o FORMATO do NÚMERO (só a aparência; o valor nunca muda)
         Sep();
-        Bt("", "Moeda (R$ 1.234,50)", () => grade.DefinirFormatoNumero("R$"), "dollar-sign");
-        Bt("", "Porcentagem (15%)", () => grade.DefinirFormatoNumero("%"), "percent");
-        Bt("", "Menos casas decimais", () => grade.MenosCasasDecimais(), "decimals-arrow-left");
-        Bt("", "Mais casas decimais", () => grade.MaisCasasDecimais(), "decimals-arrow-right");
+        Bt("", "Moeda (R$ 1.234,50)", () => FormatoRapido("R$"), "dollar-sign");
+        Bt("", "Porcentagem (15%)", () => FormatoRapido("%"), "percent");
+        Bt("", "Menos casas decimais", () => grade.MudarCasas(-1), "decimals-arrow-left");
+        Bt("", "Mais casas decimais", () => grade.MudarCasas(1), "decimals-arrow-right");
         // o menu COMPLETO do formato
         var fmt = Menu("Formato", "Como os números aparecem", "hash");
-        fmt.DropDownItems.Add(Item("Geral (como foi digitado)", (_, _) => grade.DefinirFormatoNumero(""), "hash"));
+        fmt.DropDownItems.Add(Item("Geral (como foi digitado)", (_, _) => grade.AplicarEstilo(e => e with { Formato = "" }), "hash"));
         var casas = new ToolStripMenuItem("Casas decimais") { ForeColor = Color.White, Image = Ic("decimals-arrow-right") };
         // Each label shows the same sample number with that many decimals, written with a dot for
         // thousands and a comma for decimals.
@@ -353,17 +333,17 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
             // Singular only for 1. For example, 0 gives "Sem casas", 1 gives "1 casa" and 3 gives
             // "3 casas".
             string rotulo = qtd switch { 0 => "Sem casas", 1 => "1 casa", _ => $"{qtd} casas" };
-            casas.DropDownItems.Add(Item(rotulo + "   (" + exemplo + ")", (_, _) => grade.DefinirCasasDecimais(qtd)));
+            casas.DropDownItems.Add(Item(rotulo + "   (" + exemplo + ")", (_, _) => grade.DefinirCasas(qtd)));
         }
         casas.DropDownItems.Add(new ToolStripSeparator());
         var milhar = Item("Separar o milhar com ponto (1.530 ou 1530)", (_, _) => grade.AlternarMilhar());
         casas.DropDownItems.Add(milhar);
-        // The thousands-separator check mirrors grade.SeparaMilhar each time the submenu opens,
+        // The thousands-separator check mirrors the active cell's format each time the submenu opens,
         // since the selection may have changed.
-        casas.DropDownOpening += (_, _) => milhar.Checked = grade.SeparaMilhar;
+        casas.DropDownOpening += (_, _) => milhar.Checked = Valores.CasasDoFormato(grade.EstiloAtivo.Formato) != null && !Valores.SemMilhar(grade.EstiloAtivo.Formato);
         fmt.DropDownItems.Add(casas);
         foreach (var (nome, f, icone) in new[] { ("Moeda (R$ 1.234,50)", "R$", "dollar-sign"), ("Porcentagem (15%)", "%", "percent"), ("Data (30/10/2026)", "data", "calendar") })
-            ((ToolStripDropDownItem)fmt).DropDownItems.Add(Item(nome, (_, _) => grade.DefinirFormatoNumero(f), icone));
+            ((ToolStripDropDownItem)fmt).DropDownItems.Add(Item(nome, (_, _) => FormatoRapido(f), icone));
 
         // Runs once over the items that exist at this point, so it has to stay after every button
         // and menu is added. Items added later would miss the icon sizing.

@@ -12,7 +12,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
             ToolStripMenuItem m = new(texto);
             m.Click += (_, _) =>
             {
-                grade.Colar(modo, transposto);
+                grade.ColarEspecial(modo, transposto);
                 // Focus returns to the grid only while the editor panel is shown and no cell is
                 // being edited, so an edit in progress isn't interrupted.
                 if (painelEditor.Visible && !grade.Editando)
@@ -29,7 +29,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
         Opcao("Transposto (linhas viram colunas)", ModoColar.Tudo, true);
         Opcao("Valores transpostos", ModoColar.Valores, true);
         itens.Add(new ToolStripSeparator());
-        ToolStripMenuItem especial = Item("Colar especial… (Ctrl+Alt+V)", (_, _) => grade.ColarEspecialDialogo());
+        ToolStripMenuItem especial = Item("Colar especial… (Ctrl+Alt+V)", (_, _) => grade.PedirColarEspecial());
         itens.Add(especial);
     }
 
@@ -73,7 +73,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
         return b;
     }
 
-    private ToolStripDropDownButton Menu(string texto, string dica, string icone)
+    private ToolStripDropDownButton Menu(string texto, string dica, string? icone = null)
     {
         ToolStripDropDownButton b = new(texto)
         {
@@ -124,7 +124,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
         foreach ((string nome, Color cor) in Paleta)
             b.DropDownItems.Add(new ToolStripMenuItem(nome, IconesFolha.Amostra(cor, px), (_, _) => aplicar(cor)));
         b.DropDownItems.Add(new ToolStripSeparator());
-        b.DropDownItems.Add(new ToolStripMenuItem("Mais cores…", Ic("palette"), (_, _) => aplicar(TelaFolhaCoresFolha(b.Image))));
+        b.DropDownItems.Add(new ToolStripMenuItem("Mais cores…", Ic("palette"), (_, _) => { if (TelaFolhaCoresFolha(b.Image) is Color c) aplicar(c); }));
         alvo.Items.Add(b);
         return b;
     }
@@ -243,7 +243,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
     }
 
 
-    private void AbrirLocalizar(bool substituir)
+    private void AbrirLocalizar(bool substituir = false)
     {
         if (localizar is null || localizar.IsDisposed)
         {
@@ -286,8 +286,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
         })
             destacar.DropDownItems.Add(Item(nome, (_, _) => NovaRegra(tipo)));
         ToolStripMenuItem extremos = Submenu("Maiores e menores", "chart-bar-big");
-        extremos.DropDownItems.Add(Item("Os 10 maiores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.MaioresDez, Valor1 = "" })));
-        extremos.DropDownItems.Add(Item("Os 10 menores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.MenoresDez, Valor1 = "" })));
+        extremos.DropDownItems.Add(Item("Os 10 maiores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.Maiores, Valor1 = "" })));
+        extremos.DropDownItems.Add(Item("Os 10 menores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.Menores, Valor1 = "" })));
         extremos.DropDownItems.Add(Item("Acima da média…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.AcimaMedia, Valor1 = "" })));
         extremos.DropDownItems.Add(Item("Abaixo da média…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.AbaixoMedia, Valor1 = "" })));
         ToolStripMenuItem escalas = Submenu("Escalas de cor", "palette");
@@ -490,5 +490,45 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
             Avisar(eixo == 'C'
                 ? $"{n} coluna(s) oculta(s). Para voltar: selecione as colunas em volta → botão direito → Reexibir (ou duplo clique no risco azul)"
                 : $"{n} linha(s) oculta(s). Para voltar: selecione as linhas em volta → botão direito → Reexibir (ou duplo clique no risco azul)");
+    }
+
+    /// <summary>Depois de mexer na vista: guarda a preferência e redesenha as quebras.</summary>
+    private void DepoisDeMexer()
+    {
+        VistaSalva.Gravar(zoomSalvo, verQuebras);
+        grade.InvalidarQuebras();
+        grade.Invalidate();
+    }
+
+    /// <summary>Fundo da seleção: null = a cor da vez, Color.Empty = sem preenchimento; outra cor vira a da vez.</summary>
+    private void AplicarFundo(Color? cor)
+    {
+        if (cor is { IsEmpty: false } c) corFundo = c;
+        int argb = cor is { IsEmpty: true } ? 0 : corFundo.ToArgb();
+        grade.AplicarEstilo(e => e with { Fundo = argb });
+    }
+
+    /// <summary>Cor da letra da seleção: null = a cor da vez, Color.Empty = automática (preta).</summary>
+    private void AplicarCorLetra(Color? cor)
+    {
+        if (cor is { IsEmpty: false } c) corLetra = c;
+        int argb = cor is { IsEmpty: true } ? 0 : corLetra.ToArgb();
+        grade.AplicarEstilo(e => e with { Cor = argb });
+    }
+
+    /// <summary>"Mais cores…": o seletor de cores do sistema (null se cancelou).</summary>
+    private Color? TelaFolhaCoresFolha(Image icone)
+    {
+        using ColorDialog c = new() { FullOpen = true };
+        return c.ShowDialog(this) == DialogResult.OK ? c.Color : null;
+    }
+
+    /// <summary>O menu da grade mostra só o que vale para onde foi o clique: célula, cabeçalho de linha ou de coluna.</summary>
+    private void FiltrarMenuDaGrade(ContextMenuStrip menu)
+    {
+        (int l, int c, _) = grade.OndeEsta(grade.PointToClient(Control.MousePosition));
+        alvoMenu = l == -1 && c >= 0 ? AlvoMenu.Coluna : c == -1 && l >= 0 ? AlvoMenu.Linha : AlvoMenu.Celula;
+        foreach (ToolStripItem it in menu.Items)
+            it.Visible = it.Tag is not AlvoMenu[] alvos || alvos.Contains(alvoMenu);
     }
 }

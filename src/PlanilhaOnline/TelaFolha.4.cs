@@ -42,7 +42,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 			Avisar("Não tem linha nem coluna oculta nesta aba");
 	}
 
-	private IEnumerable<int> ColunasDaSelecao() => grade.CelulasSelecionadas().Select(x => x.C).Distinct();
+	private IEnumerable<int> ColunasDaSelecao() => grade.CelulasSelecionadas().Select(x => x.c).Distinct();
 
 	private void MontarBarraFormula()
 	{
@@ -173,7 +173,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 			// Changes the app makes to the text (AoMudarZoom) set mostrandoZoom, so they do not
 			// feed back into grade.Zoom.
 			if (mostrandoZoom || ZoomDoTexto(cbZoom.Text) is not double z) return;
-			mostrandoZoom = true; try { grade.Zoom = z; } finally { mostrandoZoom = false; }
+			mostrandoZoom = true; try { grade.Zoom = (float)(z / 100); } finally { mostrandoZoom = false; }
 			this.ActiveControl = grade;            // o campo não fica com o foco
 		};
 		cbZoom.KeyDown += (_, e) =>
@@ -184,13 +184,13 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 			{
 				// When the typed value equals the current zoom, setting it again is skipped;
 				// AoMudarZoom below still rewrites the text, for example "100,0" back to "100%".
-				if (grade.Zoom == z)
+				if (Math.Round(grade.Zoom * 100) == z)
 				{
 					this.ActiveControl = grade;
 				}
 				else
 				{
-					mostrandoZoom = true; try { grade.Zoom = z; } finally { mostrandoZoom = false; }
+					mostrandoZoom = true; try { grade.Zoom = (float)(z / 100); } finally { mostrandoZoom = false; }
 					this.ActiveControl = grade;    // o campo não fica com o foco
 				}
 			}
@@ -203,8 +203,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		// which would undo an immediate SelectAll.
 		cbZoom.GotFocus += (_, _) => BeginInvoke(new Action(() => cbZoom.SelectAll()));
 		// The buttons clamp to 10..400, the same range as the list.
-		bMenos.Click += (_, _) => grade.Zoom = Math.Max(10, grade.Zoom - zoomPasso);
-		bMais.Click += (_, _) => grade.Zoom = Math.Min(400, grade.Zoom + zoomPasso);
+		bMenos.Click += (_, _) => grade.Zoom = Math.Max(10, grade.Zoom * 100 - zoomPasso) / 100f;
+		bMais.Click += (_, _) => grade.Zoom = Math.Min(400, grade.Zoom * 100 + zoomPasso) / 100f;
 		grade.ZoomMudou += AoMudarZoom;
 		status.Items.AddRange(new ToolStripItem[] { bMenos, cbZoom, bMais });
 		// This runs after ZoomMudou is hooked up, so the field shows the restored zoom.
@@ -213,7 +213,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		void AoMudarZoom()
 		{
 			mostrandoZoom = true;
-			try { cbZoom.Text = Math.Round(grade.Zoom) + "%"; } finally { mostrandoZoom = false; }
+			try { cbZoom.Text = Math.Round(grade.Zoom * 100) + "%"; } finally { mostrandoZoom = false; }
 		}
 	}
 
@@ -224,41 +224,41 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		Opcao("Recortar (Ctrl+X)", grade.Recortar, cs);
 		Opcao("Copiar (Ctrl+C)", grade.Copiar, cs);
 		Opcao("Colar (Ctrl+V)", grade.Colar, cs);
-		Opcao("Colar valores (Ctrl+Shift+V)", () => grade.ColarEspecial(ColarTipo.SoValores), cs);
+		Opcao("Colar valores (Ctrl+Shift+V)", () => grade.Colar(true), cs);
 		var colarEspecial = new ToolStripMenuItem("Colar especial") { ForeColor = Color.White, Tag = cs };
 		colarEspecial.DropDown.BackColor = Color.FromArgb(30, 30, 32);
 		AdicionarOpcoesDeColagem(colarEspecial.DropDownItems);
 		menu.Items.Add(colarEspecial);
 		Opcao("Inserir células copiadas", InserirCopiadas, cs);
 		Separador(cs);
-		Opcao("Inserir linha acima", grade.InserirLinha, new[] { AlvoMenu.Celula, AlvoMenu.Linha });
-		Opcao("Inserir linha abaixo", grade.InserirLinhaAbaixo, new[] { AlvoMenu.Linha });
-		Opcao("Inserir coluna à esquerda", grade.InserirColuna, new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
-		Opcao("Inserir coluna à direita", grade.InserirColunaDepois, new[] { AlvoMenu.Coluna });
+		Opcao("Inserir linha acima", () => InserirLinhas(true), new[] { AlvoMenu.Celula, AlvoMenu.Linha });
+		Opcao("Inserir linha abaixo", () => InserirLinhas(false), new[] { AlvoMenu.Linha });
+		Opcao("Inserir coluna à esquerda", () => InserirColunas(true), new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
+		Opcao("Inserir coluna à direita", () => InserirColunas(false), new[] { AlvoMenu.Coluna });
 		Opcao("Excluir linha(s)", ExcluirLinhas, new[] { AlvoMenu.Celula, AlvoMenu.Linha });
 		Opcao("Excluir coluna(s)", ExcluirColunas, new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
 		Separador(cs);
-		Opcao("Inserir cliente aqui…", () => ContasDaPlanilha.ColarInterno(false), cs);
-		Opcao("Inserir produto aqui…", () => ContasDaPlanilha.ColarInterno(true), cs);
+		Opcao("Inserir cliente aqui…", () => InserirCadastro(TipoCadastro.Cliente), cs);
+		Opcao("Inserir produto aqui…", () => InserirCadastro(TipoCadastro.Produto), cs);
 		Separador(cs);
 		// new AlvoMenu[1] holds one default AlvoMenu value, so this option is tied only to the
 		// target with that value.
 		Opcao("Preencher para baixo (Ctrl+D)", grade.PreencherAbaixo, new AlvoMenu[1]);
 		Opcao("Apagar o conteúdo (Delete)", grade.Limpar, cs);
-		Opcao("Limpar a formatação", LimparFormatacao, cs);
+		Opcao("Limpar a formatação", grade.LimparFormatacao, cs);
 		Opcao("Limpar tudo (conteúdo e visual)", grade.LimparTudo, cs);
 		Separador(cs);
 		Opcao("Ajustar a largura da coluna", grade.AjustarLargura, new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
 		Opcao("Ajustar a altura da linha", grade.AjustarAltura, new[] { AlvoMenu.Celula, AlvoMenu.Linha });
 		Separador(cs);
-		Opcao("Classificar de A a Z", () => grade.Ordenar(true), new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
-		Opcao("Classificar de Z a A", () => grade.Ordenar(false), new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
+		Opcao("Classificar de A a Z", () => Classificar(true), new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
+		Opcao("Classificar de Z a A", () => Classificar(false), new[] { AlvoMenu.Celula, AlvoMenu.Coluna });
 		Opcao("Pincel de formatação", AlternarPincel, new AlvoMenu[1]);
 		Opcao("Formatação condicional…", GerenciarRegras, cs);
 		Separador(cs);
-		Opcao("Ocultar", grade.OcultarColunas, new[] { AlvoMenu.Coluna });
+		Opcao("Ocultar", () => Ocultar('C'), new[] { AlvoMenu.Coluna });
 		Opcao("Reexibir", () => Reexibir('C'), new[] { AlvoMenu.Coluna });
-		Opcao("Ocultar", grade.OcultarLinhas, new[] { AlvoMenu.Linha });
+		Opcao("Ocultar", () => Ocultar('L'), new[] { AlvoMenu.Linha });
 		Opcao("Reexibir", () => Reexibir('L'), new[] { AlvoMenu.Linha });
 		Separador(new[] { AlvoMenu.Linha, AlvoMenu.Coluna });
 		// O rastro de quem mexeu em cada célula
@@ -267,8 +267,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		// ver is declared before the lambdas that use it, so the handler and
 		// AtualizarMarcasDoMenuDeAlteracoes can refer to it once it is assigned.
 		ToolStripMenuItem ver = null!;
-		var quem = Item("Quem alterou esta célula?", (_, _) => MostrarAlteracoes(), null);
-		var marcar = Item("Marcar o que os outros alteraram hoje", (_, _) => MarcarAsAlteracoes(), null);
+		var quem = Item("Quem alterou esta célula?", (_, _) => QuemAlterou(), null);
+		var marcar = Item("Marcar o que os outros alteraram hoje", (_, _) => MarcarAlteracoesDeHoje(), null);
 		ver = Item("Mostrar as marcas (borda colorida na célula)", (_, _) => { grade.MostrarAlteracoes = !grade.MostrarAlteracoes; AtualizarMarcasDoMenuDeAlteracoes(); }, null);
 		var limpar = Item("Limpar as marcas", (_, _) => grade.LimparMarcas(), null);
 		series.DropDownItems.AddRange(new ToolStripItem[] { quem, marcar, new ToolStripSeparator(), ver, limpar });
@@ -283,9 +283,10 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		};
 		// With no connection the menu does not open, so edits cannot be made while offline.
 		menu.Opening += (_, e) => { if (semConexao) e.Cancel = true; };
+		menu.Opening += (_, _) => FiltrarMenuDaGrade(menu);
 		grade.ContextMenuStrip = menu;
 
-		void Opcao(string texto, Action acao, AlvoMenu[] alvos) => menu.Items.Add(Item(texto, (_, _) => acao(), alvos));
+		void Opcao(string texto, Action acao, AlvoMenu[] alvos) { var it = Item(texto, (_, _) => acao()); it.Tag = alvos; menu.Items.Add(it); }
 
 		void Separador(AlvoMenu[] alvos) => menu.Items.Add(new ToolStripSeparator { Tag = alvos });
 

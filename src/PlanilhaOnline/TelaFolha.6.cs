@@ -125,7 +125,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
                     throw new InvalidOperationException("Não consegui ler as outras abas: " + ex.Message);
                 }
             },
-            intervalo, abas.Count, nomePasta, () => clientes?.Select(x => x.c).ToList());
+            intervalo, abas.Count, nomePasta, () => clientes?.Select(x => x.Item).ToList());
 
             tela.ShowDialog(this);
             // Only the page setup of the open tab is saved here, and the break view is then

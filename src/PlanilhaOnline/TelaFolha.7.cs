@@ -103,7 +103,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
     {
         // Scale factor from the monitor DPI, where 96 DPI is 100%. At 144 DPI f is 1.5, so the
         // formula bar becomes 51 px high.
-        float f = DeviceDpi / 96f;
+        float f = this.DeviceDpi / 96f;
         painelFormula.Height = (int)(34 * f);
         abasBar.Height = (int)(30 * f);
         caixaNome.Width = (int)(110 * f);

@@ -7,7 +7,7 @@ namespace BrinoNor.PlanilhaOnline;
 sealed partial class TelaFolha : Form, ITelaResponsiva, BrinoNor.Gastos.ITelaComPendencias
 {
     // ==================== O VISUAL - ESCURO ======================================================================
-    private sealed class CoresEscuras : ProfessionalColorTable
+    private sealed partial class CoresEscuras : ProfessionalColorTable
     {
         static readonly Color F = Color.FromArgb( 30, 30, 32), S = Color.FromArgb( 58, 58, 64),
                               P = Color.FromArgb( 78, 78, 86), A = Color.FromArgb( 37, 70, 140);  // aba marcada: azul

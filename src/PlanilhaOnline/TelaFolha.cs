@@ -111,7 +111,7 @@ namespace BrinoNor.PlanilhaOnline
                 {
                     // Products are converted before clients, so a non-null c means p is set too.
                     // That is why p! is used further down.
-                    try { var (cl, prod) = BancoFolha.LerCadastros(); p = cup(prod); c = cup(cl); }
+                    try { var (cl, prod) = BancoFolha.LerCadastros(); p = ParaBusca(prod); c = ParaBusca(cl); }
                     catch (Exception ex) { erro = ex.Message; if (t < 3) Thread.Sleep(1500 * t); }
                 }
                 // Both lists are replaced together and only on success, so a failed read keeps the
@@ -437,7 +437,7 @@ namespace BrinoNor.PlanilhaOnline
             {
                 // Fixed sizes are set for 96 DPI. Example: at 144 DPI the formula bar becomes 34 ×
                 // 1.5 = 51 pixels.
-                float escala = DeviceDpi / 96f;
+                float escala = this.DeviceDpi / 96f;
                 painelFormula.Height = (int)(34 * escala);
                 abasBar.Height = (int)(30 * escala);
                 caixaNome.Width = (int)(110 * escala);

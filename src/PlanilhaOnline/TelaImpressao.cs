@@ -118,7 +118,7 @@ internal sealed class TelaImpressao : Form
         Font = new("Segoe UI", 10);
         MinimizeBox = false;
         ShowIcon = false;
-        var px = IconesFolha.Px(DeviceDpi, 20);
+        var px = IconesFolha.Px(this.DeviceDpi, 20);
 
         // impressoras
         foreach (var i in ConfigImpressaoFolha.Instaladas())
@@ -306,7 +306,7 @@ internal sealed class TelaImpressao : Form
                 bAnt, lbPaginas, bProx,
                 new Label { Text = "    Ver:", AutoSize = true, Margin = new(8, 8, 4, 0) },
                 cbVer,
-                new PictureBox { Image = IconesFolha.Icone("zoom-in", IconesFolha.Px(DeviceDpi, 16)), SizeMode = PictureBoxSizeMode.CenterImage, Size = new(28, 30), Margin = new(14, 2, 2, 0) },
+                new PictureBox { Image = IconesFolha.Icone("zoom-in", IconesFolha.Px(this.DeviceDpi, 16)), SizeMode = PictureBoxSizeMode.CenterImage, Size = new(28, 30), Margin = new(14, 2, 2, 0) },
                 cbZoom,
                 new Label { Text = "   (roda do mouse troca a página; Ctrl + roda dá zoom)", AutoSize = true, ForeColor = Color.Gray, Margin = new(8, 9, 0, 0) },
             },
@@ -334,7 +334,7 @@ internal sealed class TelaImpressao : Form
         var centro = new Panel { Dock = DockStyle.Fill, Controls = { previa, barra } };
 
         // em monitores com escala maior que 100%, aumenta as larguras fixas dos controles
-        var fator = DeviceDpi / 96f;
+        var fator = this.DeviceDpi / 96f;
         // Scaling is applied only above about 100% (96 dpi), so tiny rounding at 100% changes
         // nothing.
         if (fator > 1.05f)

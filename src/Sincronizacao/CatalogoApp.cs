@@ -452,7 +452,7 @@ internal static class CatalogoApp
             {
                 ["Codigo"] = I(p, "Id"),
                 ["Cliente"] = S(p, "GCliente"),
-                ["Dias"] = new JArray(dias.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)),
+                ["Dias"] = new JArray(dias.Split(',').Select(d => d.Trim()).Where(d => d.Length > 0)),
                 ["Produtos"] = produtos,
             };
             // Start and end dates go out only when no weekdays are set.

@@ -1,7 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
-using BrinoNor.Conf.Config;
+using static BrinoNor.Conf.Config;
 
 namespace BrinoNor.Sincronizacao
 {

@@ -78,7 +78,7 @@ namespace BrinoNor.Sincronizacao {
         /// <summary>Sincronizar de novo depois de um pedido do app, para o efeito dele chegar sem
         /// esperar o ciclo periódico seguinte. Os testes trocam aqui por uma inerte.</summary>
         internal static Func<Task> DepoisDaTarefa = async () => {
-            await SincronizadorApp.Executar();
+            await SincronizadorApp.Executar(false, null);
         };
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace BrinoNor.Sincronizacao {
                         resultado = (resultado.ok, AntesDoResultado(importou) + resultado.resultado);
                         // The notice is started and not awaited, so the command's result is
                         // reported without waiting for it.
-                        _ = AgendadorTarefas.AvisarExecutou();
+                        AgendadorTarefas.AvisarExecutou();
                     }
                 }
             } catch (Exception erro) {
@@ -474,7 +474,7 @@ namespace BrinoNor.Sincronizacao {
             // Com a trava do sincronizador, para não rodar junto com uma sincronização.
             await SincronizadorApp.ComTrava(async () => {
                 var est = SincronizadorApp.Estado;
-                var lista = await Task.Run(() => CatalogoApp.Montar(TipoTarefa)); // fora da thread da tela
+                var lista = await Task.Run(() => CatalogoApp.Montar(TipoTarefa, est.DiasPedidos)); // fora da thread da tela
                 var enviar = new List<(Registro r, string marca)>();
                 foreach (var r in lista) {
                     var marca = SincronizadorApp.Marca(r);

@@ -49,7 +49,7 @@ internal sealed class EstadoSync
         var banco = "banco";
         // If the connection string cannot be parsed or names no database, the file falls back to
         // "estado_banco.json".
-        try { banco = new MySqlConnectionStringBuilder(Class.MySql.ender_mysql).Database ?? "banco"; }
+        try { banco = new MySqlConnectionStringBuilder(MySql.ender_mysql).Database ?? "banco"; }
         catch { }
         // Keeps only letters and digits so the database name is safe as part of a file name; an
         // empty result gives "estado_.json".

@@ -1,7 +1,4 @@
-using BrinoNor.Compras;
 using BrinoNor.Conf;
-using BrinoNor.SQLite;
-using BrinoNor.Vendas;
 using MySqlConnector;
 using Newtonsoft.Json.Linq;
 using System;

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
-using BrinoNor.Conf.Config;
+using static BrinoNor.Conf.Config;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -225,7 +225,9 @@ internal static class PedidoFornecedorApp
         using var cliente = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         using var corpo = new StringContent(json, Encoding.UTF8, "application/json");
         // Each call uses a new GUID in the query string, so every request URL is unique.
-        var resp = await cliente.PostAsync($"https://pedidos.example/WhatsApp/enqueue.php?id={Guid.NewGuid()}", corpo);
+        // BRINONOR_FILA_WHATSAPP aponta para outro servidor de fila (o substituto local).
+        string fila = Environment.GetEnvironmentVariable("BRINONOR_FILA_WHATSAPP") is { Length: > 0 } e ? e : "https://pedidos.example/WhatsApp/enqueue.php";
+        var resp = await cliente.PostAsync($"{fila}?id={Guid.NewGuid()}", corpo);
         return resp.IsSuccessStatusCode ? (true, "") : (false, resp.StatusCode.ToString());
     };
 

@@ -21,7 +21,9 @@ namespace BrinoNor.Sincronizacao
         /// not to the whole retry loop.
         /// </summary>
         private static readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(90) };
-        internal static string Endereco = "https://servidor-app.example/CalteNiaBrinoNor/AppSyncBrinoNor.php";
+        // A variável de ambiente BRINONOR_APPSYNC aponta para outro servidor (o substituto local).
+        internal static string Endereco = Environment.GetEnvironmentVariable("BRINONOR_APPSYNC") is { Length: > 0 } e
+            ? e : "https://servidor-app.example/CalteNiaBrinoNor/AppSyncBrinoNor.php";
 
         internal sealed class Resposta
         {

@@ -84,7 +84,7 @@ internal sealed class TelaAparelhos : Form
 		Grade.MultiSelect = false;
 		Grade.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		Grade.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-		Tela.EstilizarGrid(Grade, topo: true);
+		Tela.EstilizarGrid(Grade);
 		Grade.Columns.Add(new DataGridViewTextBoxColumn
 		{
 			Name = "Funcionario",
@@ -230,7 +230,7 @@ internal sealed class TelaAparelhos : Form
 			// linhas and the grid rows share the same order, which Atual relies on when it indexes
 			// linhas by row.
 			linhas = AparelhosApp.Juntar(funcionarios, ServidorApp.LerAparelhos(resposta.Corpo))
-				.Select(x => new Linha(x.Codigo, x.Nome, x.Aparelho))
+				.Select(x => new Linha(x.FuncCodigo, x.FuncNome, x.Aparelho))
 				.ToList();
 			MostrarLinhas(selecionado);
 			if (!ServidorApp.LerAtivo(resposta.Corpo))

@@ -29,7 +29,7 @@ namespace BrinoNor.TabCompra
             // Assumes comboBox1 lists the routes in the same order as Conf.Config.ListRotasForn,
             // so the selected index maps to the matching route.
             CodRota = Conf.Config.ListRotasForn[comboBox1.SelectedIndex].Id;
-            Primario = RbSecundario.Checked;
+            Primario = RbPrimario.Checked;
             Manha = CbManha.Checked;
             Tarde = CbTarde.Checked;
             Close();

@@ -90,7 +90,7 @@ public class Impressao : Form
     public Impressao()
     {
         InitializeComponent();
-        Tela.EstilizarDialogo(this, BtImprimir, BtSair, Tela.Azul, notificar: true);
+        Tela.EstilizarDialogo(this, BtImprimir, BtSair, Tela.Azul);
         Tela.EstilizarBotao(BtWhatsApp, Tela.Verde);
     }
 
@@ -363,7 +363,7 @@ public class Impressao : Form
                 if (formato == FormatoWhats.Texto)
                 {
                     // Na fila central: sai sozinha, devagar, sem travar o programa
-                    BrinoNor.WhatsApp.SaidaGlobal.EnfileirarTexto(MontarTextoCompra(nomeRota, dia, linhas, caixas), Cel, bloco: false);
+                    BrinoNor.WhatsApp.SaidaGlobal.EnfileirarTexto(MontarTextoCompra(nomeRota, dia, linhas, caixas), Cel, venda: false);
                     enviados++;
                 }
                 else
@@ -382,7 +382,7 @@ public class Impressao : Form
                     }
 
                     // Na fila central: sai um de cada vez, sozinho, sem travar o programa
-                    if (BrinoNor.WhatsApp.SaidaGlobal.EnfileirarArquivo(legenda, Cel, caminho, bloco: false, apagar: true))
+                    if (BrinoNor.WhatsApp.SaidaGlobal.EnfileirarArquivo(legenda, Cel, caminho, venda: false, apagarOriginal: true))
                         enviados++;
                     else
                         erros += "Erro ao colocar na fila a rota " + nomeRota + "\n\n";

@@ -1,4 +1,3 @@
-using BrinoNor.Util;
 
 namespace BrinoNor.Tarefas
 {

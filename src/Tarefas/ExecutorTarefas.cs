@@ -1,8 +1,8 @@
 using BrinoNor.Boletos;
 using BrinoNor.Boletos.Bancos;
 using BrinoNor.Conf;
-using BrinoNor.Conf.Config;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.Config;
+using static BrinoNor.Conf.ConfigGerais;
 using BrinoNor.Impressao;
 using BrinoNor.Nfe;
 using BrinoNor.WhatsApp;
@@ -407,7 +407,7 @@ namespace BrinoNor.Tarefas
 
             string msg = $"{Saudacao()}, {p.Apelido}. Segue a nota fiscal do pedido de {p.DataVenda:dd/MM/yyyy}."
                     + (p.ChaveNfe.Length > 0 ? "\nChave de acesso: " + p.ChaveNfe : "");
-            if (!SaidaGlobal.EnfileirarArquivo(msg, destino, pdf)) return (false, "não foi possível colocar na fila do WhatsApp");
+            if (!SaidaGlobal.EnfileirarArquivo(msg, destino, pdf, true, false)) return (false, "não foi possível colocar na fila do WhatsApp");
             // a NF envio os dois, então deixo na lista a parte do e-mail.
             if (p.ChaveNfe.Length > 0)
                 MySql.WriteMySql(
@@ -708,7 +708,7 @@ namespace BrinoNor.Tarefas
             // The copy overwrites any earlier file with the same name, so the recipient gets a
             // readable name instead of the internal Boleto<number> one.
             File.Copy(pdf, destinoBoleto, true);
-            if (!SaidaGlobal.EnfileirarArquivo(msg, destino, destinoBoleto))
+            if (!SaidaGlobal.EnfileirarArquivo(msg, destino, destinoBoleto, true, false))
                 return (false, "não foi possível colocar na fila do WhatsApp");
             // já foi pelo WhatsApp; o envio automático fica só com o e-mail
             MySql.WriteMySql(
@@ -779,7 +779,7 @@ namespace BrinoNor.Tarefas
             }
 
             string msg = $"{Saudacao()}, segue o pedido do dia {p.DataVenda:dd/MM/yyyy}.";
-            if (!SaidaGlobal.EnfileirarArquivo(msg, destino, arquivo))
+            if (!SaidaGlobal.EnfileirarArquivo(msg, destino, arquivo, true, false))
                 return (false, "não foi possível colocar na fila do WhatsApp");
             return (true, "na fila para " + destino);
         }

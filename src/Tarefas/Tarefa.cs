@@ -1,4 +1,3 @@
-using BrinoNor.Pedidos.Enums;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

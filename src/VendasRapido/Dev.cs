@@ -118,7 +118,7 @@ public partial class VendaPadrão : Form, ITelaResponsiva
 
     // ---------- Responsividade ----------
 
-    private int Px(int valor) => (int)Math.Round(valor * DeviceDpi / 96.0);
+    private int Px(int valor) => (int)Math.Round(valor * this.DeviceDpi / 96.0);
 
     private void AjustarLayout()
     {

@@ -64,7 +64,7 @@ namespace BrinoNor.WhatsApp
                 // With known-contacts-only on, groups are always silent. An unknown number is only
                 // silenced once the contact book is loaded, so before loading every private chat
                 // still sounds.
-                if (p.SoCadastrados && (c.EhGrupo || (AgendaContatos.Carregada && AgendaContatos.Classificar(c.Numero).Tipo == TipoContatoAgenda.Desconhecido))) return;
+                if (p.SoCadastrados && (c.EhGrupo || (AgendaContatos.Carregada && AgendaContatos.Classificar(c.Numero).Tipo == TipoContato.Desconhecido))) return;
                 Tocar(p);
             }
             catch { }
@@ -111,7 +111,7 @@ namespace BrinoNor.WhatsApp
         private static void TocarGerado(PreferenciasAviso p)
         {
             // An unknown or stale key plays "suave" instead of failing.
-            string tipo = ToqueSintetico.Toques.Any(t => t.Chave == p.Toque) ? p.Toque : "suave";
+            string tipo = ToqueSintetico.Toques.Any(t => t.Valor == p.Toque) ? p.Toque : "suave";
             int vol = Math.Clamp(p.Volume, 0, 100);
             string chaveCache = tipo + "|" + vol;
             byte[] dados;

@@ -1,8 +1,4 @@
 using System.Drawing.Drawing2D;
-using BrinoNor.Modulos.Cadastros;
-using BrinoNor.Modulos.Financeiro;
-using BrinoNor.Modulos.Fiscal;
-using BrinoNor.Modulos.Utilitarios;
 
 namespace BrinoNor.WhatsApp;
 

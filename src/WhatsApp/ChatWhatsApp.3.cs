@@ -248,26 +248,24 @@ public partial class ChatWhatsApp : Form, IMessageFilter, IRodadaHost
         List<Mensagens> so = [];
         // Enviadas há pouco
         so.AddRange(SaidaGlobal.Recentes(todas)
-            .Where(f => f.Destino.Length > 0 && f.Destino[^8..] == fim)
+            .Where(f => f.Chave == fim)
             .Select(f => f.ParaExibicao(c)));
         // Ainda na fila
         so.AddRange(SaidaGlobal.Pendentes(todas)
-            .Where(f => f.Destino.Length > 0 && f.Destino[^8..] == fim)
+            .Where(f => f.Chave == fim)
             .Select(f => f.ParaExibicao(c)));
         so.AddRange(Agendadas
-            .Where(a => a.Telefone.Length > 0
-                && a.Telefone[^8..] == fim
-                && a.DataUnix > agora - 60)
+            .Where(a => a.Chave == fim
+                && a.Quando > agora - 60)
             .Select(a => new Mensagens
             {
-                Id = "local-" + "agendada-" + a.ID,
+                Id = "local-" + "agendada-" + a.Id,
                 ChatId = c.Id,
                 Minha = true,
                 Tipo = TipoMensagem.Sistema,
-                Mensagem = a.Comando == "CONFIRM"
-                    ? "Confirmação de pagamento agendada para " + a.Envio.ToString("dd/MM/yyyy HH:mm")
-                    : "Cobrança agendada para " + a.Envio.ToString("dd/MM/yyyy HH:mm"),
-                Timestamp = a.DataUnix
+                Mensagem = a.Texto + " — agendada para "
+                    + DateTimeOffset.FromUnixTimeSeconds(a.Quando).LocalDateTime.ToString("dd/MM/yyyy HH:mm"),
+                Timestamp = a.Quando
             }));
         return so;
     }

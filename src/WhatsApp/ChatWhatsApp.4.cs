@@ -8,12 +8,12 @@ namespace BrinoNor.WhatsApp {
         /// ".ogg". An unlisted audio type becomes ".ogg" and anything else ".bin".
         /// </summary>
         private static string Extensao(Mensagens m, string mimeResposta) { string ext = System.IO.Path.GetExtension(m.NomeArquivo); if (ext.Length > 0) return ext; string mime = (m.MimeType.Length > 0 ? m.MimeType : mimeResposta).ToLowerInvariant().Split(';')[0].Trim(); return mime switch { "image/jpeg" => ".jpg", "image/png" => ".png", "image/webp" => ".webp", "video/mp4" => ".mp4", "audio/ogg" => ".ogg", "audio/mpeg" => ".mp3", "audio/mp4" => ".m4a", "application/pdf" => ".pdf", "application/zip" => ".zip", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" => ".xlsx", "application/vnd.openxmlformats-officedocument.wordprocessingml.document" => ".docx", _ => mime.StartsWith("audio/") ? ".ogg" : ".bin" }; }
-        private async System.Threading.Tasks.Task<bool> BaixarMidia(Mensagens m, bool abrir) {
+        private async System.Threading.Tasks.Task<bool> BaixarMidia(Mensagens m, bool mostrarModal) {
             if (m.CaminhoArquivo.Length > 0 && System.IO.File.Exists(m.CaminhoArquivo)) return true;
             // BaixaFalhou stops automatic retries of a failed download; only an explicit open
-            // (abrir) tries again. Baixando.Add fails while the same id is already downloading, so
+            // (mostrarModal) tries again. Baixando.Add fails while the same id is already downloading, so
             // a second caller gets false at once instead of waiting.
-            if (Api == null || m.MidiaId.Length == 0) return false; if (!abrir && BaixaFalhou.Contains(m.Id)) return false; if (!Baixando.Add(m.Id)) return false;
+            if (Api == null || m.MidiaId.Length == 0) return false; if (!mostrarModal && BaixaFalhou.Contains(m.Id)) return false; if (!Baixando.Add(m.Id)) return false;
             // Generation, API and account are captured before any await. A switch during the
             // download is then caught below, and the file goes to the folder of the account that
             // started it.
@@ -40,10 +40,10 @@ namespace BrinoNor.WhatsApp {
                 if (Atual != null && m.ChatId == Atual.Id) Painel.Atualizar();
                 return true;
             }
-            catch (System.Exception ex) { BaixaFalhou.Add(m.Id); m.ErroMidia = ex.Message.Length > 70 ? ex.Message[..70] : ex.Message; Global.Log($"WhatsApp: falha ao baixar {m.Tipo} {m.Id}: {ex.Message}", "WhatsApp"); if (Atual != null && m.ChatId == Atual.Id) Painel.Atualizar(); if (abrir) MessageBox.Show(ex.Message, "Não foi possível baixar o arquivo", MessageBoxButtons.OK, MessageBoxIcon.Warning); return false; }
+            catch (System.Exception ex) { BaixaFalhou.Add(m.Id); m.ErroMidia = ex.Message.Length > 70 ? ex.Message[..70] : ex.Message; Global.Log($"WhatsApp: falha ao baixar {m.Tipo} {m.Id}: {ex.Message}", "WhatsApp"); if (Atual != null && m.ChatId == Atual.Id) Painel.Atualizar(); if (mostrarModal) MessageBox.Show(ex.Message, "Não foi possível baixar o arquivo", MessageBoxButtons.OK, MessageBoxIcon.Warning); return false; }
             finally { LimiteDownloads.Release(); Baixando.Remove(m.Id); }
         }
-        private async System.Threading.Tasks.Task AlternarAudio(Mensagens m, double? fracao) {
+        private async System.Threading.Tasks.Task AlternarAudio(Mensagens m, double? fracao = null) {
             try {
                 // If the player already holds this message, it seeks or toggles instead of
                 // reloading.
@@ -66,7 +66,7 @@ namespace BrinoNor.WhatsApp {
         private void AtualizarBotaoSom() {
             // The icon side scales with DPI and is at least 16 px. For example, 144 DPI gives 17 ×
             // 1.5 = 25.5, which rounds to 26.
-            if (BtSom == null || BtSom.IsDisposed) return; var p = PreferenciasAviso.Atual; int lado = System.Math.Max(16, (int)System.Math.Round(17 * DeviceDpi / 96.0));
+            if (BtSom == null || BtSom.IsDisposed) return; var p = PreferenciasAviso.Atual; int lado = System.Math.Max(16, (int)System.Math.Round(17 * this.DeviceDpi / 96.0));
             Bitmap img = new(lado, lado);
             using (Graphics g = Graphics.FromImage(img)) { if (p.Tocar) Desenho.AltoFalante(g, new RectangleF(0, 0, lado, lado), Tela.ValorAmarelo, false); else Desenho.AltoFalante(g, new RectangleF(0, 0, lado, lado), Color.White, true); }
             // The old image is disposed only after the button holds the new one.

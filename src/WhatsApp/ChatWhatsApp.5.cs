@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Drawing;
-using BrinoNor.Email;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using BrinoNor.Boletos;
-using BrinoNor.Licenca;
-using BrinoNor.Uteis;
 
 namespace BrinoNor.WhatsApp;
 

@@ -96,6 +96,12 @@ namespace BrinoNor.WhatsApp
             new ToolTip().SetToolTip(BtRodada, "Rodada de pedidos: pede o pedido aos clientes, vê quem respondeu, cobra quem não enviou e agradece.");
             PnlTopoEsq.Controls.Add(BtRodada);
             BtRodada.BringToFront();
+            BtRodada.Click += (_, _) =>
+            {
+                if (JanelaRod == null || JanelaRod.IsDisposed) JanelaRod = new JanelaRodada(ObterRodada());
+                if (!JanelaRod.Visible) JanelaRod.Show(Dono);
+                JanelaRod.Activate();
+            };
 
             // O agente liga e desliga pelo clique esquerdo no botão; o direito abre o menu da IA
             BtAuto = new Button { Font = new Font("Segoe UI", 9F, FontStyle.Bold), Size = new Size(118, 25), AutoEllipsis = true };
@@ -108,7 +114,7 @@ namespace BrinoNor.WhatsApp
                 // Click is raised with the mouse state still readable, so the same event separates
                 // a left click, which toggles the agent, from a right click, which opens the menu.
                 if (MouseButtons == MouseButtons.Left)
-                    ObterRodada().DefinirAuto(!ObterRodada().Config.AgenteAuto);
+                    ObterRodada().DefinirAgente(!ObterRodada().Config.AgenteAuto);
                 else if (MouseButtons == MouseButtons.Right)
                     MostrarMenuIaAuto();
             };
@@ -364,6 +370,21 @@ namespace BrinoNor.WhatsApp
             menu.Show(BtCotacao, new Point(0, BtCotacao.Height));
         }
 
+        /// <summary>Menu do botão da IA automática: liga/desliga e abre as configurações</summary>
+        private void MostrarMenuIaAuto()
+        {
+            if (BtAuto == null) return;
+            var r = ObterRodada();
+            var menu = new ContextMenuStrip();
+            var itLigada = new ToolStripMenuItem("Ligada: a IA responde e lança os pedidos sozinha") { Checked = r.Config.AgenteAuto };
+            itLigada.Click += (_, _) => r.DefinirAgente(!r.Config.AgenteAuto);
+            menu.Items.Add(itLigada);
+            menu.Items.Add(new ToolStripSeparator());
+            menu.Items.Add("Configurações da IA…", null, (_, _) => r.MostrarAjustes());
+            menu.Closed += (_, _) => BeginInvoke(new Action(menu.Dispose));
+            menu.Show(BtAuto, new Point(0, BtAuto.Height));
+        }
+
         /// <summary>Coloca na fila o pedido da tabela de preços a cada fornecedor escolhido (pela conversa dele)</summary>
         private void PedirTabelaCotacao(RodadaGestor r)
         {
@@ -590,6 +611,7 @@ namespace BrinoNor.WhatsApp
         /// </summary>
         WebhookEstado IRodadaHost.EstadoWebhook => Webhook?.Estado() ?? new WebhookEstado(false, Rodada?.Config.WebhookPorta ?? 8787, "", default, 0, 0, 0);
         void IRodadaHost.AplicarWebhook() => AplicarWebhook();
+        Task IRodadaHost.CarregarChatsAsync() => CarregarChats(Geracao);
 
         /// <summary>Sobe (ou desliga) o receptor do webhook conforme a conta e o ajuste; toda mudança de configuração passa por aqui.</summary>
         private void AplicarWebhook()

@@ -5,8 +5,8 @@ using System.Data;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
-using BrinoNor.Conf.Config;
-using BrinoNor.Conf.ConfigGerais;
+using static BrinoNor.Conf.Config;
+using static BrinoNor.Conf.ConfigGerais;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -116,6 +116,8 @@ namespace BrinoNor.WhatsApp
         private Button? BtAuto;
         private Button? BtConfig;
         private Button? BtCotacao;
+        /// <summary>Quando true, o clique nos botões da IA e da cotação é ignorado.</summary>
+        private bool SuprimirClique;
         private System.Windows.Forms.Timer? TimerRodada;
         private System.Windows.Forms.Timer? TimerPlanilha;
         private readonly ToolTip DicaCotacao = new() { AutoPopDelay = 20000 };
@@ -154,9 +156,9 @@ namespace BrinoNor.WhatsApp
             // Cheap rectangle test first, so most wheel messages leave before the native call
             // below.
             if (!Painel.ClientRectangle.Contains(posPainel)) return false;
-            // WindowFromPoint may return a window of another process; FromHandle then gives null
-            // and the message is left alone.
-            Control? controleSob = Control.FromHandle(WindowFromPoint(cursor));
+            // Mono delivers the wheel to the window under the cursor; one of another process gives
+            // null from FromHandle and the message is left alone.
+            Control? controleSob = Control.FromHandle(m.HWnd);
             // Only scroll when the window under the cursor is the panel itself or one of its
             // children; another window overlapping the panel must keep its own wheel.
             if (controleSob == null || (controleSob != Painel && !Painel.Contains(controleSob))) return false;
@@ -167,10 +169,6 @@ namespace BrinoNor.WhatsApp
             Painel.RolarRoda(delta);
             return true;
         }
-
-        /// <summary>Janela de um ponto da tela, mesmo de outro processo.</summary>
-        [DllImport("user32.dll")]
-        private static extern IntPtr WindowFromPoint(Point p);
 
         /// <summary>Abre a guia do WhatsApp na janela principal.</summary>
         public static void Abrir()

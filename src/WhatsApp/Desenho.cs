@@ -4,7 +4,6 @@ using Google.Apis.Auth.OAuth2;
 using Google.GenAI;
 using Google.GenAI.Types;
 using NAudio.Wave;
-using PdfiumViewer;
 using Velopack;
 
 namespace BrinoNor.WhatsApp

@@ -3,7 +3,6 @@ using System.Runtime.Versioning;
 namespace BrinoNor.WhatsApp;
 
 // Janela que mostra o que a IA fez hoje.
-[SupportedOSPlatform("windows")]
 internal sealed class JanelaAtividade : Form
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Runtime.Versioning;
 namespace BrinoNor.WhatsApp;
 
 // Janela do som e dos avisos de mensagem.
-[SupportedOSPlatform("windows")]
 internal sealed class JanelaAvisos : Form
 {
     /// <summary>

@@ -404,7 +404,7 @@ internal sealed class JanelaRodada : Form
             // Drawing is done in pixels, so sizes are scaled by the window DPI over 96. At 144
             // DPI, f = 1.5, the dot is 13.5 px wide and the text starts 42 px from the left edge
             // of the cell.
-            var f = DeviceDpi / 96f;
+            var f = this.DeviceDpi / 96f;
             using var pincel = new SolidBrush(cor);
             var d = 9f * f;
             var cy = e.CellBounds.Top + e.CellBounds.Height / 2f;

@@ -1,7 +1,7 @@
 using System.Globalization;
 using System.Text.RegularExpressions;
-using iTextSharp.text.pdf;
-using iTextSharp.text.pdf.parser;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
 
 namespace BrinoNor.WhatsApp;
 
@@ -36,11 +36,8 @@ internal static class LeitorOrdemCompra
 
     public static List<string> Paginas(string caminho)
     {
-        using var reader = new PdfReader(caminho);
-        var paginas = new List<string>();
-        for (int p = 1; p <= reader.NumberOfPages; p++)
-            paginas.Add(PdfTextExtractor.GetTextFromPage(reader, p, new LocationTextExtractionStrategy()));
-        return paginas;
+        using var documento = PdfDocument.Open(caminho);
+        return documento.GetPages().Select(p => ContentOrderTextExtractor.GetText(p)).ToList();
     }
 
     // lê o PDF inteiro; qualquer falha de leitura → null

@@ -12,22 +12,17 @@ using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Text.Json.Nodes;
 using Google.GenAI;
-using MySqlBackup;
 using Velopack;
 using Path = System.IO.Path;
-using System.Windows.Forms.DataVisualization.Charting;
 using PdfSharp.Drawing;
 using PdfSharp;
-using BrinoNor.DAL;
-using BrinoNor.Models;
 using QRCoder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MySql.Data.MySqlClient;
+using MySqlConnector;
 using ClosedXML.Excel;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Text.Json;
-using ACBrLib.Core.ACBrException;
 
 namespace BrinoNor.WhatsApp
 {

@@ -1,13 +1,7 @@
 using BrinoNor;
-using BrinoNor.Acbr;
-using BrinoNor.Cad;
 using BrinoNor.Conf;
-using BrinoNor.Financeiro;
-using BrinoNor.Fiscal;
 using BrinoNor.Impressao;
 using BrinoNor.FenbeRo;
-using BrinoNor.Prefeitura;
-using Google.Cloud.Vision.V1;
 using Google.GenAI;
 using Google.GenAI.Types;
 using Newtonsoft.Json.Linq;
@@ -19,7 +13,6 @@ using System.IO.Compression;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using static BrinoNor.WhatsApp.Fornecedor;
 
 namespace BrinoNor.WhatsApp {
 
@@ -75,7 +68,7 @@ namespace BrinoNor.WhatsApp {
                 filtrosTxt.Add(string.Join(", ", prods.Select(x => x.Nome).Distinct()));
             }
             if (f.Rota.Length > 0) {
-                var rotas = f.Compra ? Config.ListRotasForn : Config.ListRotasClientes;
+                var rotas = f.Compra ? BrinoNor.Conf.Config.ListRotasForn : BrinoNor.Conf.Config.ListRotasClientes;
                 var rn = InterpretadorPedido.Norm(f.Rota);
                 // An exact normalized name wins over a partial match, so "centro" picks the route
                 // named exactly that before one that merely contains it.
@@ -91,7 +84,7 @@ namespace BrinoNor.WhatsApp {
             if (f.Vencidas) { where += " and vp.DataVenc < curdate()"; filtrosTxt.Add("vencidos"); }
             if (f.Obs.Length > 0) {
                 if (f.Compra) { EnviarPara(chat, "Responsável", "🤔 O filtro por observação só funciona nas vendas."); return null; }
-                where += " and vp.Codigo in (select o.Codigo from obs o where o.Venda = 1 and o.Descricao like '%" + Esc(f.Obs) + "%')";
+                where += " and vp.Codigo in (select o.Codigo from obs o where o.Venda = 1 and o.Descricao like '%" + AutoComplete.Esc(f.Obs) + "%')";
                 filtrosTxt.Add("obs \"" + f.Obs + "\"");
             }
             return where;
@@ -174,7 +167,7 @@ namespace BrinoNor.WhatsApp {
         }
 
         private static bool PedeDetalhado(JObject o, string texto) =>
-            Sx(o?["detalhado"]) == "true" || Regex.IsMatch(InterpretadorPedido.Norm(texto), @"\b(detalhad\w*|detalhe\w*|item a item|linha a linha|cada item|cada venda)\b");
+            Txt(o?["detalhado"]) == "true" || Regex.IsMatch(InterpretadorPedido.Norm(texto), @"\b(detalhad\w*|detalhe\w*|item a item|linha a linha|cada item|cada venda)\b");
 
         // O detalhado de produtos: lista item a item (nº, data, cliente, qtd, produto, preço, subtotal) ou gera planilha/PDF
         // quando é muito ou quando o patrão pediu o arquivo.
@@ -189,7 +182,7 @@ namespace BrinoNor.WhatsApp {
             decimal tot = dt.Rows.Cast<DataRow>().Sum(r => D(r["st"]));
             // A file is only possible with a conversation (cv). It is made when there are more
             // than 40 items or when the text or the "formato" field asks for pdf or a spreadsheet.
-            bool arquivo = cv != null && (dt.Rows.Count > 40 || Regex.IsMatch(InterpretadorPedido.Norm(texto + " " + Sx(o?["formato"])), @"\b(pdf|excel|exel|planilha|xlsx)\b"));
+            bool arquivo = cv != null && (dt.Rows.Count > 40 || Regex.IsMatch(InterpretadorPedido.Norm(texto + " " + Txt(o?["formato"])), @"\b(pdf|excel|exel|planilha|xlsx)\b"));
             if (arquivo) {
                 var rel = new RelatorioTabela { Titulo = "Produtos " + (f.Compra ? "comprados" : "vendidos") + " (detalhado)", Subtitulo = titulo, Paisagem = true };
                 rel.Colunas = [
@@ -253,7 +246,7 @@ namespace BrinoNor.WhatsApp {
         private (int id, string nome) FornecedorDoResponsavel(string nome, string texto, string chat) {
             // A #code in either the name or the whole message wins over the name search.
             var m = Regex.Match(nome + " " + texto, @"#(\d{1,6})\b");
-            string where = m.Success ? "codigo = " + m.Groups[1].Value : "nome like '%" + Esc(nome) + "%'";
+            string where = m.Success ? "codigo = " + m.Groups[1].Value : "nome like '%" + AutoComplete.Esc(nome) + "%'";
             // At most 8 matches are read, so the ambiguity list never shows more than eight
             // suppliers.
             var dt = MySql.ReadMySql("select codigo, nome from fornecedores where " + where + " order by nome limit 8", 0);

@@ -1,17 +1,12 @@
-using ClassGeral;
 
-using SistemaGeral;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
-using BrinoNor.Confere;
-using BrinoNor.Gerencial;
 using BrinoNor.FenbeRo;
 using BrinoNor.PlanilhaOnline;
-using static BrinoNor.Rotinas;
 
 namespace BrinoNor.WhatsApp;
 
@@ -63,7 +58,7 @@ internal sealed partial class RodadaGestor
         }
         if (host.MeuNumero.Length >= 8)
         {
-            sb.AppendLine("✅ WhatsApp conectado (" + Final4(host.MeuNumero) + ")");
+            sb.AppendLine("✅ WhatsApp conectado (" + FinalDe(host.MeuNumero) + ")");
         }
         else
         {
@@ -98,7 +93,7 @@ internal sealed partial class RodadaGestor
         }
         else
         {
-            sb.AppendLine("✅ Responsável cadastrado (" + Final4(responsavel) + ")");
+            sb.AppendLine("✅ Responsável cadastrado (" + FinalDe(responsavel) + ")");
             if (AgendaContatos.Carregada && AgendaContatos.Classificar(responsavel).CodCliente.HasValue)
             {
                 sb.AppendLine("ℹ️ O número do responsável também é de um cliente: só o que ele escrever FORA de uma pergunta pendente é tratado como cliente");
@@ -249,7 +244,7 @@ internal sealed partial class RodadaGestor
             }
         }
         var numsTexto = new HashSet<string>();
-        foreach (var n in Regex.Matches(texto, @"\d+(?:[.,]\d+)?").Select(m => Nominavel(m.Value)))
+        foreach (var n in Regex.Matches(texto, @"\d+(?:[.,]\d+)?").Select(m => NumeroEnxuto(m.Value)))
         {
             numsTexto.Add(n);
         }
@@ -259,7 +254,7 @@ internal sealed partial class RodadaGestor
         if (m2.Success)
         {
             var semDecimais = Regex.Match(m2.Value, @"^\d+").Value;
-            if (numsTexto.Contains(Nominavel(m2.Value)) || numsTexto.Contains(Nominavel(semDecimais)))
+            if (numsTexto.Contains(NumeroEnxuto(m2.Value)) || numsTexto.Contains(NumeroEnxuto(semDecimais)))
             {
                 return false;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using BrinoNor.IA;
 using BrinoNor.FenbeRo;
 
 namespace BrinoNor.WhatsApp
@@ -305,7 +304,7 @@ namespace BrinoNor.WhatsApp
             if (!midiasLidas.TryGetValue(m.Id, out lida))
             {
                 var cadastro = CadastroNomes();
-                var (r0, pulou) = await Tentar("midia|" + m.Id, "ler o áudio", quem, () => LerUma(m, cadastro, DateTime.Today, doResp));
+                var (r0, pulou) = await ComTentativas("midia|" + m.Id, () => LerUma(m, cadastro, DateTime.Today, doResp), "ler o áudio", quem);
                 lida = r0;
                 // A skipped reading returns "", so the message is still consumed but adds no text
                 // to falas. A failed reading returns null and the message is ignored.
@@ -505,8 +504,8 @@ namespace BrinoNor.WhatsApp
                 try
                 {
                     var analise = await Task.Run(() => InterpretarAjustes(op.Codigo, d.Linhas.Select(l => new Ajuste("add", l)).ToList(), dia));
-                    if (analise.motivo.Length > 0) motivo = analise.motivo;
-                    else { ajustes = analise.ajustes; descricao = analise.descricao; }
+                    if (analise.Erro.Length > 0) motivo = analise.Erro;
+                    else { ajustes = analise.Ajustes; descricao = analise.Descricao; }
                 }
                 catch (Exception ex) { motivo = ex.Message; }
             }

@@ -24,13 +24,13 @@ internal sealed partial class RodadaGestor
     {
         if (p.Falta == "veiculo")
         {
-            string alvo = Esc(nome);
+            string alvo = AutoComplete.Esc(nome);
             // A search string under 2 characters would match almost every vehicle.
             if (alvo.Length < 2) return false;
             // Matches on the name or on the plate with dashes removed. limit 3 together with Count
             // != 1 means only a unique hit is accepted. An ambiguous search fails, and the user is
             // asked again.
-            DataTable t = MySql.ReadMySql($"select codigo, nome from veiculos where nome like '%{alvo}%' or replace(placa,'-','') like '%{Esc(nome.Replace("-", "").Replace(" ", ""))}%' order by nome limit 3", 0);
+            DataTable t = MySql.ReadMySql($"select codigo, nome from veiculos where nome like '%{alvo}%' or replace(placa,'-','') like '%{AutoComplete.Esc(nome.Replace("-", "").Replace(" ", ""))}%' order by nome limit 3", 0);
             if (MySql.Error || t.Columns.Count == 0 || t.Rows.Count != 1) return false;
             GuardarNoGasto(p, Convert.ToInt32(t.Rows[0]["codigo"]), Convert.ToString(t.Rows[0]["nome"])?.Trim() ?? "");
             return true;
@@ -155,7 +155,7 @@ internal sealed partial class RodadaGestor
             if (atual.TryGetValue(g.Key, out double pedida) && pedida > 0)
             {
                 // mesma quantidade do pedido gravado: mantém; diferente: corrige
-                if (QtdCompativel(pedida, tot)) mant.Add(LinhaPedido.Fmt(tot) + " " + NomeDe(g.Key));
+                if (QuaseIgual(pedida, tot)) mant.Add(LinhaPedido.Fmt(tot) + " " + NomeDe(g.Key));
                 else { novos.Add((g.Key, "definir", tot)); det.Add(NomeDe(g.Key) + ": " + LinhaPedido.Fmt(tot)); trocas.Add($"{NomeDe(g.Key)} {LinhaPedido.Fmt(pedida)} → {LinhaPedido.Fmt(tot)}"); }
             }
             else { novos.Add((g.Key, "add", tot)); det.Add("+" + LinhaPedido.Fmt(tot) + " " + NomeDe(g.Key)); acres.Add(LinhaPedido.Fmt(tot) + " " + NomeDe(g.Key)); }
@@ -273,7 +273,7 @@ internal sealed partial class RodadaGestor
             string fim = numero[^8..];
             long agora = Agora();
             foreach (Conversas conv in host.Cache.Conversas.Values.Where(v => !v.EhGrupo && PedidoServico.SoDigitos(v.Numero).EndsWith(fim)))
-                foreach (Mensagens m in conv.Mensagens.Where(m => !m.Minha && m.Tipo == Tipomensagem.texto && Math.Abs(agora - m.Timestamp) <= 600))
+                foreach (Mensagens m in conv.Mensagens.Where(m => !m.Minha && m.Tipo == TipoMensagem.Texto && Math.Abs(agora - m.Timestamp) <= 600))
                     if (LojaDoTitulo(m.Mensagem, lojas) is var (cod, _)) ach.Add(cod);
         }
         catch { }
@@ -291,7 +291,7 @@ internal sealed partial class RodadaGestor
         // Otherwise the default date is kept.
         if (p.Data.Trim().Length > 0 && LeitorMidia.LerData(p.Data, DateTime.Today) is DateTime dtArq)
         { var (corrigido, bloqueio) = LeitorMidia.ValidarEntrega(dtArq, DateTime.Today, Config.ModoTeste); if (bloqueio.Length == 0) dia = corrigido; }
-        var lojas = doFone.Select(o => (Codigo: o.Codigo, Nome: o.Nome, Dono: o.Dono)).ToList();
+        var lojas = doFone.Select(o => (Codigo: o.Codigo, Nome: o.Apelido, Dono: "")).ToList();
         var lancadas = new HashSet<int>();
         // A store counts as already having an order only if it is valid for this sender and date
         // and its recorded order has at least one line.

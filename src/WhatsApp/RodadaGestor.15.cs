@@ -5,13 +5,8 @@ using System.Net.Mail;
 using System.Text.Json;
 using System.Drawing.Imaging;
 using BrinoNor;
-using BrinoNor.IA;
 using BrinoNor.WhatsApp;
 using BrinoNor.FenbeRo;
-using BrinoNor.Precos;
-using BrinoNor.WhatsApp.NotificacaoWhatsApp;
-using Helper;
-using MySql;
 
 namespace BrinoNor.WhatsApp;
 
@@ -31,7 +26,7 @@ internal sealed partial class RodadaGestor
             if (lojas.Count == 0)
                 lojas = new List<(int, string, string)> { (remetente.Codigo, remetente.Apelido, "") };
 
-            var d = MySql.ReadMySql("select codigo, descricao from produtos", limit: 0);
+            var d = MySql.ReadMySql("select codigo, descricao from produtos", 0);
             if (MySql.Error) return "";
             var nomes = new Dictionary<int, string>();
             foreach (DataRow dr in d.Rows)
@@ -111,12 +106,12 @@ internal sealed partial class RodadaGestor
             if (string.IsNullOrWhiteSpace(fala) || c.Codigo == 0) return new List<(int, string, string)>();
             // Brand words are the nickname's tokens with 4+ characters that are not all digits nor
             // common store words.
-            var marcas = new HashSet<string>(btg(c.Apelido)
+            var marcas = new HashSet<string>(Palavras(c.Apelido)
                 .Where(t => t.Length >= 4 && !t.All(char.IsDigit) && !PalavrasComunsDeLoja.Contains(t)));
             if (marcas.Count == 0) return new List<(int, string, string)>();
 
             var todos = ListaClientes();
-            var grupo = todos.Where(x => x.Item1 != c.Codigo && btg(x.Item2).Any(marcas.Contains)).ToList();
+            var grupo = todos.Where(x => x.Item1 != c.Codigo && Palavras(x.Item2).Any(marcas.Contains)).ToList();
             // No other store, or 6 or more, is treated as too loose a brand match to mean a group.
             if (grupo.Count is >= 6 or 0) return new List<(int, string, string)>();
             var proprio = todos.FirstOrDefault(x => x.Item1 == c.Codigo);

@@ -66,8 +66,8 @@ namespace BrinoNor.WhatsApp
                 var doTitulo = LojaDoTitulo(texto, lojas);
                 if (doTitulo != null)
                 {
-                    Diagnostico($"{c.Apelido}: telefone de {lojas.Count} lojas e a mensagem diz a loja no título → {doTitulo.Value.Apelido}.");
-                    por = e.Ajustes.Select(a => (a, doTitulo.Value.Codigo)).ToList();
+                    Diagnostico($"{c.Apelido}: telefone de {lojas.Count} lojas e a mensagem diz a loja no título → {doTitulo.Value.Nome}.");
+                    por = e.Ajustes.Select(a => (a, doTitulo.Value.Loja)).ToList();
                 }
                 else foreach (var a in e.Ajustes)
                 {

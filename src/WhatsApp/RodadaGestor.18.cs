@@ -54,7 +54,7 @@ namespace BrinoNor.WhatsApp
                     recentes ??= doResp ? "" : await HistoricoRecenteParaIA(remetente);
                     // Each media is read at most once per run: midiasLidas caches the result, and
                     // on a later attempt only the unread ones call LerUma again.
-                    var (got, falhou) = await Tentar("midia|" + m.Id, "ler o arquivo", quem, () => LerUma(m, cadastro, hoje, doResp, abasDaMidia.GetValueOrDefault(m.Id), legenda, historico!, recentes!));
+                    var (got, falhou) = await ComTentativas("midia|" + m.Id, () => LerUma(m, cadastro, hoje, doResp, abasDaMidia.GetValueOrDefault(m.Id), legenda, historico!, recentes!), "ler o arquivo", quem);
                     if (got == null)
                     {
                         // A non-failed null means the attempt should be retried later, so the

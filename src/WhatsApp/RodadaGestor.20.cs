@@ -168,7 +168,7 @@ internal sealed partial class RodadaGestor {
     // ou o dia do comando.
     static List<DateTime> DiasDaVendaCitados(ComandoResp cmd, string texto) {
         // Explicit dates in the text, the command date or the "de" field win over "dia N".
-        var (_, ds) = ReferenciasDeNota(texto + " " + cmd.Data + " " + Sx(cmd.Consulta?["de"]));
+        var (_, ds) = ReferenciasDeNota(texto + " " + cmd.Data + " " + Txt(cmd.Consulta?["de"]));
         if (ds.Count > 0) return ds;
         var hoje = DateTime.Today;
         var d = InterpretadorPedido.Norm(texto);
@@ -263,7 +263,7 @@ internal sealed partial class RodadaGestor {
 
     // Referências de nota no texto: até 5 números de pedido ("pedido 29052") e até 3 dias
     // ("dia 26/10"; sem ano, o dia mais de 15 dias no futuro é do ano passado).
-    static (List<int> Numeros, List<DateTime> Datas) ReferenciasDeNota(string texto) {
+    static (List<int> Codigos, List<DateTime> Datas) ReferenciasDeNota(string texto) {
         var s = texto ?? "";
         // Up to 5 distinct order numbers are kept, in order of first appearance.
         var nums = RxNumeroPedido.Matches(s).Select(m => int.Parse(m.Groups[1].Value)).Distinct().Take(5).ToList();

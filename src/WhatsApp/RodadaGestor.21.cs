@@ -276,7 +276,7 @@ namespace BrinoNor.WhatsApp
             // The chat number must end with one of the customer's keys of at least 8 digits.
             // Shorter keys are ignored so a short suffix can't match a stranger's number.
             if (!c.Chaves.Any(k => k.Length >= 8 && digitos.EndsWith(k))) return "";
-            string cadastro = ListaClientes().FirstOrDefault(x => x.Codigo == c.Codigo).Cel ?? "";
+            string cadastro = ListaClientes().FirstOrDefault(x => x.Codigo == c.Codigo).Telefone ?? "";
             if (!TelefoneBr.CadastroTem(cadastro.Length > 0 ? cadastro : c.Cel, digitos)) return "";
             // The country code 55 is cut only when 12 or more digits remain. A 10- or 11-digit
             // local number that happens to start with 55 is left as is. Example: "5511987654321"

@@ -229,7 +229,7 @@ internal sealed partial class RodadaGestor {
             // image. A notice, or an offer without a photo, goes to the model as text only.
             var resposta = (recado || foto is null || !File.Exists(foto))
                 ? await Transcricao.PerguntarTexto(system, "Mensagem do dono:\n" + texto, cts.Token, json: true)
-                : await Transcricao.Transcrever(foto, palavraChave: null, qualquerFalante: "", json: true, token: cts.Token, ignorar: null, system: textoIa, aceitarIdioma: true);
+                : await Transcricao.Transcrever(foto, "image/jpeg", "", true, cts.Token, promptPronto: textoIa, json: true);
             var i = resposta.IndexOf('{'); var j = resposta.LastIndexOf('}');
             if (i >= 0 && j > i) {
                 var o = (Newtonsoft.Json.Linq.JObject)JsonDoGoogle.Ler(resposta[i..(j + 1)]);

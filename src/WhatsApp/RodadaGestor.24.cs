@@ -465,7 +465,7 @@ namespace BrinoNor.WhatsApp
         private async Task TratarTextoDoResponsavel(string chat, ClienteRodada eu, RodadaItem itEu, string texto, long ultimo, long vistoAntes)
         {
             var cadastro = CadastroNomes();
-            var (leitura, erroIa) = await this.Tentar("resptxt|" + chat + "|" + ultimo, "ler a mensagem do responsável", "Responsável", () => LerTextoDoResponsavel(texto, cadastro));
+            var (leitura, erroIa) = await this.ComTentativas("resptxt|" + chat + "|" + ultimo, () => LerTextoDoResponsavel(texto, cadastro), "ler a mensagem do responsável", "Responsável");
             if (leitura == null)
             {
                 // A non-error empty reading restores the seen mark so the text is read again; an

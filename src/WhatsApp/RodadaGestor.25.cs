@@ -429,7 +429,7 @@ internal sealed partial class RodadaGestor
         {
             try
             {
-                await TratarPerguntaAba(p);
+                await AcompanharPerguntaAba(p);
             }
             catch (Exception ex)
             {

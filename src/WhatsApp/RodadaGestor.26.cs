@@ -90,7 +90,7 @@ internal sealed partial class RodadaGestor
 
         // The command's explicit date wins; after it come the query's "data" and "de" fields, in
         // that order, and the first value that can be read is used.
-        foreach (string valor in new[] { cmd.Data, Sx(cmd.Consulta?["data"]), Sx(cmd.Consulta?["de"]) })
+        foreach (string valor in new[] { cmd.Data, Txt(cmd.Consulta?["data"]), Txt(cmd.Consulta?["de"]) })
         {
             if (string.IsNullOrWhiteSpace(valor))
                 continue;
@@ -117,12 +117,12 @@ internal sealed partial class RodadaGestor
 
     internal static DateTime DiaPadraoDaVenda()
     {
-        return Config.ConfvendaCompra.ProximoDia ? DateTime.Today.AddDays(1) : DateTime.Today;
+        return BrinoNor.Conf.Config.ConfvendaCompra.ProximoDia ? DateTime.Today.AddDays(1) : DateTime.Today;
     }
 
     private static string QtdP(double v)
     {
-        return v.ToString("0.###", PtBrP);
+        return v.ToString("0.###", Tela.PtBr);
     }
 
     // Linhas da planilha na ordem das colunas; produto sem cadastro mostra o código.
@@ -244,7 +244,7 @@ internal sealed partial class RodadaGestor
     {
         var textos = new List<string>();
         if (o?["dias"] is JArray dias)
-            textos.AddRange(dias.Select(JTxt));
+            textos.AddRange(dias.Select(Txt));
         textos.Add(texto);
 
         foreach (string t in textos)

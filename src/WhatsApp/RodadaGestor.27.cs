@@ -17,7 +17,7 @@ internal sealed partial class RodadaGestor
     /// quando a mensagem/áudio é curta e genérica (&quot;também&quot;, &quot;o mesmo&quot;, &quot;como sempre&quot;...).
     /// Só entram os produtos com nome no cadastro; o número diz em quantos dos últimos pedidos o produto apareceu.
     /// </summary>
-    private async Task<string> HistoricoRecenteParaIA(ClienteRodada c, string? ultimaFala)
+    private async Task<string> HistoricoRecenteParaIA(ClienteRodada c, string? ultimaFala = null)
     {
         if (c.Codigo <= 0 || c.Codigo == 0) return "";
         // Sem quantidade nenhuma na fala, não tem pedido para interpretar: não gasta tempo buscando o histórico.

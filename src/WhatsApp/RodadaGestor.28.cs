@@ -1,7 +1,6 @@
 #nullable disable
 using System.Data;
 using BrinoNor.Promoçao;
-using static BrinoNor.Zap;
 
 namespace BrinoNor.WhatsApp;
 
@@ -136,7 +135,7 @@ internal sealed partial class RodadaGestor
         if (promos.Count == 0) return ("🔎 " + nomeAlvo + " não tem promoção valendo" + (q.Citou ? " (" + q.Texto + ")" : "") + ".", null);
         // The map has one name per client code, taking the first when a code repeats. A client
         // missing from the list is shown as "#" plus its code.
-        var cliNome = ListaClientes().GroupBy(x => x.Codigo).ToDictionary(g => g.Key, g => g.First().Nome);
+        var cliNome = ListaClientes().GroupBy(x => x.Codigo).ToDictionary(g => g.Key, g => g.First().Apelido);
         var sql = new List<string>(); var feitos = new List<string>();
         foreach (var l in promos)
         {

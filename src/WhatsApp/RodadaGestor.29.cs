@@ -1,5 +1,4 @@
 using BrinoNor.FenbeRo;
-using BrinoNor.Whatsapp;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Concurrent;
@@ -31,7 +30,7 @@ namespace BrinoNor.WhatsApp
                 DateTime d = q.De;
                 string sig = SiglasDia[(int)d.DayOfWeek];
                 linhas = linhas.Where(l => l.Semanal ? l.Dias.Split(',').Contains(sig) : (l.Inicio <= d && l.Final >= d)).ToList();
-                valendo = d.ToString("dddd, dd/MM", BrPromo);
+                valendo = d.ToString("dddd, dd/MM", Tela.PtBr);
             }
             if (linhas.Count == 0)
             {
@@ -39,7 +38,7 @@ namespace BrinoNor.WhatsApp
                 return true;
             }
             var nomesProd = PedidoServico.CarregarProdutosComSinonimos().GroupBy(p => p.Codigo).ToDictionary(g => g.Key, g => g.First().Nome);
-            var nomesCli = ListaClientes().GroupBy(x => x.Id).ToDictionary(g => g.Key, g => g.First().Nome);
+            var nomesCli = ListaClientes().GroupBy(x => x.Codigo).ToDictionary(g => g.Key, g => g.First().Apelido);
             var precoNormal = PrecosNormais(linhas.Select(l => l.IdCliente), linhas.SelectMany(l => l.Json.Produtos.Select(x => x.IdProd)));
             // The next delivery is tomorrow when ProximoDia is set, otherwise today. This decides
             // the "Próx. entrega" column, the green rows and the last total.
@@ -66,7 +65,7 @@ namespace BrinoNor.WhatsApp
                 foreach (var gc in linhas.GroupBy(l => l.IdCliente).OrderBy(g => g.Key == destaque ? 0 : 1).ThenBy(g => NomePara(nomesCli, g.Key)).Take(40))
                 {
                     if (clientes.Count != 1) txt.Add("*" + NomePara(nomesCli, gc.Key) + "*");
-                    foreach (var l in gc) txt.Add("• " + Quando(l) + ": " + string.Join(", ", l.Json.Produtos.Select(x => (nomesProd.TryGetValue(x.IdProd, out var n) ? n : "Prod. " + x.IdProd) + " R$ " + x.Preco.ToString("0.00", BrPromo))));
+                    foreach (var l in gc) txt.Add("• " + Quando(l) + ": " + string.Join(", ", l.Json.Produtos.Select(x => (nomesProd.TryGetValue(x.IdProd, out var n) ? n : "Prod. " + x.IdProd) + " R$ " + x.Preco.ToString("0.00", Tela.PtBr))));
                 }
                 var t = aviso + "🏷️ Promoções — " + subt + ":\n" + string.Join("\n", txt);
                 // The message is cut at 3800 characters and an ellipsis marks the cut.
@@ -80,7 +79,7 @@ namespace BrinoNor.WhatsApp
                 // Each weekly day abbreviation must appear in SiglasDia, or IndexOf gives -1 and
                 // the NomesDiaPromo lookup fails.
                 if (l.Semanal) return "Toda " + string.Join(", ", l.Dias.Split(',').Select(x => NomesDiaPromo[Array.IndexOf(SiglasDia, x)]));
-                return l.Inicio == l.Final ? l.Inicio.ToString("ddd dd/MM", BrPromo) : $"{l.Inicio:dd/MM} a {l.Final:dd/MM/yyyy}";
+                return l.Inicio == l.Final ? l.Inicio.ToString("ddd dd/MM", Tela.PtBr) : $"{l.Inicio:dd/MM} a {l.Final:dd/MM/yyyy}";
             }
             bool ValeNoProximo(LinhaPromo l) => l.Semanal ? l.Dias.Split(',').Contains(sigProx) : (l.Inicio <= proximo && l.Final >= proximo);
             var rel = new BrinoNor.Impressao.RelatorioTabela { Titulo = "Promoções", Subtitulo = subt, Paisagem = true, Colunas = new System.Collections.Generic.List<BrinoNor.Impressao.ColunaRel>

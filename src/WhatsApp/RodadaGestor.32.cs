@@ -243,12 +243,12 @@ internal sealed partial class RodadaGestor
         // the handlers to read.
         if (j["produtos"] is JArray arr)
             foreach (var n in arr)
-                if (n is JObject o && btt(o["produto"]).Length > 0)
-                    produtos.Add((btt(o["produto"]), btt(o["preco"])));
+                if (n is JObject o && Txt(o["produto"]).Length > 0)
+                    produtos.Add((Txt(o["produto"]), Txt(o["preco"])));
         // The type is upper-cased and the note kind lower-cased so the later string comparisons
         // match whatever case the model used.
-        return new ComandoResp(btt(j["tipo"]).ToUpperInvariant(), btt(j["cliente"]),
-            produtos, btt(j["nota"]).ToLowerInvariant(), btt(j["pedido"]), btt(j["data"]),
-            j["consulta"] as JObject, btt(j["mensagem_completa"]));
+        return new ComandoResp(Txt(j["tipo"]).ToUpperInvariant(), Txt(j["cliente"]),
+            produtos, Txt(j["nota"]).ToLowerInvariant(), Txt(j["pedido"]), Txt(j["data"]),
+            j["consulta"] as JObject, Txt(j["mensagem_completa"]));
     }
 }

@@ -455,16 +455,16 @@ internal sealed partial class RodadaGestor
         // 1) A Inteligência resolveu: segue o plano dela.
         JObject plano = cmd.Consulta;
         string norm = InterpretadorPedido.Norm(texto);
-        string acao = InterpretadorPedido.Norm(Sx(plano?["acao"]));
+        string acao = InterpretadorPedido.Norm(Txt(plano?["acao"]));
         // Listing wins when the AI action starts with ver or list, or when a question word appears
         // without any run or execute verb.
         bool soListar = acao.StartsWith("ver") || acao.StartsWith("list") ||
                         (Regex.IsMatch(norm, @"\b(quais|qual|lista\w*|mostra\w*|que tarefas)\b") &&
                          !Regex.IsMatch(norm, @"\b(exec\w*|rod[ae]\w*|fa[cz]\w*|faca|inicia\w*|dispar\w*)\b"));
-        bool todas2 = Sx(plano?["todos"]) == "true" || Sx(plano?["todas"]) == "true" || Regex.IsMatch(norm, @"\b(todas|todos)\b");
+        bool todas2 = Txt(plano?["todos"]) == "true" || Txt(plano?["todas"]) == "true" || Regex.IsMatch(norm, @"\b(todas|todos)\b");
         var citados = new List<string>();
-        if (plano?["tarefas"] is JArray jarr) citados.AddRange(jarr.Select(JTxt).Where(x => x.Length > 0));
-        else { string um = Sx(plano?["tarefas"]); if (!string.IsNullOrEmpty(um)) citados.Add(um); }
+        if (plano?["tarefas"] is JArray jarr) citados.AddRange(jarr.Select(Txt).Where(x => x.Length > 0));
+        else { string um = Txt(plano?["tarefas"]); if (!string.IsNullOrEmpty(um)) citados.Add(um); }
         if (soListar)
         {
             EnviarPara(chat, "Responsável", "📋 Tarefas cadastradas:\n" +

@@ -2,7 +2,6 @@ using BrinoNor.Promoçao;
 using BrinoNor.Tarefas;
 using Google.GenAI;
 using Google.GenAI.Types;
-using MenuRelatorios;
 using Microsoft.CSharp.RuntimeBinder;
 using MySqlConnector;
 using Newtonsoft.Json;
@@ -76,7 +75,7 @@ namespace BrinoNor.WhatsApp
             /// </summary>
             public string Texto => Semanal
                 ? "toda " + string.Join(", ", Dias.Split(',').Select(s => NomesDiaPromo[Array.IndexOf(SiglasDia, s)]))
-                : De == Ate ? De.ToString("dddd, dd/MM", BrPromo) : $"de {De:dd/MM} a {Ate:dd/MM/yyyy}";
+                : De == Ate ? De.ToString("dddd, dd/MM", Tela.PtBr) : $"de {De:dd/MM} a {Ate:dd/MM/yyyy}";
         }
         #endregion
         #region Promoções (botão na barra)
@@ -102,8 +101,6 @@ namespace BrinoNor.WhatsApp
         #endregion
 
         #region Recebimento
-        // Resumo do plano: tarefas de hoje e atrasadas.
-        private sealed partial record TarefasPendentes(List<Tarefa> Hoje, List<Tarefa> Atrasadas, bool Configurado, DateTime De);
         #endregion
     }
 }

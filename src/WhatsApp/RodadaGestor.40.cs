@@ -18,7 +18,7 @@ namespace BrinoNor.WhatsApp
         {
             var jc = cmd.Consulta;
             string acao = AcaoDoComando(jc, texto);
-            string alvo = InterpretadorPedido.Norm(Sx(jc?["doc"]));
+            string alvo = InterpretadorPedido.Norm(Txt(jc?["doc"]));
             if (alvo.Contains("nf")) return NfeResp(cv, cmd, texto, acao == "imprimir");
             if (alvo.StartsWith("bolet")) return await BoletoResp(cv, cmd, texto, acao.Length > 0 ? acao : "pdf");
             if (alvo.Contains("tabela") || alvo.Contains("planilha")) return await TabelaComprasResp(cv, cmd, texto);
@@ -74,7 +74,7 @@ namespace BrinoNor.WhatsApp
             string listId = string.Join(",", ids), idProds = tipoP is TipoRelatorioImpressao.Pedidos or TipoRelatorioImpressao.SomenteQnt or TipoRelatorioImpressao.ProdDetalhado ? string.Join(",", idsProducao) : "";
             if (acao == "imprimir")
             {
-                string pap = InterpretadorPedido.Norm(Sx(jc?["papel"]) + " " + texto);
+                string pap = InterpretadorPedido.Norm(Txt(jc?["papel"]) + " " + texto);
                 // Explicit words take priority ("termica"/"cupom", then "a4", then "a5").
                 // Otherwise the configured default is used. The numbering 0 thermal, 1 A4, 2 A5
                 // must match the papelTxt and PaperSize choices below.

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using BrinoNor.FenbeRo;
-using BrinoNor.Utilidades;
 
 namespace BrinoNor.WhatsApp;
 
@@ -116,7 +115,7 @@ internal sealed partial class RodadaGestor
                 var codigos = PedidoServico.VendaDoDia(o.Cliente, o.Entrega);
                 // The sale code is the last one in the comma list for that day. If it is missing
                 // or not a number, the code is 0.
-                d.CodVenda = int.TryParse(codigos.Split(',', StringSplitOptions.TrimEntries).LastOrDefault(), out var cod) ? cod : 0;
+                d.CodVenda = int.TryParse(codigos.Split(',').LastOrDefault()?.Trim(), out var cod) ? cod : 0;
             }
             d.Entrou = true;
             d.Fila = l.Fila;
@@ -159,7 +158,7 @@ internal sealed partial class RodadaGestor
 
     /// <summary>O cliente pediu para repetir um pedido antigo: acha o dia no histórico de vendas dele,
     /// aplica o que ele mandou acrescentar ou tirar e entra como pedido novo.</summary>
-    private async Task<bool> RepetirPedido(ClienteRodada c, RodadaItem it, Entendimento e, string textoNovo, string chat)
+    private async Task<bool> RepetirPedido(ClienteRodada c, RodadaItem it, Entendimento e, string chat, string textoNovo)
     {
         if (!this.Config.AgenteAuto)
         {
@@ -181,7 +180,7 @@ internal sealed partial class RodadaGestor
 
         Dictionary<int, HistProduto> hist;
         List<GetProdutos> produtos;
-        Dictionary<int, ProdutoInfo> info;
+        List<ProdutoInfo> info;
         Client cli;
         try
         {
@@ -244,12 +243,10 @@ internal sealed partial class RodadaGestor
         this.Registrar($"{c.Apelido} pediu para repetir {qual} (dia {diaRepetir.Value:dd/MM}, {porDia[diaRepetir.Value].Count} produto(s)).");
         // The record is copied with "with", and then the copy's adjustments are replaced wholesale
         // by the built lines.
-        var pedido = e with { Tipo = "PEDIDO" };
-        pedido.Ajustes = linhas.Select(l => new Ajuste("add", l)).ToList();
         // When no date was spoken, the date is left empty so the new order gets its default date
         // downstream.
-        pedido.Data = dita.HasValue ? dita.Value.ToString("yyyy-MM-dd") : "";
-        pedido.RepetidoDe = DiaLongo(diaRepetir.Value);
+        var pedido = e with { Tipo = "PEDIDO", Ajustes = linhas.Select(l => new Ajuste("add", l)).ToList(),
+            Data = dita.HasValue ? dita.Value.ToString("yyyy-MM-dd") : "", RepetidoDe = DiaLongo(diaRepetir.Value) };
         return await this.EntrarPedidoAuto(c, it, pedido, chat, textoNovo);
     }
 }

@@ -1,11 +1,6 @@
-using ACBrLib.Core.ACBrException;
-using ACBrLib.Core.SSL;
 using BrinoNor;
-using BrinoNor.DAL;
-using BrinoNor.Models;
 using ClosedXML.Excel;
 using Google.GenAI;
-using MySqlBackup;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QRCoder;
@@ -243,7 +238,7 @@ namespace BrinoNor.WhatsApp
                 SalvarDia();
             }
 
-            Mensagens? planilha = conversa?.Mensagens.FirstOrDefault(m => m.Id == p.MidiaId);
+            Mensagens? planilha = conversa?.Mensagens.FirstOrDefault(m => m.Id == p.MsgId);
             if (planilha == null)
             {
                 EscalarAbas(p, "não achei mais a planilha na conversa");
@@ -293,6 +288,8 @@ namespace BrinoNor.WhatsApp
             Texto,
             Tentar,
             Feito,
+            SemPedido,
+            BloqueadaOwner,
         }
 
         private enum TipoNota
@@ -300,6 +297,7 @@ namespace BrinoNor.WhatsApp
             Foto,
             Pdf,
             Fiscal,
+            Link,
         }
     }
 }

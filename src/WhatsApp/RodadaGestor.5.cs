@@ -73,7 +73,7 @@ namespace BrinoNor.WhatsApp
                         Diagnostico(quem + ": cumprimentou com o programa fechado (faz mais de 30 min) → não respondi a saudação atrasada.");
                     else
                     {
-                        string r = EnviarPara(cv.Id, c.Apelido, Montar(Config.MsgSaudacao, c.Apelido));
+                        var r = EnviarPara(cv.Id, c.Apelido, Montar(Config.MsgSaudacao, c.Apelido));
                         if (r != null) Registrar(c.Apelido + " cumprimentou → respondi a saudação.");
                     }
                     break;

@@ -71,9 +71,9 @@ internal sealed partial class RodadaGestor
         if (repetir.Count + limpar.Count + mexidos.Count > 0)
         {
             AvisarResponsavel($"⏰ Prazo ({Config.LimiteHoje}) — planilha de {DiaLongo(PedidoServico.DataDoPedido())}:"
-                + (repetir.Count > 0 ? "\n🔁 Repetem o pedido (pintados de azul): " + bst(repetir) : "")
-                + (limpar.Count > 0 ? "\n🧹 Não mandaram pedido (limpos e pintados de amarelo): " + bst(limpar) : "")
-                + (mexidos.Count > 0 ? "\n✋ Linha mudada à mão na planilha (não limpei, confira): " + bst(mexidos) : ""));
+                + (repetir.Count > 0 ? "\n🔁 Repetem o pedido (pintados de azul): " + ListarApelidos(repetir) : "")
+                + (limpar.Count > 0 ? "\n🧹 Não mandaram pedido (limpos e pintados de amarelo): " + ListarApelidos(limpar) : "")
+                + (mexidos.Count > 0 ? "\n✋ Linha mudada à mão na planilha (não limpei, confira): " + ListarApelidos(mexidos) : ""));
         }
         Registrar($"⏰ Prazo: {nRep} pedido(s) repetido(s), {nLimpos} linha(s) limpa(s).");
         return (nRep, nLimpos);
@@ -237,7 +237,7 @@ internal sealed partial class RodadaGestor
         {
             return;
         }
-        var conversas = ConversasDosResponsaveis(p => p.Aguarda);
+        var conversas = ConversasDosResponsaveis(p => p.Responde);
         if (conversas.Count == 0)
         {
             return;
@@ -245,8 +245,8 @@ internal sealed partial class RodadaGestor
 
         // Reading starts after the later of the last relayed message and the oldest open question.
         // Older chat is never replayed, and RelayTs only moves forward.
-        var desde = Math.Max(Dia.RelayTs, grupos.Min(g => g.Value.PerguntouEm));
-        var novas = conversas.SelectMany(c => c.conversa.Carregar()).Where(m => m.Timestamp > desde).OrderBy(m => m.Timestamp).ToList();
+        var desde = Math.Max(Dia.RelayTs, grupos.Min(g => g.Value.EscalouEm));
+        var novas = conversas.SelectMany(c => c.chat.Mensagens).Where(m => m.Timestamp > desde).OrderBy(m => m.Timestamp).ToList();
         foreach (var m in novas)
         {
             // The timestamp advances even for messages that are skipped, so a skipped message is
@@ -275,7 +275,7 @@ internal sealed partial class RodadaGestor
             // o chat guardado no item ou, sem ele, o chat achado nas conversas do cliente
             var chat = it.ChatId.Length > 0
                 ? it.ChatId
-                : cli != null ? ChatDoCliente(cli, ConversasDe(cli).SelectMany(c => c.Carregar()).Where(x => !x.Minha).OrderBy(x => x.Timestamp).ToList()) : "";
+                : cli != null ? ChatDoCliente(cli, ConversasDe(cli).SelectMany(c => c.Mensagens).Where(x => !x.Minha).OrderBy(x => x.Timestamp).ToList()) : "";
             // If there is no chat or the send fails, the item stays waiting and the message is not
             // recorded, but RelayTs has already moved past it, so that answer is not retried.
             if (chat.Length == 0 || EnviarPara(chat, quem, ajuda) == null)

@@ -21,12 +21,12 @@ internal sealed partial class RodadaGestor
         var j = cmd.Consulta;
         var f = LerFiltro(j, cmd);                       // cliente · rota · atraso · período
         var norm = InterpretadorPedido.Norm(texto);
-        var sit = InterpretadorPedido.Norm(Sx(j?["situacao"]) + " " + Sx(j?["caixas"]));
+        var sit = InterpretadorPedido.Norm(Txt(j?["situacao"]) + " " + Txt(j?["caixas"]));
         var acao = AcaoDoComando(j, texto);
 
         // Número de caixa ("caixa 20066", "quem está com a caixa 44669").
         // Devolve o Status de verdade da caixa.
-        var codCaixa = PedidoServico.SoDigitos(Sx(j?["numero"]));
+        var codCaixa = PedidoServico.SoDigitos(Txt(j?["numero"]));
         if (codCaixa.Length == 0)
         {
             // Only used when the interpreted request brought no number; takes up to 7 digits after
@@ -141,7 +141,7 @@ limit 15";
                 quais.Add($"enviadas {Periodo(f)}");
             }
             // "faz / mais de N dia(s)" é atraso, não período.
-            int diasAtras = int.TryParse(PedidoServico.SoDigitos(Sx(j?["atraso"])), out var atr) ? atr : 0;
+            int diasAtras = int.TryParse(PedidoServico.SoDigitos(Txt(j?["atraso"])), out var atr) ? atr : 0;
             if (diasAtras == 0)
             {
                 var ma = Regex.Match(norm, @"\b(\d{1,3})\s*dias?\b");
@@ -165,7 +165,7 @@ limit 15";
         }
         if (f.Rota.Length > 0)
         {
-            var todasRotas = Config.ListRotasClientes;
+            var todasRotas = BrinoNor.Conf.Config.ListRotasClientes;
             // Igualdade EXATA primeiro ("Internacional" não pode casar "Nacional"); depois,
             // o nome que contém o termo pedido.
             var rotaN = InterpretadorPedido.Norm(f.Rota);

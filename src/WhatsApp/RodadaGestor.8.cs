@@ -19,7 +19,7 @@ namespace BrinoNor.WhatsApp
         {
             // The number from the parsed command wins. Only when it has no digits is a number of 1
             // to 9 digits taken from the raw text.
-            string cod = FenbeRo.PedidoServico.SoDigitos(Sx(o?["numero"]));
+            string cod = FenbeRo.PedidoServico.SoDigitos(Txt(o?["numero"]));
             if (cod.Length == 0)
             {
                 var m = Regex.Match(texto, @"\b(\d{1,9})\b");
@@ -91,8 +91,8 @@ namespace BrinoNor.WhatsApp
             string where = $" where Data between '{de:yyyy-MM-dd}' and '{ate:yyyy-MM-dd}'";
             if (f.Situacao == "pago") { where += " and Pago = true"; f2.Add("pagos"); }
             if (f.Situacao == "pendente") { where += " and Pago = false"; f2.Add("pendentes"); }
-            string desc = Sx(o?["descricao"]);
-            string cat = Sx(o?["categoria"]);
+            string desc = Txt(o?["descricao"]);
+            string cat = Txt(o?["categoria"]);
             // The query filters only by date and paid status. Category and description are matched
             // in memory after each Obs has been classified.
             DataTable t = MySql.ReadMySql("select Codigo, Valor, Obs, Data, Pago from Gastos" + where + " order by Data, Codigo", 0);

@@ -22,16 +22,16 @@ namespace BrinoNor.WhatsApp
             string to = cv.Id;
             Newtonsoft.Json.Linq.JObject j = cmd.Consulta;
             RodadaGestor.FiltroConsulta fc = RodadaGestor.LerFiltro(j, cmd);
-            (DateTime de, DateTime ate) = this.PeriodoGastos(fc);
+            (DateTime de, DateTime ate) = PeriodoGastos(fc);
             List<string> criterios = new List<string> { de == ate ? $"{de:dd/MM/yyyy}" : $"{de:dd/MM} a {ate:dd/MM/yyyy}" };
             string where = $" where g.Data between '{de:yyyy-MM-dd}' and '{ate:yyyy-MM-dd}'";
             if (fc.Situacao == "pago") { where += " and g.Pago = true"; criterios.Add("pagos"); }
             if (fc.Situacao == "pendente") { where += " and g.Pago = false"; criterios.Add("pendentes"); }
-            string veic = RodadaGestor.Sx(j?["veiculo"]), tipo = RodadaGestor.Sx(j?["tipo"]), local = RodadaGestor.Sx(j?["local"]);
+            string veic = RodadaGestor.Txt(j?["veiculo"]), tipo = RodadaGestor.Txt(j?["tipo"]), local = RodadaGestor.Txt(j?["local"]);
             if (veic.Length > 1 && !Regex.IsMatch(FenbeRo.InterpretadorPedido.Norm(veic), @"^(veiculos?|caminh\w*|carros?|todos)$"))
-            { where += $" and (v.nome like '%{Esc(veic)}%' or replace(v.placa,'-','') like '%{Esc(veic.Replace("-", ""))}%')"; criterios.Add(veic); }
-            if (tipo.Length > 1) { where += $" and t.Descricao like '%{Esc(tipo)}%'"; criterios.Add(tipo); }
-            if (local.Length > 1) { where += $" and l.Descricao like '%{Esc(local)}%'"; criterios.Add(local); }
+            { where += $" and (v.nome like '%{AutoComplete.Esc(veic)}%' or replace(v.placa,'-','') like '%{AutoComplete.Esc(veic.Replace("-", ""))}%')"; criterios.Add(veic); }
+            if (tipo.Length > 1) { where += $" and t.Descricao like '%{AutoComplete.Esc(tipo)}%'"; criterios.Add(tipo); }
+            if (local.Length > 1) { where += $" and l.Descricao like '%{AutoComplete.Esc(local)}%'"; criterios.Add(local); }
             DataTable dt = MySql.ReadMySql("select g.codigo, v.nome, t.Descricao tipo, coalesce(l.Descricao,'LOCAL INDEFINIDO') local, g.valor, g.Data, g.Pago from gastosveiculos g join veiculos v on g.CodVeiculo = v.Codigo join tipogastosveiculo t on g.CodGasto = t.Codigo left join locaisgastosveiculos l on g.Codlocal = l.Codigo" + where + " order by g.Data, g.codigo", 0);
             if (MySql.Error || dt.Columns.Count == 0) { this.EnviarPara(to, "Responsável", "⚠️ Não consegui ler os gastos de veículos agora."); return true; }
             var gastos = dt.Rows.Cast<DataRow>().Select(r => (cod: Convert.ToInt32(r["codigo"]), veic: Convert.ToString(r["nome"])?.Trim() ?? "", tipo: Convert.ToString(r["tipo"])?.Trim() ?? "",
@@ -85,7 +85,7 @@ namespace BrinoNor.WhatsApp
                 if (Regex.IsMatch(g, @"^[1-9]\d{0,2}(\.\d{3})+$")) g = g.Replace(".", "");
                 else if (g.Count(c => c == '.') > 1) g = g.Replace(".", "");
             }
-            if (!decimal.TryParse(g, NumberStyles.Float, InvM, out var n)) return null;
+            if (!decimal.TryParse(g, NumberStyles.Float, CultureInfo.InvariantCulture, out var n)) return null;
             return n;
         }
 
@@ -93,10 +93,10 @@ namespace BrinoNor.WhatsApp
         internal static bool ValorNaMensagem(decimal v, string texto)
         {
             string mNorm = texto ?? "";
-            var formas = new[] { v.ToString("0.##", InvM), v.ToString("0.##", InvM).Replace('.', ','),
-                v.ToString("0.00", InvM), v.ToString("0.00", InvM).Replace('.', ','),
-                v.ToString("0.0", InvM), v.ToString("0.0", InvM).Replace('.', ','),
-                v.ToString("0", InvM), v.ToString("N0", new CultureInfo("pt-BR")) };
+            var formas = new[] { v.ToString("0.##", CultureInfo.InvariantCulture), v.ToString("0.##", CultureInfo.InvariantCulture).Replace('.', ','),
+                v.ToString("0.00", CultureInfo.InvariantCulture), v.ToString("0.00", CultureInfo.InvariantCulture).Replace('.', ','),
+                v.ToString("0.0", CultureInfo.InvariantCulture), v.ToString("0.0", CultureInfo.InvariantCulture).Replace('.', ','),
+                v.ToString("0", CultureInfo.InvariantCulture), v.ToString("N0", new CultureInfo("pt-BR")) };
             if (formas.Distinct().Any(f => f.Length > 0 && f != "0" && Regex.IsMatch(mNorm, @"(?<![\d.,])" + Regex.Escape(f) + @"(?!\d)")))
                 return true;
             // "185" também pode vir escrito por extenso ("cento e oitenta e cinco").
@@ -134,8 +134,8 @@ namespace BrinoNor.WhatsApp
             var itens = new List<ItemMsg>();
             if (cmd.Consulta?["itens"] is JArray arr)
                 foreach (var t in arr)
-                    if (t is JObject j && Sx(j["produto"]).Length > 0)
-                        itens.Add(new ItemMsg(Sx(j["produto"]), NumeroDe(Sx(j["quantidade"])), null, Sx(j["quantidade"]), Sx(j["preco"])));
+                    if (t is JObject j && Txt(j["produto"]).Length > 0)
+                        itens.Add(new ItemMsg(Txt(j["produto"]), NumeroDe(Txt(j["quantidade"])), null, Txt(j["quantidade"]), Txt(j["preco"])));
             if (itens.Count == 0)
                 foreach (var (produto, preco) in cmd.Produtos)
                     itens.Add(new ItemMsg(produto, null, null, "", preco));

@@ -4,7 +4,6 @@ using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using BrinoNor.App;
 using BrinoNor.Impressao;
 using BrinoNor.FenbeRo;
 using Newtonsoft.Json.Linq;
@@ -30,7 +29,7 @@ internal sealed partial class RodadaGestor
       string colDia = ColunasDia[dias[0]];
 
       List<string> nomes = o?["produtos"] is JArray ja
-         ? ja.Select(JTxt).Where(x => x.Length > 0).ToList()
+         ? ja.Select(Txt).Where(x => x.Length > 0).ToList()
          : new List<string>();
       // The product names from the command are a fallback, used only when the JSON gives no usable
       // "produtos" entry.
@@ -43,12 +42,12 @@ internal sealed partial class RodadaGestor
             : "🤔 Mude um produto por vez.");
          return true;
       }
-      string qtxt = Sx(o?["quantidade"]);
+      string qtxt = Txt(o?["quantidade"]);
       // When there is no top-level "quantidade", the first non-empty quantity, qtd or valor inside
       // the product objects is used.
       if (qtxt.Length == 0
          && o?["produtos"] is JArray ja1)
-         qtxt = ja1.OfType<JObject>().Select(x => JTxt(x["quantidade"] ?? x["qtd"] ?? x["valor"]))
+         qtxt = ja1.OfType<JObject>().Select(x => Txt(x["quantidade"] ?? x["qtd"] ?? x["valor"]))
             .FirstOrDefault(x => x.Length > 0) ?? "";
       var nums = Valores(qtxt);
       // Exactly one number, from 0 to 100000, is accepted; two numbers in the quantity text count
@@ -72,7 +71,7 @@ internal sealed partial class RodadaGestor
       int idProd = prods[0].Item1;
       string where = " where t.IdProd = " + idProd;
       // "cliente" takes precedence over "fornecedor" when both are present.
-      string fornQ = !string.IsNullOrEmpty(Sx(o?["cliente"])) ? Sx(o?["cliente"]) : Sx(o?["fornecedor"]);
+      string fornQ = !string.IsNullOrEmpty(Txt(o?["cliente"])) ? Txt(o?["cliente"]) : Txt(o?["fornecedor"]);
       if (fornQ.Length > 0)
       {
          int idForn = FornecedorDoResponsavel(fornQ, texto, chat).Item1;
@@ -98,7 +97,7 @@ internal sealed partial class RodadaGestor
             + " não está na tabela de compras" + (fornQ.Length > 0 ? " desse fornecedor." : "."));
          return true;
       }
-      bool todos = Sx(o?["todos"]) == "true"
+      bool todos = Txt(o?["todos"]) == "true"
          || System.Text.RegularExpressions.Regex.IsMatch(InterpretadorPedido.Norm(texto),
             @"\b(todos|cada|todo)\s+(os\s+)?fornecedor\w*|\bem todos\b|\bde todos\b");
       // A bulk update over every supplier of the product happens only when the message asks for
@@ -158,7 +157,7 @@ internal sealed partial class RodadaGestor
       // The format word may come from the message or from the interpreter's "formato" field;
       // without it the report is a PDF.
       bool xlsx = System.Text.RegularExpressions.Regex.IsMatch(
-         InterpretadorPedido.Norm(texto + " " + Sx(o?["formato"])), @"\b(excel|exel|planilha|xlsx)\b");
+         InterpretadorPedido.Norm(texto + " " + Txt(o?["formato"])), @"\b(excel|exel|planilha|xlsx)\b");
       try
       {
          string dir = Path.Combine(@"C:\BrinoNor", "WhatsApp", "Relatorios");

@@ -40,7 +40,7 @@ internal sealed partial class RodadaGestor
 		var filtros = new List<string>();
 		string sql = " where 1 = 1";
 		// Situação antes das datas: é o que define DE ONDE vem as datas.
-		string situ = InterpretadorPedido.Norm(Sx(c?["situacao"]) + " " + Sx(c?["boleto"]));
+		string situ = InterpretadorPedido.Norm(Txt(c?["situacao"]) + " " + Txt(c?["boleto"]));
 		string pedidoSit = InterpretadorPedido.Norm(texto);
 		// The lookbehinds keep "não pagos" and "sem pagar" from counting as a request for paid
 		// titles.
@@ -48,7 +48,7 @@ internal sealed partial class RodadaGestor
 			|| Regex.IsMatch(pedidoSit, @"(?<!nao )(?<!sem )\b(pagos?|pagas?|quitad\w*|baixad\w*)\b");
 		bool quer_TAMBEM = Regex.IsMatch(pedidoSit, @"\b(tambem|inclusive|incluindo|junto|todos|todas)\b|\be (os |as )?pag");
 		bool quer_VENC = situ.Contains("vencid") || Regex.IsMatch(pedidoSit, @"\bvenc(id\w*|eram|eu|eu e nao|endo)\b");
-		bool quer_ULT = PedidoServico.SoDigitos(Sx(c?["numero"])).Length > 0 || Sx(c?["ultima"]) == "true" || Regex.IsMatch(pedidoSit, @"\bultim[oa]s?\b|\bmais recentes?\b");
+		bool quer_ULT = PedidoServico.SoDigitos(Txt(c?["numero"])).Length > 0 || Txt(c?["ultima"]) == "true" || Regex.IsMatch(pedidoSit, @"\bultim[oa]s?\b|\bmais recentes?\b");
 		if (quer_VENC && soPagos && quer_TAMBEM)
 		{
 			// Overdue plus paid means every title that is not cancelled (1, 2, 3) with a due date
@@ -98,7 +98,7 @@ internal sealed partial class RodadaGestor
 		}
 
 		// O número do boleto (nosso número/SeuNumero) ou da nota
-		string num = PedidoServico.SoDigitos(Sx(c?["numero"]));
+		string num = PedidoServico.SoDigitos(Txt(c?["numero"]));
 		// Only digits reach this point, so the value is spliced into the SQL unquoted for
 		// NumBoleto; past 12 digits the number filter is dropped entirely, not trimmed.
 		if (num.Length > 0 && num.Length <= 12) { sql += $" and (b.NotaFiscal = '{num}' or b.NumBoleto = {num} or b.SeuNumero = '{num}')"; filtros.Add("nº " + num); }
@@ -120,7 +120,7 @@ internal sealed partial class RodadaGestor
 
 		if (f.TemData)
 		{
-			bool pelo_venc = InterpretadorPedido.Norm(Sx(c?["por"])).StartsWith("venc") || Regex.IsMatch(pedidoSit, @"\bvenc(e|em|imento)\b");
+			bool pelo_venc = InterpretadorPedido.Norm(Txt(c?["por"])).StartsWith("venc") || Regex.IsMatch(pedidoSit, @"\bvenc(e|em|imento)\b");
 			sql += $" and date(b.{(pelo_venc ? "Venc" : "Data")}) between '{f.De:yyyy-MM-dd}' and '{f.Ate:yyyy-MM-dd}'";
 			filtros.Add((pelo_venc ? "vencimento " : "emissão ") + Periodo(f));
 		}
@@ -128,7 +128,7 @@ internal sealed partial class RodadaGestor
 		// "os 2 últimos" = os dois mais recentes.
 		int so_ult = 0;
 		var msUlt = Regex.Match(pedidoSit, @"\b(?:(\d{1,2}|dois|duas|tres)\s+)?ultim[oa]s?\b(?:\s+(\d{1,2}|dois|duas|tres))?|\bmais recentes?\b");
-		if (Sx(c?["ultima"]) == "true" || msUlt.Success)
+		if (Txt(c?["ultima"]) == "true" || msUlt.Success)
 		{
 			string n = msUlt.Success ? (msUlt.Groups[1].Success ? msUlt.Groups[1].Value : msUlt.Groups[2].Value) : "";
 			// A count outside 1..30, or no count at all, falls back to 1. For example "os 5
@@ -158,7 +158,7 @@ internal sealed partial class RodadaGestor
 		var resumo = new StringBuilder($"🏦 Boletos — {titulo} ({(bols.Count <= 200 ? bols.Count.ToString() : "200+")}):\n\n");
 		foreach (var x in bols.Take(80))
 		{
-			resumo.Append($"nº {x.num} — {x.cli} — {EstiloDoc.Moeda(x.vl)} — vence {x.venc:dd/MM/yy} — {SituacaoBoleto(x.st, x.venc)}{(x.det.nf.Length > 0 && x.det.nf != "0" ? " (NF " + x.det.nf + ")" : "")}\n");
+			resumo.Append($"nº {x.num} — {x.cli} — {EstiloDoc.Moeda(x.vl)} — vence {x.venc:dd/MM/yy} — {StatusBoletoTela(x.st, x.venc)}{(x.det.nf.Length > 0 && x.det.nf != "0" ? " (NF " + x.det.nf + ")" : "")}\n");
 		}
 		if (bols.Count > 80) resumo.Append($"… e mais {bols.Count - 80}\n");
 		// This total covers every non-cancelled title in the list, including paid ones, so it can

@@ -57,9 +57,9 @@ namespace BrinoNor.WhatsApp {
   private async Task<bool> GastoResp(Conversas cv, ComandoResp cmd, string texto) {
    await Task.CompletedTask;
    var o = cmd.Consulta;
-   string acao = InterpretadorPedido.Norm(Sx(o?["acao"]));
+   string acao = InterpretadorPedido.Norm(Txt(o?["acao"]));
    string norm = InterpretadorPedido.Norm(texto);
-   string vq = InterpretadorPedido.Norm(Sx(o?["veiculo"])).Trim();
+   string vq = InterpretadorPedido.Norm(Txt(o?["veiculo"])).Trim();
    bool gastoVeic = (vq.Length >= 2 && (norm.Contains(vq) || norm.Replace("-", "").Contains(vq.Replace("-", ""))))
        || Regex.IsMatch(norm, @"\bveicul\w*|\bcaminh\w*|\bcarro\b|\bmoto\b|\bplaca\b");
    if (acao.StartsWith("apag") || acao.StartsWith("exclu") || acao.StartsWith("remov")
@@ -71,7 +71,7 @@ namespace BrinoNor.WhatsApp {
 
   /// <summary>Valor do lançamento vindo da IA, só se estiver na mensagem — a regra do Secretário "número não dita".</summary>
   private decimal? ValorDoGasto(string chat, JObject o, string texto) {
-   var vals = Valores(Sx(o?["valor"]));
+   var vals = Valores(Txt(o?["valor"]));
    if (vals.Count != 1 || vals[0] <= 0 || vals[0] > 10000000m) {
     EnviarPara(
       chat,
@@ -91,7 +91,7 @@ namespace BrinoNor.WhatsApp {
   private static (DateTime data, bool pago) DataEPago(JObject o, ComandoResp cmd, string texto) {
    var f = LerFiltro(o, cmd ?? new ComandoResp("", "", new(), "", "", "", null, ""));
    DateTime data = f.TemData ? f.De : DateTime.Today;
-   bool pago = Sx(o?["pago"]) == "true" || Regex.IsMatch(InterpretadorPedido.Norm(texto), @"\b(pago|paga|paguei|pagamos|ja pago|quitado)\b");
+   bool pago = Txt(o?["pago"]) == "true" || Regex.IsMatch(InterpretadorPedido.Norm(texto), @"\b(pago|paga|paguei|pagamos|ja pago|quitado)\b");
    return (data, pago);
   }
 
@@ -99,7 +99,7 @@ namespace BrinoNor.WhatsApp {
   private bool LancarGasto(string chat, JObject o, string texto) {
    var vals = ValorDoGasto(chat, o, texto);
    if (vals is null) return true;
-   string desc = Regex.Replace(Sx(o?["descricao"]), @"\s+", " ").Trim().ToUpperInvariant();
+   string desc = Regex.Replace(Txt(o?["descricao"]), @"\s+", " ").Trim().ToUpperInvariant();
    if (desc.Length < 2) {
     EnviarPara(chat, "Responsável", "🤔 Qual é o gasto? Ex.: \"adiciona 200 reais de oficina\".");
     return true;
@@ -133,12 +133,12 @@ namespace BrinoNor.WhatsApp {
    var p = new GastoPendente { Valor = vals.Value, Data = data, Pago = pago };
    gastoPendente.Remove(chat);
    string tn = InterpretadorPedido.Norm(texto);
-   string vrModel = Sx(o?["veiculo"]).Trim();
+   string vrModel = Txt(o?["veiculo"]).Trim();
    // "veiculo" é palavra genérica (= qualquer veículo): não serve pra procurar cadastro nem como ideia.
    bool vrGen = Regex.IsMatch(InterpretadorPedido.Norm(vrModel).Trim(), @"^(veiculo|caminhao|carro|moto|van|utilitario|camionete|picape|pickup)$");
    bool temVr = vrModel.Length >= 2 && !vrGen;
    // 1) veículo: pelo campo da IA; se não veio, pelo que está escrito na mensagem. Procura na tabela certa.
-   var vrows = temVr ? MySql.ReadMySql($"select codigo, nome, placa from veiculos where nome like '%{Esc(vrModel)}%' or replace(placa,'-','') like '%{Esc(vrModel.Replace("-", ""))}%' order by nome limit 2", 0) : MySql.ReadMySql("select codigo, nome, placa from veiculos order by nome limit 2", 0);
+   var vrows = temVr ? MySql.ReadMySql($"select codigo, nome, placa from veiculos where nome like '%{AutoComplete.Esc(vrModel)}%' or replace(placa,'-','') like '%{AutoComplete.Esc(vrModel.Replace("-", ""))}%' order by nome limit 2", 0) : MySql.ReadMySql("select codigo, nome, placa from veiculos order by nome limit 2", 0);
    if (MySql.Error || vrows.Columns.Count == 0) { EnviarPara(chat, "Responsável", "⚠️ Erro ao ler os veículos."); return true; }
    string tirarTxt = "";
    if (vrows.Rows.Count == 1) {
@@ -155,15 +155,15 @@ namespace BrinoNor.WhatsApp {
     } else if (temVr && vrows.Rows.Count == 0) p.SugestaoVeiculo = vrModel.ToUpperInvariant();
    }
    // 2) tipo de gasto: cadastro, ou sugestão tirada da mensagem.
-   string tipoIa = Sx(o?["tipo"]).Trim(), tipoTxt = tipoIa.Length > 0 ? tipoIa : Sx(o?["descricao"]);
+   string tipoIa = Txt(o?["tipo"]).Trim(), tipoTxt = tipoIa.Length > 0 ? tipoIa : Txt(o?["descricao"]);
    var tipos = MySql.ReadMySql("select codigo, descricao from tipogastosveiculo order by descricao", 0);
    if (MySql.Error || tipos.Columns.Count == 0) { EnviarPara(chat, "Responsável", "⚠️ Erro ao ler os tipos de gasto."); return true; }
    var tcad = AcharCadastro(tipos, tipoTxt + " " + texto);
    if (tcad != null) { p.Tipo = Convert.ToInt32(tcad["codigo"]); p.NomeTipo = Convert.ToString(tcad["descricao"])?.Trim() ?? ""; }
-   else p.SugestaoTipo = SugestaoDeTipo(tipoIa, Sx(o?["descricao"]), tn, new[] { p.NomeVeiculo, vrModel, Sx(o?["local"]) });
+   else p.SugestaoTipo = SugestaoDeTipo(tipoIa, Txt(o?["descricao"]), tn, new[] { p.NomeVeiculo, vrModel, Txt(o?["local"]) });
    // 3) local: cadastro (o campo da IA tem prioridade); sugestão só se houver local. Sem local fica INDEFINIDO.
    var locs = MySql.ReadMySql("select codigo, descricao from locaisgastosveiculos order by descricao", 0);
-   string locTxt = Sx(o?["local"]).Trim();
+   string locTxt = Txt(o?["local"]).Trim();
    if (locTxt.Length > 0 && !tn.Contains(InterpretadorPedido.Norm(locTxt).Trim())) locTxt = "";     // o campo da IA não bate com a mensagem
    if (locTxt.Length == 0 && tirarTxt.Length > 0 && !InterpretadorPedido.Norm(p.NomeTipo).Contains(InterpretadorPedido.Norm(tirarTxt).Trim())) locTxt = tirarTxt;
    var rl = locs.Columns.Count > 0 ? AcharCadastro(locs, locTxt.Length > 0 ? locTxt : texto, exigir: locTxt.Length == 0) : null;

@@ -77,7 +77,7 @@ internal sealed partial class RodadaGestor
         // The search text is escaped before it goes inside the LIKE pattern.
         if (rng.Obs.Length > 0)                               // via NfeCodVendas; a obs em si fica na venda (`obs`, Venda = 1) —
         {
-            where += $" and r.Id in (select v.IdNfe from NfeCodVendas v join obs o on o.Codigo = v.CodVenda and o.Venda = 1 where o.Descricao like '%{Esc(rng.Obs)}%')";
+            where += $" and r.Id in (select v.IdNfe from NfeCodVendas v join obs o on o.Codigo = v.CodVenda and o.Venda = 1 where o.Descricao like '%{AutoComplete.Esc(rng.Obs)}%')";
             desc.Add("obs \"" + rng.Obs + "\"");
         }
 

@@ -40,10 +40,10 @@ namespace BrinoNor.WhatsApp
         private static List<int> DiasCitados(JObject? o, string texto)
         {
             var pedacos = new List<string>();
-            if (o?["dias"] is JArray arr) pedacos.AddRange(arr.Select(JTxt));
+            if (o?["dias"] is JArray arr) pedacos.AddRange(arr.Select(Txt));
             else
             {
-                var d = Sx(o?["dia"]);
+                var d = Txt(o?["dia"]);
                 if (d != null && d.Length > 0) pedacos.Add(d);
             }
             pedacos.Add(texto);
@@ -88,9 +88,9 @@ namespace BrinoNor.WhatsApp
             var o = cmd.Consulta;
             var acao = AcaoDoComando(o, texto);
             var dias = DiasCitados(o, texto);
-            var rotas = Config.ListRotasForn;
+            var rotas = BrinoNor.Conf.Config.ListRotasForn;
             var alvo = rotas.ToList();
-            var rotaCit = Sx(o?["rota"]);
+            var rotaCit = Txt(o?["rota"]);
             if (rotaCit.Length > 0)
             {
                 var rn = InterpretadorPedido.Norm(rotaCit);
@@ -121,7 +121,7 @@ namespace BrinoNor.WhatsApp
             // mesmo; o que muda é a ordem — produtos em ordem alfabética e, dentro
             // de cada um, os fornecedores. Fica mais fácil de comprar, porque compra-
             // se POR PRODUTO.
-            var porProduto = Sx(o?["agrupar"]).StartsWith("prod", StringComparison.OrdinalIgnoreCase)
+            var porProduto = Txt(o?["agrupar"]).StartsWith("prod", StringComparison.OrdinalIgnoreCase)
                 || Regex.IsMatch(InterpretadorPedido.Norm(texto), @"\b(por produto|organizad\w* por produto|agrupad\w* por produto|produtos? somad\w*|soma\w* por produto|total por produto)\b");
             // The grouped view only covers showing, files and reports. "imprimir" and "alterar"
             // still follow the route-by-route path.

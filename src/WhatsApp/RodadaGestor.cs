@@ -114,8 +114,6 @@ namespace BrinoNor.WhatsApp
         private long lembreteEsperaTs;
         private const string FimSemana = "3000-01-01";
         private bool aprovandoPrazo;
-        private readonly IRodadaHost host;
-        private readonly string conta;
         private bool ocupado;
         public int PulouVenda;
         public int PulouJaPerguntado;
@@ -131,7 +129,7 @@ namespace BrinoNor.WhatsApp
         /// <summary>
         /// Gestor em modo só de leitura.
         /// </summary>
-        public bool SoObservar { get; set; }
+        public bool SoObservar { get => Config.SoObservar; set { Config.SoObservar = value; SalvarConfig(); } }
 
         // Para a central do programa saber se a rodada está agindo agora.
         internal bool IaAgindo => agindo;
@@ -165,7 +163,7 @@ namespace BrinoNor.WhatsApp
         /// Preços recentes de cada produto que o cliente levou, em uma linha.
         /// </summary>
         private string PrecosDoCliente(int codigo)
-            => string.Join("; ", PrecosRecentes(codigo).Select(x => $"{x.prod} = R$ {x.preco:0.00}"));
+            => string.Join("; ", PrecosRecentes(codigo).Select(x => $"{x.descricao} = R$ {x.preco:0.00}"));
 
         /// <summary>
         /// Monta o texto da conversa: as últimas mensagens para dar contexto, e as do lote.
@@ -216,7 +214,7 @@ namespace BrinoNor.WhatsApp
             string lojasFone  = LojasDoFoneParaIA(c);
             // Other stores of the same owner are looked up only when the phone itself has no
             // stores. That way the prompt never gets both store blocks at once.
-            string lojasGrupo = lojasFone.Length > 0 ? "" : string.Join("; ", LojasDoGrupoCitadas(c, UltimaFalaDoCliente(conversa)).Select(x => x.Nome));
+            string lojasGrupo = lojasFone.Length > 0 ? "" : string.Join("; ", LojasDoGrupoCitadas(c, UltimaFalaDoCliente(conversa)).Select(x => x.Apelido));
 
             // Memória deste cliente e o histórico recente de pedidos.
             string memoria = MemoriaParaIA(c);

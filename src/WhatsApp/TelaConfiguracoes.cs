@@ -248,7 +248,7 @@ namespace BrinoNor.WhatsApp
         {
             // The groups are added in reverse so that, with Dock=Top, the first argument appears
             // at the top of the page.
-            foreach (Control g in grupos.Reverse())
+            foreach (Control g in Enumerable.Reverse(grupos))
                 pagina.Controls.Add(g);
             Fechar(pagina, grupos.Sum(c => c.Height));
         }

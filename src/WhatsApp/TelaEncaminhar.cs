@@ -36,7 +36,7 @@ namespace BrinoNor.WhatsApp {
             ForeColor = Color.White;
             Font = new Font("Segoe UI", 10f);
             // Every size goes through D, so at 144 DPI the 460×600 client area becomes 690×900.
-            float k = DeviceDpi / 96f;   // escala das medidas pelo DPI do monitor
+            float k = this.DeviceDpi / 96f;   // escala das medidas pelo DPI do monitor
             int D(int v) => (int)Math.Round(v * k);
             ClientSize = new Size(D(460), D(600));
             MinimumSize = new Size(D(380), D(420));

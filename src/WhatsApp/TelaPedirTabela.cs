@@ -77,7 +77,7 @@ internal sealed class TelaPedirTabela : Form
         var esc = new HashSet<int>(); foreach (int c in g.Config.CotacaoFornecedores) esc.Add(c);
         var nomes = new List<string>();
         // A read error leaves the list empty, which shows "none chosen" and disables Enviar.
-        try { nomes = [.. RodadaGestor.FornecedoresComCelular().Where(f => esc.Contains(f.Codigo)).Select(f => f.Nome)]; } catch { }
+        try { nomes = [.. RodadaGestor.FornecedoresComCelular().Where(f => esc.Contains(f.codigo)).Select(f => f.nome)]; } catch { }
         // At most twelve names are shown; for example, with 15 chosen the text ends "e mais 3".
         lbPara.Text = nomes.Count == 0 ? "Nenhum fornecedor escolhido ainda."
             : $"Vai para {nomes.Count} fornecedor(es): " + string.Join(", ", nomes.Take(12)) + (nomes.Count > 12 ? $" e mais {nomes.Count - 12}" : "") + ".";

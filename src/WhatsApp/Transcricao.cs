@@ -439,7 +439,7 @@ namespace BrinoNor.WhatsApp
                         using var req = new HttpRequestMessage(
                             HttpMethod.Post, "https://generativelanguage.googleapis.com/v1beta/models/" + modelo + ":generateContent");
                         req.Headers.Add("x-goog-api-key", chave);
-                        req.Content = new StringContent(corpoTexto, System.Text.Encoding.UTF8, new MediaTypeHeaderValue("application/json"));
+                        req.Content = new StringContent(corpoTexto, System.Text.Encoding.UTF8, "application/json");
                         using var resp = await Http.SendAsync(req, ct);
                         txt = await resp.Content.ReadAsStringAsync(ct);
                         // The next allowed call time is set after every answer, whether it

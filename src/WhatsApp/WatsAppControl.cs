@@ -31,7 +31,7 @@ namespace BrinoNor.WhatsApp
             g.SmoothingMode = SmoothingMode.AntiAlias;
             // Scale factor from 96 DPI; at 144 DPI it is 1.5, so the track becomes 51 by 27
             // pixels.
-            var ponto = DeviceDpi / 96f;
+            var ponto = this.DeviceDpi / 96f;
             var larguraK = 34f * ponto;
             var alturaK = 18f * ponto;
             // Centres the track vertically; at 96 DPI with Height 28 the top is (28 - 18) / 2 = 5.
@@ -86,7 +86,7 @@ namespace BrinoNor.WhatsApp
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            var g = e.Graphics; g.SmoothingMode = SmoothingMode.AntiAlias; var p = DeviceDpi / 96f;
+            var g = e.Graphics; g.SmoothingMode = SmoothingMode.AntiAlias; var p = this.DeviceDpi / 96f;
             // The rectangle is inset by half a pixel and shrunk by 2 so the 1-pixel border stays
             // inside the client area and is not clipped.
             using (var c = Desenho.Arredondado(new RectangleF(.5f, .5f, Width - 2, Height - 2), 10 * p))
@@ -117,7 +117,7 @@ namespace BrinoNor.WhatsApp
             var g = e.Graphics;
             g.Clear(BackColor);
             g.SmoothingMode = SmoothingMode.AntiAlias;
-            var p = DeviceDpi / 96f;
+            var p = this.DeviceDpi / 96f;
             using (var c = Desenho.Arredondado(new RectangleF(.5f, .5f, Width - 2, Height - 2), 10 * p))
             using (var f = new SolidBrush(Tela.FundoPainel))
             using (var b = new Pen(Desenho.BordaSuave)) { g.FillPath(f, c); g.DrawPath(b, c); }
@@ -155,13 +155,13 @@ namespace BrinoNor.WhatsApp
         /// Width is text plus 48 units, capped at LarguraMaxima and at least 120; at 96 DPI a
         /// 200-pixel text gives 248, and a 500-pixel text is capped at 460.
         /// </summary>
-        private Size TamanhoIdeal() { var p = DeviceDpi / 96f; var largura = TextRenderer.MeasureText(texto, Font, new Size(int.MaxValue, 100), TextFormatFlags.NoPadding | TextFormatFlags.SingleLine).Width; var desejada = (int)Math.Min(LarguraMaxima * p, largura + 48 * p); return new Size(Math.Max((int)(120 * p), desejada), (int)(32 * p)); }
+        private Size TamanhoIdeal() { var p = this.DeviceDpi / 96f; var largura = TextRenderer.MeasureText(texto, Font, new Size(int.MaxValue, 100), TextFormatFlags.NoPadding | TextFormatFlags.SingleLine).Width; var desejada = (int)Math.Min(LarguraMaxima * p, largura + 48 * p); return new Size(Math.Max((int)(120 * p), desejada), (int)(32 * p)); }
         protected override void OnPaint(PaintEventArgs e)
         {
             var g = e.Graphics; g.Clear(BackColor); g.SmoothingMode = SmoothingMode.AntiAlias;
             // State 0 gets only a 4% tint of its colour; other states get 16%, making them stand
             // out more.
-            var p = DeviceDpi / 96f; var cor = Desenho.CorEstado(estado); var fundo = Desenho.Misturar(Tela.FundoPainel, cor, estado == 0 ? .04f : .16f);
+            var p = this.DeviceDpi / 96f; var cor = Desenho.CorEstado(estado); var fundo = Desenho.Misturar(Tela.FundoPainel, cor, estado == 0 ? .04f : .16f);
             using (var c = Desenho.Arredondado(new RectangleF(.5f, .5f, Width - 2, Height - 2), Height / 2f))
             using (var f = new SolidBrush(fundo))
             using (var b = new Pen(Color.FromArgb(110, cor))) { g.FillPath(f, c); g.DrawPath(b, c); }

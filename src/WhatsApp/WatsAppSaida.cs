@@ -37,6 +37,20 @@ namespace BrinoNor.WhatsApp
         }
         [JsonIgnore] public bool Enviando;
         [JsonIgnore] public long EnviadoEm;
+
+        /// <summary>O item como balão da conversa aberta: "fila-" ainda vai sair, "enviado-" já saiu.</summary>
+        public Mensagens ParaExibicao(Conversas c)
+        {
+            string ext = Path.GetExtension(Nome).ToLowerInvariant();
+            return new Mensagens
+            {
+                Id = (EnviadoEm > 0 ? "enviado-" : "fila-") + Id, ChatId = c.Id, Minha = true,
+                Tipo = Arquivo == null && Nome.Length == 0 ? TipoMensagem.Texto
+                    : ext is ".jpg" or ".jpeg" or ".png" or ".webp" ? TipoMensagem.Imagem : TipoMensagem.Documento,
+                Mensagem = Texto, NomeArquivo = Nome, CaminhoArquivo = Arquivo ?? "",
+                Timestamp = EnviadoEm > 0 ? EnviadoEm : Criado, Status = EnviadoEm > 0 ? "sent" : "pending"
+            };
+        }
     }
 
     /// <summary>

@@ -32,9 +32,15 @@ namespace BrinoNor.WhatsApp
         /// </summary>
         private static readonly HttpClient Http = new HttpClient
         {
-            BaseAddress = new Uri("https://gate.whapi.cloud/"),
             Timeout = Timeout.InfiniteTimeSpan
         };
+
+        /// <summary>
+        /// Endereço do gateway; a variável de ambiente BRINONOR_WHAPI aponta para outro (o substituto
+        /// local de stubs/WhapiServidor).
+        /// </summary>
+        public static string Endereco { get; set; } =
+            Environment.GetEnvironmentVariable("BRINONOR_WHAPI") is { Length: > 0 } e ? e : "https://gate.whapi.cloud/";
 
         public WhapiApi(string token)
         {
@@ -49,7 +55,7 @@ namespace BrinoNor.WhatsApp
         /// </summary>
         private HttpRequestMessage Req(HttpMethod metodo, string url, JObject corpo = null)
         {
-            HttpRequestMessage req = new HttpRequestMessage(metodo, url);
+            HttpRequestMessage req = new HttpRequestMessage(metodo, Endereco + url);
             req.Headers.Authorization = new AuthenticationHeaderValue("Bearer", chave);
             req.Headers.Accept.ParseAdd("application/json");
             if (corpo != null)

@@ -1,5 +1,3 @@
-using BrinoNor.Datas;
-using BrinoNor.Pdfs;
 using System.Text.Json.Nodes;
 
 namespace BrinoNor.WhatsApp

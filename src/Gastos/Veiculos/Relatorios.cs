@@ -20,7 +20,7 @@ public partial class Relatorios : Form, ITelaResponsiva, ITelaComPendencias
     {
         InitializeComponent();
         Tela.EstilizarGrid(dataGridView1);
-        Tela.EstilizarGrid(DgvResumo, resumo: true);
+        Tela.EstilizarGrid(DgvResumo);
         DgvResumo.BackgroundColor = Tela.FundoPainel;
         Tela.EstilizarBotao(BtPesquisar, Tela.Azul);
         Tela.EstilizarBotao(BtSalvar, Tela.Verde);

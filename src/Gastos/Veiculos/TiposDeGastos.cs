@@ -1,6 +1,5 @@
-using BrinoNor.Global;
-using static BrinoNor.Global.Tela;
-using static BrinoNor.Global.Global;
+using static BrinoNor.Tela;
+using static BrinoNor.Global;
 using System.Data;
 namespace BrinoNor.Gastos.Veiculos;
 /// <summary>
@@ -21,7 +20,7 @@ public partial class TiposDeGastos : Form
     public TiposDeGastos()
     {
         InitializeComponent();
-        EstilizarGrid(dataGridView1, comSeleçao: true);
+        EstilizarGrid(dataGridView1);
         EstilizarBotao(BtAddProd, Verde);
     }
 

@@ -1,0 +1,17 @@
+// Stands in for the ACBrLib.Boleto wrapper (not served): only the enums the slip code uses, stored as ints.
+namespace ACBrLib.Boleto
+{
+    public enum TipoDesconto { tdNaoConcederDesconto, ValorFixoAteDataInformada, PercentualAteDataInformada }
+
+    public enum CodigoJuros { Valor_Dia, Taxa_Mensal, Isento, Valor_Mes, Taxa_Diaria_Base_2024 }
+
+    public enum ACBrCodigoMulta { Valor_Fixo, Percentual, Isento }
+
+    public enum TipoDiasIntrucao { diCorridos, diUteis }
+
+    public enum CodigoNegativacao { cnNaoProtestar }
+
+    public enum TipoImpressao { tipNormal }
+
+    public enum CarteiraEnvio { tceCedente }
+}
