@@ -4,6 +4,7 @@
 set -eu
 cd "$(dirname "$0")"
 bash .ci/mariadb.sh
+bash .ci/fonts.sh
 [ -f bin/Debug/net48/BrinoNor.exe ] || dotnet build BrinoNor.csproj -nologo -v:q
 export MONO_IOMAP=all
 cd bin/Debug/net48

@@ -20,7 +20,7 @@ namespace BrinoNor
 
                 // The first folder that can be created wins and is kept in pasta for the rest of
                 // the process. If neither works, the temp folder is used.
-                foreach (string candidata in new[] { @"C:\BrinoNor\Rascunhos", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BrinoNor", "Rascunhos") })
+                foreach (string candidata in new[] { @"C:\BrinoNor\Rascunhos", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BrinoNor", "Rascunhos") }.Where(Path.IsPathRooted)) // C:\ só existe no Windows
                 {
                     try
                     {

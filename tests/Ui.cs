@@ -1,9 +1,13 @@
+// One collection on one worker thread: Mono's WinForms context posts to the thread that first made
+// a form, so every test must run on that same thread.
+[assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
+
 namespace BrinoNor.Tests
 {
     /// <summary>Helpers for tests that open screens: modal dialogs are answered so the run never blocks.</summary>
     public static class Ui
     {
-        private static System.Windows.Forms.Timer vigia;
+        [ThreadStatic] private static System.Windows.Forms.Timer vigia;
 
         /// <summary>Caption and type of every modal dialog closed so far.</summary>
         public static readonly List<string> Fechados = new();
@@ -11,7 +15,7 @@ namespace BrinoNor.Tests
         /// <summary>The answer given to the next modal dialogs (a MessageBox returns it).</summary>
         public static DialogResult Resposta = DialogResult.Cancel;
 
-        /// <summary>From now on, on this thread, every modal dialog is answered with Resposta and closed.</summary>
+        /// <summary>From now on, on this thread (xunit may run each class on another one), every modal dialog is answered with Resposta and closed.</summary>
         public static void FecharDialogos()
         {
             if (vigia != null) return;

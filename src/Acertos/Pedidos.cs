@@ -1,7 +1,6 @@
 using System.Globalization;
 using ClosedXML.Excel;
 using iTextSharp.text.pdf;
-using iTextSharp.text.pdf.parser;
 using BrinoNor.Impressao;
 using BrinoNor.Conf;
 using BrinoNor.Boletos;
@@ -1175,14 +1174,11 @@ namespace BrinoNor.Acertos
             string Texto;
             try
             {
-                using var pdfReader = new iTextSharp.text.pdf.PdfReader(Ofd.FileName);
+                using var pdfReader = UglyToad.PdfPig.PdfDocument.Open(Ofd.FileName);
                 var texto = new StringBuilder();
-                // PDF pages are numbered from 1, so the loop runs from 1 to NumberOfPages
-                // inclusive.
-                for (int i = 1; i <= pdfReader.NumberOfPages; i++)
+                foreach (var pagina in pdfReader.GetPages())
                 {
-                    ITextExtractionStrategy Strategy = new SimpleTextExtractionStrategy();
-                    texto.Append(PdfTextExtractor.GetTextFromPage(pdfReader, i, Strategy));
+                    texto.Append(UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor.ContentOrderTextExtractor.GetText(pagina));
                 }
                 Texto = texto.ToString();
             }

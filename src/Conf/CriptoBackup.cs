@@ -9,7 +9,7 @@ namespace BrinoNor.Conf {
     /// length, RSA-wrapped AES key, 12-byte base nonce, then blocks of (int32 length, ciphertext,
     /// 16-byte tag).
     /// </summary>
-    public static class CriptoBackup {
+    public static partial class CriptoBackup {
         public const string ChavePublica =
             "MIIBojANBgkqhkiG9w0BAQEFAAOCAY8AMIIBigKCAYEAtgkrmDmoFCQabfysMFMYM28UzNJc4GMceigPWrI8QV4ZNzxbbMAWlQxjGb/fr/HpSHM70zDi6pu1+giooWFXSEp/6mtJ8NFC8/bgvjs3G2Zh1SZxgs6XqvJQofCnreDI2YcDKxywtCOkbnvNaITQviGaH+g947t12Q//GARrHbAs8yoRfcP5OhSMLI8bM3MFNRGt62d256QWr4VlT+GaCAdQkYslS3tjTE9xUEfeUrzC2fw9bETjs6j4uV3Rxz0ABZrkJulcEQExWuvC6vKcS/Uk6K7/0jFK9P0BjfjF3hJQXz9YOBLmdEDBbYFkUOLPCHlX/cGydMZikig2wUN6BEnwG/DitAfA7QOsRB8NStl/c7UZ30Tfmqt+cAMRwuPG8eAQ1Japm81b3Oq/1dLfi9g0aPruWotS8KiJTDMuL/PCh4Sq7W08d+Hj6c+s7NgqKCwp4d6XURqoM3xTH+n88/H4rx3rg8Y64oxNeUIjVPxwv4x0TFDD1mk2HiQd71a5AgMBAAE=";
 

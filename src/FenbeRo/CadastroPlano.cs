@@ -64,7 +64,7 @@ public static class CadastroNaPlanilha
         Orientacao.InserirCliente(ws, destino);
         Orientacao.Cel(ws, destino, 1).Value = p.Cliente;
         Orientacao.Cel(ws, destino, 2).Value = p.Apelido;
-        wb.Save();
+        wb.SaveAs(p.Caminho);
         return "";
     }
 

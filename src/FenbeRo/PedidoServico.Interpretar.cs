@@ -4,9 +4,18 @@ namespace BrinoNor.FenbeRo;
 // tela Pedidos automáticos (GetPedidos).
 public static partial class PedidoServico
 {
-    public static List<string> UnidadesComMultiplicador() => GetPedidos.GetListUnComMult();
+    // The lists live in the folder that the Pedidos automáticos screen creates when it opens.
+    public static List<string> UnidadesComMultiplicador()
+    {
+        Directory.CreateDirectory(Path.Combine(Global.DiretorioConfigInterno, "PedidosAut"));
+        return GetPedidos.GetListUnComMult();
+    }
 
-    public static List<string> UnidadesSemMultiplicador() => GetPedidos.GetListUnSemMult();
+    public static List<string> UnidadesSemMultiplicador()
+    {
+        Directory.CreateDirectory(Path.Combine(Global.DiretorioConfigInterno, "PedidosAut"));
+        return GetPedidos.GetListUnSemMult();
+    }
 
     /// <summary>O texto do cliente em linhas de pedido (unidade, fator aprendido, caixa e histórico).</summary>
     public static List<LinhaPedido> Interpretar(string texto, Client cliente, List<GetProdutos> produtos, List<ProdutoInfo> info,

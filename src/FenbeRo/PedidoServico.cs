@@ -291,7 +291,7 @@ public static partial class PedidoServico
             string erro = acao(ws, a, colunas);
             if (erro.Length > 0) return erro;
         }
-        wb.Save();
+        wb.SaveAs(caminho);
         return "";
     }
 

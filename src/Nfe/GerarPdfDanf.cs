@@ -28,6 +28,7 @@ namespace BrinoNor.Nfe
             var fValor = new XFont("Arial", 8);
             var fNegrito = new XFont("Arial", 8, XFontStyleEx.Bold);
             var fTitulo = new XFont("Arial", 14, XFontStyleEx.Bold);
+            var fChave = new XFont("Arial", 7);
 
             var itens = inf.Elements(Ns + "det").ToList();
             using var pdf = new PdfDocument();
@@ -51,7 +52,8 @@ namespace BrinoNor.Nfe
                 // Canhoto
                 double y = Margem;
                 Caixa(0, y, 455, 22, "RECEBEMOS DE " + V("emit", "xNome") + " OS PRODUTOS CONSTANTES DA NOTA FISCAL INDICADA AO LADO", "");
-                Caixa(455, y, 100, 44, "NF-e", "Nº " + V("ide", "nNF") + "  Série " + V("ide", "serie"), fNegrito);
+                Caixa(455, y, 100, 22, "NF-e", "Nº " + V("ide", "nNF"), fNegrito);
+                Caixa(455, y + 22, 100, 22, "SÉRIE", V("ide", "serie"), fNegrito);
                 Caixa(0, y + 22, 110, 22, "DATA DE RECEBIMENTO", "");
                 Caixa(110, y + 22, 345, 22, "IDENTIFICAÇÃO E ASSINATURA DO RECEBEDOR", "");
                 y += 52;
@@ -74,7 +76,7 @@ namespace BrinoNor.Nfe
                 g.DrawString("0 - ENTRADA  1 - SAÍDA   [" + V("ide", "tpNF") + "]", fRotulo, XBrushes.Black, new XRect(Margem + 230, y + 40, 95, 7), XStringFormats.TopCenter);
                 g.DrawString("Nº " + V("ide", "nNF").PadLeft(9, '0'), fNegrito, XBrushes.Black, new XRect(Margem + 230, y + 52, 95, 10), XStringFormats.TopCenter);
                 g.DrawString("Série " + V("ide", "serie") + "   Folha " + folha, fValor, XBrushes.Black, new XRect(Margem + 230, y + 64, 95, 10), XStringFormats.TopCenter);
-                Caixa(325, y, 230, 28, "CHAVE DE ACESSO", string.Join(" ", Enumerable.Range(0, chave.Length / 4).Select(i => chave.Substring(i * 4, 4))), fNegrito);
+                Caixa(325, y, 230, 28, "CHAVE DE ACESSO", string.Join(" ", Enumerable.Range(0, chave.Length / 4).Select(i => chave.Substring(i * 4, 4))), fChave);
                 g.DrawString("Consulta de autenticidade no portal nacional da NF-e", fRotulo, XBrushes.Black, new XRect(Margem + 327, y + 32, 226, 7), XStringFormats.TopCenter);
                 g.DrawString("www.nfe.fazenda.gov.br/portal ou no site da Sefaz Autorizadora", fRotulo, XBrushes.Black, new XRect(Margem + 327, y + 40, 226, 7), XStringFormats.TopCenter);
                 Caixa(325, y + 56, 230, 28, "PROTOCOLO DE AUTORIZAÇÃO DE USO",

@@ -370,6 +370,9 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
     private void RegraRapida(RegraCondicional r)
     {
         r = r with { Area = AreaDaRegra() };
+        // Os destaques rápidos (maiores, menores, média) vêm sem visual: ganham o destaque padrão, senão não pintariam nada.
+        if (r.Fundo == 0 && r.Cor == 0 && !r.Negrito && r.Tipo is not (TipoRegra.Escala or TipoRegra.Barra))
+            r = r with { Fundo = EstilosCondicionais.Destaques[0].Fundo, Cor = EstilosCondicionais.Destaques[0].Cor };
         RegraCondicional nova = r;
         // Same order as NovaRegra: the quick rule goes in front of the existing ones.
         SalvarRegras([nova, .. RegrasDaAba()]);

@@ -36,12 +36,28 @@ namespace BrinoNor.Prod
 
         internal void Carregar()
         {
-            var p = new MySqlParameter("@IdProd", CodProd);
-            DgvClientes.DataSource = MySql.ReadMySql("select clientes.codigo as 'Código',apelido as 'Cliente',precosClientes.Preco as 'Preço' from precosClientes" +
-                " join clientes on precosClientes.IdCliente = clientes.codigo where precosClientes.IdProd = @IdProd order by apelido", p);
-            DgvFornecedores.DataSource = MySql.ReadMySql("select fornecedores.codigo as 'Código',nome as 'Fornecedor',precosFornecedores.Preco as 'Preço' from precosFornecedores" +
-                " join fornecedores on precosFornecedores.IdForn = fornecedores.codigo where precosFornecedores.IdProd = @IdProd order by nome",
-                new MySqlParameter("@IdProd", CodProd));
+            DgvClientes.DataSource = Ler("select clientes.codigo as 'Código',apelido as 'Cliente',precosClientes.Preco as 'Preço' from precosClientes" +
+                " join clientes on precosClientes.IdCliente = clientes.codigo where precosClientes.IdProd = @IdProd order by apelido");
+            DgvFornecedores.DataSource = Ler("select fornecedores.codigo as 'Código',nome as 'Fornecedor',precosFornecedores.Preco as 'Preço' from precosFornecedores" +
+                " join fornecedores on precosFornecedores.IdForn = fornecedores.codigo where precosFornecedores.IdProd = @IdProd order by nome");
+        }
+
+        private DataTable Ler(string sql)
+        {
+            var tabela = new DataTable();
+            try
+            {
+                using var conexao = new MySqlConnection(MySql.ender_mysql);
+                using var comando = new MySqlCommand(sql, conexao);
+                comando.Parameters.AddWithValue("@IdProd", CodProd);
+                using var adaptador = new MySqlDataAdapter(comando);
+                adaptador.Fill(tabela);
+            }
+            catch (Exception ex)
+            {
+                Global.Aviso(ex.Message);
+            }
+            return tabela;
         }
     }
 }

@@ -195,6 +195,9 @@ namespace BrinoNor.WhatsApp
             // the next tick creates the robot for the new account.
             TimerRodada.Tick += (_, _) => ObterRodada().TickRodada();
             TimerRodada.Start();
+#if CICLO_SHEETS
+            // Left out of the build (see README): a Sheets cycle whose members (ExecucaoIA,
+            // LancadosNoCiclo, TickSheets, IniciarTick, history_chat, ...) exist nowhere in the program.
             // On dispose, everything the cycle launched is removed from ExecucaoIA so no running
             // entry is left behind for a window that no longer exists.
             Disposed += (_, _) => { if (Rodada != null) foreach (var lan in Rodada.LancadosNoCiclo) ExecucaoIA.Remover(lan); };
@@ -251,6 +254,7 @@ namespace BrinoNor.WhatsApp
             };
             TimerPlanilha.Start();
             Disposed += (_, _) => TimerPlanilha.Stop();
+#endif
         }
 
         /// <summary>Os produtos do cadastro que a IA usa para entender os textos; guardados por 30 minutos</summary>

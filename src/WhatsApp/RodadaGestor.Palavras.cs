@@ -71,7 +71,7 @@ internal sealed partial class RodadaGestor
     private static readonly Regex RxPedeEnvio = Rx(@"\b(manda\w*|mande|envi\w*|pass\w*|gera\w*|emit\w*|quero|queria|preciso|precisava|me da|me de|tem como|consegue|pode)\b");
     private static readonly Regex RxProblemaNota = Rx(@"\b(errad\w*|erro|diferente|nao bate|faltou|falta|veio (a mais|a menos)|cobr\w* (a mais|errado)|reclam\w*|problema)\b");
     private static readonly Regex RxPdf = Rx(@"\bpdf\b");
-    private static readonly Regex RxNumeroPedido = Rx(@"\b(?:pedido|nota|venda|n[ºo°]|numero)\s*(?:n[ºo°.]?\s*)?(\d{3,9})\b");
+    private static readonly Regex RxNumeroPedido = Rx(@"(?:\bpedido|\bnota|\bvenda|\bnumero|n[º°])\s*(?:n[º°.]?\s*)?(\d{3,9})\b");
     private static readonly Regex RxDiaNota = Rx(@"\b(\d{1,2})/(\d{1,2})(?:/(\d{2}|\d{4}))?\b");
     private static readonly Regex RxDeOutro = Rx(@"\b(?:nota|notas|pedido|pedidos|boleto|boletos)\s+(?:do|da|de)\s+(?:cliente\s+)?([a-z][a-z ]{1,40})");
     private static readonly Regex RxQuantoDevo = Rx(@"\b(quanto (eu )?(devo|to devendo|estou devendo|falta pagar)|meu (saldo|debito)|o que (eu )?devo)\b");
@@ -130,7 +130,7 @@ internal sealed partial class RodadaGestor
     private static readonly Regex RxLancarAssim = Rx(@"\b(lanca|lance|pode lancar|lancar) (assim|desse jeito|do jeito que esta|mesmo assim|como esta)\b");
 
     // desistência
-    private static readonly Regex RxSimNoComeco = Rx(@"^(sim|s|pode|ok|isso)\b");
+    private static readonly Regex RxSimNoComeco = Rx(@"^(sim|s|ok|isso|certo|beleza|blz)\b");
     private static readonly Regex RxCancelarNegado = Rx(@"\bnao (cancel\w*|desist\w*|precisa cancelar)\b");
     private static readonly Regex RxVerboCancelar = Rx(@"\b(cancel\w*|desist\w*|desmarc\w*)\b");
     private static readonly Regex[] RxDeixarQuieto =

@@ -14,6 +14,10 @@ namespace BrinoNor.WhatsApp
     {
         private static readonly HttpClient Http = new() { Timeout = TimeSpan.FromSeconds(90) };
 
+        /// <summary>Endereço do Gemini; a variável BRINONOR_GEMINI aponta para outro (o substituto de stubs/GeminiServidor).</summary>
+        public static string EnderecoGemini { get; set; } =
+            Environment.GetEnvironmentVariable("BRINONOR_GEMINI") is { Length: > 0 } e ? e : "https://generativelanguage.googleapis.com/";
+
         // Modelo que respondeu por último.
         public static string UltimoModelo { get; private set; } = "";
         private static readonly SemaphoreSlim Vez = new(1, 1);
@@ -437,7 +441,7 @@ namespace BrinoNor.WhatsApp
                         if (espera > TimeSpan.Zero)
                             await Esperar(espera, "Aguardando para não passar do limite do Google", ct);
                         using var req = new HttpRequestMessage(
-                            HttpMethod.Post, "https://generativelanguage.googleapis.com/v1beta/models/" + modelo + ":generateContent");
+                            HttpMethod.Post, EnderecoGemini + "v1beta/models/" + modelo + ":generateContent");
                         req.Headers.Add("x-goog-api-key", chave);
                         req.Content = new StringContent(corpoTexto, System.Text.Encoding.UTF8, "application/json");
                         using var resp = await Http.SendAsync(req, ct);

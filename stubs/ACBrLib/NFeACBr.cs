@@ -229,7 +229,7 @@ namespace ACBrLib.NFe
         }
 
         /// <summary>Sends the XML (and its DANFE when asked) by e-mail through the SMTP server of Config.Email.</summary>
-        public void EnviarEmail(string ePara, string eArquivoXml, bool aEnviaPDF, string eAssunto, string eMensagem, string[] eCC = null, string[] eAnexos = null)
+        public void EnviarEmail(string ePara, string eArquivoXml, bool aEnviaPDF, string eAssunto, string eMensagem)
         {
             var e = Config.Email;
             using var msg = new MailMessage { From = new MailAddress(e.Conta, e.Nome), Subject = eAssunto ?? "", Body = eMensagem ?? "" };

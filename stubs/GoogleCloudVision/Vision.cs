@@ -1,4 +1,4 @@
-// Stands in for Google.Cloud.Vision.V1 (not served): the document text is read by Gemini (Google.GenAI) with the program's Gemini key.
+// Stands in for Google.Cloud.Vision.V1 (not served): the document text is read by Gemini (Google.GenAI) with the program's Gemini key and address (Transcricao.EnderecoGemini).
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -36,7 +36,7 @@ namespace Google.Cloud.Vision.V1
                 Role = "user",
                 Parts = new() { Google.GenAI.Types.Part.FromBytes(image.Bytes, image.Mime), new Google.GenAI.Types.Part { Text = "Transcreva todo o texto desta imagem, linha por linha, sem comentários." } }
             };
-            var resposta = new Google.GenAI.Client(apiKey: chave).Models.GenerateContentAsync("gemini-2.5-flash", conteudo).GetAwaiter().GetResult();
+            var resposta = new Google.GenAI.Client(apiKey: chave, httpOptions: new Google.GenAI.Types.HttpOptions { BaseUrl = BrinoNor.WhatsApp.Transcricao.EnderecoGemini }).Models.GenerateContentAsync("gemini-2.5-flash", conteudo).GetAwaiter().GetResult();
             var palavras = (resposta.Text ?? "").Split(new[] { ' ', '\n', '\r', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (palavras.Length == 0) return null;
             var paragrafo = new Paragraph();

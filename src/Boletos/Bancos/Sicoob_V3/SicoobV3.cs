@@ -29,22 +29,30 @@ namespace BrinoNor.Boletos.Bancos.Sicoob_V3
         static string Dia(DateTime? d) => d?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         static string ArquivoPdf(ConfigCedenteBoleto c, string num) => Path.Combine(c.Webservice.PathArquivoIni, "BoletosPdf", "Boleto" + num + ".pdf");
 
-        /// <summary>HttpClient com o certificado do cedente (.pfx), o client_id e o token OAuth.</summary>
-        static async Task<HttpClient> Cliente(ConfigCedenteBoleto c)
+        /// <summary>
+        /// Envia com o certificado do cedente (.pfx), o client_id e o token OAuth. Um 401 invalida o
+        /// token guardado e o pedido vai mais uma vez com um token novo.
+        /// </summary>
+        static async Task<(HttpStatusCode Status, string Corpo)> Enviar(ConfigCedenteBoleto c, Func<HttpRequestMessage> pedido)
         {
-            var handler = new HttpClientHandler();
+            using var handler = new HttpClientHandler();
             if (c.Webservice.ArquivoPfx.Length > 0 && File.Exists(c.Webservice.ArquivoPfx))
                 handler.ClientCertificates.Add(new X509Certificate2(c.Webservice.ArquivoPfx, c.Webservice.SenhaPfx));
-            var http = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(60) };
+            using var http = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(60) };
             var token = new TokenCache(http, Token(c), c.CedenteWebservice.ClientID, Path.Combine(Global.DiretorioConfigInterno, $"TokenSicoob{c.Id}.bin"));
-            try
+            for (int tentativa = 0; ; tentativa++)
             {
-                http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", await token.GetAccessTokenAsync());
+                using var req = pedido();
+                req.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", await token.GetAccessTokenAsync());
+                req.Headers.Add("client_id", c.CedenteWebservice.ClientID);
+                using var resp = await http.SendAsync(req);
+                var corpo = await resp.Content.ReadAsStringAsync();
+                if (resp.StatusCode != HttpStatusCode.Unauthorized || tentativa > 0) return (resp.StatusCode, corpo);
+                token.Invalidar();
             }
-            catch { http.Dispose(); throw; }
-            http.DefaultRequestHeaders.Add("client_id", c.CedenteWebservice.ClientID);
-            return http;
         }
+
+        static bool Ok(HttpStatusCode s) => (int)s >= 200 && (int)s < 300;
 
         static string Erro(HttpStatusCode status, string corpo)
         {
@@ -126,11 +134,9 @@ namespace BrinoNor.Boletos.Bancos.Sicoob_V3
         {
             try
             {
-                using var http = await Cliente(config);
                 var corpo = JsonSerializer.Serialize(Payload(titulo, config), Json);
-                using var resp = await http.PostAsync(Base(config) + "/boletos", new StringContent(corpo, Encoding.UTF8, "application/json"));
-                var texto = await resp.Content.ReadAsStringAsync();
-                if (!resp.IsSuccessStatusCode) return new RetornoRegistroPadrao { MsgErro = Erro(resp.StatusCode, texto) };
+                var (status, texto) = await Enviar(config, () => new HttpRequestMessage(HttpMethod.Post, Base(config) + "/boletos") { Content = new StringContent(corpo, Encoding.UTF8, "application/json") });
+                if (!Ok(status)) return new RetornoRegistroPadrao { MsgErro = Erro(status, texto) };
                 var r = JsonSerializer.Deserialize<RetornoBoletoSicoobV3>(texto, Json)?.Resultado;
                 if (r == null) return new RetornoRegistroPadrao { MsgErro = "Resposta do Sicoob sem resultado: " + Resumo(texto, 300) };
                 return new RetornoRegistroPadrao
@@ -152,15 +158,13 @@ namespace BrinoNor.Boletos.Bancos.Sicoob_V3
         public static async Task<List<ConsultaBoletoPadrao>> ConsultarBoletosAsync(List<string> numBoletos, ConfigCedenteBoleto config)
         {
             var lista = new List<ConsultaBoletoPadrao>();
-            using var http = await Cliente(config);
             foreach (var num in numBoletos)
             {
                 var item = new ConsultaBoletoPadrao { SeuNumero = num };
                 try
                 {
-                    using var resp = await http.GetAsync(Base(config) + "/boletos?" + Chave(config, num));
-                    var texto = await resp.Content.ReadAsStringAsync();
-                    if (!resp.IsSuccessStatusCode) { item.Erro = $"Boleto {num}: " + Erro(resp.StatusCode, texto); lista.Add(item); continue; }
+                    var (status, texto) = await Enviar(config, () => new HttpRequestMessage(HttpMethod.Get, Base(config) + "/boletos?" + Chave(config, num)));
+                    if (!Ok(status)) { item.Erro = $"Boleto {num}: " + Erro(status, texto); lista.Add(item); continue; }
                     var r = JsonSerializer.Deserialize<RetConsBolSicoobV3>(texto, Json)?.resultado;
                     if (r == null) { item.Erro = $"Boleto {num}: resposta sem resultado."; lista.Add(item); continue; }
                     item.NossoNumero = r.nossoNumero.ToString();
@@ -185,10 +189,8 @@ namespace BrinoNor.Boletos.Bancos.Sicoob_V3
         {
             try
             {
-                using var http = await Cliente(config);
-                using var resp = await http.GetAsync(Base(config) + "/boletos/segunda-via?" + Chave(config, numBoleto) + "&gerarPdf=true");
-                var texto = await resp.Content.ReadAsStringAsync();
-                if (!resp.IsSuccessStatusCode) return new RetornoRegistroPadrao { MsgErro = Erro(resp.StatusCode, texto) };
+                var (status, texto) = await Enviar(config, () => new HttpRequestMessage(HttpMethod.Get, Base(config) + "/boletos/segunda-via?" + Chave(config, numBoleto) + "&gerarPdf=true"));
+                if (!Ok(status)) return new RetornoRegistroPadrao { MsgErro = Erro(status, texto) };
                 var r = JsonSerializer.Deserialize<RetornoBoletoSicoobV3>(texto, Json)?.Resultado;
                 if (r == null) return new RetornoRegistroPadrao { MsgErro = "Resposta do Sicoob sem resultado." };
                 var t = File.Exists(pathIni) ? Newtonsoft.Json.JsonConvert.DeserializeObject<Titulo>(File.ReadAllText(pathIni)) ?? new Titulo() : new Titulo();
@@ -217,12 +219,9 @@ namespace BrinoNor.Boletos.Bancos.Sicoob_V3
         {
             try
             {
-                using var http = await Cliente(config);
                 var corpo = JsonSerializer.Serialize(new { numeroCliente = Num(config.Cedente.CodigoCedente.Length > 0 ? config.Cedente.CodigoCedente : config.Cedente.Convenio), codigoModalidade = Math.Max(1, Num(config.Cedente.Modalidade)) });
-                using var req = new HttpRequestMessage(new HttpMethod("PATCH"), Base(config) + $"/boletos/{Num(titulo.NumeroDocumento)}/baixar") { Content = new StringContent(corpo, Encoding.UTF8, "application/json") };
-                using var resp = await http.SendAsync(req);
-                var texto = await resp.Content.ReadAsStringAsync();
-                if (!resp.IsSuccessStatusCode) return new KeyValuePair<bool, string>(false, Erro(resp.StatusCode, texto));
+                var (status, texto) = await Enviar(config, () => new HttpRequestMessage(new HttpMethod("PATCH"), Base(config) + $"/boletos/{Num(titulo.NumeroDocumento)}/baixar") { Content = new StringContent(corpo, Encoding.UTF8, "application/json") });
+                if (!Ok(status)) return new KeyValuePair<bool, string>(false, Erro(status, texto));
                 return new KeyValuePair<bool, string>(true, $"Baixa solicitada em {DateTime.Now:dd/MM/yyyy HH:mm}");
             }
             catch (HttpRequestException ex) { return new KeyValuePair<bool, string>(false, "Não foi possível conectar ao Sicoob: " + MotivoDe(ex)); }

@@ -1,0 +1,350 @@
+using System.Data;
+using System.Reflection;
+using BrinoNor.Boletos;
+using BrinoNor.Boletos.Bancos;
+using BrinoNor.Conf;
+using BrinoNor.Stubs;
+
+namespace BrinoNor.Tests
+{
+    /// <summary>Boletos, acertos, relatórios mensais e cadastros, on MariaDB (127.0.0.1:950) and the bank stand-in.</summary>
+    public class BoletosTests : IDisposable
+    {
+        static readonly BancoBoletosServidor Banco = BancoBoletosServidor.Iniciar();
+        readonly string Pasta = Path.Combine(Path.GetTempPath(), "boletos-" + Guid.NewGuid().ToString("N"));
+        readonly List<Form> Abertas = new();
+
+        public BoletosTests()
+        {
+            MySql.ender_mysql = "Server=127.0.0.1;User id=user_caltenia;" + SenhaBanco.ParteConexao + "Port=950;Database=brinonor;Allow User Variables=true;";
+            AtualizarBanco.CriarBanco();
+            MySql.Conexão = true;
+            AtualizarBanco.Rodar();
+            ConfigGerais.GetConfigGeral();
+            Config.AtualizarConfVendaCompra();
+            Config.AtualizarEmissoresNfe();
+            Config.AtualizarRotasClientes();
+            Config.AtualizarRotasForn();
+            Redes.GetRedes();
+            Ui.Resposta = DialogResult.Yes;
+            Ui.FecharDialogos();
+            // Lista de municípios (IBGE) que a ACBrLib instalada traz; aqui só a cidade dos clientes de teste.
+            Directory.CreateDirectory("ACBrLib");
+            if (!File.Exists("ACBrLib/Cidades.txt")) File.WriteAllText("ACBrLib/Cidades.txt", "5103403 CUIABA\n");
+        }
+
+        public void Dispose()
+        {
+            foreach (var f in Abertas) f.Dispose();
+            try { Directory.Delete(Pasta, true); } catch { }
+        }
+
+        // ---------- helpers ----------
+        static T Campo<T>(object o, string nome) => (T)o.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)!.GetValue(o)!;
+        static void Clicar(object o, string nome)
+        {
+            var c = Campo<object>(o, nome);
+            if (c is Button b) b.PerformClick(); else ((ToolStripItem)c).PerformClick();
+        }
+        /// <summary>Rows by index: Mono's row enumerator hands out shared rows (index -1).</summary>
+        static IEnumerable<DataGridViewRow> Linhas(DataGridView g) => Enumerable.Range(0, g.RowCount).Select(i => g.Rows[i]);
+        static DataTable Sql(string q) => MySql.ReadMySql(q, 0);
+        static object Um(string q) => Sql(q).Rows[0][0];
+        static long Inserir(string q) => MySql.WriteMySqlGetId(q, 0);
+        /// <summary>Waits for a task while the message loop runs (its continuations may need this thread).</summary>
+        static T Fim<T>(Task<T> t) { Assert.True(Ate(() => t.IsCompleted, 30000)); return t.Result; }
+        static string Avisos() => string.Join(" | ", Ui.Fechados);
+        static bool Ate(Func<bool> ok, int ms = 20000)
+        {
+            var fim = DateTime.Now.AddMilliseconds(ms);
+            while (!ok()) { if (DateTime.Now > fim) return false; Ui.Esperar(100); }
+            return true;
+        }
+
+        /// <summary>Opens a screen inside a panel, as the start page's AddControl does.</summary>
+        T Abrir<T>(T tela) where T : Form
+        {
+            var janela = new Form { Size = new Size(1300, 850) };
+            var painel = new Panel { Dock = DockStyle.Fill };
+            janela.Controls.Add(painel);
+            tela.TopLevel = false;
+            tela.FormBorderStyle = FormBorderStyle.None;
+            tela.Visible = true;
+            painel.Controls.Add(tela);
+            janela.Show();
+            Abertas.Add(janela);
+            Ui.Esperar(300);
+            return tela;
+        }
+
+        /// <summary>The only slip account (AddBoleto and EmitirBoleto use the single one), saved through Configurações › Cedentes.</summary>
+        int Cedente(Bancos banco)
+        {
+            MySql.WriteMySql("delete from user_boletos; delete from boletos", 0);   // the slip number restarts with the account
+            var tela = Abrir(new Usuarios());
+            var conf = Campo<ConfigCedenteBoleto>(tela, "Atual");
+            conf.Cedente.Nome = "CEDENTE TESTE";
+            conf.Cedente.CNPJCPF = "11222333000181";
+            conf.Cedente.Banco = banco;
+            conf.Cedente.Agencia = "3069";
+            conf.Cedente.Conta = "123456";
+            conf.Cedente.CodigoCedente = "98765";
+            conf.Cedente.Modalidade = "1";
+            conf.CedenteWebservice.ClientID = "cliente-teste";
+            conf.Webservice.PathArquivoIni = Pasta;
+            conf.Webservice.Ambiente = banco == Bancos.Bradesco ? Banco.Bradesco : Banco.Sicoob;
+            Clicar(tela, "BtSalvar");
+            return Convert.ToInt32(Um("select max(Id) from user_boletos"));
+        }
+
+        static int NovoCliente(string nome) => (int)Inserir("insert into clientes(nome,apelido,cpf,ender,numero,bairro,cidade,estado,cep,email) values" +
+            $"('{nome}','{nome}','529.982.247-25','RUA DAS FLORES','10','CENTRO','CUIABA','MT','78000-000','cliente@teste.com.br')");
+
+        /// <summary>A slip for a client through BOLETOS › + (AddBoleto), returning its boletos row.</summary>
+        DataRow NovoBoleto(int cliente, string valor)
+        {
+            var add = Abrir(new AddBoleto(cliente));
+            Campo<TextBox>(add, "TxtVlBoleto").Text = valor;
+            Clicar(add, "BtEnviar");
+            Assert.True(add.Editou);
+            return Sql($"select * from boletos where IdCliente = {cliente} order by Id desc").Rows[0];
+        }
+
+        RelatoriosBoletos Relatorio(int idBoleto)
+        {
+            var tela = Abrir(new RelatoriosBoletos(new Panel()));
+            var grid = Campo<DataGridView>(tela, "dataGridView1");
+            Assert.True(Ate(() => Linhas(grid).Any(r => Convert.ToInt32(r.Cells["Id"].Value) == idBoleto)), Avisos());
+            grid.ClearSelection();
+            Linhas(grid).First(r => Convert.ToInt32(r.Cells["Id"].Value) == idBoleto).Selected = true;
+            return tela;
+        }
+
+        static int Status(int id) => Convert.ToInt32(Um($"select Status from boletos where Id = {id}"));
+
+        // ---------- jobs ----------
+
+        [Fact]
+        public void Boleto_avulso_registrado_consultado_pago_com_segunda_via_e_detalhes()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");   // padrão do boleto (IdCliente 0)
+            int cliente = NovoCliente("MERCADO BOLETO");
+            var b = NovoBoleto(cliente, "150,00");
+            int id = Convert.ToInt32(b["Id"]);
+            Assert.True(File.Exists(b["CaminhoTitulo"].ToString()));
+            Assert.Equal(0, Status(id));
+
+            var tela = Relatorio(id);
+            Clicar(tela, "RegistrarBoletoToolStripMenuItem");
+            Assert.True(Ate(() => Status(id) == 1), Avisos());
+            Assert.True(Ate(() => File.Exists(Um($"select CaminhoPdf from boletos where Id = {id}").ToString())), Avisos());
+
+            Assert.True(Banco.Liquidar("sicoob", Convert.ToInt64(b["NumBoleto"])));
+            Clicar(tela, "ConsultarToolStripMenuItem");
+            Assert.True(Ate(() => Status(id) == 2), Avisos());
+
+            // 2ª via: with neither the PDF nor the title file, the bank's copy is rebuilt.
+            File.Delete(Um($"select CaminhoPdf from boletos where Id = {id}").ToString());
+            File.Delete(b["CaminhoTitulo"].ToString());
+            var via = Fim(Boletos.Boletos.Consular2ViaBoleto(b["NumBoleto"].ToString(), b["CaminhoTitulo"].ToString(), Boletos.Boletos.GetConfigCendente(-1)!));
+            Assert.Equal("", via.MsgErro);
+            Assert.True(File.Exists(via.PdfBoleto));
+
+            var info = new InformasçoesBoleto(id);
+            Abertas.Add(info);
+            Assert.True(info.LstInfor.Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "PAGO"));
+        }
+
+        [Fact]
+        public void Boleto_bradesco_registrado_e_baixado_e_outro_cancelado()
+        {
+            Cedente(Bancos.Bradesco);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            int cliente = NovoCliente("PADARIA BRADESCO");
+            int baixar = Convert.ToInt32(NovoBoleto(cliente, "80,00")["Id"]);
+            int cancelar = Convert.ToInt32(NovoBoleto(cliente, "90,00")["Id"]);
+
+            var tela = Relatorio(baixar);
+            Clicar(tela, "RegistrarBoletoToolStripMenuItem");
+            Assert.True(Ate(() => Status(baixar) == 1), Avisos());
+            Clicar(tela, "BaixarBoletoToolStripMenuItem");
+            Assert.True(Ate(() => Status(baixar) == 3), Avisos());
+
+            // Não registrado: cancelado só aqui.
+            tela = Relatorio(cancelar);
+            Clicar(tela, "CancelarBoletoToolStripMenuItem");
+            Assert.True(Ate(() => Status(cancelar) == 4), Avisos());
+        }
+
+        [Fact]
+        public void Emitir_boleto_das_vendas_selecionadas()
+        {
+            int idCedente = Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            int cliente = NovoCliente("ATACADO VENDAS");
+            long venda = Inserir($"insert into vendasPed(IdCliente,VlNota) values({cliente},245.50)");
+            var tela = Abrir(new EmitirBoleto(venda.ToString()));
+            Clicar(tela, "BtEnviar");
+            var b = Sql($"select * from boletos where IdCliente = {cliente}");
+            Assert.Equal(1, b.Rows.Count);
+            Assert.Equal(245.50m, Convert.ToDecimal(b.Rows[0]["VlBoleto"]));
+            Assert.Equal(venda.ToString(), b.Rows[0]["IdVenda"].ToString());
+            Assert.Equal(idCedente, Convert.ToInt32(b.Rows[0]["IdEmissor"]));
+        }
+
+        [Fact]
+        public void Acertos_lista_marca_pago_media_de_precos_e_itens()
+        {
+            int cliente = NovoCliente("QUITANDA ACERTO");
+            long prod = Inserir("insert into produtos(descricao,unidade,preco) values('TOMATE ACERTO','KG',5)");
+            long ped = Inserir($"insert into vendasPed(IdCliente,VlNota,DataVenda) values({cliente},40,curdate())");
+            Inserir($"insert into vendasItens(Codigo,IdProd,Quant,Preco) values({ped},{prod},2,5),({ped},{prod},6,5)");
+            long ped2 = Inserir($"insert into vendasPed(IdCliente,VlNota,DataVenda) values({cliente},20,curdate())");
+            long item = Inserir($"insert into vendasItens(Codigo,IdProd,Quant,Preco) values({ped2},{prod},2,10)");
+
+            var tela = Abrir(new Acertos.Acertos(new Panel()));
+            var pedidos = Campo<Panel>(tela, "PanelControles").Controls.OfType<Acertos.Pedidos>().Single();
+            var grid = Campo<DataGridView>(pedidos, "dataGridView1");
+            Campo<TextBox>(tela, "TxtCodRelatorio").Text = ped.ToString();
+            pedidos.Pesquisar();
+            Assert.True(Ate(() => Linhas(grid).Any(r => Convert.ToInt64(r.Cells[0].Value) == ped)), Avisos());
+
+            var media = new Acertos.MediaPreços($"{ped},{ped2}", true);
+            Abertas.Add(media);
+            Assert.Equal(6m, Convert.ToDecimal(media.Tabela.Rows[0]["Media"]));   // weighted: (2*5+6*5+2*10)/10, not (5+5+10)/3
+
+            var item_ = Abrir(new Acertos.MarcarPagoIten(item.ToString(), true));
+            item_.BtMarcarPago.PerformClick();
+            Assert.True(item_.MarcouPago);
+            Assert.Equal(1, Convert.ToInt32(Um($"select pg from vendasItens where Id = {item}")));
+
+            var pago = Abrir(new MarcarPago { ListPedidos = ped.ToString(), Venda = true });
+            Campo<CheckBox>(pago, "CbQuitar").Checked = true;
+            Clicar(pago, "BtMarcarPago");
+            Assert.Equal(40m, Convert.ToDecimal(Um($"select VlPago from vendasPed where Codigo = {ped}")));
+            Assert.Equal(0, Convert.ToInt32(Um($"select count(*) from vendasItens where Codigo = {ped} and not pg")));
+        }
+
+        [Fact]
+        public void Venda_e_compra_do_mesmo_dia_acertam_juntas()
+        {
+            int cliente = NovoCliente("FEIRA DUPLA");
+            long forn = Inserir("insert into fornecedores(nome) values('FEIRA DUPLA')");
+            Assert.True(VinculoCadastro.Ligar(cliente, (int)forn));
+            long venda = Inserir($"insert into vendasPed(IdCliente,VlNota) values({cliente},100)");
+            long compra = Inserir($"insert into comprasPed(IdForn,VlNota) values({forn},30)");
+            var par = ParDoDia.Achar(true, new[] { (int)venda });
+            Assert.NotNull(par);
+            Assert.True(par.Acertar());
+            Assert.Equal(100m, Convert.ToDecimal(Um($"select VlPago from vendasPed where Codigo = {venda}")));
+            Assert.Equal(1, Convert.ToInt32(Um($"select Pago from comprasPed where Codigo = {compra}")));
+            Assert.Null(ParDoDia.Achar(true, new[] { (int)venda, (int)Inserir($"insert into vendasPed(IdCliente,VlNota,DataVenda) values({cliente},5,'2020-01-01')") }));
+        }
+
+        [Fact]
+        public void Cadastros_e_relatorios_abrem_pelo_menu()
+        {
+            int antes = Ui.Fechados.Count;
+            int cliente = NovoCliente("CLIENTE LISTA");
+            Inserir("insert into funcionarios(nome,cel,cpf) values('FUNCIONARIO LISTA','(65)99999-0000','52998224725')");
+            var clientes = Abrir(new Cliente.Clientes(new Panel()));
+            Assert.True(Ate(() => Linhas(Campo<DataGridView>(clientes, "dataGridView1")).Any(r => Convert.ToString(r.Cells["Codigo"].Value) == cliente.ToString())), Avisos());
+
+            var func = Abrir(new Func.Funcionarios(new Panel()));
+            var gf = Campo<DataGridView>(func, "dataGridView1");
+            var linha = Linhas(gf).Last(r => Convert.ToString(r.Cells["Nome"].Value) == "FUNCIONARIO LISTA");
+            var codigo = linha.Cells["Codigo"].Value;
+            gf.CurrentCell = linha.Cells["Nome"];
+            Campo<ContextMenuStrip>(func, "Menu").Items[1].PerformClick();   // EXCLUIR
+            Assert.Equal(0, Convert.ToInt32(Um($"select count(*) from funcionarios where codigo = {codigo}")));
+
+            string rota = "ROTA " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var rotas = Abrir(new Forn.Rotas());
+            Campo<TextBox>(rotas, "TxtNome").Text = rota;
+            Clicar(rotas, "BtAddProd");
+            Assert.Equal(1, Convert.ToInt32(Um($"select count(*) from rotasForn where nome = '{rota}'")));
+            Assert.True(Config.ListRotasForn.Any(r => r.Nome == rota));
+
+            Abrir(new Forn.Funcionarios(new Panel()));
+            Abrir(new Promoçao.ListPromoção(new Panel()));
+            Abrir(new Acertos.RelatoriosMensais());
+            Abrir(new AcertosMensais.Pedidos());
+            Assert.False(Ui.Fechados.Skip(antes).Any(f => f.Contains("Erro")));
+        }
+
+        [Fact]
+        public void Pix_da_assinatura_fica_pendente_enquanto_nao_pago()
+        {
+            var pix = Abrir(new PagamentoPix());
+            Clicar(pix, "BtGerarQrCodigo");
+            Assert.True(Ate(() => Campo<PictureBox>(pix, "ImageQrCode").Image != null && Campo<string>(pix, "IdPix").Length > 0), Avisos());
+            Ui.Esperar(4500);
+            Assert.False(pix.PagamentoConcluido);
+        }
+
+        // ---------- rules ----------
+
+        [Fact]
+        public void Linha_digitavel_do_banco_vira_o_codigo_de_barras_e_o_pdf_a_mostra()
+        {
+            var c = new ConfigCedenteBoleto();
+            c.Cedente.CodigoCedente = "98765";
+            c.Webservice.Ambiente = Banco.Sicoob;
+            c.CedenteWebservice.ClientID = "x";
+            c.Webservice.PathArquivoIni = Pasta;
+            var t = new Titulo { NumeroDocumento = "4242", SeuNumero = "VE04242", ValorDocumento = 1234.56m, Vencimento = new DateTime(2026, 3, 10), DataDocumento = DateTime.Today };
+            t.Pagador.Nome = "CLIENTE PDF";
+            var r = Fim(Boletos.Boletos.RegistrarBoleto(t, c, ""));
+            Assert.Equal("", r.MsgErro);
+            Assert.Equal(44, r.CodigoBarras.Length);
+            Assert.Equal(r.CodigoBarras, Boletos.Boletos.ConverterLinhaDigitavelEmCodigoBarras(r.LinhaDigitavel));
+            Assert.Equal("0000123456", r.CodigoBarras.Substring(9, 10));            // valor
+            Assert.Equal("", Boletos.Boletos.ConverterLinhaDigitavelEmCodigoBarras("123"));
+            using var pdf = UglyToad.PdfPig.PdfDocument.Open(r.PdfBoleto);
+            string texto = string.Concat(pdf.GetPages().Select(p => p.Text));
+            Assert.True(texto.Contains("CLIENTE PDF"));
+            Assert.True(texto.Contains(r.LinhaDigitavel.Substring(0, 5)));
+        }
+
+        [Fact]
+        public void Juros_e_multa_seguem_o_codigo_e_comecam_depois_do_vencimento()
+        {
+            var t = new Titulo { ValorDocumento = 1000m, Vencimento = new DateTime(2026, 5, 10), PercentualMulta = 2m, ValorMoraJuros = 3m, CodigoMoraJuros = ACBrLib.Boleto.CodigoJuros.Taxa_Mensal, DataMulta = new DateTime(2026, 5, 1) };
+            JurosMulta.Normalizar(t);
+            Assert.Equal(ACBrLib.Boleto.ACBrCodigoMulta.Percentual, t.CodigoMulta);
+            Assert.Equal(new DateTime(2026, 5, 11), t.DataMulta);
+            Assert.Equal(new DateTime(2026, 5, 11), t.DataMoraJuros);
+            Assert.Equal(20m, JurosMulta.ValorMulta(t));
+            Assert.Equal(1m, JurosMulta.JurosPorDia(t));
+            t.CodigoMoraJuros = ACBrLib.Boleto.CodigoJuros.Valor_Mes; t.ValorMoraJuros = 45m;
+            Assert.Equal(1.5m, JurosMulta.JurosPorDia(t));
+            t.MultaValorFixo = true;
+            Assert.Equal(2m, JurosMulta.ValorMulta(t));
+            var sem = new Titulo { ValorDocumento = 10m, ValorMoraJuros = 5m, CodigoMoraJuros = ACBrLib.Boleto.CodigoJuros.Isento };
+            JurosMulta.Normalizar(sem);
+            Assert.Equal(0m, sem.ValorMoraJuros);
+            Assert.Null(sem.DataMulta);
+        }
+
+        [Fact]
+        public void Banco_recusa_baixa_de_boleto_ja_baixado_e_boleto_desconhecido()
+        {
+            var c = new ConfigCedenteBoleto();
+            c.Cedente.Banco = Bancos.Sicoob_V3;
+            c.Webservice.Ambiente = Banco.Sicoob;
+            c.CedenteWebservice.ClientID = "x";
+            c.Webservice.PathArquivoIni = Pasta;
+            var t = new Titulo { NumeroDocumento = "777", ValorDocumento = 10m, Vencimento = DateTime.Today.AddDays(5) };
+            Assert.Equal("", Fim(Boletos.Boletos.RegistrarBoleto(t, c, "")).MsgErro);
+            Assert.True(Fim(Boletos.Boletos.BaixarBoleto(t, c)).Key);
+            Assert.False(Fim(Boletos.Boletos.BaixarBoleto(t, c)).Key);
+            var cons = Fim(Boletos.Boletos.ConsularBoleto(new List<string> { "777", "778" }, c));
+            Assert.Equal(3, cons[0].BaixaCodigo);
+            Assert.Equal(0, cons[1].BaixaCodigo);
+            Assert.NotEqual("", cons[1].Erro);
+            c.Cedente.Banco = Bancos.Cora_V2;
+            Assert.Equal("Banco não suportado.", Fim(Boletos.Boletos.RegistrarBoleto(t, c, "")).MsgErro);
+        }
+    }
+}

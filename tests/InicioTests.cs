@@ -1,0 +1,95 @@
+using System.Reflection;
+using BrinoNor;
+using BrinoNor.Conf;
+
+namespace BrinoNor.Tests
+{
+    public class InicioTests
+    {
+        public InicioTests()
+        {
+            Global.DiretorioConfigInterno = Path.Combine(Path.GetTempPath(), "inicio-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Global.DiretorioConfigInterno);
+            Ui.FecharDialogos();
+        }
+
+        static T Campo<T>(object dono, string nome) =>
+            (T)dono.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(dono)!;
+
+        [Fact]
+        public void Sem_licenca_o_inicio_abre_o_Login()
+        {
+            Form aberto = null;
+            var vigia = new System.Windows.Forms.Timer { Interval = 100 };
+            vigia.Tick += (_, _) =>
+            {
+                var f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !x.Modal);
+                if (f == null) return;
+                aberto = f;
+                vigia.Stop();
+                f.Close();
+            };
+            vigia.Start();
+
+            typeof(Program).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
+
+            Assert.IsType<Login>(aberto);
+            Assert.False(Config.OpçaoAcess.Acess);
+            Assert.True(File.Exists(Path.Combine(Global.DiretorioConfigInterno, "ConfigSistema.xml")));
+        }
+
+        internal static void Banco()
+        {
+            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
+            MySql.ender_mysql = $"Server = {Config.ConfigSistema.Host};User id = {Config.ConfigSistema.Usuario};{SenhaBanco.ParteConexao}" +
+                $"Port = {Config.ConfigSistema.Porta};Database = {Config.ConfigSistema.DataBase};Allow User Variables=true;";
+            Assert.True(AtualizarBanco.CriarBanco());
+            MySql.Conexão = true;
+        }
+
+        [Fact]
+        public void Cada_entrada_do_menu_abre_sua_tela_e_o_logo_leva_ao_tecnico()
+        {
+            Banco();
+            using var janela = new Form { Size = new Size(1280, 800) };
+            var inicio = new Inicio(new Button()) { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
+            janela.Controls.Add(inicio);
+            janela.Show();
+            Ui.Esperar(300);
+            var painel = Campo<Panel>(inicio, "panelFormularios");
+
+            var esperado = new (string botao, string tela)[]
+            {
+                ("vendaToolStripMenuItem", "VendasRapido.VendaPadrão"), ("TabVendastoolStripMenuItem1", "TabVendas.TabVendas"),
+                ("RelatVendastoolStripMenuItem1", "Acertos.Acertos"), ("RelatoriosMensaistoolStripMenuItem", "Acertos.RelatoriosMensais"),
+                ("PedidosExelMenuItem", "PlanilhaOnline.TelaFolha"), ("PromocaoToolStripMenuItem", "Promoçao.ListPromoção"),
+                ("compraToolStripMenuItem", "Compra.CompraPadrão"), ("PlanilhaComprasToolStripMenuItem", "TabCompra.TabCompras"),
+                ("RelatoriosComprasToolStripMenuItem", "Acertos.Acertos"), ("ComprasMensaisToolStripMenuItem", "AcertosMensais.Pedidos"),
+                ("RelNFeToolStripMenuItem1", "Nfe.RelatoriosNfe"), ("ManifestoToolStripMenuItem1", "Nfe.ManifestoDest"),
+                ("BoletosToolStripMenuItem1", "Boletos.RelatoriosBoletos"), ("clientesToolStripMenuItem", "Cliente.Clientes"),
+                ("produtosToolStripMenuItem", "Prod.Produtos"), ("fornecedoresToolStripMenuItem", "Forn.Funcionarios"),
+                ("funcionariosToolStripMenuItem", "Func.Funcionarios"), ("importarExelToolStripMenuItem", "Exel.Importar_Exel"),
+                ("FerramentasToolStripMenuItem1", "Gastos.Ferramentas"), ("configuraçõesToolStripMenuItem", "Conf.Configuraçoes"),
+            };
+            var abertas = new List<string>();
+            foreach (var (botao, _) in esperado)
+            {
+                Campo<Button>(inicio, botao).PerformClick();
+                Ui.Esperar(50);
+                abertas.Add(painel.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", ""));
+            }
+            Assert.Equal(esperado.Select(x => x.tela), abertas);
+
+            // Back home, a double-click on the logo shows the hidden box; the database password opens the database console.
+            Campo<Button>(inicio, "inicioToolStripMenuItem").PerformClick();
+            typeof(Inicio).GetMethod("PictureBox1_DoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(inicio, new object[] { null, EventArgs.Empty });
+            var senha = Campo<TextBox>(inicio, "TxtSenha");
+            Assert.True(senha.Visible);
+            senha.Text = SenhaBanco.Atual;
+            Ui.Fechados.Clear();
+            typeof(Inicio).GetMethod("TxtSenha_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(inicio, new object[] { senha, new KeyEventArgs(Keys.Enter) });
+            Assert.Contains(Ui.Fechados, f => f.StartsWith("MySqlBank"));
+            foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f != janela).ToList()) f.Dispose();
+        }
+    }
+}

@@ -1,0 +1,227 @@
+using System.Reflection;
+using System.Xml.Linq;
+using ACBrLib.NFe;
+using BrinoNor;
+using BrinoNor.Conf;
+using BrinoNor.Nfe;
+
+namespace BrinoNor.Tests
+{
+    public class NfeTests
+    {
+        static readonly string pasta = Path.Combine(Path.GetTempPath(), "nfe-" + Guid.NewGuid().ToString("N"));
+        static readonly XNamespace ns = "http://www.portalfiscal.inf.br/nfe";
+        static int idEmissor, idCliente, idProd;
+
+        public NfeTests()
+        {
+            Directory.CreateDirectory(pasta);
+            Global.DiretorioConfigInterno = pasta;
+            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
+            Config.OpçaoAcess = new OpçaoAcess();
+            MySql.ender_mysql = $"Server = {Config.ConfigSistema.Host};User id = {Config.ConfigSistema.Usuario};{SenhaBanco.ParteConexao}" +
+                $"Port = {Config.ConfigSistema.Porta};Database = {Config.ConfigSistema.DataBase};Allow User Variables=true;";
+            MySql.Conexão = true;
+            Ui.FecharDialogos();
+            if (idEmissor == 0) Cadastrar();
+        }
+
+        /// <summary>The issuer (with its ACBr ini and a self-signed certificate), a customer and a product.</summary>
+        static void Cadastrar()
+        {
+            AtualizarBanco.CriarBanco();
+            AtualizarBanco.Rodar();
+            int nNF = new Random().Next(1, 900000000);
+            idEmissor = (int)MySql.WriteMySqlGetId("insert into usuarios(Nome,NomeFantasia,Cpf_Cnpj,Ender,Numero,Bairro,Cep,Ie,Uf,Municipio,cMun,cUf,Crt,CstIcms,tPis,tCofins,CstIpi,Serie,vlCbs,vlIbs,CstIbsCbs,ClasseIbsCbs,nNF,cNF)" +
+                $"value('EMPRESA TESTE LTDA','EMPRESA','11222333000181','RUA A','1','CENTRO','01001000','111111111111','SP','SAO PAULO','3550308',35,1,'102',7,7,53,1,0.90,0.10,200,'200014',{nNF},{nNF % 10000000});", 0);
+            idCliente = (int)MySql.WriteMySqlGetId("insert into clientes(nome,apelido,cpf,tel,ender,compl,numero,bairro,cidade,estado,ie,cep,cMun,email)" +
+                "value('JOAO DA SILVA','JOAO','529.982.247-25','1133334444','RUA B','','10','CENTRO','SAO PAULO','SP','','01001-000','3550308','');", 0);
+            idProd = (int)MySql.WriteMySqlGetId("insert into produtos(descricao,unidade,grupo,preco,Ncm,Cest,cFOP,cFopExt,cFopSR,Origem)value('BANANA PRATA','KG',1,12.50,'08039000','','5102','6102','5949',0);", 0);
+
+            // A self-signed A1 certificate made by openssl, in a PFX the runtime reads (SHA1/3DES).
+            string pem = Path.Combine(pasta, "cert"), pfx = Path.Combine(pasta, "cert.pfx");
+            foreach (string args in new[] {
+                $"req -x509 -newkey rsa:2048 -nodes -days 365 -subj /CN=EMPRESA_TESTE:11222333000181 -keyout {pem}.key -out {pem}.crt",
+                $"pkcs12 -export -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1 -passout pass:1234 -inkey {pem}.key -in {pem}.crt -out {pfx}" })
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("openssl", args) { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
+            var acbr = new ACBrNFe(Path.Combine(pasta, $"ACBrLib{idEmissor}.ini"), "");
+            acbr.ConfigLer("");
+            acbr.Config.DFe.DadosPFX = Convert.ToBase64String(File.ReadAllBytes(pfx));
+            acbr.Config.DFe.Senha = "1234";
+            acbr.Config.DFe.UF = "SP";
+            acbr.Config.Ambiente = ACBrLib.Core.DFe.TipoAmbiente.taHomologacao;
+            acbr.Config.PathNFe = Path.Combine(pasta, "xml");
+            acbr.Config.SepararPorCNPJ = acbr.Config.SepararPorModelo = acbr.Config.SepararPorMes = true;
+            acbr.ConfigGravar("");
+        }
+
+        /// <summary>An order of 2 kg at 12,50 with 2,50 off, issued by the automatic path; returns its NfeRelatorios row.</summary>
+        static System.Data.DataRow Emitir(out List<string> erros)
+        {
+            long venda = MySql.WriteMySqlGetId($"insert into vendasPed(IdCliente,VlNota,VlDesc)value({idCliente},25.00,2.50);", 0);
+            MySql.WriteMySql($"insert into vendasItens(Codigo,IdProd,Quant,Preco)value({venda},{idProd},2,12.50);", 0);
+            using var form = new Form();
+            erros = EmissaoNfe.EmitirNfeAutomatico(venda.ToString(), form, idEmissor, "SP", true);
+            var t = MySql.ReadMySql($"select NfeRelatorios.* from NfeRelatorios join NfeCodVendas on NfeCodVendas.IdNfe = NfeRelatorios.Id where CodVenda = {venda}", 0);
+            return t.Rows.Count == 1 ? t.Rows[0] : null;
+        }
+
+        static T Campo<T>(object dono, string nome) =>
+            (T)dono.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public)!.GetValue(dono)!;
+
+        static DataGridViewRow Esperar(DataGridView grid, Func<DataGridViewRow, bool> achar)
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                var r = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(achar);
+                if (r != null) return r;
+                Ui.Esperar(50);
+            }
+            return null;
+        }
+
+        // ---------- jobs ----------
+
+        [Fact]
+        public void Nota_do_pedido_autorizada_guardada_com_os_tributos_do_pedido()
+        {
+            int nNF = Convert.ToInt32(MySql.ReadMySql($"select nNF from usuarios where Id = {idEmissor}", 0).Rows[0][0]);
+            var nota = Emitir(out var erros);
+
+            Assert.True(erros.Count == 0, string.Join("\n", erros));
+            Assert.NotNull(nota);
+            Assert.Equal(100, Convert.ToInt32(nota["Status"]));
+            Assert.Equal(nNF + 1, Convert.ToInt32(MySql.ReadMySql($"select nNF from usuarios where Id = {idEmissor}", 0).Rows[0][0]));
+            var xml = XDocument.Load((string)nota["CaminhoXml"]);
+            string V(string n) => xml.Descendants(ns + n).First().Value;
+            Assert.Equal("100", V("cStat"));
+            Assert.Equal((string)nota["ChaveNfe"], V("chNFe"));
+            Assert.Equal("5102", V("CFOP"));                 // same state as the issuer
+            Assert.Equal("2.50", V("vDesc"));                // the order's discount spread on the item
+            Assert.Equal("22.50", V("vNF"));
+            Assert.Equal("102", V("CSOSN"));
+            Assert.Equal("07", xml.Descendants(ns + "PISNT").First().Element(ns + "CST").Value);
+            Assert.Equal("200", xml.Descendants(ns + "IBSCBS").First().Element(ns + "CST").Value); // the company's CST
+            Assert.Equal("22.50", xml.Descendants(ns + "gIBSCBS").First().Element(ns + "vBC").Value);
+            Assert.Equal("0.20", V("vCBS"));                 // 22,50 x 0,90%
+        }
+
+        [Fact]
+        public void Danfe_em_pdf_lido_de_volta_traz_chave_produto_e_total()
+        {
+            var nota = Emitir(out _);
+            string pdf = Path.Combine(pasta, "danfe.pdf");
+
+            GerarPdfDanf.GerarPdf((string)nota["CaminhoXml"], pdf);
+
+            using var doc = UglyToad.PdfPig.PdfDocument.Open(pdf);
+            string texto = string.Join(" ", doc.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+            string chave = (string)nota["ChaveNfe"];
+            Assert.True(texto.Contains(string.Join(" ", Enumerable.Range(0, 11).Select(i => chave.Substring(i * 4, 4)))), texto);
+            Assert.True(texto.Contains("BANANA"), texto);
+            Assert.True(texto.Contains("22,50"), texto);
+            Assert.True(texto.Contains("SEM VALOR FISCAL"), texto);      // homologação
+        }
+
+        [Fact]
+        public void Relatorios_lista_a_nota_do_dia_e_cancela_a_selecionada()
+        {
+            var nota = Emitir(out _);
+            string chave = (string)nota["ChaveNfe"];
+            using var tela = new RelatoriosNfe();
+            tela.Show();
+            var grid = Campo<DataGridView>(tela, "dataGridView1");
+            var linha = Esperar(grid, r => r.Cells["ChaveNfe"].Value?.ToString() == chave);
+            Assert.NotNull(linha);
+            Assert.Equal("Autorizada", linha.Cells["Status"].Value?.ToString());
+
+            grid.ClearSelection();
+            linha.Selected = true;
+            Ui.Resposta = DialogResult.Yes;
+            try { Campo<ToolStripMenuItem>(tela, "cANCELARNFEToolStripMenuItem").PerformClick(); }
+            finally { Ui.Resposta = DialogResult.Cancel; }
+            for (int i = 0; i < 200 && Convert.ToInt32(MySql.ReadMySql($"select Status from NfeRelatorios where ChaveNfe = '{chave}'", 0).Rows[0][0]) != 101; i++)
+                Ui.Esperar(50);
+            Assert.Equal(101, Convert.ToInt32(MySql.ReadMySql($"select Status from NfeRelatorios where ChaveNfe = '{chave}'", 0).Rows[0][0]));
+        }
+
+        [Fact]
+        public void Produto_cadastrado_aparece_na_lista_com_precos_dos_clientes()
+        {
+            MySql.WriteMySql("insert into grupoProd(Nome) select 'FRUTAS' from dual where not exists(select 1 from grupoProd);", 0);
+            Config.Atualizar_grupos();
+            string nome = "MACA " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            using (var cad = new BrinoNor.Prod.Cadastro())          // as Produtos' CADASTRAR opens it
+            {
+                cad.CbUn.SelectedIndex = 0;
+                cad.CbGrupo.Items.AddRange(Config.ListGrupos.Select(x => x.Nome).ToArray());
+                cad.CbGrupo.SelectedIndex = 0;
+                cad.Edicao = false;
+                cad.CbRotaForn.Items.Add("ROTA PADRÃO");
+                cad.CbRotaForn.SelectedIndex = 0;
+                cad.Fiscal = BrinoNor.Prod.DadosFiscais.Padrao();
+                cad.Show();
+                cad.TxtDesc.Text = nome;
+                Campo<Button>(cad, "BtSalvar").PerformClick();
+            }
+            using var painel = new Panel();
+            using var lista = new BrinoNor.Prod.Produtos(painel);   // as Inicio opens it
+            lista.Show();
+            var linha = Esperar(Campo<DataGridView>(lista, "dataGridView1"), r => r.Cells["Descriçao"].Value?.ToString() == nome);
+            Assert.NotNull(linha);
+
+            using var precos = new BrinoNor.Prod.PrecosDoProduto(Convert.ToInt32(linha.Cells["Codigo"].Value), nome);
+            precos.Show();
+            Assert.Equal(Convert.ToInt32(MySql.ReadMySql("select count(*) from clientes", 0).Rows[0][0]), precos.DgvClientes.Rows.Count);
+        }
+
+        // ---------- rules ----------
+
+        [Fact]
+        public void Chave_de_acesso_confere_digito_e_modelo()
+        {
+            var (validas, invalidas) = ChaveAcesso.Ler("35230111222333000181550010000001231100000126\n" +
+                "3523 0111 2223 3300 0181 5500 1000 0001 2311 0000 0126;" +     // the same key, spaced: once
+                "35230111222333000181550010000001231100000127," +              // wrong digit
+                "35230111222333000181650010000001231100000129,123");            // NFC-e (65); short
+            Assert.Equal("35230111222333000181550010000001231100000126", string.Join(",", validas));
+            Assert.Equal(3, invalidas.Count);
+        }
+
+        [Fact]
+        public void Ibs_cbs_regra_do_cfop_remessa_produto_e_empresa()
+        {
+            var cfop = TributacaoIbsCbs.Resolver("5910", 200, "200014", 100, 100, -1, "", false);
+            Assert.Equal(("410", "410001", false), (cfop.Cst, cfop.ClassTrib, cfop.ComValores));
+            Assert.Equal("410999", TributacaoIbsCbs.Resolver("5102", 200, "200014", 0, 0, -1, "", true).ClassTrib);
+            var prod = TributacaoIbsCbs.Resolver("5102", -1, "200014 - Hortícolas", 60, 40, 410, "410999", false);
+            Assert.Equal(("200", "200014", 60m, 40m, true), (prod.Cst, prod.ClassTrib, prod.RedIbs, prod.RedCbs, prod.ComReducao));
+            var empresa = TributacaoIbsCbs.Resolver("5102", -1, "", 60, 40, 200, "200014", false);
+            Assert.Equal((0m, 0m), (empresa.RedIbs, empresa.RedCbs));     // the product's reductions don't follow the company's CST
+            var nada = TributacaoIbsCbs.Resolver("5102", -1, "", 0, 0, -1, "", false);
+            Assert.Equal(("", false), (nada.Cst, nada.ComValores));
+            Assert.Equal(0.4m, TributacaoIbsCbs.Efetiva(1m, 60m));
+            Assert.Equal("410", TributacaoIbsCbs.CstCodigo(TributacaoIbsCbs.CstOrdinal("410")));
+            Assert.Equal(-1, TributacaoIbsCbs.CstOrdinal("999"));
+            Assert.True(PisCofins.CstPis.Keys.SequenceEqual(PisCofins.CstCofinsMap.Keys));
+        }
+
+        [Fact]
+        public void Inutilizacao_junta_faixas_e_recusa_numero_autorizado()
+        {
+            Assert.Equal("3 a 5, 9", Inutilizacao.Lista(Inutilizacao.Faixas(new[] { 5, 3, 4, 4, 9, 0 })));
+            var nota = Emitir(out _);
+            int n = Convert.ToInt32(nota["nNfe"]);
+            int ano = DateTime.Now.Year;
+
+            var usada = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n, n + 1), Inutilizacao.JustificativaPadrao);
+            var livre = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n + 500, n + 501), Inutilizacao.JustificativaPadrao);
+            var denovo = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n + 500, n + 501), Inutilizacao.JustificativaPadrao);
+
+            Assert.False(usada.Ok, usada.Mensagem);
+            Assert.StartsWith("241", usada.Mensagem);
+            Assert.True(livre.Ok, livre.Mensagem);
+            Assert.True(denovo.Ok, denovo.Mensagem);                           // 563: already voided counts as done
+        }
+    }
+}

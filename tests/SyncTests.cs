@@ -1,0 +1,241 @@
+using System.IO;
+using BrinoNor.Conf;
+using BrinoNor.Exel;
+using BrinoNor.FenbeRo;
+using BrinoNor.Sincronizacao;
+using BrinoNor.Stubs;
+using BrinoNor.Tarefas;
+using ClosedXML.Excel;
+using Newtonsoft.Json.Linq;
+
+namespace BrinoNor.Tests
+{
+    /// <summary>Order sheets, Excel import, phone-app sync, tasks and tools (issue 10), on the MariaDB of the build.</summary>
+    public class SyncTests : IDisposable
+    {
+        static readonly AppSyncServidor App = AppSyncServidor.Iniciar();
+        readonly string Pasta = Path.Combine(Path.GetTempPath(), "sync-" + Guid.NewGuid().ToString("N"));
+        readonly IDisposable Hora;
+
+        public SyncTests()
+        {
+            MySql.ender_mysql = "Server=127.0.0.1;User id=user_caltenia;" + SenhaBanco.ParteConexao + "Port=950;Database=brinonor;Allow User Variables=true;";
+            AtualizarBanco.CriarBanco();
+            MySql.Conexão = true;
+            AtualizarBanco.Rodar();
+            Directory.CreateDirectory(Pasta);
+            Directory.CreateDirectory(Path.Combine(Global.DiretorioConfigInterno, "PedidosAut"));
+            Config.ConfigSistema.CaminhoPlanilhas = Pasta;
+            Config.ConfvendaCompra.ProximoDiaPlanilha = false;
+            Config.ConfvendaCompra.PlanOrientacaoVertical = true;
+            PedidoServico.ModoVenda = PedidoServico.ModoPrograma = false;
+            // 10:00 today: before the 18h turn, so the order is for today.
+            Hora = PedidoServico.ComReferencia(new DateTimeOffset(DateTime.Today.AddHours(10)).ToUnixTimeSeconds());
+            Config.OpçaoAcess.Cpf = "12345678909";
+            Config.OpçaoAcess.Senha = "senha-app";
+            App.Conta("12345678909", "senha-app");
+            ServidorApp.Endereco = App.Endereco;
+            Ui.Resposta = DialogResult.OK;
+            Ui.FecharDialogos();
+        }
+
+        public void Dispose() { Hora.Dispose(); try { Directory.Delete(Pasta, true); } catch { } }
+
+        // Runs an async call of the program off this thread's window context (no deadlock on .Result).
+        static T Sem<T>(Func<Task<T>> f)
+        {
+            var t = Task.Run(f);
+            while (!t.IsCompleted) Ui.Esperar(50);   // the window loop keeps running, so a dialog is answered
+            return t.Result;
+        }
+
+        static int Exec(string sql) => (int)MySql.WriteMySqlGetId(sql, 0);
+
+        static int NovoCliente(string apelido, string cel = "") => Exec($"insert into clientes (nome, apelido, cel) values ('{apelido}', '{apelido}', '{cel}')");
+
+        static int NovoProduto(string nome, decimal preco, int emb = 1) => Exec($"insert into produtos (descricao, preco, QntEmbalagem, Sinonimos) values ('{nome}', {preco.ToString(System.Globalization.CultureInfo.InvariantCulture)}, {emb}, '[\"{nome.ToLower()}\"]')");
+
+        // The day's sheet: row 1 product codes from C, row 2 titles, then one row per client.
+        string PlanilhaDoDia(int cliente, params int[] produtos)
+        {
+            string caminho = PedidoServico.CaminhoPlanilhaDoDia(PedidoServico.DataDoPedido());
+            using var wb = new XLWorkbook();
+            var ws = wb.AddWorksheet("Plan1");
+            ws.Cell(1, 1).Value = "COD"; ws.Cell(1, 2).Value = "CLIENTE";
+            for (int i = 0; i < produtos.Length; i++) { ws.Cell(1, 3 + i).Value = produtos[i]; ws.Cell(2, 3 + i).Value = "PROD " + produtos[i]; }
+            ws.Cell(3, 1).Value = 900001; ws.Cell(3, 2).Value = "OUTRO";
+            ws.Cell(4, 1).Value = cliente; ws.Cell(4, 2).Value = "LOJA";
+            wb.SaveAs(caminho);
+            return caminho;
+        }
+
+        [Fact]
+        public void PedidoServico_grava_o_pedido_na_planilha_do_dia()
+        {
+            string caminho = PlanilhaDoDia(77, 101, 102);
+            Assert.EndsWith(PedidoServico.NomeDia(DateTime.Today).Replace('á', 'a') + ".xlsx", caminho);
+            var lugar = PedidoServico.LocalizarPlanilhaDoCliente(77, null);
+            Assert.Equal((caminho, "Plan1"), lugar!.Value);
+
+            Assert.Equal("", PedidoServico.Gravar(caminho, "Plan1", 77, new() { [101] = 3, [102] = 1.5 }, false, new() { 101, 102 }));
+
+            using var wb = new XLWorkbook(caminho);
+            var ws = wb.Worksheet("Plan1");
+            Assert.Equal(3.0, ws.Cell(4, 3).GetDouble());
+            Assert.Equal(1.5, ws.Cell(4, 4).GetDouble());
+            Assert.True(ws.Cell(3, 3).IsEmpty());                                  // the other client is untouched
+            Assert.Equal(XLColor.Yellow, ws.Cell(4, 1).Style.Fill.BackgroundColor);
+            var lido = PedidoServico.Ler(caminho, "Plan1", 77);
+            Assert.True(lido.ClienteEncontrado);
+            Assert.Equal(3.0, lido.Valores[101]);
+        }
+
+        [Fact]
+        public void PedidoServico_ajusta_limpa_pinta_e_espera_a_planilha_aberta()
+        {
+            string caminho = PlanilhaDoDia(78, 101, 102);
+            var validos = new HashSet<int> { 101, 102 };
+            PedidoServico.Gravar(caminho, "Plan1", 78, new() { [101] = 3, [102] = 2 }, false, validos);
+
+            Assert.Equal("", PedidoServico.AjustarPlanilha(caminho, "Plan1", 78,
+                new() { (101, "add", 2), (102, "reduzir", 5) }, validos, out var mudou));
+            Assert.Equal(new[] { "PROD 101: 3 → 5", "PROD 102: 2 → 0" }, mudou);
+            Assert.Equal(new Dictionary<int, double> { [101] = 5 }, PedidoServico.Ler(caminho, "Plan1", 78).Valores);
+            // a product without a column stops the whole adjustment, nothing saved
+            Assert.Contains("não tem coluna", PedidoServico.AjustarPlanilha(caminho, "Plan1", 78, new() { (101, "remover", 0), (555, "add", 1) }, new() { 101, 555 }, out _));
+            Assert.Equal(5.0, PedidoServico.Ler(caminho, "Plan1", 78).Valores[101]);
+            Assert.Equal("Não foi encontrado o cliente na planilha.", PedidoServico.LimparLinha(caminho, "Plan1", 4242));
+
+            // open elsewhere: the caller gets the text that puts the change in the queue
+            using (new FileStream(caminho, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                Assert.Equal(PedidoServico.Aberta, PedidoServico.LimparLinha(caminho, "Plan1", 78));
+
+            Assert.Equal("", PedidoServico.LimparLinha(caminho, "Plan1", 78));
+            Assert.Empty(PedidoServico.Ler(caminho, "Plan1", 78).Valores);
+            Assert.Equal("", PedidoServico.PintarRepetido(caminho, "Plan1", 78));
+            using var wb = new XLWorkbook(caminho);
+            Assert.Equal(XLColor.FromArgb(189, 215, 238), wb.Worksheet(1).Cell(4, 3).Style.Fill.BackgroundColor);
+        }
+
+        [Fact]
+        public void Interpretar_unidades_sinonimos_e_historico()
+        {
+            var produtos = new List<GetProdutos>
+            {
+                new() { Codigo = 1, Nome = "ALFACE CRESPA", Sinonimos = ["alface", "crespa"], Multiplicador = 12 },
+                new() { Codigo = 2, Nome = "COUVE", Sinonimos = ["couve"], Multiplicador = 10 },
+            };
+            var hist = new Dictionary<int, HistProduto> { [2] = new HistProduto { IdProd = 2, SemanaPassada = 4 } };
+            var l = PedidoServico.Interpretar("2 amarrados alface\n3 un crespa\ncouve", new Client { Id = 1 }, produtos, new List<ProdutoInfo>(), hist);
+            Assert.Equal(3, l.Count);
+            Assert.Equal((1, 12.0, 24.0), (l[0].Codigo!.Value, l[0].Fator, l[0].Final));   // amarrado multiplies
+            Assert.Equal((1, 1.0, 3.0), (l[1].Codigo!.Value, l[1].Fator, l[1].Final));     // "un" does not
+            Assert.True(l[2].QtdDoHistorico);                                               // no quantity: what he usually takes
+            Assert.Equal((2, 4.0), (l[2].Codigo!.Value, l[2].Qtd));
+        }
+
+        [Fact]
+        public void Telefones_e_lojas_de_um_mesmo_numero()
+        {
+            var clientes = new List<(int, string, string)> { (1, "MERCADO BOM CENTRO", "(66) 99999-1234 / 3521-0000"), (2, "MERCADO BOM BAIRRO", "66999991234"), (3, "PADARIA", "66988887777") };
+            var rede = PedidoServico.ClientesDoNumero(clientes, "5566999991234");
+            Assert.Equal(new[] { 1, 2 }, rede.Select(c => c.Codigo));
+            Assert.Equal(0, PedidoServico.CasarLoja("centro", rede));                        // the position in the list
+            Assert.Null(PedidoServico.CasarLoja("mercado bom", rede));                     // the chain name alone is not one store
+            var partes = PedidoServico.SepararPorLoja("Bom dia\nCentro:\n2 alface\nBairro\n3 couve", rede, out var sobra);
+            Assert.Empty(sobra);
+            Assert.Equal(new[] { (1, "2 alface"), (2, "3 couve") }, partes.Select(p => (p.Cod, p.Linhas)));
+            Assert.True(PedidoServico.LerLinhaExata(PedidoServico.LinhaExata(15, 2.5), out int cod, out double q) && cod == 15 && q == 2.5);
+        }
+
+        [Fact]
+        public void Importar_Exel_cria_as_vendas_do_dia_com_o_preco_do_cliente()
+        {
+            int cli = NovoCliente("IMPORTA"), p1 = NovoProduto("TOMATE", 5m), p2 = NovoProduto("CEBOLA", 0m);
+            MySql.WriteMySql($"insert into precosclientes (IdProd, IdCliente, Preco) values ({p1}, {cli}, 7.5)", 0);
+            string arq = Path.Combine(Pasta, "pedidos.xlsx");
+            using (var wb = new XLWorkbook())
+            {
+                var ws = wb.AddWorksheet("Plan1");
+                ws.Cell(1, 3).Value = p1; ws.Cell(1, 4).Value = p2;
+                ws.Cell(2, 1).Value = cli; ws.Cell(2, 2).Value = "IMPORTA"; ws.Cell(2, 3).Value = 4; ws.Cell(2, 4).Value = 2;
+                wb.SaveAs(arq);
+            }
+            var avisos = new List<string>();
+            var imp = new Importar_Exel { ImportacaoRapida = true };
+            using (Importar_Exel.Silenciar(avisos))
+                Sem(async () => { await imp.Importar(arq, "Plan1", "2031-03-04", "TER.", false); return 0; });
+            Assert.Equal(1, imp.PedidosImportados);
+            var venda = MySql.ReadMySql($"select p.VlNota, i.Quant, i.Preco from vendasped p join vendasitens i on i.Codigo=p.Codigo where p.IdCliente={cli} and date(p.DataVenda)='2031-03-04'", 0);
+            Assert.Equal(1, venda.Rows.Count);                                               // CEBOLA has no price: left out
+            Assert.Equal((30m, 4m, 7.5m), (Convert.ToDecimal(venda.Rows[0][0]), Convert.ToDecimal(venda.Rows[0][1]), Convert.ToDecimal(venda.Rows[0][2])));
+            Assert.Contains(avisos, a => a.Contains($"produto {p2} não tem preço"));
+        }
+
+        [Fact]
+        public void Sincronizar_importa_o_gasto_do_app_e_manda_o_catalogo()
+        {
+            App.Ativo = true;
+            string guid = Guid.NewGuid().ToString();
+            App.AppEnvia("gasto", guid, new JObject { ["Obs"] = "combustivel do app", ["Valor"] = 50.5, ["Data"] = DateTime.Today.ToString("yyyy-MM-dd") });
+            int cli = NovoCliente("SINCRONIZA");
+
+            var r = Sem(() => SincronizadorApp.Executar(false, null));
+            Assert.False(r.Falhou, r.Erro);
+            Assert.Empty(App.DoApp);                                                         // confirmed
+            var g = MySql.ReadMySql($"select Obs, Valor from gastos where GuidApp='{guid}'", 0);
+            Assert.Equal(("COMBUSTIVEL DO APP", 50.5m), ((string)g.Rows[0][0], Convert.ToDecimal(g.Rows[0][1])));
+            Assert.Contains(App.Recebidos.Values, x => (string)x["Tipo"] == "cliente" && (int?)x["CodLocal"] == cli);
+
+            App.Ativo = false;                                                               // switched off on the server
+            var r2 = Sem(() => SincronizadorApp.Executar(false, null));
+            Assert.True(r2.Falhou);
+            App.Ativo = true;
+        }
+
+        [Fact]
+        public void Parear_aparelho_pelo_convite()
+        {
+            var criado = Sem(() => ServidorApp.CriarConvite(5, "JOAO"));
+            var convite = ServidorApp.LerConvite(criado.Corpo)!;
+            Assert.StartsWith("BSAPP1:", convite.Texto);
+            Assert.False(ServidorApp.LerSituacao(Sem(() => ServidorApp.StatusConvite(convite.Id)).Corpo).Usado);
+            Assert.True(App.AppUsaConvite(convite.Codigo, "Celular do João"));
+            Assert.Equal("Celular do João", ServidorApp.LerSituacao(Sem(() => ServidorApp.StatusConvite(convite.Id)).Corpo).Aparelho);
+            var aparelho = ServidorApp.LerAparelhos(Sem(() => ServidorApp.Aparelhos()).Corpo).Single(a => a.FuncCodigo == 5);
+            Assert.True(Sem(() => ServidorApp.RemoverAparelho(aparelho.IdUnico)).Ok);
+            Assert.DoesNotContain(ServidorApp.LerAparelhos(Sem(() => ServidorApp.Aparelhos()).Corpo), a => a.FuncCodigo == 5);
+        }
+
+        [Fact]
+        public void Tarefa_agendada_roda_uma_vez_por_dia_e_so_nos_dias_marcados()
+        {
+            BancoTarefas.CriarTabelas();
+            var t = new Tarefa { Nome = "teste " + Guid.NewGuid().ToString("N")[..6], Hora = 7, Minuto = 30, Acoes = [AcaoTarefa.ImprimirPedido] };
+            t.Dias = new bool[7]; t.Dias[(int)DateTime.Today.DayOfWeek] = true;
+            Assert.True(BancoTarefas.Salvar(t));
+            var salva = BancoTarefas.Listar().Single(x => x.Nome == t.Nome);
+            Assert.Equal(DateTime.Today.AddHours(7.5), salva.HorarioDe(DateTime.Now));
+            Assert.Null(salva.HorarioDe(DateTime.Today.AddDays(1)));
+            Assert.True(BancoTarefas.Reservar(salva.Id, DateTime.Today.AddHours(7.5)));
+            Assert.False(BancoTarefas.Reservar(salva.Id, DateTime.Today.AddHours(7.5)));    // another PC, same day
+            BancoTarefas.Excluir(salva.Id);
+        }
+
+        [Fact]
+        public void Cadastrar_veiculo_e_editar()
+        {
+            using var novo = new Gastos.CadastrarVeiculos();
+            novo.TxtNome.Text = "CAMINHAO TESTE"; novo.TxtPlaca.Text = "abc1d23"; novo.CbCor.Text = "BRANCO";
+            novo.Show();
+            novo.BtSalvar.PerformClick();
+            Assert.True(novo.Modificou);
+            using var editar = new Gastos.CadastrarVeiculos { Edição = true, CodVeiculo = novo.CodVeiculo };
+            editar.TxtNome.Text = "CAMINHAO 2"; editar.TxtPlaca.Text = "ABC1D23";
+            editar.Show();
+            editar.BtSalvar.PerformClick();
+            var v = MySql.ReadMySql("select Nome, Placa from veiculos where Codigo=" + novo.CodVeiculo, 0);
+            Assert.Equal(("CAMINHAO 2", "ABC1D23"), ((string)v.Rows[0][0], (string)v.Rows[0][1]));
+        }
+    }
+}

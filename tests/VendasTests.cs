@@ -1,0 +1,223 @@
+using System.Data;
+using System.Reflection;
+using BrinoNor;
+using BrinoNor.Impressao;
+
+namespace BrinoNor.Tests
+{
+    /// <summary>Sales, purchases and printing (issue 8), on the MariaDB the program's own code creates.</summary>
+    public class VendasTests
+    {
+        private static bool pronto;
+
+        /// <summary>Connects as Program.Main does and lets AtualizarBanco create the schema.</summary>
+        private static void Banco()
+        {
+            if (pronto) return;
+            var c = Conf.Config.ConfigSistema;
+            MySql.ender_mysql = $"Server = {c.Host};User id = {c.Usuario};{Conf.SenhaBanco.ParteConexao}Port = {c.Porta};Database = {c.DataBase};Allow User Variables=true;";
+            Assert.True(Conf.AtualizarBanco.CriarBanco());
+            MySql.Conexão = true;
+            Conf.AtualizarBanco.Rodar();
+            pronto = true;
+        }
+
+        private static int Inserir(string sql) => (int)MySql.WriteMySqlGetId(sql, 0);
+        private static DataTable Ler(string sql) => MySql.ReadMySql(sql, 0);
+        private static T Campo<T>(object o, string nome) =>
+            (T)o.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        private static void Chamar(object o, string nome) =>
+            o.GetType().GetMethod(nome, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
+
+        private static void Esperar(Func<bool> pronta, int ms = 15000)
+        {
+            var fim = DateTime.Now.AddMilliseconds(ms);
+            while (!pronta() && DateTime.Now < fim) Ui.Esperar(50);
+        }
+
+        [Fact]
+        public void Venda_rapida_grava_pedido_com_vencimento_e_guarda_rascunho_ate_salvar()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            int cli = Inserir("insert into clientes (nome, apelido, Prazo) values ('Mercado Teste', 'MERCADO VR', 7)");
+            int prod = Inserir("insert into produtos (descricao, preco) values ('ALFACE VR', 2.50)");
+            RascunhoLista.Apagar("venda_rapida");
+
+            using var tela = new BrinoNor.VendasRapido.VendaPadrão();
+            tela.Show();
+            Ui.Esperar(300);
+            Campo<ListaSugestoes>(tela, "SugCliente").Definir(cli.ToString(), "MERCADO VR");
+            Campo<TextBox>(tela, "TxtQuant").Text = "4";
+            Campo<ListaSugestoes>(tela, "SugProd").Definir(prod.ToString(), "ALFACE VR");
+            Chamar(tela, "ProdutoEscolhido");
+            Campo<TextBox>(tela, "TxtPreço").Text = "3,25";
+            Campo<RadioButton>(tela, "RbNãoImprimir").Checked = true;
+            Campo<Button>(tela, "BtAdicionar").PerformClick();
+
+            var rascunho = RascunhoLista.Ler("venda_rapida");
+            Assert.NotNull(rascunho);
+            Assert.Single(rascunho.Itens);
+
+            Campo<Button>(tela, "BtSalvar").PerformClick();
+            Esperar(() => Ler($"select 1 from vendasped where IdCliente = {cli}").Rows.Count > 0 && Campo<DataGridView>(tela, "dataGridView1").Rows.Count == 0);
+
+            var ped = Ler($"select VlNota, datediff(DataVenc, DataVenda) prazo, Ordem = Codigo ordem, Codigo from vendasped where IdCliente = {cli}");
+            Assert.Equal(1, ped.Rows.Count);
+            Assert.Equal(13.00m, Convert.ToDecimal(ped.Rows[0]["VlNota"]));
+            Assert.Equal(7, Convert.ToInt32(ped.Rows[0]["prazo"]));
+            Assert.Equal(1, Convert.ToInt32(ped.Rows[0]["ordem"]));
+            var itens = Ler($"select IdProd, Quant, Preco from vendasitens where Codigo = {ped.Rows[0]["Codigo"]}");
+            Assert.Equal(prod, Convert.ToInt32(itens.Rows[0]["IdProd"]));
+            Assert.Equal(4m, Convert.ToDecimal(itens.Rows[0]["Quant"]));
+            Assert.Null(RascunhoLista.Ler("venda_rapida"));
+        }
+
+        [Fact]
+        public void Tabela_de_vendas_gera_um_pedido_por_cliente_no_dia_escolhido()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            int a = Inserir("insert into clientes (nome, apelido) values ('Cliente A', 'TAB A')");
+            int b = Inserir("insert into clientes (nome, apelido) values ('Cliente B', 'TAB B')");
+            int p1 = Inserir("insert into produtos (descricao, preco) values ('TOMATE TAB', 4)");
+            int p2 = Inserir("insert into produtos (descricao, preco) values ('CEBOLA TAB', 3)");
+            MySql.WriteMySql($"delete from tabvendas; insert into tabvendas (IdProd, IdCliente, Preco, quarta, manha, tarde) values ({p1},{a},4.00,2,1,1),({p2},{a},3.00,5,1,1),({p1},{b},4.50,10,1,0),({p2},{b},3.00,0,1,0)", 0);
+
+            using var tab = new BrinoNor.TabVendas.TabVendas();
+            tab.Show();
+            Ui.Esperar(200);
+            Assert.Equal(4, tab.Dgv.Rows.Count);
+            Assert.Equal(1, Ler("select 1 from veranotacaovenda where data = curdate()").Rows.Count);
+
+            var quarta = new DateTime(2031, 1, 1);
+            while (quarta.DayOfWeek != DayOfWeek.Wednesday) quarta = quarta.AddDays(1);
+            MySql.WriteMySql($"insert into veranotacaovenda (data) values ('{quarta:yyyy-MM-dd}')", 0);
+            var gerar = new BrinoNor.TabVendas.GerarVendas();
+            gerar.Show();
+            Campo<DateTimePicker>(gerar, "DataVenda").Value = quarta;
+            Assert.Equal("Quarta", Campo<ComboBox>(gerar, "CbDiaSemana").Text);
+            Campo<Button>(gerar, "BtSalvar").PerformClick();
+            Esperar(() => gerar.IsDisposed);
+
+            var peds = Ler($"select IdCliente, VlNota from vendasped where IdCliente in ({a},{b}) and date(DataVenda) = '{quarta:yyyy-MM-dd}' order by IdCliente");
+            Assert.Equal(2, peds.Rows.Count);
+            Assert.Equal(23.00m, Convert.ToDecimal(peds.Rows[0]["VlNota"]));   // 2 x 4,00 + 5 x 3,00
+            Assert.Equal(45.00m, Convert.ToDecimal(peds.Rows[1]["VlNota"]));   // 10 x 4,50; the zero row is left out
+            Assert.Equal(1, Convert.ToInt32(Ler($"select anotou from veranotacaovenda where data = '{quarta:yyyy-MM-dd}'").Rows[0][0]));
+        }
+
+        [Fact]
+        public void Tabela_de_compras_gera_um_pedido_por_fornecedor()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            int f1 = Inserir("insert into fornecedores (nome) values ('SITIO UM')");
+            int f2 = Inserir("insert into fornecedores (nome) values ('SITIO DOIS')");
+            int rota = Inserir("insert into rotasforn (Nome) values ('CEASA TAB')");
+            int p = Inserir("insert into produtos (descricao, preco) values ('COUVE TAB', 1)");
+            MySql.WriteMySql($"delete from tabcompras; insert into tabcompras (IdProd, IdForn, Preco, sexta, manha, tarde, IdRota) values ({p},{f1},2.00,6,1,1,{rota}),({p},{f2},1.50,4,1,1,{rota})", 0);
+
+            using var tab = new BrinoNor.TabCompra.TabCompras();
+            tab.Show();
+            Ui.Esperar(200);
+            Assert.Equal(2, tab.Dgv.Rows.Count);
+            Assert.Equal("CEASA TAB", tab.Dgv.Rows[0].Cells["Rota"].Value);
+
+            var sexta = new DateTime(2031, 1, 1);
+            while (sexta.DayOfWeek != DayOfWeek.Friday) sexta = sexta.AddDays(1);
+            var gerar = new BrinoNor.TabCompra.GerarCompras();
+            gerar.Show();
+            Campo<DateTimePicker>(gerar, "DataCompra").Value = sexta;
+            Campo<Button>(gerar, "BtSalvar").PerformClick();
+            Esperar(() => gerar.IsDisposed);
+
+            var peds = Ler($"select IdForn, VlNota from comprasped where IdForn in ({f1},{f2}) and date(DataCompra) = '{sexta:yyyy-MM-dd}' order by IdForn");
+            Assert.Equal(2, peds.Rows.Count);
+            Assert.Equal(12.00m, Convert.ToDecimal(peds.Rows[0]["VlNota"]));
+            Assert.Equal(6.00m, Convert.ToDecimal(peds.Rows[1]["VlNota"]));
+        }
+
+        [Fact]
+        public void Pdf_do_pedido_sai_na_pasta_com_o_cliente_e_os_itens()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            int cli = Inserir("insert into clientes (nome, apelido) values ('Padaria PDF', 'PADARIA PDF')");
+            int prod = Inserir("insert into produtos (descricao, preco) values ('BATATA PDF', 5)");
+            int ped = Inserir($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cli}, now(), 15.00)");
+            MySql.WriteMySql($"insert into vendasitens (Codigo, IdProd, Quant, Preco) values ({ped}, {prod}, 3, 5.00)", 0);
+            var pasta = Path.Combine(Path.GetTempPath(), "vendas-pdf-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            Conf.Config.ConfigSistema.CaminhoPdf = pasta;
+            CustomFontResolver.Registrar();                          // as Program.Main does
+
+            using var tela = new PDF { ListPedidos = ped.ToString(), Venda = true };
+            tela.Show();
+            Campo<RadioButton>(tela, "RbPedidos").Checked = true;
+            Campo<CheckBox>(tela, "CbVisualizar").Checked = false;
+            Campo<CheckBox>(tela, "CbGerarUnicoPdf").Checked = false;
+            Campo<Button>(tela, "BtGerarPdf").PerformClick();
+            var erros = Campo<RichTextBox>(tela, "TxtErros");
+            var principal = Campo<Panel>(tela, "panelPrincipal");
+            Esperar(() => (Directory.GetFiles(pasta, "*.pdf").Length > 0 && principal.Visible) || erros.Text.Length > 0);
+
+            Assert.Equal("", erros.Text);
+            var arquivo = Assert.Single(Directory.GetFiles(pasta, "*.pdf"));
+            using var pdf = UglyToad.PdfPig.PdfDocument.Open(arquivo);
+            var texto = string.Join(" ", pdf.GetPages().Select(p => p.Text));
+            Assert.True(texto.Contains("PADARIA PDF"), texto);
+            Assert.True(texto.Contains("BATATA PDF"), texto);
+        }
+
+        [Fact]
+        public void Rascunho_volta_como_foi_salvo_e_sem_itens_nao_conta()
+        {
+            var r = new Rascunho();
+            r.Itens.Add(new ItemRascunho());
+            RascunhoLista.Salvar("teste_vendas", r);
+            Assert.Single(RascunhoLista.Ler("teste_vendas").Itens);
+
+            RascunhoLista.Salvar("teste_vendas", new Rascunho());
+            Assert.Null(RascunhoLista.Ler("teste_vendas"));
+            RascunhoLista.Apagar("teste_vendas");
+            Assert.Null(RascunhoLista.Ler("teste_vendas"));
+        }
+
+        [Fact]
+        public void Cada_papel_tem_sua_pagina()
+        {
+            var termica = new ConfigImpr(TipoPapel.PapelTermico80);
+            Assert.Equal((280, 13200), (termica.Width, termica.Height));
+            Assert.Equal(TipoPapel.Termica, TipoPapel.PapelTermico80);
+
+            ConfigImpr.TpImpr_Ter_A4_A5.LarguraPapel_A4 = 700;
+            Assert.Equal((700, 1169), (new ConfigImpr(TipoPapel.Papel_A4).Width, new ConfigImpr(TipoPapel.Papel_A4).Height));
+            ConfigImpr.TpImpr_Ter_A4_A5.LarguraPapel_A4 = 780;
+            Assert.Equal(780, new ConfigImpr(TipoPapel.Normal).Width);
+
+            Assert.Equal((540, 827), (new ConfigImpr(TipoPapel.Papel_A5).Width, new ConfigImpr(TipoPapel.Papel_A5).Height));
+            Assert.Equal((827, 540), (new ConfigImpr(TipoPapel.Papel_A5, true).Width, new ConfigImpr(TipoPapel.Papel_A5, true).Height));
+        }
+
+        [Fact]
+        public void Fator_de_conversao_aprendido_faz_media_e_fica_no_cadastro_do_cliente()
+        {
+            Banco();
+            int cli = Inserir("insert into clientes (nome, apelido) values ('Rede Fator', 'FATOR')");
+            var cliente = ClienteRepository.LoadCliente(cli);
+            Assert.Equal(cli, cliente.Id);
+
+            GetPedidos.UpdateConversionFactor(cliente, "77", 12);
+            GetPedidos.UpdateConversionFactor(cliente, "77", 12);
+            GetPedidos.UpdateConversionFactor(cliente, "77", 6);     // (12 x 2 + 6) / 3
+            GetPedidos.UpdateConversionFactor(cliente, "77", 1);     // a plain unit teaches nothing
+
+            var lido = ClienteRepository.LoadCliente(cli);
+            Assert.Equal(10, lido.ConversionData["77"].Factor, 6);
+            Assert.Equal(4, lido.ConversionData["77"].Count);
+            Assert.Equal((10d, 4), GetPedidos.GetConversionData(lido, 77));
+            Assert.Equal(0, ClienteRepository.LoadCliente(-5).Id);
+        }
+    }
+}

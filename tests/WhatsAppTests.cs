@@ -1,0 +1,297 @@
+using System.Net.Http;
+using System.Reflection;
+using BrinoNor.Conf;
+using BrinoNor.Stubs;
+using BrinoNor.WhatsApp;
+
+namespace BrinoNor.Tests
+{
+    /// <summary>The WhatsApp area against the local Whapi stand-in (WhapiApi.Endereco points at it).</summary>
+    public class WhatsAppTests : IDisposable
+    {
+        private readonly WhapiServidor whapi = WhapiServidor.Iniciar();
+
+        public WhatsAppTests()
+        {
+            // the chat screen reads the scheduled sends from the MariaDB of the build
+            MySql.ender_mysql = "Server=127.0.0.1;User id=user_caltenia;" + SenhaBanco.ParteConexao + "Port=950;Database=brinonor;Allow User Variables=true;";
+            AtualizarBanco.CriarBanco();
+            MySql.Conexão = true;
+            AtualizarBanco.Rodar();
+            WhapiApi.Endereco = whapi.Endereco;
+            Config.ConfigWhatsApp.ApiKey = "chave-vendas";
+            Config.ConfigWhatsApp.ApiKeyCompra = "chave-compras";
+            // each test starts the Vendas account with no cached conversations
+            try { Directory.Delete(CacheWhatsApp.PastaConta("Vendas"), true); } catch (DirectoryNotFoundException) { }
+        }
+
+        public void Dispose() => whapi.Dispose();
+
+        /// <summary>Runs the message loop (the screens' awaits continue on it) until the condition holds.</summary>
+        private static void Ate(Func<bool> condicao, int ms = 20000)
+        {
+            var fim = DateTime.Now.AddMilliseconds(ms);
+            while (!condicao() && DateTime.Now < fim) { Application.DoEvents(); Laco.Rodar(); Thread.Sleep(20); }
+        }
+
+        private static readonly NestaThread Laco = new();
+
+        /// <summary>Continuations posted to it run when the test loop calls Rodar, on the test's thread.</summary>
+        private sealed class NestaThread : SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.ConcurrentQueue<(SendOrPostCallback, object)> fila = new();
+            public override void Post(SendOrPostCallback d, object state) => fila.Enqueue((d, state));
+            public void Rodar() { while (fila.TryDequeue(out var x)) x.Item1(x.Item2); }
+        }
+
+        [Fact]
+        public async Task Envios_avulsos_de_texto_pdf_e_imagem_chegam_ao_gateway()
+        {
+            Assert.Equal("", await WatsApp.SendMensage("Boleto vence amanhã", "(66) 99999-0001", 1, true));
+            var pdf = Path.Combine(Path.GetTempPath(), "danfe-teste.pdf");
+            File.WriteAllBytes(pdf, new byte[] { 0x25, 0x50, 0x44, 0x46, 1, 2, 3 });
+            Assert.True(await WatsApp.SendPdfMensage("Sua nota", "66 99999-0001", pdf, true, false, false));
+            var png = Path.Combine(Path.GetTempPath(), "foto-teste.png");
+            using (var bmp = new Bitmap(4, 4)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            Assert.True(await WatsApp.SendPdfMensage("", "66 99999-0001", png, false, false, false));
+
+            var msgs = whapi.MensagensDe("5566999990001");
+            Assert.Equal(new[] { "text", "document", "image" }, msgs.Select(m => (string)m["type"]));
+            Assert.Equal("Boleto vence amanhã", (string)msgs[0]["text"]["body"]);
+            Assert.Equal("danfe-teste.pdf", (string)msgs[1]["document"]["filename"]);
+            // the document can be downloaded back, byte for byte
+            var (dados, mime) = await new WhapiApi("chave-vendas").BaixarMidia((string)msgs[1]["document"]["id"]);
+            Assert.Equal(File.ReadAllBytes(pdf), dados);
+            Assert.Equal("application/pdf", mime);
+        }
+
+        [Fact]
+        public async Task Envio_avulso_recusa_numero_curto_e_gateway_fora_do_ar()
+        {
+            Assert.Equal("Numero errado", await WatsApp.SendMensage("oi", "9999-0001", 1, true));
+            WhapiApi.Endereco = "http://127.0.0.1:1/";
+            Assert.Equal("Erro na requisição", await WatsApp.SendMensage("oi", "66 99999-0001", 1, true));
+            Assert.Empty(whapi.MensagensDe("5566999990001"));
+        }
+
+        [Fact]
+        public async Task Chave_vazia_vira_aviso_de_chave_invalida()
+        {
+            WhapiException erro = null;
+            try { await new WhapiApi("").Saude(); } catch (WhapiException e) { erro = e; }
+            Assert.True(erro?.Status == 401);
+            Assert.StartsWith("Chave do Whapi inválida", erro.Message);
+            Assert.Equal("AUTH", await new WhapiApi("chave-vendas").Saude());
+        }
+
+        [Fact]
+        public void Fila_global_envia_e_mostra_o_enviado_na_conversa()
+        {
+            SaidaGlobal.EnfileirarTexto("Pedido separado", "66 99999-0003", true);
+            Ate(() => SaidaGlobal.Recentes(true).Any(f => f.Texto == "Pedido separado"));
+            Assert.Equal("Pedido separado", (string)whapi.MensagensDe("5566999990003").Single()["text"]["body"]);
+            var conversa = new Conversas { Id = "5566999990003@s.whatsapp.net", Numero = "5566999990003" };
+            var balao = SaidaGlobal.Recentes(true).Single(f => f.Texto == "Pedido separado").ParaExibicao(conversa);
+            Assert.StartsWith("enviado-", balao.Id);
+            Assert.Equal(conversa.Id, balao.ChatId);
+            Assert.Equal(TipoMensagem.Texto, balao.Tipo);
+        }
+
+        [Fact]
+        public void Encaminhar_para_um_numero_digitado()
+        {
+            var original = whapi.Receber("5566999990004", "Padaria Sol", "2 cx tomate");
+            var m = WhapiApi.LerMensagem(original);
+            using var tela = new TelaEncaminhar(new List<Conversas>(), new List<Mensagens> { m }, _ => null);
+            tela.Show();
+            var busca = Controles(tela).OfType<TextBox>().Single();
+            busca.Text = "(66) 99999-0005";
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(busca, new object[] { new KeyEventArgs(Keys.Enter) });
+            Controles(tela).OfType<Button>().Single(b => b.Text == "Encaminhar").PerformClick();
+            Assert.Equal(DialogResult.OK, tela.DialogResult);
+            var destino = Assert.Single(tela.Destinos);
+
+            Task.Run(() => new WhapiApi("chave-vendas").Encaminhar(m.Id, destino.Id)).Wait();
+            Assert.Equal("2 cx tomate", (string)whapi.MensagensDe("5566999990005").Single()["text"]["body"]);
+        }
+
+        [Fact]
+        public async Task Transcricao_pergunta_ao_gemini_com_a_chave_do_arquivo()
+        {
+            using var gemini = new GeminiServidor();
+            Transcricao.EnderecoGemini = gemini.Endereco;
+            Directory.CreateDirectory(Path.GetDirectoryName(Transcricao.ArquivoChave)!);
+            File.WriteAllText(Transcricao.ArquivoChave, "AIzaSyTeste0123456789abcdefghijklmnopq");
+            var audio = Path.Combine(Path.GetTempPath(), "voz-teste.ogg");
+            File.WriteAllBytes(audio, new byte[] { 0x4F, 0x67, 0x67, 0x53, 0, 0, 0, 0 });
+            Assert.True(Transcricao.TemChave);
+            // the stand-in understands nothing: the program gets an empty text and logs the tokens
+            Assert.Equal("", await Transcricao.Transcrever(audio, "audio/ogg", "alface; tomate", false));
+            Assert.Equal("gemini-flash-lite-latest", Assert.Single(gemini.Pedidos));
+        }
+
+        [Fact]
+        public async Task Webhook_local_avisa_mensagem_e_recusa_segredo_errado()
+        {
+            var segredo = WebhookWhapi.NovoSegredo();
+            using var hook = new WebhookWhapi(0, segredo);
+            int chegou = 0;
+            hook.ChegouMensagem += () => Interlocked.Increment(ref chegou);
+            Assert.True(hook.Iniciar());
+            using var http = new HttpClient();
+            var corpo = new StringContent("{\"messages\":[{\"id\":\"x\"}]}", System.Text.Encoding.UTF8, "application/json");
+            var ok = await http.PostAsync($"http://127.0.0.1:{hook.Porta}/whapi/{segredo}", corpo);
+            var errado = await http.PostAsync($"http://127.0.0.1:{hook.Porta}/whapi/{new string('0', 32)}", corpo);
+            Assert.True(ok.StatusCode == System.Net.HttpStatusCode.OK);
+            Assert.True(errado.StatusCode == System.Net.HttpStatusCode.NotFound);
+            Assert.True(chegou == 1);
+            Assert.True(hook.Estado().Recusados == 1);
+        }
+
+        /// <summary>The WhatsApp tab as Principal embeds it (Embutir) once the access check has passed.</summary>
+        private static ChatWhatsApp AbrirAba(Panel aba)
+        {
+            var tela = new ChatWhatsApp();
+            aba.Controls.Add(tela);
+            tela.Show();
+            // as under Application.Run, the screen's awaits continue on this thread (Mono's WinForms
+            // context would post them to the thread of the first test that made a form)
+            SynchronizationContext.SetSynchronizationContext(Laco);
+            typeof(ChatWhatsApp).GetMethod("Iniciar", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(tela, null);
+            return tela;
+        }
+
+        private static T Campo<T>(object o, string nome)
+            => (T)o.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(o);
+
+        [Fact]
+        public void Aba_do_WhatsApp_fica_fechada_sem_acesso_e_lista_e_envia_atras_dele()
+        {
+            whapi.Receber("5566999990010", "Mercado Bom", "bom dia, 3 cx banana");
+            whapi.Receber("5566999990011", "Sacolão Sul", "chegou?");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            ChatWhatsApp.Embutir(aba);
+            Assert.Empty(aba.Controls);   // the licence stand-in refuses WhatsApp access
+
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 2);
+            Assert.Equal(new[] { "Mercado Bom", "Sacolão Sul" }, lista.Items.Cast<Conversas>().Select(c => c.Titulo).OrderBy(t => t));
+            TxtBuscar(tela, "merc");
+            var mercado = Assert.Single(lista.Items.Cast<Conversas>());
+            lista.SelectedIndex = 0;
+            Ate(() => mercado.Mensagens.Count == 1);
+            Assert.Equal("bom dia, 3 cx banana", mercado.Mensagens[0].Mensagem);
+
+            Campo<TextBox>(tela, "TxtMsg").Text = "Separando agora";
+            Campo<Button>(tela, "BtEnviar").PerformClick();
+            Ate(() => whapi.MensagensDe("5566999990010").Count == 2);
+            Assert.Equal("Separando agora", (string)whapi.MensagensDe("5566999990010")[1]["text"]["body"]);
+            Ate(() => mercado.Mensagens.All(m => !m.Id.StartsWith("local-")));
+            Assert.Equal("sent", mercado.Mensagens[1].Status);
+        }
+
+        private static void TxtBuscar(ChatWhatsApp tela, string texto) => Campo<TextBox>(tela, "TxtBusca").Text = texto;
+
+        [Fact]
+        public void Foto_recebida_baixa_sozinha_e_abre_no_visualizador_ao_clicar()
+        {
+            var png = new MemoryStream();
+            using (var bmp = new Bitmap(30, 20)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            whapi.ReceberMidia("5566999990012", "Hortifruti", "image", png.ToArray(), "image/png");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 1);
+            lista.SelectedIndex = 0;
+            var conversa = (Conversas)lista.Items[0];
+            Ate(() => conversa.Mensagens.Count == 1 && File.Exists(conversa.Mensagens[0].CaminhoArquivo));
+            Assert.Equal(png.ToArray(), File.ReadAllBytes(conversa.Mensagens[0].CaminhoArquivo));
+
+            var painel = Campo<PainelMensagens>(tela, "Painel");
+            var rolagem = -painel.AutoScrollPosition.Y;
+            // first bubble: date line 28 px below the 8 px top, picture 8 px into the bubble and 6 px down
+            Clicar(painel, new Point(12 + 8 + 30, 8 + 28 + 6 + 30 - rolagem), MouseButtons.Left);
+            Ate(() => Application.OpenForms.OfType<VisualizadorImagem>().Any());
+            var visualizador = Assert.Single(Application.OpenForms.OfType<VisualizadorImagem>());
+            visualizador.Close();
+        }
+
+        [Fact]
+        public void Pedido_feito_da_mensagem_entra_como_venda_do_cliente()
+        {
+            MySql.WriteMySql("delete from clientes where codigo = 9801", 1);
+            MySql.WriteMySql("insert into clientes (codigo, apelido, nome, cel) values (9801, 'MERCADO BOM', 'Mercado Bom Ltda', '(66)99999-0010')", 1);
+            MySql.WriteMySql("delete from produtos where codigo = 9701", 1);
+            MySql.WriteMySql("insert into produtos (codigo, descricao, Sinonimos, QntEmbalagem) values (9701, 'BANANA PRATA', '[\"banana prata\"]', 1)", 1);
+            FenbeRo.PedidoServico.ModoVenda = true;
+            try
+            {
+                LancamentoInfo lancado = null;
+                using var janela = new BrinoNor.WhatsApp.PedidoWhatsApp("3 banana prata", "5566999990010", "Mercado Bom", new List<string>(), "", 9801);
+                janela.PedidoLancado += i => lancado = i;
+                janela.Show();
+                var grade = Controles(janela).OfType<DataGridView>().Single();
+                Ate(() => grade.Rows.Count == 1);
+                Assert.Equal("BANANA PRATA", (string)grade.Rows[0].Cells["Produto"].Value);
+                Controles(janela).OfType<Button>().Single(b => b.Text == "Lançar").PerformClick();
+                Assert.NotNull(lancado);
+                Assert.True(lancado.Cliente == 9801 && lancado.Venda > 0, lancado.Destino);
+                var item = MySql.ReadMySql("select p.descricao, vi.Quant from vendasitens vi join produtos p on p.codigo = vi.IdProd where vi.Codigo = " + lancado.Venda).Rows[0];
+                Assert.Equal("BANANA PRATA", (string)item["descricao"]);
+                Assert.True(Convert.ToDouble(item["Quant"]) == 3);
+            }
+            finally { FenbeRo.PedidoServico.ModoVenda = false; }
+        }
+
+        [Fact]
+        public void Registrar_numero_no_fornecedor_vai_para_o_cel2_quando_o_cel_ja_tem_numero()
+        {
+            Ui.Resposta = DialogResult.OK;
+            Ui.FecharDialogos();
+            MySql.WriteMySql("delete from fornecedores where codigo = 9901", 1);
+            MySql.WriteMySql("insert into fornecedores (codigo, nome, cel, cel2) values (9901, 'Sitio Boa Vista', '(66)3333-4444', '')", 1);
+            Assert.True(RegistrarNumero.Gravar(AlvoCadastro.Fornecedor, 9901, "Sitio Boa Vista", "(66)3333-4444", "", "5566988887777"));
+            var linha = MySql.ReadMySql("select cel, cel2 from fornecedores where codigo = 9901").Rows[0];
+            Assert.Equal("(66)3333-4444", (string)linha["cel"]);
+            Assert.Equal("(66)98888-7777", (string)linha["cel2"]);
+            Assert.Contains(Ui.Fechados, f => f.Contains("Registrar número"));
+        }
+
+        [Fact]
+        public void Som_e_avisos_silencia_os_grupos_e_grava_no_arquivo()
+        {
+            var arquivo = Path.Combine(Global.DiretorioConfigInterno, "WhatsApp", "avisos.json");
+            bool antes = PreferenciasAviso.Atual.SilenciarGrupos;
+            using var janela = new JanelaAvisos();
+            janela.Show();
+            var grupos = Controles(janela).OfType<CheckBox>().Single(c => c.Text == "Silenciar todos os grupos");
+            grupos.Checked = !grupos.Checked;   // what a click on the switch does
+            Assert.Equal(!antes, PreferenciasAviso.Atual.SilenciarGrupos);
+            Assert.Contains($"\"SilenciarGrupos\": {(!antes ? "true" : "false")}", File.ReadAllText(arquivo));
+            Assert.Equal(!antes, PreferenciasAviso.Atual.Silenciada(new Conversas { Id = "1@g.us", EhGrupo = true }));
+        }
+
+        [Fact]
+        public void Vigia_libera_leitura_presa_e_religa_consulta_desligada()
+        {
+            var vigia = new VigiaDecisor();
+            var agora = new DateTime(2026, 1, 5, 10, 0, 0);
+            LeituraDoVigia Leitura(DateTime quando, bool lendo, long msLendo, bool consulta) => new(quando, 2000, 100, 0, 0,
+                lendo, msLendo, "buscando as mensagens no Whapi", msLendo, "", consulta, false, 0, "", false, false, "", default);
+            vigia.Avaliar(Leitura(agora, false, 0, true));
+            var presa = vigia.Avaliar(Leitura(agora.AddMinutes(2), true, VigiaDecisor.LeituraPresaMs, true));
+            Assert.Contains(presa, d => d.Acao == AcaoDoVigia.LiberarLeitura);
+            // polling off for one round is tolerated; the second round turns it back on
+            Assert.DoesNotContain(vigia.Avaliar(Leitura(agora.AddMinutes(3), false, 0, false)), d => d.Acao != null);
+            Assert.Contains(vigia.Avaliar(Leitura(agora.AddMinutes(3).AddSeconds(2), false, 0, false)), d => d.Acao == AcaoDoVigia.ReligarConsulta);
+        }
+
+        private static IEnumerable<Control> Controles(Control c)
+            => c.Controls.Cast<Control>().SelectMany(f => new[] { f }.Concat(Controles(f)));
+
+        private static void Clicar(Control c, Point p, MouseButtons botao)
+            => typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)!
+                .Invoke(c, new object[] { new MouseEventArgs(botao, 1, p.X, p.Y, 0) });
+    }
+}
