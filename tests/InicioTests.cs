@@ -38,6 +38,21 @@ namespace BrinoNor.Tests
             Assert.True(File.Exists(Path.Combine(Global.DiretorioConfigInterno, "ConfigSistema.xml")));
         }
 
+        /// <summary>Each menu entry of Inicio and the screen it opens.</summary>
+        internal static readonly (string botao, string tela)[] Telas =
+        {
+            ("vendaToolStripMenuItem", "VendasRapido.VendaPadrão"), ("TabVendastoolStripMenuItem1", "TabVendas.TabVendas"),
+            ("RelatVendastoolStripMenuItem1", "Acertos.Acertos"), ("RelatoriosMensaistoolStripMenuItem", "Acertos.RelatoriosMensais"),
+            ("PedidosExelMenuItem", "PlanilhaOnline.TelaFolha"), ("PromocaoToolStripMenuItem", "Promoçao.ListPromoção"),
+            ("compraToolStripMenuItem", "Compra.CompraPadrão"), ("PlanilhaComprasToolStripMenuItem", "TabCompra.TabCompras"),
+            ("RelatoriosComprasToolStripMenuItem", "Acertos.Acertos"), ("ComprasMensaisToolStripMenuItem", "AcertosMensais.Pedidos"),
+            ("RelNFeToolStripMenuItem1", "Nfe.RelatoriosNfe"), ("ManifestoToolStripMenuItem1", "Nfe.ManifestoDest"),
+            ("BoletosToolStripMenuItem1", "Boletos.RelatoriosBoletos"), ("clientesToolStripMenuItem", "Cliente.Clientes"),
+            ("produtosToolStripMenuItem", "Prod.Produtos"), ("fornecedoresToolStripMenuItem", "Forn.Funcionarios"),
+            ("funcionariosToolStripMenuItem", "Func.Funcionarios"), ("importarExelToolStripMenuItem", "Exel.Importar_Exel"),
+            ("FerramentasToolStripMenuItem1", "Gastos.Ferramentas"), ("configuraçõesToolStripMenuItem", "Conf.Configuraçoes"),
+        };
+
         internal static void Banco()
         {
             Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
@@ -58,27 +73,14 @@ namespace BrinoNor.Tests
             Ui.Esperar(300);
             var painel = Campo<Panel>(inicio, "panelFormularios");
 
-            var esperado = new (string botao, string tela)[]
-            {
-                ("vendaToolStripMenuItem", "VendasRapido.VendaPadrão"), ("TabVendastoolStripMenuItem1", "TabVendas.TabVendas"),
-                ("RelatVendastoolStripMenuItem1", "Acertos.Acertos"), ("RelatoriosMensaistoolStripMenuItem", "Acertos.RelatoriosMensais"),
-                ("PedidosExelMenuItem", "PlanilhaOnline.TelaFolha"), ("PromocaoToolStripMenuItem", "Promoçao.ListPromoção"),
-                ("compraToolStripMenuItem", "Compra.CompraPadrão"), ("PlanilhaComprasToolStripMenuItem", "TabCompra.TabCompras"),
-                ("RelatoriosComprasToolStripMenuItem", "Acertos.Acertos"), ("ComprasMensaisToolStripMenuItem", "AcertosMensais.Pedidos"),
-                ("RelNFeToolStripMenuItem1", "Nfe.RelatoriosNfe"), ("ManifestoToolStripMenuItem1", "Nfe.ManifestoDest"),
-                ("BoletosToolStripMenuItem1", "Boletos.RelatoriosBoletos"), ("clientesToolStripMenuItem", "Cliente.Clientes"),
-                ("produtosToolStripMenuItem", "Prod.Produtos"), ("fornecedoresToolStripMenuItem", "Forn.Funcionarios"),
-                ("funcionariosToolStripMenuItem", "Func.Funcionarios"), ("importarExelToolStripMenuItem", "Exel.Importar_Exel"),
-                ("FerramentasToolStripMenuItem1", "Gastos.Ferramentas"), ("configuraçõesToolStripMenuItem", "Conf.Configuraçoes"),
-            };
             var abertas = new List<string>();
-            foreach (var (botao, _) in esperado)
+            foreach (var (botao, _) in Telas)
             {
                 Campo<Button>(inicio, botao).PerformClick();
                 Ui.Esperar(50);
                 abertas.Add(painel.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", ""));
             }
-            Assert.Equal(esperado.Select(x => x.tela), abertas);
+            Assert.Equal(Telas.Select(x => x.tela), abertas);
 
             // Back home, a double-click on the logo shows the hidden box; the database password opens the database console.
             Campo<Button>(inicio, "inicioToolStripMenuItem").PerformClick();

@@ -237,5 +237,150 @@ namespace BrinoNor.Tests
             var v = MySql.ReadMySql("select Nome, Placa from veiculos where Codigo=" + novo.CodVeiculo, 0);
             Assert.Equal(("CAMINHAO 2", "ABC1D23"), ((string)v.Rows[0][0], (string)v.Rows[0][1]));
         }
+
+        // A private control of a screen (the designer's fields), as the user sees it.
+        static T Campo<T>(object tela, string nome) => (T)tela.GetType().GetField(nome, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(tela);
+
+        // Runs the window loop until the screen got there (or the time is up).
+        static void Ate(Func<bool> pronto, int ms = 10000)
+        {
+            var fim = DateTime.Now.AddMilliseconds(ms);
+            while (!pronto() && DateTime.Now < fim) Ui.Esperar(50);
+        }
+
+        [Fact]
+        public void Configuracoes_App_mostra_o_aplicativo_ligado_e_guarda_as_opcoes()
+        {
+            App.Ativo = true;
+            using var conf = new Configuraçoes();
+            conf.Show();
+            Campo<Button>(conf, "BtApp").PerformClick();
+            var tela = Assert.IsType<TelaSincronizar>(Campo<Form>(conf, "TelaAtual"));
+            var ativo = Campo<CheckBox>(tela, "CbAtivo");
+            Ate(() => ativo.Enabled);                                                        // the server's state arrived
+            Assert.True(ativo.Checked);
+            Campo<NumericUpDown>(tela, "NumMinutos").Value = 7;
+            Campo<CheckBox>(tela, "CbTarefas").Checked = true;
+            var salvo = EstadoSync.Carregar();
+            Assert.Equal((7, true), (salvo.Minutos, salvo.ExecutarTarefasDoApp));
+            Assert.StartsWith("Ligado.", Campo<Label>(tela, "LbSituacao").Text);
+        }
+
+        [Fact]
+        public void Aparelhos_lista_desconecta_e_o_QR_mostra_o_celular_que_entrou()
+        {
+            string maria = "MARIA " + Guid.NewGuid().ToString("N")[..6].ToUpper();
+            int func = Exec($"insert into funcionarios (nome) values ('{maria}')");
+            App.Aparelhos.Add(new JObject { ["FuncCodigo"] = func, ["FuncNome"] = maria, ["IdUnico"] = "cel" + func, ["Nome"] = "Moto G", ["CriadoHa"] = 60, ["UsoHa"] = 30 });
+            using var tela = new TelaAparelhos();
+            tela.Show();
+            var grade = Campo<DataGridView>(tela, "Grade");
+            var msg = Campo<Label>(tela, "LbMsg");
+            Ate(() => msg.Text.Contains("conectado(s)"));
+            var linha = grade.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == maria);
+            Assert.Equal("Moto G", linha.Cells[1].Value);
+            grade.CurrentCell = linha.Cells[0];
+            Ui.Resposta = DialogResult.Yes;
+            Campo<Button>(tela, "BtRemover").PerformClick();
+            Ate(() => msg.Text == $"O celular de {maria} foi desconectado.");
+            Assert.DoesNotContain(App.Aparelhos, a => (int)a["FuncCodigo"] == func);
+
+            // GERAR QR CODE: the QR screen closed without a phone cancels the invite on the server
+            Campo<Button>(tela, "BtGerar").PerformClick();
+            Ate(() => Ui.Fechados.Any(f => f.StartsWith("TelaQrAparelho")) && !App.Convites.Values.Any(c => (int)c["FuncCodigo"] == func));
+            Assert.DoesNotContain(App.Convites.Values, c => (int)c["FuncCodigo"] == func);
+
+            var convite = ServidorApp.LerConvite(Sem(() => ServidorApp.CriarConvite(func, maria)).Corpo)!;
+            using var qr = new TelaQrAparelho(maria, convite, "");
+            qr.Show();
+            Assert.True(App.AppUsaConvite(convite.Codigo, "Celular novo"));
+            Ate(() => qr.Conectou);
+            Assert.Equal("Celular novo", qr.Aparelho);
+        }
+
+        [Fact]
+        public void App_pede_o_pedido_agendado_dos_fornecedores_e_um_comando_desconhecido()
+        {
+            using var fila = FilaWhatsAppServidor.Iniciar();
+            Environment.SetEnvironmentVariable("BRINONOR_FILA_WHATSAPP", fila.Endereco);
+            Config.ConfigWhatsApp.ApiKeyCompra = "chave-compras";
+            int forn = Exec("insert into fornecedores (nome, cel) values ('HORTA DO ZE', '66999990000')");
+            int prod = NovoProduto("RUCULA", 2m);
+            Exec($"insert into tabcompras (IdProd, IdForn, Preco, domingo, segunda, terca, quarta, quinta, sexta, sabado, manha, tarde) values ({prod}, {forn}, 1.5, 0, 10, 0, 0, 0, 0, 0, 1, 0)");
+            SincronizadorApp.Estado.ExecutarTarefasDoApp = true;
+            int pedido = App.AppPede(new JObject { ["Tipo"] = "pedidoforn", ["Nome"] = "Pedido da horta", ["Dados"] = new JObject { ["Dia"] = 1, ["Horas"] = 2, ["Manha"] = true, ["Tarde"] = false }.ToString() });
+            int outro = App.AppPede(new JObject { ["Tipo"] = "cafe", ["Nome"] = "Fazer café" });
+
+            using (var principal = new Form())                                               // as Principal joins it
+            {
+                ComandosApp.Segundos = 1;
+                ComandosApp.Iniciar(principal);
+                Ate(() => App.Resultados.ContainsKey(outro) && ComandosApp.Situacao.StartsWith("Ligado."), 40000);   // and the sync after it ended
+            }
+            Environment.SetEnvironmentVariable("BRINONOR_FILA_WHATSAPP", null);
+
+            var feito = App.Resultados[pedido];
+            Assert.True((bool)feito["Ok"]!, (string?)feito["Resultado"]);
+            Assert.Contains("HORTA DO ZE: 1 produto agendado(s) para " + DateTime.Now.AddHours(2).ToString("HH:"), (string)feito["Resultado"]!);
+            var enviado = fila.Fila.Select(f => f.Corpo).Single(c => c["Mensagens"]!.Any(m => (int)m["IdForn"]! == forn));
+            Assert.Equal("chave-compras", (string)enviado["ApiKey"]!);
+            Assert.Equal("66999990000", (string)enviado["Mensagens"]!.Single(m => (int)m["IdForn"]! == forn)["Cel1"]!);
+            Assert.False((bool)App.Resultados[outro]["Ok"]!);
+            Assert.Contains("não sabe fazer o pedido \"cafe\"", (string)App.Resultados[outro]["Resultado"]!);
+        }
+
+        [Fact]
+        public void Tarefa_nova_pelo_editor_aparece_na_lista_e_e_excluida()
+        {
+            int cli = NovoCliente("TAREFA LOJA");
+            string nome = "tarefa tela " + cli;
+            Config.ConfvendaCompra.ProximoDia = false;
+            using (var editar = new EditarTarefa())
+            {
+                editar.Show();
+                Campo<TextBox>(editar, "TxtNome").Text = nome;
+                Campo<ListaSugestoes>(editar, "SugClientes").Definir(cli.ToString(), "TAREFA LOJA");
+                Campo<CheckBox>(editar, "CbAgendada").Checked = false;
+                Campo<Button>(editar, "BtSalvar").PerformClick();
+                Assert.Equal(DialogResult.OK, editar.DialogResult);
+            }
+            using var tela = new TelaTarefas();
+            tela.Show();
+            var grade = Campo<DataGridView>(tela, "GridTarefas");
+            var linha = grade.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == nome);
+            Assert.Equal(("TAREFA LOJA\nPedido de hoje", "Só manual", "NF-e → Boleto → Whats NF-e → Whats boleto"),
+                ((string)linha.Cells[2].Value, (string)linha.Cells[3].Value, (string)linha.Cells[4].Value));
+            grade.ClearSelection();
+            linha.Selected = true;
+            Ui.Resposta = DialogResult.Yes;
+            Campo<Button>(tela, "BtExcluir").PerformClick();
+            Assert.DoesNotContain(BancoTarefas.Listar(), t => t.Nome == nome);
+        }
+
+        [Fact]
+        public void Executar_tarefas_agora_roda_cada_acao_e_guarda_o_historico()
+        {
+            int cli = NovoCliente("RAPIDO", "66988887777");
+            Exec($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cli}, now(), 10)");
+            var t = new Tarefa { Nome = "rapido " + cli, IdCliente = cli, NomeCliente = "RAPIDO", Agendada = false, Acoes = Enum.GetValues(typeof(AcaoTarefa)).Cast<AcaoTarefa>().ToList() };
+            Assert.True(BancoTarefas.Salvar(t));
+            using var rapido = new ExecutarTarefasRapido();
+            rapido.Show();
+            var grid = Campo<DataGridView>(rapido, "Grid");
+            grid.ClearSelection();
+            grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == t.Nome).Selected = true;
+            Ui.Resposta = DialogResult.Yes;
+            Campo<Button>(rapido, "BtExecutar").PerformClick();
+            Ate(() => !ExecutorTarefas.Executando && Ui.Fechados.Any(f => f.Contains("Terminou com erros")), 60000);
+            string hist = (string)BancoTarefas.Historico(t.Id).Rows[0]["Mensagem"];
+            Assert.Contains("✖ Gerar NF-e do pedido: cliente sem", hist);
+            Assert.Contains("✖ Gerar e registrar boleto: ", hist);
+            Assert.Contains("✖ Imprimir NF-e (DANFE): o pedido não tem NF-e autorizada", hist);
+            Assert.Contains("✖ Imprimir boleto: o pedido não tem boleto registrado", hist);
+            Assert.Contains("✖ Enviar NF-e no WhatsApp: o pedido não tem NF-e autorizada", hist);
+            Assert.Contains("✖ Enviar boleto no WhatsApp: o pedido não tem boleto registrado", hist);
+            Assert.Contains("✔ Imprimir pedido: enviado para a impressora", hist);
+            BancoTarefas.Excluir(t.Id);
+        }
     }
 }

@@ -287,6 +287,157 @@ namespace BrinoNor.Tests
             Assert.Contains(vigia.Avaliar(Leitura(agora.AddMinutes(3).AddSeconds(2), false, 0, false)), d => d.Acao == AcaoDoVigia.ReligarConsulta);
         }
 
+        [Fact]
+        public void Envio_que_ficou_pendente_apaga_ou_reenvia_pelo_menu_do_balao()
+        {
+            const string id = "5566999990020@s.whatsapp.net";
+            long ts = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            var cache = CacheWhatsApp.Carregar("Vendas");
+            var antiga = new Conversas { Id = id, Numero = "5566999990020", Nome = "Quitanda Real", UltimaData = ts };
+            antiga.Mensagens.Add(new Mensagens { Id = "local-a", ChatId = id, Minha = true, Mensagem = "2 cx alface", Timestamp = ts - 1, Status = "pending" });
+            antiga.Mensagens.Add(new Mensagens { Id = "local-b", ChatId = id, Minha = true, Mensagem = "mensagem errada", Timestamp = ts, Status = "pending" });
+            cache.Conversas[id] = antiga;
+            cache.Alterado = true;
+            cache.Salvar();   // what a run closed with two texts still in its queue leaves behind
+
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 1);
+            lista.SelectedIndex = 0;
+            var conversa = (Conversas)lista.Items[0];
+            Assert.All(conversa.Mensagens, m => Assert.Equal("failed", m.Status));
+            var painel = Campo<PainelMensagens>(tela, "Painel");
+            MenuDoBalao(painel, conversa.Mensagens[1], "Apagar (não enviar)");
+            MenuDoBalao(painel, conversa.Mensagens[0], "Reenviar");
+            Ate(() => conversa.Mensagens.All(m => !m.Id.StartsWith("local-")));
+            Assert.Equal("2 cx alface", (string)whapi.MensagensDe(id).Single()["text"]["body"]);
+            Assert.Equal("2 cx alface", Assert.Single(conversa.Mensagens).Mensagem);
+        }
+
+        /// <summary>Right-clicks the message's bubble and clicks the named entry of the menu it opens.</summary>
+        private static void MenuDoBalao(PainelMensagens painel, Mensagens m, string item)
+        {
+            var bloco = Campo<System.Collections.IEnumerable>(painel, "blocos").Cast<object>().Single(b => b.GetType().GetProperty("M")!.GetValue(b) == m);
+            var bolha = (Rectangle)bloco.GetType().GetProperty("Bolha")!.GetValue(bloco);
+            Clicar(painel, new Point(bolha.X + 10, bolha.Y + 10 + painel.AutoScrollPosition.Y), MouseButtons.Right);
+            var menu = Campo<ContextMenuStrip>(painel, "menu");
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();
+            menu.Close();
+        }
+
+        private static RodadaGestor Robo(ChatWhatsApp tela)
+            => (RodadaGestor)typeof(ChatWhatsApp).GetMethod("ObterRodada", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(tela, null);
+
+        [Fact]
+        public void Ciclo_das_planilhas_entrega_a_IA_so_a_conversa_que_mudou()
+        {
+            whapi.Receber("5566999990030", "Verdurão", "3 cx tomate");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 1);
+            var c = (Conversas)lista.Items[0];
+            var timer = Campo<System.Windows.Forms.Timer>(tela, "TimerPlanilha");
+            void Tick() => typeof(System.Windows.Forms.Timer).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(timer, new object[] { EventArgs.Empty });
+
+            Tick();
+            Ate(() => ExecucaoIA.Pegou(c));
+            Assert.Contains(c.Id, Robo(tela).LancadosNoCiclo);
+            ExecucaoIA.Remover(c.Id);
+            Tick();   // nothing changed: the conversation is not handed on again
+            Ate(() => DateTimeOffset.UtcNow.ToUnixTimeSeconds() > c.UltimaData);
+            Assert.False(ExecucaoIA.Pegou(c));
+
+            long antes = c.UltimaData;
+            whapi.Receber("5566999990030", "Verdurão", "e 2 cx cebola");
+            Ate(() => !Campo<bool>(tela, "Atualizando"));
+            typeof(ChatWhatsApp).GetMethod("Ciclo", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(tela, null);
+            Ate(() => c.UltimaData > antes);
+            Tick();
+            Ate(() => ExecucaoIA.Pegou(c));
+            Assert.True(ExecucaoIA.Pegou(c));
+            tela.Dispose();   // closing the tab takes its conversations out of the registry
+            Assert.False(ExecucaoIA.Pegou(c));
+        }
+
+        [Fact]
+        public void Audio_recebido_sem_placa_de_som_avisa_que_nao_tocou()
+        {
+            Ui.FecharDialogos();
+            var wav = new MemoryStream();
+            using (var w = new BinaryWriter(wav, System.Text.Encoding.ASCII, true))
+            {
+                w.Write("RIFF".ToCharArray()); w.Write(36 + 800); w.Write("WAVEfmt ".ToCharArray());
+                w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(8000); w.Write(16000); w.Write((short)2); w.Write((short)16);
+                w.Write("data".ToCharArray()); w.Write(800); w.Write(new byte[800]);
+            }
+            whapi.ReceberMidia("5566999990040", "Feira Livre", "audio", wav.ToArray(), "audio/wav", "recado.wav");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 1);
+            lista.SelectedIndex = 0;
+            var conversa = (Conversas)lista.Items[0];
+            Ate(() => conversa.Mensagens.Count == 1 && File.Exists(conversa.Mensagens[0].CaminhoArquivo));
+            var painel = Campo<PainelMensagens>(tela, "Painel");
+            var bloco = Campo<System.Collections.IEnumerable>(painel, "blocos").Cast<object>().Single();
+            var midia = (Rectangle)bloco.GetType().GetProperty("Midia")!.GetValue(bloco);
+            Clicar(painel, new Point(midia.X + 10, midia.Y + 18 + painel.AutoScrollPosition.Y), MouseButtons.Left);   // the ▶ button
+            Ate(() => Ui.Fechados.Any(f => f.Contains("Não foi possível tocar o áudio")));
+            Assert.Contains(Ui.Fechados, f => f.Contains("Não foi possível tocar o áudio"));
+        }
+
+        [Fact]
+        public void Cotacao_escolhe_o_fornecedor_e_pede_a_tabela_pelo_whatsapp()
+        {
+            MySql.WriteMySql("delete from fornecedores where codigo = 9902", 1);
+            MySql.WriteMySql("insert into fornecedores (codigo, nome, cel, cel2) values (9902, 'Sitio Cotacao', '(66)98888-2222', '')", 1);
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var r = Robo(tela);
+            using (var escolha = new TelaFornecedoresCotacao(Array.Empty<int>()))
+            {
+                escolha.Show();
+                Controles(escolha).OfType<TextBox>().Single().Text = "sitio cot";
+                var l = Controles(escolha).OfType<CheckedListBox>().Single();
+                l.SetItemChecked(l.Items.Cast<object>().ToList().FindIndex(i => i.ToString().StartsWith("Sitio Cotacao")), true);
+                Assert.Equal(new[] { 9902 }, escolha.Escolhidos);
+                r.DefinirFornecedoresDaCotacao(escolha.Escolhidos);   // what the quote menu does on OK
+            }
+            Ui.Resposta = DialogResult.OK;
+            Ui.FecharDialogos();   // "Enviar" in the request window
+            typeof(ChatWhatsApp).GetMethod("PedirTabelaCotacao", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(tela, new object[] { r });
+            Ate(() => whapi.MensagensDe("5566988882222").Count == 1);
+            Assert.Contains("Sitio! Pode me mandar a sua tabela de preços de hoje?", (string)whapi.MensagensDe("5566988882222").Single()["text"]["body"]);
+            Assert.True(r.Config.CotacaoLigada);
+        }
+
+        [Fact]
+        public void Janelas_da_IA_gravam_os_ajustes_e_mostram_o_consumo_de_hoje()
+        {
+            using var principal = new Form { Size = new Size(1200, 800) };
+            var aba = new Panel { Dock = DockStyle.Fill };
+            principal.Controls.Add(aba);
+            principal.Show();
+            using var tela = AbrirAba(aba);
+            int antes = UsoGemini.Somar(DateTime.Today, DateTime.Today).Chamadas;
+            UsoGemini.Registrar("gemini-flash-lite-latest", Newtonsoft.Json.Linq.JObject.Parse("{\"promptTokenCount\":1000,\"candidatesTokenCount\":500}"));
+            Controles(tela).OfType<Button>().Single(b => b.Text == "IA").PerformClick();
+            var uso = Assert.Single(Application.OpenForms.OfType<JanelaUsoGemini>());
+            Assert.StartsWith("Hoje" + new string(' ', 12) + $"{antes + 1,6} chamadas", Controles(uso).OfType<Label>().Single().Text);
+            uso.Close();
+
+            var r = Robo(tela);
+            Assert.True(TelaConfiguracoes.Liberar(principal, r));   // no robot password: the settings open
+            using var ajustes = new TelaConfiguracoes(r, "IA");
+            ajustes.Show();
+            Campo<NumericUpDown>(ajustes, "numEspera").Value = 25;
+            Controles(ajustes).OfType<Button>().Single(b => b.Text == "Salvar").PerformClick();
+            Assert.Equal(DialogResult.OK, ajustes.DialogResult);
+            Assert.Equal(25, new RodadaGestor((IRodadaHost)tela, "Vendas").Config.EsperaPausa);
+        }
+
         private static IEnumerable<Control> Controles(Control c)
             => c.Controls.Cast<Control>().SelectMany(f => new[] { f }.Concat(Controles(f)));
 

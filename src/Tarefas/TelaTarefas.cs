@@ -91,7 +91,7 @@ public partial class TelaTarefas : Form, ITelaResponsiva
 
     private void GridTarefas_SelectionChanged(object sender, EventArgs e)
     {
-        if (!Carregando) CarregarHistorico();
+        if (!Carregando && !Disposing) CarregarHistorico();   // Mono's grid changes the selection while the screen is disposed
     }
 
     private void AoExecutar()

@@ -195,9 +195,6 @@ namespace BrinoNor.WhatsApp
             // the next tick creates the robot for the new account.
             TimerRodada.Tick += (_, _) => ObterRodada().TickRodada();
             TimerRodada.Start();
-#if CICLO_SHEETS
-            // Left out of the build (see README): a Sheets cycle whose members (ExecucaoIA,
-            // LancadosNoCiclo, TickSheets, IniciarTick, history_chat, ...) exist nowhere in the program.
             // On dispose, everything the cycle launched is removed from ExecucaoIA so no running
             // entry is left behind for a window that no longer exists.
             Disposed += (_, _) => { if (Rodada != null) foreach (var lan in Rodada.LancadosNoCiclo) ExecucaoIA.Remover(lan); };
@@ -254,7 +251,6 @@ namespace BrinoNor.WhatsApp
             };
             TimerPlanilha.Start();
             Disposed += (_, _) => TimerPlanilha.Stop();
-#endif
         }
 
         /// <summary>Os produtos do cadastro que a IA usa para entender os textos; guardados por 30 minutos</summary>
@@ -672,11 +668,20 @@ namespace BrinoNor.WhatsApp
         {
             if (IsDisposed || !ContaDeVendas || Api == null) return;
             var rodada = ObterRodada();
+            foreach (var c in Cache.Conversas.Values) { ExecucaoIA.Adicionar(c.Id, c.UltimaData); rodada.LancadosNoCiclo.Add(c.Id); }
             try
             {
                 await rodada.TickAgente();
             }
             catch (Exception ex) { rodada.Diagnostico("ERRO na leitura das mensagens: " + ex.Message); }
+        }
+
+        /// <summary>O ciclo das planilhas entrega à IA uma conversa que mudou sem o aviso do webhook; o agente age agora, se o cliente já parou de escrever.</summary>
+        private void history_chat(string id, ContatoInfo info)
+        {
+            ExecucaoIA.Adicionar(id, Cache.Conversas.TryGetValue(id, out var c) ? c.UltimaData : 0);
+            ObterRodada().LancadosNoCiclo.Add(id);
+            if (!info.AhPoucoTempo) _ = AgirAgora();
         }
 
         /// <summary>Com o webhook ouvindo e avisando há pouco tempo, a consulta fica espaçada; senão volta ao intervalo normal.</summary>

@@ -120,6 +120,9 @@ namespace BrinoNor.WhatsApp
         private bool SuprimirClique;
         private System.Windows.Forms.Timer? TimerRodada;
         private System.Windows.Forms.Timer? TimerPlanilha;
+        /// <summary>Ciclo das planilhas: a última data de cada conversa já vista por ele.</summary>
+        private readonly Dictionary<string, long> MarcaAntes = new();
+        private long UltimoPintado => Painel.UltimoPintado;
         private readonly ToolTip DicaCotacao = new() { AutoPopDelay = 20000 };
         private readonly ToolTip DicaAuto = new() { AutoPopDelay = 20000 };
 

@@ -15,6 +15,9 @@ internal class PainelMensagens : Panel
     public event Action<Mensagens, bool>? CancelarEnvioSolicitado, TranscreverSolicitado;
     public event Action<Mensagens, double>? AudioBuscar;
 
+    /// <summary>A hora da mensagem mais nova desenhada na tela na última pintura (0: nenhuma).</summary>
+    public long UltimoPintado { get; private set; }
+
     /// <summary>Mensagens a mais da conversa (fila, agendadas), misturadas pela hora.</summary>
     public Func<List<Mensagens>>? Extras { get; set; }
     public Func<Mensagens, bool>? EstaTranscrevendo { get; set; }
@@ -139,9 +142,11 @@ internal class PainelMensagens : Panel
         g.SmoothingMode = SmoothingMode.AntiAlias;
         int dy = AutoScrollPosition.Y;
         int largura = Math.Max(200, ClientSize.Width - SystemInformation.VerticalScrollBarWidth);
+        UltimoPintado = 0;
         foreach (var b in blocos)
         {
             if (b.Bolha.Bottom + dy < -30 || b.Bolha.Top + dy > ClientSize.Height + 30) continue;
+            UltimoPintado = b.M.Timestamp;
             if (b.Dia != null)
                 TextRenderer.DrawText(g, b.Dia, FMiuda, new Rectangle(0, b.Bolha.Top - 24 + dy, largura, 20),
                     Color.FromArgb(140, 155, 165), TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);

@@ -126,6 +126,9 @@ internal sealed class RodadaConfig
     /// "14:00") gives "14:00" and (" 13:00 ", "14:00") gives "13:00".
     /// </summary>
     internal static string Cbk(string? a, string b) => string.IsNullOrWhiteSpace(a) ? b : a.Trim();
+
+    /// <summary>O ciclo das planilhas (TimerPlanilha da conversa) acompanha as conversas do WhatsApp.</summary>
+    public bool WhatsLigado { get; set; } = true;
 }
 
 /// <summary>

@@ -55,6 +55,7 @@ internal sealed partial class RodadaGestor
         {
             await Tick();
             await TickAgente();
+            await LiberarAcumuladorTravadoPorSheets();   // planilhas liberadas recebem o que ficou na fila
         }
         catch (Exception ex) { Diagnostico("ERRO no ciclo da rodada: " + Simplificar(ex)); }
     }

@@ -177,7 +177,7 @@ namespace BrinoNor.Stubs
                     Pulsos++;
                     if ((bool?)c["Pegar"] == true)
                     {
-                        var livres = Comandos.Where(x => x["Pego"] == null).ToList();
+                        var livres = Comandos.Where(x => x["Pego"] == null).Take(1).ToList();   // one command per call: the program runs one and asks again
                         foreach (var x in livres) x["Pego"] = true;
                         r["Comandos"] = new JArray(livres.Select(x => x.DeepClone()));
                     }
