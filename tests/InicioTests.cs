@@ -93,5 +93,64 @@ namespace BrinoNor.Tests
             Assert.Contains(Ui.Fechados, f => f.StartsWith("MySqlBank"));
             foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f != janela).ToList()) f.Dispose();
         }
+
+        [Fact]
+        public void Atalhos_relogio_recolher_e_cada_entrada_das_configuracoes()
+        {
+            Banco();
+            using var janela = new Form { Size = new Size(1280, 800) };
+            var inicio = new Inicio(new Button()) { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
+            janela.Controls.Add(inicio);
+            janela.Show();
+            Ui.Esperar(300);
+            var painel = Campo<Panel>(inicio, "panelFormularios");
+            Form Aberta() => painel.Controls.OfType<Form>().FirstOrDefault();
+
+            // Each shortcut tile of the start page opens the screen of its menu entry.
+            var telas = new List<string>();
+            foreach (var atalho in Campo<FlowLayoutPanel>(inicio, "FlowAtalhos").Controls.OfType<Button>().ToList())
+            {
+                Campo<Button>(inicio, "inicioToolStripMenuItem").PerformClick();
+                atalho.PerformClick();
+                Ui.Esperar(50);
+                telas.Add(Aberta()?.GetType().Name);
+            }
+            Assert.Equal(new[] { "VendaPadrão", "CompraPadrão", "TabVendas", "TabCompras", "Acertos", "Clientes", "Produtos", "RelatoriosBoletos" }, telas);
+
+            // The clock button opens the run-now of the tasks.
+            Campo<Button>(inicio, "inicioToolStripMenuItem").PerformClick();
+            Ui.Fechados.Clear();
+            Campo<Panel>(inicio, "PanelHome").Controls.OfType<Button>().Single(b => b.Image != null && b.Width == b.Height).PerformClick();
+            Assert.Contains(Ui.Fechados, f => f.StartsWith("ExecutarTarefasRapido"));
+
+            // Collapsing the menu leaves the icons alone; a second click opens it again.
+            var menu = Campo<Panel>(inicio, "PanelMenu");
+            var venda = Campo<Button>(inicio, "vendaToolStripMenuItem");
+            int largura = menu.Width;
+            Campo<Button>(inicio, "BtRecolher").PerformClick();
+            Assert.True(menu.Width < largura && venda.Text == "");
+            Campo<Button>(inicio, "BtRecolher").PerformClick();
+            Assert.True(menu.Width == largura && venda.Text != "");
+
+            // CONFIGURAÇÕES: each of its entries opens its screen inside it.
+            Campo<Button>(inicio, "configuraçõesToolStripMenuItem").PerformClick();
+            var conf = (Configuraçoes)Aberta();
+            var painelConf = Campo<Panel>(conf, "PanelFormularios");
+            var esperado = new (string botao, string tela)[]
+            {
+                ("BtImpressoras", "Conf.ConfigImpressao"), ("BtSistema", "Conf.ConfigVendaCompra"), ("BtServicos", "Conf.ConfigEmailWhatsApp"),
+                ("BtRedes", "Cliente.Redes"), ("BtRotasClientes", "Cliente.Rotas"), ("BtRotasForn", "Forn.Rotas"), ("BtEmitentes", "Nfe.Usuarios"),
+                ("BtCedentes", "Boletos.Usuarios"), ("BtPadraoBoleto", "Boletos.ConfigBoleto"), ("BtApp", "Sincronizacao.TelaSincronizar"),
+            };
+            var abertas = new List<string>();
+            foreach (var (botao, _) in esperado)
+            {
+                Campo<Button>(conf, botao).PerformClick();
+                Ui.Esperar(50);
+                abertas.Add(painelConf.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", ""));
+            }
+            Assert.Equal(esperado.Select(x => x.tela), abertas);
+            foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f != janela).ToList()) f.Dispose();
+        }
     }
 }

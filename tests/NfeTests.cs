@@ -44,9 +44,15 @@ namespace BrinoNor.Tests
                 $"req -x509 -newkey rsa:2048 -nodes -days 365 -subj /CN=EMPRESA_TESTE:11222333000181 -keyout {pem}.key -out {pem}.crt",
                 $"pkcs12 -export -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1 -passout pass:1234 -inkey {pem}.key -in {pem}.crt -out {pfx}" })
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("openssl", args) { UseShellExecute = false, RedirectStandardError = true }).WaitForExit();
-            var acbr = new ACBrNFe(Path.Combine(pasta, $"ACBrLib{idEmissor}.ini"), "");
+            Ini(idEmissor);
+        }
+
+        /// <summary>The user's ACBrLib{id}.ini, with the test certificate, in homologação.</summary>
+        static void Ini(int id)
+        {
+            var acbr = new ACBrNFe(Path.Combine(pasta, $"ACBrLib{id}.ini"), "");
             acbr.ConfigLer("");
-            acbr.Config.DFe.DadosPFX = Convert.ToBase64String(File.ReadAllBytes(pfx));
+            acbr.Config.DFe.DadosPFX = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(pasta, "cert.pfx")));
             acbr.Config.DFe.Senha = "1234";
             acbr.Config.DFe.UF = "SP";
             acbr.Config.Ambiente = ACBrLib.Core.DFe.TipoAmbiente.taHomologacao;
@@ -56,9 +62,9 @@ namespace BrinoNor.Tests
         }
 
         /// <summary>An order of 2 kg at 12,50 with 2,50 off, issued by the automatic path; returns its NfeRelatorios row.</summary>
-        static System.Data.DataRow Emitir(out List<string> erros)
+        static System.Data.DataRow Emitir(out List<string> erros, int cliente = 0)
         {
-            long venda = MySql.WriteMySqlGetId($"insert into vendasPed(IdCliente,VlNota,VlDesc)value({idCliente},25.00,2.50);", 0);
+            long venda = MySql.WriteMySqlGetId($"insert into vendasPed(IdCliente,VlNota,VlDesc)value({(cliente > 0 ? cliente : idCliente)},25.00,2.50);", 0);
             MySql.WriteMySql($"insert into vendasItens(Codigo,IdProd,Quant,Preco)value({venda},{idProd},2,12.50);", 0);
             using var form = new Form();
             erros = EmissaoNfe.EmitirNfeAutomatico(venda.ToString(), form, idEmissor, "SP", true);
@@ -173,6 +179,59 @@ namespace BrinoNor.Tests
             using var precos = new BrinoNor.Prod.PrecosDoProduto(Convert.ToInt32(linha.Cells["Codigo"].Value), nome);
             precos.Show();
             Assert.Equal(Convert.ToInt32(MySql.ReadMySql("select count(*) from clientes", 0).Rows[0][0]), precos.DgvClientes.Rows.Count);
+        }
+
+        [Fact]
+        public void Rodada_do_servidor_traz_e_manifesta_a_nota_de_compra_e_agenda_a_proxima_consulta()
+        {
+            // The buyer: a second user (own ini, NSU already started, query due) that is also the issuer's customer.
+            string cnpj = "99" + new Random().Next(100000000, 999999999) + "000";
+            int idComprador = (int)MySql.WriteMySqlGetId("insert into usuarios(Nome,Cpf_Cnpj,UltNsu,dhProxConsulta,dhProxConsDFePorChave)" +
+                $"value('COMPRADOR LTDA','{cnpj}',1,now() - interval 1 minute,now() - interval 1 minute);", 0);
+            Ini(idComprador);
+            int cliente = (int)MySql.WriteMySqlGetId("insert into clientes(nome,apelido,cpf,tel,ender,compl,numero,bairro,cidade,estado,ie,cep,cMun,email)" +
+                $"value('COMPRADOR LTDA','COMPRADOR','{cnpj}','1133334444','RUA C','','20','CENTRO','SAO PAULO','SP','','01001-000','3550308','');", 0);
+            Emitir(out _);      // the stand-in numbers NSUs over all recipients: one note before keeps ours above UltNsu 1
+            string chave = (string)Emitir(out var erros, cliente)["ChaveNfe"];
+            Assert.True(erros.Count == 0, string.Join("\n", erros));
+
+            // Under Mono, Directory.CreateDirectory(@"C:\BrinoNor\XmlCompras\<cnpj>\<yyyyMM>") makes one literal folder while
+            // the write looks in "C:/BrinoNor/XmlCompras/<cnpj>/<yyyyMM>/": the round runs in the test folder, where that tree is made.
+            string dir = Environment.CurrentDirectory;
+            bool servidor = Config.ConfigSistema.PcServidor;
+            Directory.CreateDirectory(Path.Combine(pasta, "C:", "BrinoNor", "XmlCompras", cnpj, DateTime.Now.ToString("yyyyMM")));
+            try
+            {
+                Environment.CurrentDirectory = pasta;
+                Config.ConfigSistema.PcServidor = true;
+                using var principal = new Principal();
+                _ = principal.Handle;       // its labels are updated by Invoke, as on the shown screen (not shown: no Load)
+                var metodo = typeof(Principal).GetMethod("RodadaAutomatica", BindingFlags.NonPublic | BindingFlags.Instance)!;
+                var rodada = Task.Run(() => (Task)metodo.Invoke(principal, null)!);      // as its timer runs it
+                for (int i = 0; i < 600 && !rodada.IsCompleted; i++) Ui.Esperar(50);
+                Assert.True(rodada.IsCompleted);
+                rodada.Wait();
+
+                var t = MySql.ReadMySql($"select * from distrNfeNsu where ChaveDF = '{chave}'", 0);
+                Assert.Equal(1, t.Rows.Count);
+                var n = t.Rows[0];
+                Assert.Equal((cnpj, "EMPRESA TESTE LTDA", 22.50m, true), ((string)n["CnpjDest"], (string)n["Nome"], (decimal)n["VlNota"], Convert.ToBoolean(n["XmlCompleto"])));
+                Assert.Equal(1, Convert.ToInt32(n["IdManifesto"]));                                  // ciência da emissão registered
+                var xml = XDocument.Parse(File.ReadAllText(((string)n["CaminhoXml"]).Replace(';', '\\')));
+                Assert.Equal(chave, xml.Descendants(ns + "chNFe").First().Value);                   // the authorised nfeProc
+                Assert.Equal("100", xml.Descendants(ns + "cStat").First().Value);
+                // The note came complete: no download by key was needed.
+                Assert.Equal(0L, MySql.ReadMySql($"select count(*) from sefaz_consultas where Servico = 'chave' and Chave = '{chave}'", 0).Rows[0][0]);
+
+                var u = MySql.ReadMySql($"select UltNsu, timestampdiff(minute, now(), dhProxConsulta) from usuarios where Id = {idComprador}", 0).Rows[0];
+                Assert.Equal(Convert.ToInt64(n["NSU"]), Convert.ToInt64(u[0]));                     // next query from the note's NSU
+                Assert.InRange(Convert.ToInt32(u[1]), 60, 65);                                       // last document reached: 1 hour with slack
+            }
+            finally
+            {
+                Environment.CurrentDirectory = dir;
+                Config.ConfigSistema.PcServidor = servidor;
+            }
         }
 
         // ---------- rules ----------

@@ -18,7 +18,8 @@ namespace BrinoNor.Tests
         /// <summary>From now on, on this thread (xunit may run each class on another one), every modal dialog is answered with Resposta and closed.</summary>
         public static void FecharDialogos()
         {
-            if (vigia != null) return;
+            // An Application.Exit from another thread (Principal refused by the licence server) stops this thread's timers: start it again.
+            if (vigia != null) { vigia.Start(); return; }
             vigia = new System.Windows.Forms.Timer { Interval = 50 };
             vigia.Tick += (_, _) =>
             {
