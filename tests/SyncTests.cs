@@ -298,6 +298,18 @@ namespace BrinoNor.Tests
             Assert.Equal("Celular novo", qr.Aparelho);
         }
 
+        static Form? principal;
+
+        // The app's commands run through ComandosApp's own timer loop (one start, as Principal joins it)
+        // until the last one has its result and the sync after it ended.
+        static void RodarComandos(int ultimo)
+        {
+            SincronizadorApp.Estado.ExecutarTarefasDoApp = true;
+            if (principal == null) { ComandosApp.Segundos = 1; ComandosApp.Iniciar(principal = new Form()); }
+            Ate(() => App.Resultados.ContainsKey(ultimo) && ComandosApp.Situacao.StartsWith("Ligado."), 40000);
+            SincronizadorApp.Estado.ExecutarTarefasDoApp = false;
+        }
+
         [Fact]
         public void App_pede_o_pedido_agendado_dos_fornecedores_e_um_comando_desconhecido()
         {
@@ -307,16 +319,10 @@ namespace BrinoNor.Tests
             int forn = Exec("insert into fornecedores (nome, cel) values ('HORTA DO ZE', '66999990000')");
             int prod = NovoProduto("RUCULA", 2m);
             Exec($"insert into tabcompras (IdProd, IdForn, Preco, domingo, segunda, terca, quarta, quinta, sexta, sabado, manha, tarde) values ({prod}, {forn}, 1.5, 0, 10, 0, 0, 0, 0, 0, 1, 0)");
-            SincronizadorApp.Estado.ExecutarTarefasDoApp = true;
             int pedido = App.AppPede(new JObject { ["Tipo"] = "pedidoforn", ["Nome"] = "Pedido da horta", ["Dados"] = new JObject { ["Dia"] = 1, ["Horas"] = 2, ["Manha"] = true, ["Tarde"] = false }.ToString() });
             int outro = App.AppPede(new JObject { ["Tipo"] = "cafe", ["Nome"] = "Fazer café" });
 
-            using (var principal = new Form())                                               // as Principal joins it
-            {
-                ComandosApp.Segundos = 1;
-                ComandosApp.Iniciar(principal);
-                Ate(() => App.Resultados.ContainsKey(outro) && ComandosApp.Situacao.StartsWith("Ligado."), 40000);   // and the sync after it ended
-            }
+            RodarComandos(outro);
             Environment.SetEnvironmentVariable("BRINONOR_FILA_WHATSAPP", null);
 
             var feito = App.Resultados[pedido];
@@ -327,6 +333,53 @@ namespace BrinoNor.Tests
             Assert.Equal("66999990000", (string)enviado["Mensagens"]!.Single(m => (int)m["IdForn"]! == forn)["Cel1"]!);
             Assert.False((bool)App.Resultados[outro]["Ok"]!);
             Assert.Contains("não sabe fazer o pedido \"cafe\"", (string)App.Resultados[outro]["Resultado"]!);
+        }
+
+        [Fact]
+        public void App_manda_pedido_danfe_boleto_impressao_compra_e_edicao_de_planilha_e_recebe_o_catalogo()
+        {
+            int cli = NovoCliente("APP LOJA", "66988880000"), prod = NovoProduto("MAMAO APP", 3m);
+            int forn = Exec("insert into fornecedores (nome, cel) values ('SITIO APP', '66977770000')");
+            int venda = Exec($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cli}, now(), 6)");
+            Exec($"insert into vendasitens (Codigo, IdProd, Quant, Preco) values ({venda}, {prod}, 2, 3)");
+            int compra = Exec($"insert into comprasped (IdForn, DataCompra, Cancelado) values ({forn}, now(), 0)");
+            Exec($"insert into comprasitens (Codigo, IdProd, Quant, Preco) values ({compra}, {prod}, 4, 1.5)");
+            int nota = Exec($"insert into NfeRelatorios (IdCliente, nNfe, CaminhoXml) values ({cli}, '321', '{Pasta}/321.xml')");
+            int boleto = Exec($"insert into boletos (IdCliente, NumBoleto, CaminhoPdf, VlBoleto, Venc) values ({cli}, 555, '{Pasta}/555.pdf', 6, curdate())");
+            var imprimir = new Tarefa { Nome = "imprimir app " + cli, IdCliente = cli, NomeCliente = "APP LOJA", Agendada = false, Acoes = [AcaoTarefa.ImprimirPedido] };
+            Assert.True(BancoTarefas.Salvar(imprimir));
+            CustomFontResolver.Registrar();                                  // as Program.Main does (the order PDF)
+            PlanilhaOnline.BancoFolha.GarantirTabelas();
+            var (pasta, aba) = PlanilhaOnline.BancoFolha.CriarPasta("App " + cli);
+            App.AppEnvia("planilhaedit", Guid.NewGuid().ToString(), new JObject { ["Pasta"] = pasta, ["Aba"] = aba, ["Quem"] = "JOAO", ["Celulas"] = new JArray { new JArray(0, 0, "", "42") } });
+
+            int Pede(string tipo, string alvo = "", JObject? dados = null, int codigo = 0) =>
+                App.AppPede(new JObject { ["Tipo"] = tipo, ["Nome"] = tipo, ["GuidApp"] = alvo, ["Codigo"] = codigo, ["Dados"] = dados?.ToString() ?? "" });
+            int pedido = Pede("pedido", cli + "/0");
+            int danfe = Pede("danfe", dados: new JObject { ["Notas"] = new JArray(nota, 999999), ["Para"] = "cliente" });
+            int boletoPdf = Pede("boletopdf", dados: new JObject { ["Boletos"] = new JArray(boleto), ["Para"] = "cliente" });
+            int impressao = Pede("tarefa", codigo: imprimir.Id);
+            int doc = Pede("enviardoc", dados: new JObject { ["Compras"] = new JArray(compra), ["Formato"] = "texto" });
+            RodarComandos(doc);
+            BancoTarefas.Excluir(imprimir.Id);
+
+            string R(int id) => (bool)App.Resultados[id]["Ok"]! + " " + App.Resultados[id]["Resultado"];
+            // the spreadsheet edit is imported before the first command; the order PDF goes to the fixed C:\BrinoNor\Tarefas (no such folder under Mono)
+            Assert.StartsWith($"False ✔ 1 cadastro(s) do app importado(s) antes de rodar.\n\nPedido {venda} - APP LOJA:\n  ✖ Enviar pedido em PDF no WhatsApp: erro: ", R(pedido));
+            Assert.Contains($"BrinoNor/Tarefas/Pedidos/Pedido_{venda}", R(pedido));
+            Assert.Equal("False ✖ Uma nota não existe mais no BrinoNor.\n✖ Não achei o XML da nota 321 (o arquivo não está no caminho que o BrinoNor guardou).", R(danfe));
+            Assert.Equal("False ✖ APP LOJA (boleto 555): não achei o PDF do boleto (ele ainda não foi gerado ou registrado no BrinoNor).", R(boletoPdf));
+            Assert.Contains("✔ Imprimir pedido: enviado para a impressora", R(impressao));
+            Assert.Equal($"True ✔ SITIO APP (compra {compra}): 1 produto(s) na fila de envio do WhatsApp.", R(doc));
+            Assert.Equal("SITIO APP", (string)MySql.ReadMySql("select Nome from msgenviarwhatsapp where Cel = '66977770000' and Msg like '%4 MAMAO APP 1,50 6,00%'", 0).Rows[0][0]);
+            MySql.WriteMySql("delete from msgenviarwhatsapp where Cel = '66977770000'", 0);   // Principal's send queue starts empty in later tests
+            // the edited cell is in the sheet, and the app's record confirmed
+            Assert.Equal("42", new PlanilhaOnline.BancoFolha(aba, pasta).Carregar().EntradaEm(0, 0));
+            Assert.DoesNotContain(App.DoApp, x => (string)x["Tipo"]! == "planilhaedit");
+            // the catalogue the sync after the commands sent: the new product, and the print header in the options
+            string guid = (string)MySql.ReadMySql("select GuidApp from produtos where codigo = " + prod, 0).Rows[0][0];
+            Assert.Equal("MAMAO APP", (string)App.Recebidos["produto|" + guid]["Dados"]!["Nome"]!);
+            Assert.NotNull(App.Recebidos["opcao|" + CatalogoApp.GuidFixo("opcao", 1)]["Dados"]!["Impressao"]);
         }
 
         [Fact]

@@ -10,6 +10,8 @@ namespace BrinoNor.Tests
     public class WhatsAppTests : IDisposable
     {
         private readonly WhapiServidor whapi = WhapiServidor.Iniciar();
+        // the tests below run the screens' awaits on Laco; the classes after them get the thread's own context back
+        private readonly SynchronizationContext contexto = SynchronizationContext.Current;
 
         public WhatsAppTests()
         {
@@ -25,7 +27,7 @@ namespace BrinoNor.Tests
             try { Directory.Delete(CacheWhatsApp.PastaConta("Vendas"), true); } catch (DirectoryNotFoundException) { }
         }
 
-        public void Dispose() => whapi.Dispose();
+        public void Dispose() { whapi.Dispose(); SynchronizationContext.SetSynchronizationContext(contexto); }
 
         /// <summary>Runs the message loop (the screens' awaits continue on it) until the condition holds.</summary>
         private static void Ate(Func<bool> condicao, int ms = 20000)
@@ -436,6 +438,162 @@ namespace BrinoNor.Tests
             Controles(ajustes).OfType<Button>().Single(b => b.Text == "Salvar").PerformClick();
             Assert.Equal(DialogResult.OK, ajustes.DialogResult);
             Assert.Equal(25, new RodadaGestor((IRodadaHost)tela, "Vendas").Config.EsperaPausa);
+        }
+
+        /// <summary>Does what the user does in the modal window of this title (types, chooses); other modal windows get Ui.Resposta.</summary>
+        private sealed class NaJanela : IDisposable
+        {
+            private static System.Windows.Forms.Timer Vigia => (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null);
+            private readonly System.Windows.Forms.Timer timer = new() { Interval = 20 };
+            public NaJanela(string titulo, Action<Form> acao)
+            {
+                Vigia?.Stop();   // Ui's watcher would answer the window before anything is typed in it
+                bool feito = false;
+                timer.Tick += (_, _) =>
+                {
+                    // Mono's modal loop puts its own context in and leaves it: the code's awaits after the dialog must still come back here
+                    SynchronizationContext.SetSynchronizationContext(Laco);
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                        if (!feito && f.Text == titulo) { feito = true; acao(f); }
+                        else { Ui.Fechados.Add(f.GetType().Name + ": " + f.Text); f.DialogResult = Ui.Resposta; f.Close(); }
+                };
+                timer.Start();
+            }
+            public void Dispose() { timer.Dispose(); Vigia?.Start(); }
+        }
+
+        /// <summary>Types a full path into a file dialog (Mono's own) and confirms it.</summary>
+        private static void Escolher(Form dialogo, string caminho)
+        {
+            Controles(dialogo).OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = caminho;
+            dialogo.AcceptButton.PerformClick();
+        }
+
+        [Fact]
+        public void Lista_busca_por_numero_texto_ou_cadastro_e_filtra_por_tipo()
+        {
+            MySql.WriteMySql("delete from clientes where codigo = 9803", 1);
+            MySql.WriteMySql("insert into clientes (codigo, apelido, nome, cel) values (9803, 'EMPORIO ZE', 'Emporio do Ze', '(66)99999-0050')", 1);
+            Task.Run(() => AgendaContatos.AtualizarAsync(true)).Wait();   // the tab itself rereads the registers every 5 minutes
+            whapi.Receber("5566999990050", "Zé Celular", "2 cx manga");
+            whapi.Receber("5566999990051", "Sem Cadastro", "tem cebola roxa?");
+            whapi.Receber("120363000000000050@g.us", "Grupo Feira", "bom dia");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            string[] Titulos() => lista.Items.Cast<Conversas>().Select(c => c.Titulo).OrderBy(t => t).ToArray();
+            Ate(() => lista.Items.Count == 3);
+            TxtBuscar(tela, "999-0051");   // part of the number
+            Assert.Equal(new[] { "Sem Cadastro" }, Titulos());
+            TxtBuscar(tela, "cebola");     // the last message
+            Assert.Equal(new[] { "Sem Cadastro" }, Titulos());
+            TxtBuscar(tela, "empório");    // the client's registered name, not the chat's
+            Assert.Equal(new[] { "Zé Celular" }, Titulos());
+            TxtBuscar(tela, "");
+            var tipo = Campo<ComboBox>(tela, "CmbTipo");
+            tipo.SelectedIndex = 2;   // only clients; groups always stay
+            Assert.Equal(new[] { "Grupo Feira", "Zé Celular" }, Titulos());
+            tipo.SelectedIndex = 4;   // only numbers with no register
+            Assert.Equal(new[] { "Grupo Feira", "Sem Cadastro" }, Titulos());
+        }
+
+        [Fact]
+        public void Abrir_a_conversa_zera_as_nao_lidas_e_marca_lida_no_gateway()
+        {
+            whapi.Receber("5566999990053", "Hortifruti Sul", "manda 4 cx alface");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 1);
+            var c = (Conversas)lista.Items[0];
+            Assert.Equal(1, c.NaoLidas);
+            Assert.Equal("WhatsApp (1)", tela.Text);
+            lista.SelectedIndex = 0;
+            Ate(() => (string)whapi.MensagensDe("5566999990053")[0]["status"] == "read", 5000);
+            Assert.Equal("read", (string)whapi.MensagensDe("5566999990053")[0]["status"]);
+            Assert.Equal(0, c.NaoLidas);
+            Assert.Equal("WhatsApp", tela.Text);
+        }
+
+        [Fact]
+        public void Nova_conversa_pelo_numero_recebe_arquivo_e_imagem()
+        {
+            Ui.Resposta = DialogResult.Yes;   // "Enviar ... para ...?"
+            Ui.FecharDialogos();
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            using (new NaJanela("Nova conversa", f => { Controles(f).OfType<TextBox>().Single().Text = "(66) 99999-0054"; f.AcceptButton.PerformClick(); }))
+                Campo<Button>(tela, "BtNova").PerformClick();
+            var nova = Campo<Conversas>(tela, "Atual");
+            Assert.Equal("5566999990054@s.whatsapp.net", nova?.Id);
+            Assert.Same(nova, Campo<ListBox>(tela, "Lista").SelectedItem);
+
+            var txt = Path.Combine(Path.GetTempPath(), "lista-precos.txt");
+            File.WriteAllText(txt, "tomate 80");
+            var png = Path.Combine(Path.GetTempPath(), "vitrine.png");
+            using (var bmp = new Bitmap(6, 6)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            Campo<TextBox>(tela, "TxtMsg").Text = "segue a lista";
+            foreach (var (arquivo, n) in new[] { (txt, 1), (png, 2) })
+            {
+                using (new NaJanela("Enviar arquivo no WhatsApp", f => Escolher(f, arquivo)))
+                    Campo<Button>(tela, "BtAnexo").PerformClick();
+                Ate(() => whapi.MensagensDe(nova.Id).Count == n);
+            }
+            var msgs = whapi.MensagensDe(nova.Id);
+            Assert.Equal(new[] { "document", "image" }, msgs.Select(m => (string)m["type"]));
+            Assert.Equal("lista-precos.txt", (string)msgs[0]["document"]["filename"]);
+            Assert.Equal("segue a lista", (string)msgs[0]["document"]["caption"]);
+            Assert.True(File.Exists(png));   // a chosen file stays where it was
+        }
+
+        [Fact]
+        public void Video_pdf_e_arquivo_recebidos_abrem_e_salvar_como_grava_a_copia()
+        {
+            Ui.Resposta = DialogResult.OK;
+            Ui.FecharDialogos();
+            var pdf = new MemoryStream();
+            using (var d = new PdfSharp.Pdf.PdfDocument()) { d.AddPage(); d.Save(pdf); }
+            whapi.ReceberMidia("5566999990055", "Distribuidora", "video", new byte[] { 0, 0, 0, 0x18, 0x66, 0x74, 0x79, 0x70 }, "video/mp4", "entrega.mp4");
+            whapi.ReceberMidia("5566999990055", "Distribuidora", "document", pdf.ToArray(), "application/pdf", "boleto.pdf");
+            whapi.ReceberMidia("5566999990055", "Distribuidora", "document", new byte[] { 0x61, 0x62 }, "text/plain", "notas.txt");
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirAba(aba);
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == 1);
+            lista.SelectedIndex = 0;
+            var conversa = (Conversas)lista.Items[0];
+            Ate(() => conversa.Mensagens.Count == 3);
+            var painel = Campo<PainelMensagens>(tela, "Painel");
+            Mensagens De(string nome) => conversa.Mensagens.Single(m => m.NomeArquivo == nome);
+            void ClicarMidia(Mensagens m)
+            {
+                var bloco = Campo<System.Collections.IEnumerable>(painel, "blocos").Cast<object>().Single(b => b.GetType().GetProperty("M")!.GetValue(b) == m);
+                var midia = (Rectangle)bloco.GetType().GetProperty("Midia")!.GetValue(bloco);
+                Clicar(painel, new Point(midia.X + 60, midia.Y + 20 + painel.AutoScrollPosition.Y), MouseButtons.Left);
+            }
+            int antes = Ui.Fechados.Count;
+            bool Avisou(string titulo) => Ui.Fechados.Skip(antes).Any(f => f.EndsWith(": " + titulo));
+
+            ClicarMidia(De("entrega.mp4"));   // no Media Player control here: the video goes to the system's player, which Linux lacks
+            Ate(() => Avisou("Não foi possível abrir"));
+            Assert.True(File.Exists(De("entrega.mp4").CaminhoArquivo));
+            Assert.True(Avisou("Não foi possível abrir"));
+
+            ClicarMidia(De("boleto.pdf"));
+            Ate(() => Application.OpenForms.OfType<Boletos.VisualizadorPdf>().Any());
+            var visor = Assert.Single(Application.OpenForms.OfType<Boletos.VisualizadorPdf>());
+            Assert.Equal("boleto.pdf", visor.Text);
+            visor.Close();
+
+            ClicarMidia(De("notas.txt"));
+            Ate(() => Avisou("Não foi possível abrir o arquivo"));
+            Assert.True(Avisou("Não foi possível abrir o arquivo"));
+
+            var copia = Path.Combine(Path.GetTempPath(), "notas-salvas-" + Guid.NewGuid().ToString("N") + ".txt");
+            using (new NaJanela("Salvar como", f => Escolher(f, copia)))
+                MenuDoBalao(painel, De("notas.txt"), "Salvar como…");
+            Ate(() => File.Exists(copia), 3000);
+            Assert.Equal(new byte[] { 0x61, 0x62 }, File.ReadAllBytes(copia));
         }
 
         private static IEnumerable<Control> Controles(Control c)

@@ -127,7 +127,7 @@ public partial class ChatWhatsApp : Form, IMessageFilter, IRodadaHost
             // Marked as seen again because merged messages may be newer than the read mark set
             // before the fetch.
             MarcarComoVista(c);
-            if (mudou) Painel.Atualizar();
+            if (mudou) { Painel.Atualizar(); MarcarLidaAtual(); }
             AtualizarLista();
         }
         catch (WhapiException ex)

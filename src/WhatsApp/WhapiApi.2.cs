@@ -359,10 +359,12 @@ namespace BrinoNor.WhatsApp
 
             // The whole file is held in memory twice here, once as bytes and once as base64 text.
             string b64 = Convert.ToBase64String(await File.ReadAllBytesAsync(caminho));
+            // the chat's copy kept for a retry ("local-<10 hex>_name") goes under the name it was chosen by
+            string nome = System.Text.RegularExpressions.Regex.Replace(arq.Name, "^local-[0-9a-f]{10}_", "");
             JObject corpo = new JObject
             {
                 ["to"] = to,
-                ["media"] = $"data:{mime};name={arq.Name};base64,{b64}"
+                ["media"] = $"data:{mime};name={nome};base64,{b64}"
             };
             // An empty caption is left out of the body. A null caption would throw here.
             if (legenda.Length > 0)
@@ -370,12 +372,12 @@ namespace BrinoNor.WhatsApp
             // Only documents carry a filename field. The name is also embedded in the data URI for
             // every type.
             if (endpoint == "document")
-                corpo["filename"] = arq.Name;
+                corpo["filename"] = nome;
 
             // A 240-second limit is used because the payload can reach about 80 MB once encoded.
             JObject r = await Json(Req(HttpMethod.Post, "messages/" + endpoint, corpo), 240);
             Mensagens m = LerRespostaEnvio(r, to, tipo, legenda);
-            m.NomeArquivo = arq.Name;
+            m.NomeArquivo = nome;
             m.MimeType = mime;
             return m;
         }
