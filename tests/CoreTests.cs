@@ -13,12 +13,8 @@ namespace BrinoNor.Tests
         {
             Directory.CreateDirectory(pasta);
             Global.DiretorioConfigInterno = pasta;
-            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
             Config.OpçaoAcess = new OpçaoAcess();
-            // As Program.Main builds it.
-            MySql.ender_mysql = $"Server = {Config.ConfigSistema.Host};User id = {Config.ConfigSistema.Usuario};{SenhaBanco.ParteConexao}" +
-                $"Port = {Config.ConfigSistema.Porta};Database = {Config.ConfigSistema.DataBase};Allow User Variables=true;";
-            MySql.Conexão = true;
+            Ui.Conectar();
             Ui.FecharDialogos();
         }
 

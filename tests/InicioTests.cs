@@ -53,13 +53,28 @@ namespace BrinoNor.Tests
             ("FerramentasToolStripMenuItem1", "Gastos.Ferramentas"), ("configuraçõesToolStripMenuItem", "Conf.Configuraçoes"),
         };
 
+        /// <summary>Inicio docked in a window, as Principal hosts it.</summary>
+        static Inicio NaJanela(Form janela)
+        {
+            var inicio = new Inicio(new Button()) { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
+            janela.Controls.Add(inicio);
+            janela.Show();
+            Ui.Esperar(300);
+            return inicio;
+        }
+
+        /// <summary>Clicks each button of the menu and names the screen then open in its panel.</summary>
+        static List<string> Abrir(Control menu, Panel painel, (string botao, string tela)[] entradas) => entradas.Select(e =>
+        {
+            Campo<Button>(menu, e.botao).PerformClick();
+            Ui.Esperar(50);
+            return painel.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", "");
+        }).ToList();
+
         internal static void Banco()
         {
-            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
-            MySql.ender_mysql = $"Server = {Config.ConfigSistema.Host};User id = {Config.ConfigSistema.Usuario};{SenhaBanco.ParteConexao}" +
-                $"Port = {Config.ConfigSistema.Porta};Database = {Config.ConfigSistema.DataBase};Allow User Variables=true;";
+            Ui.Conectar();
             Assert.True(AtualizarBanco.CriarBanco());
-            MySql.Conexão = true;
         }
 
         [Fact]
@@ -67,20 +82,10 @@ namespace BrinoNor.Tests
         {
             Banco();
             using var janela = new Form { Size = new Size(1280, 800) };
-            var inicio = new Inicio(new Button()) { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
-            janela.Controls.Add(inicio);
-            janela.Show();
-            Ui.Esperar(300);
+            var inicio = NaJanela(janela);
             var painel = Campo<Panel>(inicio, "panelFormularios");
 
-            var abertas = new List<string>();
-            foreach (var (botao, _) in Telas)
-            {
-                Campo<Button>(inicio, botao).PerformClick();
-                Ui.Esperar(50);
-                abertas.Add(painel.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", ""));
-            }
-            Assert.Equal(Telas.Select(x => x.tela), abertas);
+            Assert.Equal(Telas.Select(x => x.tela), Abrir(inicio, painel, Telas));
 
             // Back home, a double-click on the logo shows the hidden box; the database password opens the database console.
             Campo<Button>(inicio, "inicioToolStripMenuItem").PerformClick();
@@ -99,10 +104,7 @@ namespace BrinoNor.Tests
         {
             Banco();
             using var janela = new Form { Size = new Size(1280, 800) };
-            var inicio = new Inicio(new Button()) { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
-            janela.Controls.Add(inicio);
-            janela.Show();
-            Ui.Esperar(300);
+            var inicio = NaJanela(janela);
             var painel = Campo<Panel>(inicio, "panelFormularios");
             Form Aberta() => painel.Controls.OfType<Form>().FirstOrDefault();
 
@@ -142,14 +144,7 @@ namespace BrinoNor.Tests
                 ("BtRedes", "Cliente.Redes"), ("BtRotasClientes", "Cliente.Rotas"), ("BtRotasForn", "Forn.Rotas"), ("BtEmitentes", "Nfe.Usuarios"),
                 ("BtCedentes", "Boletos.Usuarios"), ("BtPadraoBoleto", "Boletos.ConfigBoleto"), ("BtApp", "Sincronizacao.TelaSincronizar"),
             };
-            var abertas = new List<string>();
-            foreach (var (botao, _) in esperado)
-            {
-                Campo<Button>(conf, botao).PerformClick();
-                Ui.Esperar(50);
-                abertas.Add(painelConf.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", ""));
-            }
-            Assert.Equal(esperado.Select(x => x.tela), abertas);
+            Assert.Equal(esperado.Select(x => x.tela), Abrir(conf, painelConf, esperado));
             foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f != janela).ToList()) f.Dispose();
         }
     }

@@ -1,3 +1,5 @@
+using BrinoNor.Conf;
+
 // One collection on one worker thread: Mono's WinForms context posts to the thread that first made
 // a form, so every test must run on that same thread.
 [assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
@@ -31,6 +33,15 @@ namespace BrinoNor.Tests
                 }
             };
             vigia.Start();
+        }
+
+        /// <summary>Settings and connection string as Program.Main builds them, on the MariaDB of .ci/run.</summary>
+        public static void Conectar()
+        {
+            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
+            MySql.ender_mysql = $"Server = {Config.ConfigSistema.Host};User id = {Config.ConfigSistema.Usuario};{SenhaBanco.ParteConexao}" +
+                $"Port = {Config.ConfigSistema.Porta};Database = {Config.ConfigSistema.DataBase};Allow User Variables=true;";
+            MySql.Conexão = true;
         }
 
         /// <summary>Runs the message loop for a while, so timers and BeginInvoke calls run.</summary>

@@ -203,8 +203,7 @@ namespace BrinoNor.Tests
             whapi.ReceberMidia("5566999990012", "Hortifruti", "image", png.ToArray(), "image/png");
             using var aba = new Panel { Size = new Size(1200, 800) };
             using var tela = AbrirAba(aba);
-            var lista = Campo<ListBox>(tela, "Lista");
-            Ate(() => lista.Items.Count == 1);
+            var lista = ListaCom(tela, 1);
             lista.SelectedIndex = 0;
             var conversa = (Conversas)lista.Items[0];
             Ate(() => conversa.Mensagens.Count == 1 && File.Exists(conversa.Mensagens[0].CaminhoArquivo));
@@ -304,8 +303,7 @@ namespace BrinoNor.Tests
 
             using var aba = new Panel { Size = new Size(1200, 800) };
             using var tela = AbrirAba(aba);
-            var lista = Campo<ListBox>(tela, "Lista");
-            Ate(() => lista.Items.Count == 1);
+            var lista = ListaCom(tela, 1);
             lista.SelectedIndex = 0;
             var conversa = (Conversas)lista.Items[0];
             Assert.All(conversa.Mensagens, m => Assert.Equal("failed", m.Status));
@@ -328,6 +326,14 @@ namespace BrinoNor.Tests
             menu.Close();
         }
 
+        /// <summary>The chat list, once it shows this many conversations.</summary>
+        private static ListBox ListaCom(ChatWhatsApp tela, int conversas)
+        {
+            var lista = Campo<ListBox>(tela, "Lista");
+            Ate(() => lista.Items.Count == conversas);
+            return lista;
+        }
+
         private static RodadaGestor Robo(ChatWhatsApp tela)
             => (RodadaGestor)typeof(ChatWhatsApp).GetMethod("ObterRodada", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(tela, null);
 
@@ -337,8 +343,7 @@ namespace BrinoNor.Tests
             whapi.Receber("5566999990030", "Verdurão", "3 cx tomate");
             using var aba = new Panel { Size = new Size(1200, 800) };
             using var tela = AbrirAba(aba);
-            var lista = Campo<ListBox>(tela, "Lista");
-            Ate(() => lista.Items.Count == 1);
+            var lista = ListaCom(tela, 1);
             var c = (Conversas)lista.Items[0];
             var timer = Campo<System.Windows.Forms.Timer>(tela, "TimerPlanilha");
             void Tick() => typeof(System.Windows.Forms.Timer).GetMethod("OnTick", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(timer, new object[] { EventArgs.Empty });
@@ -377,8 +382,7 @@ namespace BrinoNor.Tests
             whapi.ReceberMidia("5566999990040", "Feira Livre", "audio", wav.ToArray(), "audio/wav", "recado.wav");
             using var aba = new Panel { Size = new Size(1200, 800) };
             using var tela = AbrirAba(aba);
-            var lista = Campo<ListBox>(tela, "Lista");
-            Ate(() => lista.Items.Count == 1);
+            var lista = ListaCom(tela, 1);
             lista.SelectedIndex = 0;
             var conversa = (Conversas)lista.Items[0];
             Ate(() => conversa.Mensagens.Count == 1 && File.Exists(conversa.Mensagens[0].CaminhoArquivo));
@@ -503,8 +507,7 @@ namespace BrinoNor.Tests
             whapi.Receber("5566999990053", "Hortifruti Sul", "manda 4 cx alface");
             using var aba = new Panel { Size = new Size(1200, 800) };
             using var tela = AbrirAba(aba);
-            var lista = Campo<ListBox>(tela, "Lista");
-            Ate(() => lista.Items.Count == 1);
+            var lista = ListaCom(tela, 1);
             var c = (Conversas)lista.Items[0];
             Assert.Equal(1, c.NaoLidas);
             Assert.Equal("WhatsApp (1)", tela.Text);
@@ -558,8 +561,7 @@ namespace BrinoNor.Tests
             whapi.ReceberMidia("5566999990055", "Distribuidora", "document", new byte[] { 0x61, 0x62 }, "text/plain", "notas.txt");
             using var aba = new Panel { Size = new Size(1200, 800) };
             using var tela = AbrirAba(aba);
-            var lista = Campo<ListBox>(tela, "Lista");
-            Ate(() => lista.Items.Count == 1);
+            var lista = ListaCom(tela, 1);
             lista.SelectedIndex = 0;
             var conversa = (Conversas)lista.Items[0];
             Ate(() => conversa.Mensagens.Count == 3);
