@@ -16,9 +16,7 @@ namespace BrinoNor.Tests
 
         public BoletosTests()
         {
-            MySql.ender_mysql = "Server=127.0.0.1;User id=user_caltenia;" + SenhaBanco.ParteConexao + "Port=950;Database=brinonor;Allow User Variables=true;";
-            AtualizarBanco.CriarBanco();
-            MySql.Conexão = true;
+            InicioTests.Banco();
             AtualizarBanco.Rodar();
             ConfigGerais.GetConfigGeral();
             Config.AtualizarConfVendaCompra();

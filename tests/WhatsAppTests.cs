@@ -16,9 +16,7 @@ namespace BrinoNor.Tests
         public WhatsAppTests()
         {
             // the chat screen reads the scheduled sends from the MariaDB of the build
-            MySql.ender_mysql = "Server=127.0.0.1;User id=user_caltenia;" + SenhaBanco.ParteConexao + "Port=950;Database=brinonor;Allow User Variables=true;";
-            AtualizarBanco.CriarBanco();
-            MySql.Conexão = true;
+            InicioTests.Banco();
             AtualizarBanco.Rodar();
             WhapiApi.Endereco = whapi.Endereco;
             Config.ConfigWhatsApp.ApiKey = "chave-vendas";
