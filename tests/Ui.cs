@@ -10,6 +10,7 @@ namespace BrinoNor.Tests
     public static class Ui
     {
         [ThreadStatic] private static System.Windows.Forms.Timer vigia;
+        private static readonly HashSet<Form> deOutraThread = new();
 
         /// <summary>Caption and type of every modal dialog closed so far.</summary>
         public static readonly List<string> Fechados = new();
@@ -27,9 +28,13 @@ namespace BrinoNor.Tests
             {
                 foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
+                    // A box the program shows from another thread is closed on that thread, once: two threads on one
+                    // X connection corrupt Mono's memory.
+                    if (f.InvokeRequired && !deOutraThread.Add(f)) continue;
                     Fechados.Add(f.GetType().Name + ": " + f.Text);
-                    f.DialogResult = Resposta;
-                    f.Close();
+                    var resposta = Resposta;
+                    Action fechar = () => { f.DialogResult = resposta; f.Close(); };
+                    if (f.InvokeRequired) f.BeginInvoke(fechar); else fechar();
                 }
             };
             vigia.Start();

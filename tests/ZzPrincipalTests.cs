@@ -90,7 +90,7 @@ namespace BrinoNor.Tests
                     var caixa = Application.OpenForms.Cast<Form>().ToList().FirstOrDefault(f => f.Modal);
                     if (caixa == null) continue;
                     Ui.Fechados.Add(caixa.GetType().Name + ": " + caixa.Text);
-                    caixa.Close();
+                    caixa.BeginInvoke((Action)caixa.Close);
                     // Until the box has gone (its thread unmaps it, reading the display), this thread still stays off it.
                     for (var fora = tempo.ElapsedMilliseconds + 5000; caixa.Modal && tempo.ElapsedMilliseconds < fora;) Thread.Sleep(20);
                     break;
