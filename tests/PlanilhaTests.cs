@@ -9,8 +9,7 @@ namespace BrinoNor.Tests
     {
         static PlanilhaTests()
         {
-            MySql.ender_mysql = "Server=127.0.0.1;Port=950;User id=user_caltenia;" + SenhaBanco.ParteConexao + "Database=brinonor;Allow User Variables=true;";
-            AtualizarBanco.CriarBanco();
+            InicioTests.Banco();
             BancoFolha.GarantirTabelas();
         }
 

@@ -21,10 +21,7 @@ namespace BrinoNor.Tests
             Config.ConfigWhatsApp.ApiKeyCompra = "chave-compras";
             try { Directory.Delete(CacheWhatsApp.PastaConta("Vendas"), true); } catch (DirectoryNotFoundException) { }
             if (banco) return;
-            var c = Config.ConfigSistema;
-            MySql.ender_mysql = $"Server = {c.Host};User id = {c.Usuario};{SenhaBanco.ParteConexao}Port = {c.Porta};Database = {c.DataBase};Allow User Variables=true;";
-            Assert.True(AtualizarBanco.CriarBanco());
-            MySql.Conexão = true;
+            InicioTests.Banco();
             AtualizarBanco.Rodar();
             banco = true;
         }

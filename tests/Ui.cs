@@ -28,8 +28,8 @@ namespace BrinoNor.Tests
             {
                 foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
-                    // A box the program shows from another thread is closed on that thread, once: two threads on one
-                    // X connection corrupt Mono's memory.
+                    // A box the program shows from another thread is closed once, on that thread, as a click there
+                    // would close it.
                     if (f.InvokeRequired && !deOutraThread.Add(f)) continue;
                     Fechados.Add(f.GetType().Name + ": " + f.Text);
                     var resposta = Resposta;

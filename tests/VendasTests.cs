@@ -14,10 +14,7 @@ namespace BrinoNor.Tests
         private static void Banco()
         {
             if (pronto) return;
-            var c = Conf.Config.ConfigSistema;
-            MySql.ender_mysql = $"Server = {c.Host};User id = {c.Usuario};{Conf.SenhaBanco.ParteConexao}Port = {c.Porta};Database = {c.DataBase};Allow User Variables=true;";
-            Assert.True(Conf.AtualizarBanco.CriarBanco());
-            MySql.Conexão = true;
+            InicioTests.Banco();
             Conf.AtualizarBanco.Rodar();
             pronto = true;
         }
