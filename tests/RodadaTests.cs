@@ -36,9 +36,11 @@ namespace BrinoNor.Tests
         /// <summary>A client who bought 3 days ago (so the round lists him), with a WhatsApp number.</summary>
         private static (int Codigo, string Apelido, string Numero) Cliente(string apelido)
         {
-            string fim = new Random().Next(1000, 9999).ToString();
+            int cod = (int)MySql.WriteMySqlGetId($"insert into clientes (nome, apelido) values ('{apelido}', '{apelido}')", 0);
+            // the number follows the client's code, so no two clients of a run share a phone
+            string fim = (1000 + cod % 9000).ToString();
             string numero = "55669999" + "9" + fim;
-            int cod = (int)MySql.WriteMySqlGetId($"insert into clientes (nome, apelido, cel) values ('{apelido}', '{apelido}', '(66) 99999-{fim}')", 0);
+            MySql.WriteMySql($"update clientes set cel = '(66) 99999-{fim}' where codigo = {cod}", 0);
             MySql.WriteMySql($"insert into vendasPed (IdCliente, DataVenda, DataVenc, Cancelado) values ({cod}, '{DateTime.Today.AddDays(-3):yyyy-MM-dd}', '{DateTime.Today.AddDays(-3):yyyy-MM-dd}', 0)", 0);
             return (cod, apelido, numero);
         }
