@@ -1,3 +1,4 @@
+using System.Reflection;
 using BrinoNor.Conf;
 
 // One collection on one worker thread: Mono's WinForms context posts to the thread that first made
@@ -18,9 +19,19 @@ namespace BrinoNor.Tests
         /// <summary>The answer given to the next modal dialogs (a MessageBox returns it).</summary>
         public static DialogResult Resposta = DialogResult.Cancel;
 
-        /// <summary>From now on, on this thread (xunit may run each class on another one), every modal dialog is answered with Resposta and closed.</summary>
+        /// <summary>From now on, on this thread (xunit may run each class on another one), every modal dialog is answered with Resposta and closed,
+        /// and the screens' awaits continue here.</summary>
         public static void FecharDialogos()
         {
+            // Mono's WinForms context posts every await's continuation through one control, made on the thread of the first
+            // form; after an async test xunit goes on on another pool thread, so the context gets a control of this thread.
+            var ponte = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            if (ponte?.GetValue(null) is Control { InvokeRequired: true })
+            {
+                var aqui = new Control();
+                aqui.CreateControl();
+                ponte.SetValue(null, aqui);
+            }
             // An Application.Exit from another thread (Principal refused by the licence server) stops this thread's timers: start it again.
             if (vigia != null) { vigia.Start(); return; }
             vigia = new System.Windows.Forms.Timer { Interval = 50 };
