@@ -1,8 +1,8 @@
 using System.Reflection;
 using BrinoNor.Conf;
 
-// One collection on one worker thread: Mono's WinForms context posts to the thread that first made
-// a form, so every test must run on that same thread.
+// One collection, one test at a time: the screens share Mono's one WinForms context (see Ui.FecharDialogos,
+// as xunit still moves on to another pool thread after an async test).
 [assembly: CollectionBehavior(CollectionBehavior.CollectionPerAssembly, MaxParallelThreads = 1)]
 
 namespace BrinoNor.Tests
