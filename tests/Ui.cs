@@ -54,7 +54,8 @@ namespace BrinoNor.Tests
         /// <summary>Settings and connection string as Program.Main builds them, on the MariaDB of .ci/run.</summary>
         public static void Conectar()
         {
-            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1" };
+            // The tests' own database, so a run never touches the program's (BRINONOR_TESTES_BANCO names another).
+            Config.ConfigSistema = new ConfigSistema { Host = "127.0.0.1", DataBase = Environment.GetEnvironmentVariable("BRINONOR_TESTES_BANCO") ?? "brinonor_testes" };
             MySql.ender_mysql = $"Server = {Config.ConfigSistema.Host};User id = {Config.ConfigSistema.Usuario};{SenhaBanco.ParteConexao}" +
                 $"Port = {Config.ConfigSistema.Porta};Database = {Config.ConfigSistema.DataBase};Allow User Variables=true;";
             MySql.Conexão = true;
