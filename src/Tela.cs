@@ -147,7 +147,7 @@ namespace BrinoNor
         }
 
         /// <summary>Cabeçalho e linhas da grelha no padrão CalteNia (cinza).</summary>
-        public static void EstilizarGrid(DataGridView dgv, bool zebrado = false)
+        public static void EstilizarGrid(DataGridView dgv, bool zebrado = false, bool leituraEscrita = false, bool resumo = false, bool comSeleçao = false)
         {
             dgv.EnableHeadersVisualStyles = false;
             dgv.BackgroundColor = FundoPainel;
@@ -176,6 +176,15 @@ namespace BrinoNor
             // The alternating colour is set only when zebrado is true. Otherwise every row stays
             // white.
             if (zebrado) dgv.AlternatingRowsDefaultCellStyle.BackColor = Color.FromArgb(232, 240, 248);
+            // leituraEscrita: the user edits in the grid. resumo: a read-only summary, whose selection
+            // is not shown unless comSeleçao asks for it.
+            if (leituraEscrita) dgv.ReadOnly = false;
+            if (resumo) dgv.ReadOnly = true;
+            if (resumo && !comSeleçao)
+            {
+                dgv.DefaultCellStyle.SelectionBackColor = dgv.DefaultCellStyle.BackColor;
+                dgv.DefaultCellStyle.SelectionForeColor = dgv.DefaultCellStyle.ForeColor;
+            }
         }
 
         /// <summary>Duas cores alternadas a cada grupo, de forma a

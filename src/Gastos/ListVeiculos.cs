@@ -33,7 +33,7 @@ namespace BrinoNor.Gastos
         public ListVeiculos()
         {
             InitializeComponent();
-            Tela.EstilizarGrid(dataGridView1);
+            Tela.EstilizarGrid(dataGridView1, leituraEscrita: true);
             Tela.EstilizarBotao(BtCadastar, Tela.Verde);
             // The timer is created in code rather than in components, so it is disposed here when
             // the form is disposed.

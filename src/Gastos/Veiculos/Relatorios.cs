@@ -20,7 +20,7 @@ public partial class Relatorios : Form, ITelaResponsiva, ITelaComPendencias
     {
         InitializeComponent();
         Tela.EstilizarGrid(dataGridView1);
-        Tela.EstilizarGrid(DgvResumo);
+        Tela.EstilizarGrid(DgvResumo, resumo: true);
         DgvResumo.BackgroundColor = Tela.FundoPainel;
         Tela.EstilizarBotao(BtPesquisar, Tela.Azul);
         Tela.EstilizarBotao(BtSalvar, Tela.Verde);

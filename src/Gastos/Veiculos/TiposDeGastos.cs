@@ -20,7 +20,7 @@ public partial class TiposDeGastos : Form
     public TiposDeGastos()
     {
         InitializeComponent();
-        EstilizarGrid(dataGridView1);
+        EstilizarGrid(dataGridView1, comSeleçao: true);
         EstilizarBotao(BtAddProd, Verde);
     }
 
