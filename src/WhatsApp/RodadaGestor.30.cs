@@ -164,6 +164,67 @@ internal sealed partial class RodadaGestor
         return na ?? UltimoDoHistorico();
     }
 
+    // Kept out of the build: RodadaGestor.41.cs holds the fuller RepetirPedido; this one calls members
+    // that exist nowhere in the code.
+#if false
+    private async Task<bool> RepetirPedido(ClienteRodada c, RodadaItem it, Entendimento e, string chat, string textoNovo)
+    {
+        Registrar($"🔁 {c.Apelido} pediu \"{Resumo1(textoNovo)}\" → {ReferenciaHistorico(e.Repetir)}.");
+        // Started without await; it runs apart and any failure in it never reaches this method.
+        Task.Run(() => AutoCalibrar(5));
+        BrinoNor.FenbeRo.PedidoRepetido? achado =
+            await Task.Run(() => BrinoNor.FenbeRo.PedidoServico.AchouRepetido(c.Codigo, e.Repetir));
+        if (achado == null)
+            return NaoRepetiu(c, it, chat, textoNovo, "não achei esse pedido na planilha", null);
+        // The cast assumes AchouRepetido always fills Data on a found order; a null there throws
+        // here.
+        string data = ((DateTime)achado.Data).ToString("yyyy-MM-dd");
+        string caminho = BrinoNor.FenbeRo.PedidoServico.LocalizarDiaLancamento(c.Codigo, data) ?? "";
+        if (caminho.Length == 0) ArduinoAlerta.AbrirSeEstiver(data);
+        Dia.RecebiOrigens[DateTime.Now.ToString("HH:mm:ss") + " copiando o pedido de " +
+                         ((DateTime)achado.Data).ToString("dd/MM") + " de " + c.Apelido + " (#" + c.Codigo + ").txt"] =
+            c.Codigo + " " + data;
+        List<string> linhas = await Task.Run(() => BrinoNor.FenbeRo.PedidoServico.Montar(0, achado.Itens));
+        OrdemData n = await Task.Run(() => BrinoNor.FenbeRo.PedidoServico.MonteOrdemData(c.Codigo, c.Apelido, linhas, data));
+        // Items that did not fit are saved and cleared, then added back after the price check, so
+        // VigentesEm only sees what entered.
+        List<string> nao = n.NaoEntraram;
+        n.NaoEntraram = new List<string>();
+        if (n.Ameacas.Count > 0)
+            return NaoRepetiu(c, it, chat, textoNovo, "não tenho preço de " + string.Join(", ", n.Ameacas), null);
+        // caminho goes by ref, so it may be changed to the file where the current prices were
+        // found, and that path is what gets recorded.
+        List<string> vigentes = await Task.Run(() => BrinoNor.FenbeRo.PedidoServico.VigentesEm(c.Codigo, ref caminho, n));
+        vigentes = vigentes.Concat(nao).ToList();
+        if (vigentes.Count == 0)
+            return NaoRepetiu(c, it, chat, textoNovo, "o preço que ele usava no pedido de " +
+                                                     ((DateTime)achado.Data).ToString("dd/MM") + " já não vale hoje", null);
+        DateTime hoje = BrinoNor.FenbeRo.PedidoServico.DataDoPedido();
+        // RecebiEm is set to now here, so the check below depends only on AgradeceuEm: the thanks
+        // goes out once per item.
+        it.LancouEm = it.RecebiEm = it.RespostaTs = Agora();
+        it.Destino = flagVenda ? "vitrine" : "planilha anterior"; it.Caminho = caminho; it.Aba = ""; it.Resposta = "ENTROU";
+        it.Entrega = hoje.ToString("yyyy-MM-dd"); it.Oc = FormOc.LerOc(caminho);
+        it.Codigos.Clear(); it.Codigos.AddRange(n.Codigos);
+        it.Nomes.Clear(); it.Nomes.AddRange(n.Nomes);
+        List<string> descr = Lista(vigentes);
+        it.Lancados.AddRange(descr);
+        Registrar($"🔁 Lancei de novo o pedido de {((DateTime)achado.Data):dd/MM} de {c.Apelido}: {Lista(vigentes)}.");
+        PessoasJaAvisadas.AdicionarMaisLoja(c.Codigo, achado.Itens);
+        AvisarResponsavel($"🔁 {c.Apelido} mandou {c.Artigo} de sempre: repeti o pedido de " +
+                          $"{((DateTime)achado.Data):dd/MM}. Lancei: {Lista(vigentes)}.");
+        // Setting RecebiEm just above makes the first condition always false; only AgradeceuEm
+        // decides whether a thanks is sent.
+        if (it.RecebiEm == 0 || it.AgradeceuEm == 0)    // só a 1ª resposta pra essa mensagem
+        {
+            EnviarPara(chat, c.Apelido, Agradecimento(c.Apelido) + PedindoFotoNegociacoes(c.Apelido, c.Codigo), SoDigitos(c.Telefone ?? ""));
+            it.RecebiEm = Agora();
+            it.AgradeceuEm = Agora();
+        }
+        return true;
+    }
+#endif
+
     private bool NaoRepetiu(ClienteRodada c, RodadaItem it, string chat, string textoNovo, string motivo, string msgCliente)
     {
         it.UltimaAcao = "Pediu para repetir um pedido — não entrei sozinho (" + motivo + "), confira";
@@ -203,6 +264,50 @@ internal sealed partial class RodadaGestor
         // A with-expression copies the record, so the Entendimento passed in is left unchanged.
         return e with { Tipo = "REPETIR", Repetir = r };
     }
+
+    // Kept out of the build: RodadaGestor.42.cs holds the fuller ReprocessarDesde; this one calls members
+    // that exist nowhere in the code.
+#if false
+    public async Task<(bool ok, string msg)> ReprocessarDesde(DateTime desde)
+    {
+        string esp = "";
+        await host.Cache.CarregarAsync(esp);
+        await host.CarregarChatsAsync();
+
+        List<string> ids = host.Cache.MensagensRecentes(desde)
+            .Where(k => host.Cache.Mensagens.TryGetValue(k, out MensagemCache m) &&
+                        (m.Sou || m.Remetente == host.MeuNumero)).ToList();
+        // When replaying from today, it carries on even without shop messages, so customer
+        // messages are still read again.
+        bool hojeEle = desde.Date == DateTime.Today;
+        if (ids.Count == 0 && !hojeEle)
+            return (false, $"Não achei mensagens da loja depois de {desde:HH:mm}.");
+
+        long ts = new DateTimeOffset(desde).ToUnixTimeSeconds();
+        // Must run before the lines below, which rebuild the day and sync on top of the state it
+        // rolls back.
+        EsquecerDesde(ts, desde, new HashSet<string>(ids));
+        // Calcula quem reentrou antes da pesquisa: sai "+novos" por si só quando
+        // um cliente sumiu e voltou.
+        int mais = NovosDesdeUltimoLote();
+        // Reprocessar pode levar vários minutos (leituras do Gemini): avisa o andamento.
+        avisarAndamento?.Invoke($"🔄 Reentendendo o dia desde {desde:HH:mm} "
+            + $"({ids.Count} mensagens +{mais} novos) — pode levar alguns minutos…");
+        // Tudo que reentra vira o novo padrão: a próxima vez que alguém falar, é em
+        // cima do dia refeito, sem repetir metade do que já foi resolvido.
+        ReconstruirPorHistorico(desde);
+        // Reentendimento refaz as mensagens e as correções: a auditoria que guardou
+        // o raciocínio e o que valeu está obsoleta.
+        AnotarPorBaixo("🔄 Correção pela ferramenta — o raciocínio das decisões acima neste lote foi refeito");
+        // The audit is cleared only after the note above has been added to it.
+        LimparAuditoriaDesde(desde);
+        // Raises the message limit to at least 2000, or double the replayed shop messages, so the
+        // sync does not stop before the cut.
+        int qtd = await SincronizarAsync(esp, true, maxMensagens: Math.Max(2000, ids.Count * 2));
+        avisarAndamento?.Invoke("✅ Varredura pronta — " + await PerguntasDoDiaAsync());
+        return (true, $"Refiz o dia desde {desde:HH:mm}: reentreguei {qtd} mensagens ao raciocínio (+{mais} novos).");
+    }
+#endif
 
     // Volta o dia para antes de `desde`: o que chegou depois é lido de novo.
     private void EsquecerDesde(long ts, DateTime desde, HashSet<string> ids)

@@ -10,12 +10,59 @@ namespace BrinoNor.WhatsApp
 {
     internal sealed partial class RodadaGestor
     {
+        // Kept out of the build, here and below: copies of local functions (AvancarEtapa is Etapa in
+        // RodadaGestor.2.cs) taking types and a JTxt that exist nowhere in the code; none is called.
+#if false
+        private void AvancarEtapa(string proxima, ref RodadaGestor.EstadoEtapas estado)
+        {
+            long agora = Environment.TickCount64;
+            // No time is recorded before the first stage starts. After that, each call closes the
+            // running stage with the ticks elapsed since its mark, then starts the next stage.
+            if (estado.etapaAtual.Length > 0)
+            {
+                estado.etapas.Add((estado.etapaAtual, agora - estado.marca));
+            }
+            estado.marca = agora;
+            estado.etapaAtual = proxima;
+            EtapaIa = proxima;
+        }
+#endif
+
         internal static string ListarApelidos(List<ClienteRodada> clientes)
         {
             // At most MaxLinhasNoTexto nicknames are listed, followed by a count of the rest. With
             // a limit of 3 and 5 clients, the output is "a, b, c e mais 2".
             return (string.Join(", ", clientes.Take(MaxLinhasNoTexto).Select((ClienteRodada c) => c.Apelido)) + ((clientes.Count > MaxLinhasNoTexto) ? $" e mais {clientes.Count - MaxLinhasNoTexto}" : ""));
         }
+
+#if false
+        private static void IncluirIndice(int indice, ref RodadaGestor.IndicesEscolhidos escolhidos)
+        {
+            // Negative indices are ignored and duplicates are dropped, so each index appears once,
+            // in the order it was first added.
+            if (indice >= 0 && !escolhidos.r.Contains(indice))
+            {
+                escolhidos.r.Add(indice);
+            }
+        }
+
+        internal static string TextoDoToken(JToken t) => JTxt(t);
+
+        private static void LinhaOk(string texto, ref RodadaGestor.RelatorioTexto relatorio)
+        {
+            relatorio.sb.AppendLine("✔  " + texto);
+        }
+
+        private static void LinhaErro(string texto, ref RodadaGestor.RelatorioTexto relatorio)
+        {
+            relatorio.sb.AppendLine("✖  " + texto);
+        }
+
+        private static void LinhaAviso(string texto, ref RodadaGestor.RelatorioTexto relatorio)
+        {
+            relatorio.sb.AppendLine("⚠  " + texto);
+        }
+#endif
 
         internal static string NumeroEnxuto(string s)
         {
@@ -41,11 +88,11 @@ namespace BrinoNor.WhatsApp
             return Regex.Replace(InterpretadorPedido.Norm(texto ?? ""), "[^a-z0-9 ]+", " ").Split(' ', StringSplitOptions.RemoveEmptyEntries);
         }
 
-        private static DateTime? DataCitada(Group dia, Group mes, Group ano, DateTime hoje)
+        private static DateTime? MontarData(Group dia, Group mes, Group ano, ref RodadaGestor.ContextoData contexto)
         {
             int d = int.Parse(dia.Value);
             int m = int.Parse(mes.Value);
-            int y = ano.Success ? int.Parse(ano.Value) : hoje.Year;
+            int y = ano.Success ? int.Parse(ano.Value) : contexto.hoje.Year;
             // A two-digit year is read as 20xx, so "24" becomes 2024. The check below runs on this
             // adjusted year.
             if (y < 100)
@@ -62,11 +109,23 @@ namespace BrinoNor.WhatsApp
             // A date written without a year is assumed to be in the past: anything more than 15
             // days ahead of today moves back one year. With today 10/01/2025, "20/12" becomes
             // 20/12/2024, while "20/01" stays 20/01/2025.
-            if (!ano.Success && data > hoje.AddDays(15d))
+            if (!ano.Success && data > contexto.hoje.AddDays(15d))
             {
                 data = data.AddYears(-1);
             }
             return data;
+        }
+
+#if false
+        internal static string TextoDoCampo(JToken t) => JTxt(t);
+#endif
+
+        private struct ContextoData { public DateTime hoje; }
+
+        private static DateTime? DataCitada(Group dia, Group mes, Group ano, DateTime hoje)
+        {
+            ContextoData contexto = new() { hoje = hoje };
+            return MontarData(dia, mes, ano, ref contexto);
         }
 
         private sealed record Ajuste(string Acao, string Texto);
