@@ -13,6 +13,18 @@ namespace BrinoNor
         }
     }
 
+    /// <summary>.NET raises CellValueChanged only when a cell's value changes; Mono's text cell raises it for an equal value too, so
+    /// a handler that writes its own cell back (GetPedidos' Quant) calls itself until the stack runs out.</summary>
+    public class ColunaDeTexto : System.Windows.Forms.DataGridViewTextBoxColumn
+    {
+        public ColunaDeTexto() => CellTemplate = new Celula();
+
+        class Celula : DataGridViewTextBoxCell
+        {
+            protected override bool SetValue(int linha, object valor) => Equals(GetValue(linha), valor) || base.SetValue(linha, valor);
+        }
+    }
+
     internal static class Compat
     {
         private static readonly ConditionalWeakTable<TextBox, string> Placeholders = new();

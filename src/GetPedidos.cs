@@ -15,6 +15,7 @@ using BrinoNor.Properties;
 using Google.Apis.Auth.OAuth2;
 using Google.Cloud.Vision.V1;
 using Newtonsoft.Json;
+using DataGridViewTextBoxColumn = BrinoNor.ColunaDeTexto;
 
 namespace BrinoNor
 {

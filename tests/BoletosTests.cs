@@ -225,6 +225,34 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Pedidos_importam_a_planilha_do_dia_pelo_link_salvo()
+        {
+            int cliente = NovoCliente("LINK DO DIA");
+            long prod = Inserir("insert into produtos(descricao,unidade,preco) values('RUCULA LINK','MC',3)");
+            Directory.CreateDirectory(Pasta);
+            string arq = Path.Combine(Pasta, "dia.xlsx");
+            using (var wb = new ClosedXML.Excel.XLWorkbook())
+            {
+                var ws = wb.AddWorksheet("Plan1");
+                ws.Cell(1, 3).Value = prod; ws.Cell(2, 1).Value = cliente; ws.Cell(2, 3).Value = 6;
+                wb.SaveAs(arq);
+            }
+            Ui.Fechados.Clear();
+            Clicar(Abrir(new Exel.Importar_Exel()), "BtGoogle");                // IMPORTAR EXCEL › Google Sheets: the saved links
+            Assert.Contains(Ui.Fechados, x => x.StartsWith("ListaPlanGoogleShets"));
+            // Each weekday's row there gets the sheet's link, as the user pastes it.
+            var lista = Abrir(new Exel.ListaPlanGoogleShets());
+            foreach (var r in Linhas(Campo<DataGridView>(lista, "DgvPlanilhas"))) r.Cells["Link"].Value = arq;
+
+            ConfigGerais.ConfigGeral.ConfigPlanilha.Origem = 1;                 // the day's sheet comes from its link
+            var pedidos = Campo<Panel>(Abrir(new Acertos.Acertos(new Panel())), "PanelControles").Controls.OfType<Acertos.Pedidos>().Single();
+            Clicar(pedidos, "BtImportarPlanilha");
+            string q = $"select i.Quant from vendasPed p join vendasItens i on i.Codigo = p.Codigo where p.IdCliente = {cliente}";
+            Assert.True(Ate(() => Sql(q).Rows.Count > 0), Avisos());
+            Assert.Equal(6m, Convert.ToDecimal(Um(q)));
+        }
+
+        [Fact]
         public void Venda_e_compra_do_mesmo_dia_acertam_juntas()
         {
             int cliente = NovoCliente("FEIRA DUPLA");

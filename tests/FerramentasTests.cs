@@ -233,8 +233,10 @@ namespace BrinoNor.Tests
             MySql.WriteMySql("delete from caixas_mov", 0);                   // no movements: the frequency mode
             MySql.WriteMySql("update caixas set Status = 0 where Status in (1, 3)", 0);
             CaixasComCliente(4, 5, 3);
-            using var grafico = new Grafico(0) { Size = new Size(900, 600) };
-            grafico.Show();
+            var f = AbrirFerramentas(out var tela);
+            using var _ = tela;
+            var grafico = Abrir<Grafico>(f, "BtCaixasGrafico");
+            Campo<ComboBox>(grafico, "CbTipo").SelectedIndex = 0;            // the user picks the frequency: a load after the first paint
             Ui.Esperar(200);
             var chart = Campo<Chart>(grafico, "chart");
             Assert.Contains(chart.Series[0].Points, p => p.AxisLabel == $"CX {Marca}3 (1 dias | 4 cx)" && p.YValue == 4);
@@ -257,6 +259,37 @@ namespace BrinoNor.Tests
             for (int i = 0; i < 100 && !Dica().Contains(Marca); i++) Ui.Esperar(50);
             Assert.Contains($"CX {Marca}3: 1 dia com perda (4 caixas)", Dica());
             Assert.True(cartao.Visible && ResumoCaixas.ModoFrequencia);
+        }
+
+        [Fact]
+        public void Pedidos_automaticos_exportam_para_a_planilha_do_dia()
+        {
+            string nome = new(Marca.Select(c => (char)('a' + c % 26)).ToArray());        // letters only: the interpreter reads digits as quantities
+            int cli = Exec($"insert into clientes (nome, apelido) values ('PA {Marca}', 'PA {Marca}')");
+            int[] prod = { Exec($"insert into produtos (descricao, QntEmbalagem, Sinonimos) values ('A{nome}', 1, '[\"a{nome}\"]')"),
+                Exec($"insert into produtos (descricao, QntEmbalagem, Sinonimos) values ('B{nome}', 1, '[\"b{nome}\"]')") };
+            string pasta = Config.ConfigSistema.CaminhoPlanilhas = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Marca)).FullName;
+            Config.ConfvendaCompra.ProximoDiaPlanilha = false;
+            Config.ConfvendaCompra.PlanOrientacaoVertical = true;
+            string caminho = Path.Combine(pasta, FenbeRo.PedidoServico.NomeDia(DateTime.Now.AddHours(6)).Replace('á', 'a') + ".xlsx");
+            using (var wb = new ClosedXML.Excel.XLWorkbook())
+            {
+                var ws = wb.AddWorksheet("Plan1");
+                ws.Cell(1, 3).Value = prod[0]; ws.Cell(1, 4).Value = prod[1]; ws.Cell(4, 1).Value = cli;
+                wb.SaveAs(caminho);
+            }
+            var f = AbrirFerramentas(out var janela);
+            using var _ = janela;
+            Campo<Panel>(f, "PanelMenu").Controls.OfType<Button>().Single(b => b.Text.Trim() == "Pedidos automáticos").PerformClick();
+            var g = Campo<Panel>(f, "PanelFormularios").Controls.OfType<GetPedidos>().Single();
+            Texto(g, "TxtPessoa", "PA " + Marca);
+            Chamar(g, "TxtPessoa_KeyDown", null, new KeyEventArgs(Keys.Enter));
+            Texto(g, "TxtPedidos", $"27 a{nome}\n50 b{nome}");
+            Clicar(g, "BtValidar");
+            Clicar(g, "BtExportarExel");
+            for (int i = 0; i < 200 && !Campo<Button>(g, "BtExportarExel").Enabled; i++) Ui.Esperar(50);
+            using var lido = new ClosedXML.Excel.XLWorkbook(caminho);
+            Assert.Equal((27.0, 50.0), (lido.Worksheet(1).Cell(4, 3).GetDouble(), lido.Worksheet(1).Cell(4, 4).GetDouble()));
         }
 
         [Fact]

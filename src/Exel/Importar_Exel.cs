@@ -44,6 +44,7 @@ namespace BrinoNor.Exel
 
         private readonly TextBox TxtCaminho = new() { Width = 420 };
         private readonly Button BtProcurar = new() { Text = "Procurar", Width = 100 };
+        private readonly Button BtGoogle = new() { Text = "Google Sheets", Width = 140 };
         private readonly ComboBox CbAba = new() { Width = 200, DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly DateTimePicker DtData = new() { Width = 200, Format = DateTimePickerFormat.Short };
         private readonly Button BtImportar = new() { Text = "Importar", Width = 120 };
@@ -54,17 +55,24 @@ namespace BrinoNor.Exel
             Text = "Importar Excel";
             var painel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, Padding = new Padding(20) };
             painel.Controls.AddRange(new Control[] {
-                new Label { Text = "Planilha (arquivo .xlsx ou link do Google Sheets)", AutoSize = true }, TxtCaminho, BtProcurar,
+                new Label { Text = "Planilha (arquivo .xlsx ou link do Google Sheets)", AutoSize = true }, TxtCaminho, BtProcurar, BtGoogle,
                 new Label { Text = "Aba", AutoSize = true }, CbAba,
                 new Label { Text = "Data de venda", AutoSize = true }, DtData, BtImportar, LblResultado });
             Controls.Add(painel);
             DtData.Value = Conf.Config.ConfvendaCompra.ProximoDiaPlanilha ? DateTime.Today.AddDays(1) : DateTime.Today;
             Tela.EstilizarBotao(BtProcurar);
+            Tela.EstilizarBotao(BtGoogle);
             Tela.EstilizarBotao(BtImportar);
             BtProcurar.Click += (s, e) =>
             {
                 using var dlg = new OpenFileDialog { Filter = "Excel|*.xlsx;*.xlsm" };
                 if (dlg.ShowDialog() == DialogResult.OK) { TxtCaminho.Text = dlg.FileName; CarregarAbas(); }
+            };
+            BtGoogle.Click += (s, e) =>
+            {
+                using var lista = new ListaPlanGoogleShets();
+                Sombra.ShowDialogComSombra(lista, this);
+                if (ListaPlanGoogleShets.LinkPlanilha.Length > 0) { TxtCaminho.Text = ListaPlanGoogleShets.LinkPlanilha; CarregarAbas(); }
             };
             TxtCaminho.Leave += (s, e) => CarregarAbas();
             BtImportar.Click += async (s, e) =>

@@ -62,7 +62,18 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public string LegendText { get; set; } = "";
         public Font Font { get; set; }
         public Color LabelForeColor { get; set; }
-        public List<DataPoint> Points { get; } = new();
+        public Colecao<DataPoint> Points { get; } = new();
+    }
+
+    /// <summary>Series and points repaint their chart when they change, as the real control's collections do.</summary>
+    public class Colecao<T> : System.Collections.ObjectModel.Collection<T>
+    {
+        internal Control Dono;
+        protected override void InsertItem(int i, T item) { base.InsertItem(i, item); Mudou(item); }
+        protected override void SetItem(int i, T item) { base.SetItem(i, item); Mudou(item); }
+        protected override void RemoveItem(int i) { base.RemoveItem(i); Mudou(default); }
+        protected override void ClearItems() { base.ClearItems(); Mudou(default); }
+        void Mudou(T item) { if (item is Series s) s.Points.Dono = Dono; Dono?.Invalidate(); }
     }
 
     public class HitTestResult
@@ -77,10 +88,10 @@ namespace System.Windows.Forms.DataVisualization.Charting
         public List<ChartArea> ChartAreas { get; } = new();
         public List<Legend> Legends { get; } = new();
         public List<Title> Titles { get; } = new();
-        public List<Series> Series { get; } = new();
+        public Colecao<Series> Series { get; }
         readonly List<(RectangleF area, Series serie, int ponto)> barras = new();
 
-        public Chart() { SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true); }
+        public Chart() { Series = new() { Dono = this }; SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true); }
 
         /// <summary>The bar under (x, y), as the last paint drew it.</summary>
         public HitTestResult HitTest(int x, int y)
