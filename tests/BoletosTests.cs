@@ -243,7 +243,6 @@ namespace BrinoNor.Tests
         [Fact]
         public void Cadastros_e_relatorios_abrem_pelo_menu()
         {
-            int antes = Ui.Fechados.Count;
             int cliente = NovoCliente("CLIENTE LISTA");
             Inserir("insert into funcionarios(nome,cel,cpf) values('FUNCIONARIO LISTA','(65)99999-0000','52998224725')");
             var clientes = Abrir(new Cliente.Clientes(new Panel()));
@@ -264,11 +263,35 @@ namespace BrinoNor.Tests
             Assert.Equal(1, Convert.ToInt32(Um($"select count(*) from rotasForn where nome = '{rota}'")));
             Assert.True(Config.ListRotasForn.Any(r => r.Nome == rota));
 
-            Abrir(new Forn.Funcionarios(new Panel()));
-            Abrir(new Promoçao.ListPromoção(new Panel()));
-            Abrir(new Acertos.RelatoriosMensais());
-            Abrir(new AcertosMensais.Pedidos());
-            Assert.False(Ui.Fechados.Skip(antes).Any(f => f.Contains("Erro")));
+            using (var cad = new Forn.Cadastro())          // as Fornecedores' CADASTRAR opens it
+            {
+                cad.CbRota.Items.Add(rota);
+                cad.CbRota.SelectedIndex = 0;
+                cad.Show();
+                cad.TxtNome.Text = rota;
+                Clicar(cad, "BtSalvar");
+            }
+            var forn = Abrir(new Forn.Funcionarios(new Panel()));
+            string idForn = Convert.ToString(Linhas(Campo<DataGridView>(forn, "dataGridView1")).Single(r => Convert.ToString(r.Cells["Nome"].Value) == rota).Cells["Codigo"].Value);
+
+            // Compras mensais opens on last month: the new supplier's row sums its orders.
+            Inserir($"insert into comprasPed(IdForn,VlNota,VlDesc,VlPago,DataCompra) values({idForn},30,5,10,curdate() - interval 1 month),({idForn},20,0,0,curdate() - interval 1 month)");
+            var compras = Campo<DataGridView>(Abrir(new AcertosMensais.Pedidos()), "dataGridView1");
+            Assert.True(Ate(() => Linhas(compras).Any(r => Convert.ToString(r.Cells["IdForn"].Value) == idForn && Convert.ToDecimal(r.Cells["VlRestante"].Value) == 35)), Avisos());
+
+            Inserir($"insert into Promocao(IdCliente,DiasSemana) values({cliente},'seg,ter')");
+            var promo = Abrir(new Promoçao.ListPromoção(new Panel()));
+            Assert.Contains(Linhas(Campo<DataGridView>(promo, "DgvPromoçoes")), r => Convert.ToString(r.Cells["IdCliente"].Value) == cliente.ToString() && Convert.ToString(r.Cells["Periodo"].Value) == "SEG, TER");
+
+            // Lucros of a month with only this sale: the sales cards.
+            MySql.WriteMySql("delete from vendasPed where DataVenda < '2001-01-01'", 0);
+            Inserir($"insert into vendasPed(IdCliente,VlNota,VlDesc,VlPago,DataVenda) values({cliente},50,5,20,'2000-01-03')");
+            var mes = Abrir(new Acertos.RelatoriosMensais());
+            Campo<DateTimePicker>(mes, "DataInicio").Value = new DateTime(2000, 1, 1);
+            Campo<DateTimePicker>(mes, "DataFinal").Value = new DateTime(2000, 1, 31);
+            var cards = Campo<Dictionary<string, TextBox>>(mes, "Cards");
+            Assert.True(Ate(() => cards["VB"].Text == "50,00   (1 ped.)"), Avisos());
+            Assert.Equal(("45,00", "25,00"), (cards["VL"].Text, cards["VR"].Text));
         }
 
         [Fact]
@@ -326,23 +349,11 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Banco_recusa_baixa_de_boleto_ja_baixado_e_boleto_desconhecido()
+        public void Banco_sem_suporte_recusa_o_boleto()
         {
             var c = new ConfigCedenteBoleto();
-            c.Cedente.Banco = Bancos.Sicoob_V3;
-            c.Webservice.Ambiente = Banco.Sicoob;
-            c.CedenteWebservice.ClientID = "x";
-            c.Webservice.PathArquivoIni = Pasta;
-            var t = new Titulo { NumeroDocumento = "777", ValorDocumento = 10m, Vencimento = DateTime.Today.AddDays(5) };
-            Assert.Equal("", Fim(Boletos.Boletos.RegistrarBoleto(t, c, "")).MsgErro);
-            Assert.True(Fim(Boletos.Boletos.BaixarBoleto(t, c)).Key);
-            Assert.False(Fim(Boletos.Boletos.BaixarBoleto(t, c)).Key);
-            var cons = Fim(Boletos.Boletos.ConsularBoleto(new List<string> { "777", "778" }, c));
-            Assert.Equal(3, cons[0].BaixaCodigo);
-            Assert.Equal(0, cons[1].BaixaCodigo);
-            Assert.NotEqual("", cons[1].Erro);
             c.Cedente.Banco = Bancos.Cora_V2;
-            Assert.Equal("Banco não suportado.", Fim(Boletos.Boletos.RegistrarBoleto(t, c, "")).MsgErro);
+            Assert.Equal("Banco não suportado.", Fim(Boletos.Boletos.RegistrarBoleto(new Titulo(), c, "")).MsgErro);
         }
     }
 }

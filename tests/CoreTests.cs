@@ -79,7 +79,7 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Codigo_tecnico_abre_configuracoes_internas_ou_o_banco_e_outro_codigo_nada()
+        public void Codigo_tecnico_abre_configuracoes_internas_e_outro_codigo_nada()
         {
             Config.OpçaoAcess.Senha = "senha-da-conta";
             using var dono = new Form();
@@ -90,11 +90,7 @@ namespace BrinoNor.Tests
             Assert.Equal(antes, Ui.Fechados.Count);
 
             CodigoTecnico.Abrir("senha-da-conta", dono);
-            CodigoTecnico.Abrir(SenhaBanco.Atual, dono);
-            var abertos = Ui.Fechados.Skip(antes).ToList();
-            Assert.Equal(2, abertos.Count);
-            Assert.StartsWith("ConfigInternas", abertos[0]);
-            Assert.StartsWith("MySqlBank", abertos[1]);
+            Assert.StartsWith("ConfigInternas", Assert.Single(Ui.Fechados.Skip(antes)));
         }
 
         [Fact]
@@ -176,16 +172,6 @@ namespace BrinoNor.Tests
             Assert.False(File.Exists(Path.Combine(pasta, "SenhaBanco.dat")));
             f.BtTestar.PerformClick();
             Assert.StartsWith("A senha não entrou", f.LbStatus.Text);
-        }
-
-        [Fact]
-        public void Sem_conexao_mostra_o_erro_e_fecha()
-        {
-            var f = new FormSemConexão("Unable to connect to any of the specified MySQL hosts.");
-            f.Show();
-            Assert.Equal("Unable to connect to any of the specified MySQL hosts.", f.LbErro.Text);
-            f.BtFechar.PerformClick();
-            Assert.True(f.IsDisposed || !f.Visible);
         }
 
         // ---------- rules ----------

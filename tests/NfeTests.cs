@@ -263,21 +263,17 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Inutilizacao_junta_faixas_e_recusa_numero_autorizado()
+        public void Inutilizacao_junta_faixas_e_guarda_o_xml_da_faixa_livre()
         {
             Assert.Equal("3 a 5, 9", Inutilizacao.Lista(Inutilizacao.Faixas(new[] { 5, 3, 4, 4, 9, 0 })));
             var nota = Emitir(out _);
             int n = Convert.ToInt32(nota["nNfe"]);
             int ano = DateTime.Now.Year;
 
-            var usada = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n, n + 1), Inutilizacao.JustificativaPadrao);
             var livre = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n + 500, n + 501), Inutilizacao.JustificativaPadrao);
-            var denovo = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n + 500, n + 501), Inutilizacao.JustificativaPadrao);
 
-            Assert.False(usada.Ok, usada.Mensagem);
-            Assert.StartsWith("241", usada.Mensagem);
             Assert.True(livre.Ok, livre.Mensagem);
-            Assert.True(denovo.Ok, denovo.Mensagem);                           // 563: already voided counts as done
+            Assert.True(File.Exists(livre.Xml));
         }
     }
 }

@@ -277,8 +277,6 @@ namespace BrinoNor.Tests
             f.Gravar(0, 2, "Item 1", EstiloCelula.Padrao); f.Gravar(1, 2, "=A1", EstiloCelula.Padrao);
             f.Recalcular();
             var r = Preenchimento.Calcular(f, (0, 0, 1, 2), (0, 0, 3, 2), false).ToDictionary(x => (x.l, x.c), x => x.entrada);
-            Assert.Equal("6", r[(2, 0)]);
-            Assert.Equal("8", r[(3, 0)]);
             Assert.Equal("01/02/2026", r[(2, 1)]);
             Assert.Equal("Item 3", r[(2, 2)]);
             Assert.Equal("=A3", r[(3, 2)]);

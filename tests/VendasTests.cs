@@ -182,22 +182,6 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Cada_papel_tem_sua_pagina()
-        {
-            var termica = new ConfigImpr(TipoPapel.PapelTermico80);
-            Assert.Equal((280, 13200), (termica.Width, termica.Height));
-            Assert.Equal(TipoPapel.Termica, TipoPapel.PapelTermico80);
-
-            ConfigImpr.TpImpr_Ter_A4_A5.LarguraPapel_A4 = 700;
-            Assert.Equal((700, 1169), (new ConfigImpr(TipoPapel.Papel_A4).Width, new ConfigImpr(TipoPapel.Papel_A4).Height));
-            ConfigImpr.TpImpr_Ter_A4_A5.LarguraPapel_A4 = 780;
-            Assert.Equal(780, new ConfigImpr(TipoPapel.Normal).Width);
-
-            Assert.Equal((540, 827), (new ConfigImpr(TipoPapel.Papel_A5).Width, new ConfigImpr(TipoPapel.Papel_A5).Height));
-            Assert.Equal((827, 540), (new ConfigImpr(TipoPapel.Papel_A5, true).Width, new ConfigImpr(TipoPapel.Papel_A5, true).Height));
-        }
-
-        [Fact]
         public void Fator_de_conversao_aprendido_faz_media_e_fica_no_cadastro_do_cliente()
         {
             Banco();

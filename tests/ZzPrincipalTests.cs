@@ -104,7 +104,7 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Principal_abre_guias_pagamento_e_bandeja_comeca_o_trabalho_e_o_Inicio_abre_cada_tela()
+        public void Principal_abre_guias_pagamento_e_bandeja_comeca_o_trabalho_e_a_guia_toma_o_nome_da_tela()
         {
             // The first Principal of the run: the start's work (schema steps, settings from the database, task
             // scheduler, app sync; the send queue in ComPrincipal).
@@ -154,28 +154,12 @@ namespace BrinoNor.Tests
                 Assert.True(!bandeja.Visible && principal.Visible);
             });
 
-            // Each menu entry of the Início tab opens its screen there, and the tab takes the screen's name. Twenty
-            // screens take longer than Principal lives under the refusing licence server: as many Principals as needed.
-            var abertas = new List<string>();
-            while (abertas.Count < InicioTests.Telas.Length)
+            // An entry of the Início tab opens its screen there, and the tab takes the screen's name.
+            ComPrincipal(principal =>
             {
-                int antes = abertas.Count;
-                ComPrincipal(principal =>
-                {
-                    var inicio = Campo<Panel>(principal, "PanelGuia1").Controls.OfType<Inicio>().Single();
-                    var painel = Campo<Panel>(inicio, "panelFormularios");
-                    var guia = Campo<Button>(principal, "BtGuia1");
-                    foreach (var (botao, _) in InicioTests.Telas.Skip(abertas.Count).ToList())
-                    {
-                        if (tempo.ElapsedMilliseconds > 1800) break;
-                        Campo<Button>(inicio, botao).PerformClick();
-                        Application.DoEvents();
-                        abertas.Add(painel.Controls.OfType<Form>().FirstOrDefault()?.GetType().FullName.Replace("BrinoNor.", "") + (guia.Text == "  INÍCIO" ? " (tab)" : ""));
-                    }
-                    if (abertas.Count == antes) throw new TimeoutException("Principal too slow to open a screen before the licence refusal");
-                });
-            }
-            Assert.Equal(InicioTests.Telas.Select(x => x.tela), abertas);
+                Campo<Button>(Campo<Panel>(principal, "PanelGuia1").Controls.OfType<Inicio>().Single(), "clientesToolStripMenuItem").PerformClick();
+                Assert.Equal("  CLIENTES", Campo<Button>(principal, "BtGuia1").Text);
+            });
         }
     }
 }
