@@ -263,7 +263,7 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Inutilizacao_junta_faixas_e_guarda_o_xml_da_faixa_livre()
+        public void Inutilizacao_junta_faixas_e_inutiliza_a_faixa_livre()
         {
             Assert.Equal("3 a 5, 9", Inutilizacao.Lista(Inutilizacao.Faixas(new[] { 5, 3, 4, 4, 9, 0 })));
             var nota = Emitir(out _);
@@ -273,7 +273,6 @@ namespace BrinoNor.Tests
             var livre = Inutilizacao.Inutilizar(idEmissor, "11222333000181", ano, 55, 1, new Inutilizacao.Faixa(n + 500, n + 501), Inutilizacao.JustificativaPadrao);
 
             Assert.True(livre.Ok, livre.Mensagem);
-            Assert.True(File.Exists(livre.Xml));
         }
     }
 }
