@@ -5,7 +5,8 @@ set -eu
 cd "$(dirname "$0")"
 bash .ci/mariadb.sh
 bash .ci/fonts.sh
+bash .ci/cups.sh
 [ -f bin/Debug/net48/BrinoNor.exe ] || dotnet build BrinoNor.csproj -nologo -v:q
-export MONO_IOMAP=all
+export LANG=pt_BR.UTF-8
 cd bin/Debug/net48
 if [ -n "${DISPLAY:-}" ]; then exec mono BrinoNor.exe "$@"; else exec xvfb-run -a mono BrinoNor.exe "$@"; fi

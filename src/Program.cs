@@ -98,7 +98,7 @@ namespace BrinoNor
                 Directory.CreateDirectory(Global.DiretorioConfigInterno);
 
             // On first run a default file is written so that Desserealizar has something to read.
-            if (!File.Exists(Global.DiretorioConfigInterno + @"\ConfigSistema.xml"))
+            if (!File.Exists(Path.Combine(Global.DiretorioConfigInterno, "ConfigSistema.xml")))
                 ConfigSistema.SerealizarConfig();
 
             // If deserialization fails, the program ends without opening any window.

@@ -72,7 +72,7 @@ namespace BrinoNor.Tests
             Ui.Esperar(200);
 
             Assert.Equal(antes + 1, Ui.Fechados.Count);
-            Assert.True(File.Exists(Path.Combine(pasta, "Chave.eas")));
+            Assert.True(File.Exists(pasta + "\\Chave.eas"));
             Assert.True(Campo<Button>(login, "BtLogin").Enabled);
             Assert.False(Config.OpçaoAcess.Acess);
             Assert.False(File.Exists(Path.Combine(pasta, "Infor.eas")));

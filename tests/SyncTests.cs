@@ -337,6 +337,9 @@ namespace BrinoNor.Tests
         public void App_manda_pedido_danfe_boleto_impressao_compra_e_edicao_de_planilha_e_recebe_o_catalogo()
         {
             int cli = NovoCliente("APP LOJA", "66988880000"), prod = NovoProduto("MAMAO APP", 3m);
+            using var whapi = WhapiServidor.Iniciar();       // the order PDF goes out through the gateway
+            WhatsApp.WhapiApi.Endereco = whapi.Endereco;
+            Config.ConfigWhatsApp.ApiKey = "chave-vendas";
             int forn = Exec("insert into fornecedores (nome, cel) values ('SITIO APP', '66977770000')");
             int venda = Exec($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cli}, now(), 6)");
             Exec($"insert into vendasitens (Codigo, IdProd, Quant, Preco) values ({venda}, {prod}, 2, 3)");
@@ -363,8 +366,9 @@ namespace BrinoNor.Tests
 
             string R(int id) => (bool)App.Resultados[id]["Ok"]! + " " + App.Resultados[id]["Resultado"];
             // the spreadsheet edit is imported before the first command; the order PDF goes to the fixed C:\BrinoNor\Tarefas (no such folder under Mono)
-            Assert.StartsWith($"False ✔ 1 cadastro(s) do app importado(s) antes de rodar.\n\nPedido {venda} - APP LOJA:\n  ✖ Enviar pedido em PDF no WhatsApp: erro: ", R(pedido));
-            Assert.Contains($"BrinoNor/Tarefas/Pedidos/Pedido_{venda}", R(pedido));
+            Assert.Equal($"True ✔ 1 cadastro(s) do app importado(s) antes de rodar.\n\nPedido {venda} - APP LOJA:\n  ✔ Enviar pedido em PDF no WhatsApp: na fila para 66988880000", R(pedido));
+            for (int i = 0; i < 300 && whapi.MensagensDe("5566988880000").Count == 0; i++) Ui.Esperar(50);
+            Assert.StartsWith($"Pedido_{venda}_", (string)whapi.MensagensDe("5566988880000").Single()["document"]["filename"]);   // the order PDF, sent
             Assert.Equal("False ✖ Uma nota não existe mais no BrinoNor.\n✖ Não achei o XML da nota 321 (o arquivo não está no caminho que o BrinoNor guardou).", R(danfe));
             Assert.Equal("False ✖ APP LOJA (boleto 555): não achei o PDF do boleto (ele ainda não foi gerado ou registrado no BrinoNor).", R(boletoPdf));
             Assert.Contains("✔ Imprimir pedido: enviado para a impressora", R(impressao));

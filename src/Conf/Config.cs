@@ -261,7 +261,7 @@ namespace BrinoNor.Conf
         // This reads Chave.eas first. A missing or unreadable file throws, which is caught below
         // and shown as a message.
         OpçaoAcess.IdUnico = GetIdUnico();
-        using (FileStream fileStream = new FileStream(Global.DiretorioConfigInterno + "\\Infor.eas", FileMode.Open)){
+        using (FileStream fileStream = new FileStream(Path.Combine(Global.DiretorioConfigInterno, "Infor.eas"), FileMode.Open)){
           byte[] iv = new byte[16];
           // The first 16 bytes are the IV written by Criptrografar.
           fileStream.Read(iv, 0, iv.Length);
