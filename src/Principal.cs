@@ -189,10 +189,8 @@ namespace BrinoNor
                             {
                                 int IdUsuario = (int)rowNFe["IdUsuario"];
                                 string Cliente = (string)rowNFe["Nome"];
-                                // The stored path may use "/" and is normalized to "\" before
-                                // File.Exists. A missing XML skips both channels without counting
-                                // an attempt.
-                                string CaminhoXml = ((string)rowNFe["CaminhoXml"]).Replace("/", "\\");
+                                // A missing XML skips both channels without counting an attempt.
+                                string CaminhoXml = (string)rowNFe["CaminhoXml"];
                                 string Cel = viewContato.WhatsApp.Contato.ToString().Replace("(", "").Replace(")", "").Replace("-", "");
 
                                 if (File.Exists(CaminhoXml))

@@ -127,8 +127,12 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Relatorios_lista_a_nota_do_dia_e_cancela_a_selecionada()
+        public void Relatorios_lista_a_nota_do_dia_manda_o_danfe_pelo_WhatsApp_e_cancela_a_selecionada()
         {
+            using var whapi = Stubs.WhapiServidor.Iniciar();
+            WhatsApp.WhapiApi.Endereco = whapi.Endereco;
+            Config.ConfigWhatsApp.ApiKey = "chave-vendas";
+            MySql.WriteMySql($"update clientes set cel = '66977776666' where codigo = {idCliente}", 0);
             var nota = Emitir(out _);
             string chave = (string)nota["ChaveNfe"];
             using var tela = new RelatoriosNfe();
@@ -140,6 +144,9 @@ namespace BrinoNor.Tests
 
             grid.ClearSelection();
             linha.Selected = true;
+            Campo<ToolStripMenuItem>(tela, "MnWhatsCliente").PerformClick();
+            for (int i = 0; i < 200 && whapi.MensagensDe("5566977776666").Count == 0; i++) Ui.Esperar(50);
+            Assert.Equal($"Danf - JOAO - {nota["nNfe"]}.pdf", (string)whapi.MensagensDe("5566977776666").Single()["document"]["filename"]);
             Ui.Resposta = DialogResult.Yes;
             try { Campo<ToolStripMenuItem>(tela, "cANCELARNFEToolStripMenuItem").PerformClick(); }
             finally { Ui.Resposta = DialogResult.Cancel; }
@@ -192,14 +199,9 @@ namespace BrinoNor.Tests
             string chave = (string)Emitir(out var erros, cliente)["ChaveNfe"];
             Assert.True(erros.Count == 0, string.Join("\n", erros));
 
-            // Under Mono, Directory.CreateDirectory(@"C:\BrinoNor\XmlCompras\<cnpj>\<yyyyMM>") makes one literal folder while
-            // the write looks in "C:/BrinoNor/XmlCompras/<cnpj>/<yyyyMM>/": the round runs in the test folder, where that tree is made.
-            string dir = Environment.CurrentDirectory;
             bool servidor = Config.ConfigSistema.PcServidor;
-            Directory.CreateDirectory(Path.Combine(pasta, "C:", "BrinoNor", "XmlCompras", cnpj, DateTime.Now.ToString("yyyyMM")));
             try
             {
-                Environment.CurrentDirectory = pasta;
                 Config.ConfigSistema.PcServidor = true;
                 using var principal = new Principal();
                 _ = principal.Handle;       // its labels are updated by Invoke, as on the shown screen (not shown: no Load)
@@ -226,7 +228,6 @@ namespace BrinoNor.Tests
             }
             finally
             {
-                Environment.CurrentDirectory = dir;
                 Config.ConfigSistema.PcServidor = servidor;
             }
         }

@@ -365,9 +365,7 @@ namespace BrinoNor.Tarefas
                 $" where nv.CodVenda = {p.CodVenda} and nr.Status = 100" +
                 " order by nr.Id desc limit 1");
             if (tabela.Columns.Count == 0 || tabela.Rows.Count == 0) return false;
-            // Paths are stored with forward slashes and turned back into Windows separators before
-            // use; the boletos paths follow the same rule.
-            p.CaminhoXml = (tabela.Rows[0]["CaminhoXml"]?.ToString() ?? "").Replace("/", "\\");
+            p.CaminhoXml = tabela.Rows[0]["CaminhoXml"]?.ToString() ?? "";
             p.ChaveNfe = tabela.Rows[0]["ChaveNfe"]?.ToString() ?? "";
             p.NumNfe = tabela.Rows[0]["nNfe"]?.ToString() ?? "";
             // Success depends on the XML path alone; a row with an empty path counts as "no note"
