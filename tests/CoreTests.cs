@@ -224,6 +224,20 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Backup_do_dia_fica_cifrado_na_pasta_de_backup()
+        {
+            Config.OpçaoAcess.Cpf = "529.982.247-25";
+            Config.ConfigSistema.UltimoBackup = DateTime.Today.AddDays(-1);
+            using var principal = new Principal();
+            _ = principal.Handle;
+            var backup = (Task)typeof(Principal).GetMethod("Backup", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(principal, null)!;
+            while (!backup.IsCompleted) Ui.Esperar(50);
+            var dia = Path.Combine(@"C:\BrinoNor\Backup", "52998224725", $"{DateTime.Today:ddd}".TrimEnd('.') + ".bsbk");
+            Assert.True(new FileInfo(dia).Length > 1000);
+            Assert.Equal(DateTime.Today, Config.ConfigSistema.UltimoBackup);
+        }
+
+        [Fact]
         public void Cofre_local_le_o_que_gravou_e_arquivo_estragado_da_nulo()
         {
             string arquivo = Path.Combine(pasta, "cofre.dat");

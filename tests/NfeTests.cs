@@ -278,6 +278,7 @@ namespace BrinoNor.Tests
             Assert.False(usada.Ok, usada.Mensagem);
             Assert.StartsWith("241", usada.Mensagem);
             Assert.True(livre.Ok, livre.Mensagem);
+            Assert.Contains("<cStat>102</cStat>", File.ReadAllText(livre.Xml));     // its XML kept in C:\BrinoNor\Inutilizacoes
             Assert.True(denovo.Ok, denovo.Mensagem);                           // 563: already voided counts as done
         }
     }

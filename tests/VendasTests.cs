@@ -105,6 +105,32 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Tabela_de_vendas_adiciona_o_produto_do_cliente_com_o_preco_digitado()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            int c = Inserir("insert into clientes (nome, apelido) values ('Cliente P', 'TAB P')");
+            int p = Inserir("insert into produtos (descricao, preco) values ('ALFACE TAB', 2)");
+            using var tab = new BrinoNor.TabVendas.TabVendas();
+            tab.Show();
+            var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            vigia.Stop();   // the dialog is filled in, not answered
+            using var digitar = new System.Windows.Forms.Timer { Interval = 20 };
+            digitar.Tick += (_, _) =>
+            {
+                if (Application.OpenForms.OfType<BrinoNor.TabVendas.AddProdCliente>().FirstOrDefault() is not { Visible: true } f) return;
+                digitar.Stop();
+                Campo<TextBox>(f, "TxtCliente").PlaceholderText = c.ToString();     // as choosing from the lists sets them
+                Campo<TextBox>(f, "TxtProd").PlaceholderText = p.ToString();
+                Campo<TextBox>(f, "TxtPreço").Text = "3,40";
+                Campo<Button>(f, "BtSalvar").PerformClick();
+            };
+            digitar.Start();
+            try { Chamar(tab, "Adicionar"); } finally { vigia.Start(); }
+            Assert.Equal(3.40m, Convert.ToDecimal(Ler($"select Preco from tabvendas where IdCliente = {c} and IdProd = {p}").Rows[0][0]));
+        }
+
+        [Fact]
         public void Tabela_de_compras_gera_um_pedido_por_fornecedor()
         {
             Banco();
