@@ -72,7 +72,7 @@ namespace BrinoNor.Tests
             Ui.Esperar(200);
 
             Assert.Equal(antes + 1, Ui.Fechados.Count);
-            Assert.True(File.Exists(Path.Combine(pasta, "Chave.eas")));
+            Assert.True(File.Exists(pasta + "\\Chave.eas"));
             Assert.True(Campo<Button>(login, "BtLogin").Enabled);
             Assert.False(Config.OpçaoAcess.Acess);
             Assert.False(File.Exists(Path.Combine(pasta, "Infor.eas")));
@@ -207,6 +207,20 @@ namespace BrinoNor.Tests
             bytes[bytes.Length - 20] ^= 1;
             File.WriteAllBytes(cifrado, bytes);
             Assert.IsType<CryptographicException>(Falha(() => CriptoBackup.Descriptografar(cifrado, volta, privada, "senha-forte-1")));
+        }
+
+        [Fact]
+        public void Backup_do_dia_fica_cifrado_na_pasta_de_backup()
+        {
+            Config.OpçaoAcess.Cpf = "529.982.247-25";
+            Config.ConfigSistema.UltimoBackup = DateTime.Today.AddDays(-1);
+            using var principal = new Principal();
+            _ = principal.Handle;
+            var backup = (Task)typeof(Principal).GetMethod("Backup", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(principal, null)!;
+            while (!backup.IsCompleted) Ui.Esperar(50);
+            var dia = Path.Combine(@"C:\BrinoNor\Backup", "52998224725", $"{DateTime.Today:ddd}".TrimEnd('.') + ".bsbk");
+            Assert.True(new FileInfo(dia).Length > 1000);
+            Assert.Equal(DateTime.Today, Config.ConfigSistema.UltimoBackup);
         }
 
         [Fact]
