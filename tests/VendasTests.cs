@@ -168,6 +168,21 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Foto_do_pedido_traz_o_nome_do_cliente()
+        {
+            int Tinta(string nome)
+            {
+                using var bmp = GeradorDocumento.GerarFoto(new DocumentoImpressao { Destinatario = nome }, 1);
+                int n = 0;
+                for (int x = 0; x < bmp.Width; x++)
+                    for (int y = 0; y < bmp.Height; y++) if (bmp.GetPixel(x, y).GetBrightness() < 0.5) n++;
+                return n;
+            }
+            // The same order with blanks for the name differs only where the name is drawn.
+            Assert.True(Tinta("MERCADO TINTA") > Tinta("             ") + 100);
+        }
+
+        [Fact]
         public void Rascunho_volta_como_foi_salvo_e_sem_itens_nao_conta()
         {
             var r = new Rascunho();

@@ -45,10 +45,10 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
         using var fmt = (StringFormat)Medidor.Clone();
         fmt.Alignment = alinha switch { AlinhaDoc.Centro => StringAlignment.Center, AlinhaDoc.Direita => StringAlignment.Far, _ => StringAlignment.Near };
         fmt.LineAlignment = StringAlignment.Near;
-        // 2 pt a mais na altura para não recortar descendentes na borda de baixo.
         using var b = new SolidBrush(cor);
-        // 2 pt is added to the height so descenders are not clipped at the bottom edge.
-        G.DrawString(texto, Fonte(fonte), b, new RectangleF((float)x, (float)y, (float)Math.Max(1, largura), (float)AlturaLinha(fonte) + 2), fmt);
+        // Height 0 leaves the height unbounded; libgdiplus draws no line in a box lower than its
+        // line height in device pixels, whatever the PageUnit.
+        G.DrawString(texto, Fonte(fonte), b, new RectangleF((float)x, (float)y, (float)Math.Max(1, largura), 0), fmt);
     }
 
     public void Retangulo(double x, double y, double largura, double altura, System.Drawing.Color? fundo, System.Drawing.Color? borda = null, double espessura = 0.6) {
