@@ -170,16 +170,11 @@ namespace BrinoNor.Tests
         [Fact]
         public void Foto_do_pedido_traz_o_nome_do_cliente()
         {
-            int Tinta(string nome)
-            {
-                using var bmp = GeradorDocumento.GerarFoto(new DocumentoImpressao { Destinatario = nome }, 1);
-                int n = 0;
-                for (int x = 0; x < bmp.Width; x++)
-                    for (int y = 0; y < bmp.Height; y++) if (bmp.GetPixel(x, y).GetBrightness() < 0.5) n++;
-                return n;
-            }
-            // The same order with blanks for the name differs only where the name is drawn.
-            Assert.True(Tinta("MERCADO TINTA") > Tinta("             ") + 100);
+            using var com = GeradorDocumento.GerarFoto(new DocumentoImpressao { Destinatario = "MERCADO TINTA" }, 2);
+            using var sem = GeradorDocumento.GerarFoto(new DocumentoImpressao { Destinatario = "             " }, 2);
+            var xs = Enumerable.Range(0, com.Width).Where(x => Enumerable.Range(0, com.Height).Any(y => com.GetPixel(x, y) != sem.GetPixel(x, y))).ToList();
+            // The name is drawn from the 20 pt margin, over 100 pt wide, at 2 px a point.
+            Assert.True(xs.Count > 0 && xs[0] >= 38 && xs[^1] - xs[0] > 200, string.Join(",", xs.Take(1).Concat(xs.Skip(xs.Count - 1))));
         }
 
         [Fact]

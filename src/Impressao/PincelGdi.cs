@@ -9,11 +9,16 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
     private readonly G G;
     private readonly StringFormat Medidor;
     private readonly Dictionary<FonteDoc, Font> Fontes = new();
+    private static readonly bool Mono = Type.GetType("Mono.Runtime") != null;
+    private readonly SizeF Escala;
 
     public PincelGdi(G g) {
         G = g;
         // Um ponto do documento é uma unidade do Graphics.
         G.PageUnit = GraphicsUnit.Point;
+        // libgdiplus (Mono) places text in device units whatever the PageUnit, and sizes a World font
+        // in them: a bitmap's pixels, or the points of the print surface (the one with no bounds).
+        if (Mono) Escala = G.VisibleClipBounds.IsEmpty ? new SizeF(1, 1) : new SizeF(G.DpiX / 72, G.DpiY / 72);
         G.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
         G.SmoothingMode = SmoothingMode.HighQuality;
         G.PixelOffsetMode = PixelOffsetMode.HighQuality;
@@ -30,14 +35,14 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
     private Font Fonte(FonteDoc f) {
         if (Fontes.TryGetValue(f, out var x)) return x;
         var estilo = (f.Negrito ? FontStyle.Bold : FontStyle.Regular) | (f.Italico ? FontStyle.Italic : FontStyle.Regular);
-        return Fontes[f] = new Font("Arial", (float)f.Tamanho, estilo, GraphicsUnit.Point);
+        return Fontes[f] = new Font("Arial", (float)f.Tamanho, estilo, Mono ? GraphicsUnit.World : GraphicsUnit.Point);
     }
 
     public double Medir(string texto, FonteDoc fonte) {
         return texto.Length == 0 ? 0 : G.MeasureString(texto, Fonte(fonte), PointF.Empty, Medidor).Width;
     }
 
-    public double AlturaLinha(FonteDoc fonte) => Fonte(fonte).GetHeight(G);
+    public double AlturaLinha(FonteDoc fonte) => Mono ? Fonte(fonte).GetHeight(72) : Fonte(fonte).GetHeight(G);
 
     public void Texto(string texto, FonteDoc fonte, System.Drawing.Color cor, double x, double y, double largura, AlinhaDoc alinha) {
         if (texto.Length == 0) return;
@@ -48,7 +53,10 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
         using var b = new SolidBrush(cor);
         // Height 0 leaves the height unbounded; libgdiplus draws no line in a box lower than its
         // line height in device pixels, whatever the PageUnit.
+        var estado = G.Save();
+        if (Mono) G.ScaleTransform(Escala.Width, Escala.Height, MatrixOrder.Append);
         G.DrawString(texto, Fonte(fonte), b, new RectangleF((float)x, (float)y, (float)Math.Max(1, largura), 0), fmt);
+        G.Restore(estado);
     }
 
     public void Retangulo(double x, double y, double largura, double altura, System.Drawing.Color? fundo, System.Drawing.Color? borda = null, double espessura = 0.6) {
