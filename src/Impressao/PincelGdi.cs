@@ -52,7 +52,7 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
         fmt.LineAlignment = StringAlignment.Near;
         using var b = new SolidBrush(cor);
         // Height 0 leaves the height unbounded; libgdiplus draws no line in a box lower than its
-        // line height in device pixels, whatever the PageUnit.
+        // line height in device units, whatever the PageUnit.
         var estado = G.Save();
         if (Mono) G.ScaleTransform(Escala.Width, Escala.Height);
         G.DrawString(texto, Fonte(fonte), b, new RectangleF((float)x, (float)y, (float)Math.Max(1, largura), 0), fmt);
