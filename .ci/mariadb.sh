@@ -10,6 +10,9 @@ port = 950
 user = root
 bind-address = 127.0.0.1
 lower_case_table_names = 1
+# MariaDB's defaults less STRICT_TRANS_TABLES: a date as System.Text.Json writes it ("2026-12-14T10:14:51.1+00:00")
+# then compares as in MySQL instead of failing the statement ("Truncated incorrect datetime value").
+sql_mode = ERROR_FOR_DIVISION_BY_ZERO,NO_AUTO_CREATE_USER,NO_ENGINE_SUBSTITUTION
 CNF
   (service mariadb start || service mysql start || (mysqld_safe >/dev/null 2>&1 &)) >/dev/null 2>&1 || true
   for i in $(seq 1 60); do mysqladmin ping >/dev/null 2>&1 && break; sleep 1; done

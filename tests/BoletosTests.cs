@@ -26,9 +26,6 @@ namespace BrinoNor.Tests
             Redes.GetRedes();
             Ui.Resposta = DialogResult.Yes;
             Ui.FecharDialogos();
-            // Lista de municípios (IBGE) que a ACBrLib instalada traz; aqui só a cidade dos clientes de teste.
-            Directory.CreateDirectory("ACBrLib");
-            if (!File.Exists("ACBrLib/Cidades.txt")) File.WriteAllText("ACBrLib/Cidades.txt", "5103403 CUIABA\n");
         }
 
         public void Dispose()
@@ -152,6 +149,26 @@ namespace BrinoNor.Tests
             var info = new InformasçoesBoleto(id);
             Abertas.Add(info);
             Assert.True(info.LstInfor.Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "PAGO"));
+        }
+
+        [Fact]
+        public void Boleto_registrado_sai_no_envio_programado_pelo_whatsapp()
+        {
+            using var whapi = WhapiServidor.Iniciar();
+            WhatsApp.WhapiApi.Endereco = whapi.Endereco;
+            Config.ConfigWhatsApp.ApiKey = "chave-vendas";
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            MySql.WriteMySql("delete from EnviosProgramados; update user_boletos set NumBoleto = 500", 0);   // a number the bank stand-in has not registered
+            int cliente = NovoCliente("EMPORIO PROGRAMADO");
+            Inserir($"insert into ContatosClientesAuto(IdCliente,Contato) values({cliente},'{{\"Boleto\":true,\"WhatsApp\":\"(65) 98888-0001\"}}')");
+            int id = Convert.ToInt32(NovoBoleto(cliente, "60,00")["Id"]);
+            Clicar(Relatorio(id), "RegistrarBoletoToolStripMenuItem");
+            Assert.True(Ate(() => Status(id) == 1), Avisos());
+
+            var envio = (Task)typeof(Principal).GetMethod("EnviarArquivoAutomatico", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!;
+            Assert.True(Ate(() => envio.IsCompleted, 30000));
+            Assert.Equal("document", (string)whapi.MensagensDe("5565988880001").Single()["type"]);
         }
 
         [Fact]

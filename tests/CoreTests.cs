@@ -98,6 +98,23 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Configuracao_geral_marcada_no_sistema_e_lida_de_volta()
+        {
+            InicioTests.Banco();
+            AtualizarBanco.Rodar();
+            ConfigGerais.GetConfigGeral();
+            using var f = new ConfigVendaCompra();
+            f.Show();
+            var cb = Campo<CheckBox>(f, "CbProdOrdemAlfabetica");
+            bool marcado = !cb.Checked;
+            cb.Checked = marcado;
+
+            ConfigGerais.ConfigGeral = new ConfigGerais();
+            Assert.True(ConfigGerais.GetConfigGeral());
+            Assert.Equal(marcado, ConfigGerais.ConfigGeral.Config_CompraVenda.ProdOrdemAlfabetica);
+        }
+
+        [Fact]
         public void Configuracoes_internas_salvam_a_conexao()
         {
             using var f = new ConfigInternas();

@@ -45,7 +45,7 @@ namespace BrinoNor.Conf
             string jsonUpdate = LiteralJson(valorParaSalvar);
 
             // 2. Prepara o caminho para o JSON_SET
-            string jsonValue = $"CAST('{LiteralJson(novoValor)}' AS JSON)";
+            string jsonValue = $"JSON_EXTRACT('{LiteralJson(novoValor)}', '$')";
             string colunaBase = "ConfigGerais";
             // A column holding invalid JSON or null is replaced by an empty object so JSON_SET has
             // a document to work on.
