@@ -165,6 +165,7 @@ namespace BrinoNor.Tests
             int id = Convert.ToInt32(NovoBoleto(cliente, "60,00")["Id"]);
             Clicar(Relatorio(id), "RegistrarBoletoToolStripMenuItem");
             Assert.True(Ate(() => Status(id) == 1), Avisos());
+            Ui.Esperar(1000);   // due once the server's clock (whole seconds) passes the time the slip was saved
 
             var envio = (Task)typeof(Principal).GetMethod("EnviarArquivoAutomatico", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!;
             Assert.True(Ate(() => envio.IsCompleted, 30000));
