@@ -420,7 +420,7 @@ namespace BrinoNor.Boletos
             DgvCidades.BringToFront();
             string Opc = TxtCidade.Text;
             int Count = 0;
-            using StreamReader Reader = new(Path.Combine(Environment.CurrentDirectory, "ACBrLib", "Cidades.txt"));
+            using StreamReader Reader = new(Environment.CurrentDirectory + "\\ACBrLib\\Cidades.txt");
             string? linha;
             while ((linha = Reader.ReadLine()) != null)
             {

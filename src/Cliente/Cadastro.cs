@@ -358,7 +358,7 @@ namespace BrinoNor.Cliente
 
             string pesquisa = TxtCidade.Text;
             int ind = 0;
-            string caminho = Path.Combine(Environment.CurrentDirectory, "ACBrLib", "Cidades.txt");
+            string caminho = Environment.CurrentDirectory + @"\ACBrLib\Cidades.txt";
             if (!File.Exists(caminho)) { DgvCidades.Visible = false; return; }
 
             using (StreamReader sr = new(caminho))

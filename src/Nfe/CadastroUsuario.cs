@@ -752,7 +752,7 @@ namespace BrinoNor.Nfe
             int linha = 0;
   
 
-            using System.IO.StreamReader file = new System.IO.StreamReader(Path.Combine(Environment.CurrentDirectory, "ACBrLib", "Cidades.txt"));
+            using System.IO.StreamReader file = new System.IO.StreamReader(Environment.CurrentDirectory + "\\ACBrLib\\Cidades.txt");
             string line;
             while ((line = file.ReadLine()) != null)
             {
