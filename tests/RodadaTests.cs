@@ -221,5 +221,19 @@ namespace BrinoNor.Tests
             Assert.True(confere("segredo-do-robo"));
             Assert.False(confere("segredo-errado"));
         }
+
+        [Fact]
+        public void Oferta_pronta_vai_aos_clientes_quando_o_responsavel_responde_ENVIAR()
+        {
+            var cli = Cliente("RODADA OFERTA " + Guid.NewGuid().ToString("N").Substring(0, 4).ToUpper());
+            using var aba = new Panel { Size = new Size(1200, 800) };
+            using var tela = AbrirConversa(aba);
+            var g = Robo(tela);
+            // the offer as the robot keeps it when it asks "Responda ENVIAR para mandar ou CANCELAR."
+            g.Dia.Ofertas.Add(new OfertaPendente { Id = 1, Mensagem = "Coentro fresco hoje", Clientes = { cli.Codigo }, Apelidos = { cli.Apelido }, Celulares = { cli.Numero.Substring(2) } });
+            Assert.True((bool)typeof(RodadaGestor).GetMethod("ResponderOferta", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(g, new object[] { whapi.Numero + "@s.whatsapp.net", "ENVIAR" }));
+            Ate(() => whapi.MensagensDe(cli.Numero).Count > 0);
+            Assert.Equal("Coentro fresco hoje", (string)whapi.MensagensDe(cli.Numero).Single()["text"]["body"]);
+        }
     }
 }

@@ -85,11 +85,11 @@ internal sealed partial class RodadaGestor
     private static readonly Regex RxOferta = Rx(@"\b(manda|mande|envia|envie|dispara|divulga)\w*\b.{0,40}\b(oferta|promocao)\b|^oferta\b");
     private static readonly Regex RxRecado = Rx(@"\b(manda|mande|envia|envie|dispara|avisa|avise|passa|passe)\w*\b.{0,40}\b(recado|aviso|mensagem|comunicado)\b|^recado\b|^aviso\b");
     private static readonly Regex RxParaTodos = Rx(@"\b(pra|para|a) (todos|todo mundo|todas|os clientes|as lojas)\b");
-    private static readonly Regex RxEnviarOferta = Rx(@"^\s*(#?p?\d+\s*)?(envia|envie|manda|mande|pode (mandar|enviar)|dispara|sim|ok|confirmo|vai)\b");
+    private static readonly Regex RxEnviarOferta = Rx(@"^\s*(#?p?\d+\s*)?(enviar?|envie|mandar?|mande|pode (mandar|enviar)|dispara|sim|ok|confirmo|vai)\b");
     private static readonly Regex RxCancelarOferta = Rx(@"^\s*(#?p?\d+\s*)?(cancela\w*|nao (manda|envia)\w*|desist\w*|esquece|nao)\b");
     private static readonly Regex RxGravarPromo = Rx(@"^\s*(sim|s|pode|grava\w*|confirm\w*|ok|isso|lanca\w*|cria|salva\w*)\b");
     private static readonly Regex RxDescartarPromo = Rx(@"^\s*(nao|n|cancela\w*|descart\w*|esquece|desist\w*|deixa)\b");
-    private static readonly Regex RxSimResp = Rx(@"^\s*(sim|s|pode|ok|confirm\w*|isso|manda|envia|aprova\w*|lanca\w*|autoriz\w*|claro)\b");
+    private static readonly Regex RxSimResp = Rx(@"^\s*(sim|s|pode|ok|confirm\w*|isso|mandar?|enviar?|aprova\w*|lanca\w*|autoriz\w*|claro)\b");
     private static readonly Regex RxNaoResp = Rx(@"^\s*(nao|n|cancela\w*|recus\w*|nega\w*|segura|espera|desist\w*)\b");
     private static readonly Regex RxSimTarefa = Rx(@"^\s*(sim|s|pode|ok|confirm\w*|isso|executa\w*|roda|faz|manda|vai)\b");
     private static readonly Regex RxNaoTarefa = Rx(@"^\s*(nao|n|cancela\w*|nenhuma|desist\w*|esquece|deixa)\b");
