@@ -311,5 +311,29 @@ namespace BrinoNor.Tests
             typeof(ManutencaoMemoria).GetMethod("Manter", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, new object[] { "teste", false });
             Assert.True(System.Text.RegularExpressions.Regex.IsMatch(File.ReadAllText(log), @"antes: ws [\d,.]+ MB .* depois: .*\(sem devolver ao Windows\) \|\| teste"), File.ReadAllText(log));
         }
+
+        [Fact]
+        public void Foto_de_pedido_impresso_vira_as_linhas_do_pedido()
+        {
+            var f = AbrirFerramentas(out var janela);
+            using var _ = janela;
+            Campo<Panel>(f, "PanelMenu").Controls.OfType<Button>().Single(b => b.Text.Trim() == "Pedidos automáticos").PerformClick();
+            var tela = Campo<Panel>(f, "PanelFormularios").Controls.OfType<GetPedidos>().Single();
+            File.WriteAllText(@"C:\Microsoft Explorer\ChaveIaGoogle.json", "{\"type\":\"authorized_user\",\"client_id\":\"a\",\"client_secret\":\"b\",\"refresh_token\":\"c\"}");
+            string foto = Path.Combine(Path.GetTempPath(), Marca + ".png");
+            using (var bmp = new Bitmap(600, 200))
+            using (var g = Graphics.FromImage(bmp)) { g.Clear(Color.White); g.DrawString("2 COENTRO\n5 ALFACE", new Font(FontFamily.GenericSansSerif, 36), Brushes.Black, 20, 20); bmp.Save(foto); }
+            // the photo's name is typed in the file dialog and Open pressed (the dialog closer waits meanwhile)
+            var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+            vigia.Stop();
+            using var escolha = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
+            escolha.Tick += (_, _) => { foreach (var d in Application.OpenForms.OfType<Form>().Where(d => d.Modal).ToList()) { d.ActiveControl.Text = foto; ((Button)d.AcceptButton).PerformClick(); } };
+            Clicar(tela, "BtImageIa");
+            vigia.Start();
+            var pedido = Campo<TextBox>(tela, "TxtPedidos");
+            for (int i = 0; i < 300 && pedido.Text.Length == 0; i++) Ui.Esperar(50);
+            File.Delete(@"C:\Microsoft Explorer\ChaveIaGoogle.json");
+            Assert.Equal(new[] { "2", "COENTRO", "5", "ALFACE" }, pedido.Lines.Where(l => l.Length > 0));
+        }
     }
 }

@@ -1,19 +1,13 @@
-// Stands in for Google.Cloud.Vision.V1 (not served): the document text is read by Gemini (Google.GenAI) with the program's Gemini key and address (Transcricao.EnderecoGemini).
+// Stands in for Google.Cloud.Vision.V1 (not served): the image's text is read by Tesseract OCR (Debian's tesseract-ocr with its Portuguese data), run on the image file.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 
 namespace Google.Cloud.Vision.V1
 {
     public sealed class Image
     {
-        public byte[] Bytes;
-        public string Mime;
-        public static Image FromFile(string caminho) => new()
-        {
-            Bytes = File.ReadAllBytes(caminho),
-            Mime = Path.GetExtension(caminho).ToLowerInvariant() switch { ".png" => "image/png", ".gif" => "image/gif", ".bmp" => "image/bmp", _ => "image/jpeg" }
-        };
+        public string Caminho;
+        public static Image FromFile(string caminho) => new() { Caminho = caminho };
     }
 
     public sealed class ImageAnnotatorClientBuilder
@@ -26,18 +20,11 @@ namespace Google.Cloud.Vision.V1
     {
         public static IEnumerable<string> DefaultScopes { get; } = new[] { "https://www.googleapis.com/auth/cloud-vision" };
 
-        /// <summary>Null when there is no Gemini key or no text; each word becomes a Word of one-character Symbols.</summary>
+        /// <summary>Null when the image has no text; each word becomes a Word of one-character Symbols.</summary>
         public TextAnnotation DetectDocumentText(Image image)
         {
-            var chave = BrinoNor.WhatsApp.Transcricao.ChaveGemini();
-            if (chave == null) return null;
-            var conteudo = new Google.GenAI.Types.Content
-            {
-                Role = "user",
-                Parts = new() { Google.GenAI.Types.Part.FromBytes(image.Bytes, image.Mime), new Google.GenAI.Types.Part { Text = "Transcreva todo o texto desta imagem, linha por linha, sem comentários." } }
-            };
-            var resposta = new Google.GenAI.Client(apiKey: chave, httpOptions: new Google.GenAI.Types.HttpOptions { BaseUrl = BrinoNor.WhatsApp.Transcricao.EnderecoGemini }).Models.GenerateContentAsync("gemini-2.5-flash", conteudo).GetAwaiter().GetResult();
-            var palavras = (resposta.Text ?? "").Split(new[] { ' ', '\n', '\r', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
+            using var ocr = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("tesseract", $"\"{image.Caminho}\" stdout -l por") { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8 });
+            var palavras = ocr.StandardOutput.ReadToEnd().Split(new[] { ' ', '\n', '\r', '\t', '\f' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (palavras.Length == 0) return null;
             var paragrafo = new Paragraph();
             paragrafo.Words.AddRange(palavras.Select(p => { var w = new Word(); w.Symbols.AddRange(p.Select(c => new Symbol { Text = c.ToString() })); return w; }));
