@@ -136,6 +136,26 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Pedido_agendado_dos_fornecedores_chega_a_fila_com_os_itens()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            using var fila = Stubs.FilaWhatsAppServidor.Iniciar();
+            Environment.SetEnvironmentVariable("BRINONOR_FILA_WHATSAPP", fila.Endereco);
+            int f = Inserir("insert into fornecedores (nome, cel) values ('SITIO FILA', '66999997000')");
+            int p = Inserir("insert into produtos (descricao, preco) values ('ALFACE FILA', 1)");
+            MySql.WriteMySql($"insert into tabcompras (IdProd, IdForn, Preco, manha, tarde) values ({p},{f},2.00,1,1)", 0);
+            using var tela = new BrinoNor.TabCompra.EnviarPedidoWhatsApp();
+            tela.Show();
+            Campo<RadioButton>(tela, "RbAgendar").Checked = true;
+            Campo<Button>(tela, "BtEnviarWhatsApp").PerformClick();
+            Esperar(() => fila.Fila.Count > 0);
+            Environment.SetEnvironmentVariable("BRINONOR_FILA_WHATSAPP", null);
+            var pedido = fila.Fila.Single().Corpo["messages"].Single(m => (int)m["IdForn"] == f);
+            Assert.Equal("ALFACE FILA", (string)pedido["Itens"].Single()["Produto"]);
+        }
+
+        [Fact]
         public void Pdf_do_pedido_sai_na_pasta_com_o_cliente_e_os_itens()
         {
             Banco();

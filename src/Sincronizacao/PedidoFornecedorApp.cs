@@ -225,11 +225,12 @@ internal static class PedidoFornecedorApp
         using var cliente = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         using var corpo = new StringContent(json, Encoding.UTF8, "application/json");
         // Each call uses a new GUID in the query string, so every request URL is unique.
-        // BRINONOR_FILA_WHATSAPP aponta para outro servidor de fila (o substituto local).
-        string fila = Environment.GetEnvironmentVariable("BRINONOR_FILA_WHATSAPP") is { Length: > 0 } e ? e : "https://pedidos.example/WhatsApp/enqueue.php";
-        var resp = await cliente.PostAsync($"{fila}?id={Guid.NewGuid()}", corpo);
+        var resp = await cliente.PostAsync($"{Fila("https://pedidos.example/WhatsApp/enqueue.php")}?id={Guid.NewGuid()}", corpo);
         return resp.IsSuccessStatusCode ? (true, "") : (false, resp.StatusCode.ToString());
     };
+
+    // BRINONOR_FILA_WHATSAPP aponta para outro servidor de fila (o substituto local).
+    internal static string Fila(string fixo) => Environment.GetEnvironmentVariable("BRINONOR_FILA_WHATSAPP") is { Length: > 0 } e ? e : fixo;
 
     // Escapa barra invertida e apóstrofo para o insert.
     internal static string Escapar(string s) => s.Replace("\\", "\\\\").Replace("'", "''");

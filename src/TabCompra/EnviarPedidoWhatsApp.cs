@@ -296,7 +296,7 @@ public partial class EnviarPedidoWhatsApp : Form
 		var json = Newtonsoft.Json.JsonConvert.SerializeObject(enqueueJson);
 		var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
 
-		var postResp = await client.PostAsync("https://whatsapp-queue.example/WhatsApp/enqueue.php?id=" + messageId, content);
+		var postResp = await client.PostAsync(Sincronizacao.PedidoFornecedorApp.Fila("https://whatsapp-queue.example/WhatsApp/enqueue.php") + "?id=" + messageId, content);
 		if (!postResp.IsSuccessStatusCode)
 		{
 			MessageBox.Show(postResp.StatusCode.ToString());
