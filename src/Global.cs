@@ -99,7 +99,7 @@ namespace BrinoNor
         {
             try
             {
-                var enderecos = await Dns.GetHostAddressesAsync("www.google.com");
+                var enderecos = await Dns.GetHostAddressesAsync(new Uri(WhatsApp.WhapiApi.Endereco).Host);
                 return enderecos.Length > 0;
             }
             catch { return false; }

@@ -177,5 +177,17 @@ namespace BrinoNor.Tests
             }
             Assert.Equal(InicioTests.Telas.Select(x => x.tela), abertas);
         }
+
+        [Fact]
+        public void Fila_de_envios_do_Principal_manda_pelo_gateway()
+        {
+            using var whapi = Stubs.WhapiServidor.Iniciar();
+            WhatsApp.WhapiApi.Endereco = whapi.Endereco;
+            Config.ConfigWhatsApp.ApiKeyCompra = "chave-compras";
+            MySql.WriteMySql("insert into MsgEnviarWhatsApp (Cel, Msg, Nome) values ('(66) 99999-0002', 'Pedido da fila', 'SITIO FILA')", 0);
+            // Principal's first pass of the send queue sends it, then finds nothing more to send
+            try { ComPrincipal(_ => Assert.Equal("Pedido da fila", (string)whapi.MensagensDe("5566999990002").Single()["text"]["body"])); }
+            finally { MySql.WriteMySql("delete from MsgEnviarWhatsApp where Msg = 'Pedido da fila'", 0); }
+        }
     }
 }
