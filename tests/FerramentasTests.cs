@@ -247,7 +247,7 @@ namespace BrinoNor.Tests
             Assert.Contains(Ui.Fechados, x => x.StartsWith("RelatoriosCaixa"));
 
             // The start page's card takes the same data.
-            using var janela = new Form { Size = new Size(1280, 800) };
+            using var janela = new Form { Size = new Size(1280, 800), StartPosition = FormStartPosition.Manual };   // not where Mono stacks the next window: the card needs the whole width
             var inicio = new Inicio(new Button()) { TopLevel = false, Dock = DockStyle.Fill, Visible = true };
             janela.Controls.Add(inicio);
             janela.Show();
