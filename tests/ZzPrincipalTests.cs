@@ -183,7 +183,7 @@ namespace BrinoNor.Tests
         {
             using var whapi = Stubs.WhapiServidor.Iniciar();
             WhatsApp.WhapiApi.Endereco = whapi.Endereco;
-            Config.ConfigWhatsApp.ApiKeyCompra = "chave-compras";
+            MySql.WriteMySql("update conf set configWhatsApp = '{\"ApiKeyCompra\":\"chave-compras\"}'", 0);   // the token Principal reads at its start
             MySql.WriteMySql("insert into MsgEnviarWhatsApp (Cel, Msg, Nome) values ('(66) 99999-0002', 'Pedido da fila', 'SITIO FILA')", 0);
             // Principal's first pass of the send queue sends it, then finds nothing more to send
             try { ComPrincipal(_ => Assert.Equal("Pedido da fila", (string)whapi.MensagensDe("5566999990002").Single()["text"]["body"])); }
