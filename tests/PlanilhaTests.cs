@@ -1,3 +1,4 @@
+using System.Drawing.Printing;
 using System.Reflection;
 using BrinoNor.Conf;
 using BrinoNor.PlanilhaOnline;
@@ -283,6 +284,30 @@ namespace BrinoNor.Tests
             // Um número só copia; com Ctrl vira série.
             Assert.Equal("2", Preenchimento.Calcular(f, (0, 0, 0, 0), (0, 0, 1, 0), false)[0].entrada);
             Assert.Equal("3", Preenchimento.Calcular(f, (0, 0, 0, 0), (0, 0, 1, 0), true)[0].entrada);
+        }
+
+        /// <summary>A preview whose page counts in points, not in its device's pixels, as a printer's page does.</summary>
+        class PreviaEmPontos : PreviewPrintController
+        {
+            public override Graphics OnStartPage(PrintDocument d, PrintPageEventArgs e)
+            {
+                var g = base.OnStartPage(d, e);
+                g.PageUnit = GraphicsUnit.Point;
+                return g;
+            }
+        }
+
+        [Fact]
+        public void Folha_impressa_traz_o_texto_das_celulas()
+        {
+            var f = new Folha();
+            f.Gravar(10, 3, "MMMM", EstiloCelula.Padrao);
+            f.Recalcular();
+            using var d = new ImpressaoFolha([f]) { PrintController = new PreviaEmPontos() };
+            d.Print();
+            using var bmp = (Bitmap)((PreviewPrintController)d.PrintController).GetPreviewPageInfo()[0].Image;
+            // D11 starts 3 x 88 and 10 x 21 model units (1/96 inch) past the 100 pt margin: at 4/3 px a point, x 500, y 425.
+            Assert.Contains(Enumerable.Range(505, 100), x => Enumerable.Range(428, 24).Any(y => bmp.GetPixel(x, y).GetBrightness() < 0.5));
         }
     }
 }

@@ -9,16 +9,14 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
     private readonly G G;
     private readonly StringFormat Medidor;
     private readonly Dictionary<FonteDoc, Font> Fontes = new();
-    private static readonly bool Mono = Type.GetType("Mono.Runtime") != null;
+    internal static readonly bool Mono = Type.GetType("Mono.Runtime") != null;
     private readonly SizeF Escala;
 
     public PincelGdi(G g) {
         G = g;
         // Um ponto do documento é uma unidade do Graphics.
         G.PageUnit = GraphicsUnit.Point;
-        // libgdiplus (Mono) places text in device units whatever the PageUnit, and sizes a World font
-        // in them: a bitmap's pixels, or the points of the print surface (the one with no bounds).
-        if (Mono) Escala = G.VisibleClipBounds.IsEmpty ? new SizeF(1, 1) : new SizeF(G.DpiX / 72, G.DpiY / 72);
+        if (Mono) Escala = EscalaTexto(G);
         G.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
         G.SmoothingMode = SmoothingMode.HighQuality;
         G.PixelOffsetMode = PixelOffsetMode.HighQuality;
@@ -30,6 +28,18 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
         // Trailing spaces are counted, and text is never wrapped or clipped, so the measured width
         // is the single-line width.
         Medidor.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces | StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+    }
+
+    /// <summary>
+    /// libgdiplus (Mono) places text in device units whatever the PageUnit, and sizes a World font
+    /// in them: a bitmap's pixels, or the points of the print surface (the one with no bounds). This
+    /// is how many of them make a page unit: a point, or a Display unit (a bitmap's pixel, or 1/100
+    /// inch on the print surface).
+    /// </summary>
+    internal static SizeF EscalaTexto(G g) {
+        var tela = g.PageUnit == GraphicsUnit.Display;
+        if (g.VisibleClipBounds.IsEmpty) return tela ? new SizeF(.72f, .72f) : new SizeF(1, 1);
+        return tela ? new SizeF(1, 1) : new SizeF(g.DpiX / 72, g.DpiY / 72);
     }
 
     private Font Fonte(FonteDoc f) {
@@ -53,10 +63,18 @@ internal sealed class PincelGdi : IPincelDoc, IDisposable {
         using var b = new SolidBrush(cor);
         // Height 0 leaves the height unbounded; libgdiplus draws no line in a box lower than its
         // line height in device units, whatever the PageUnit.
-        var estado = G.Save();
-        if (Mono) G.ScaleTransform(Escala.Width, Escala.Height);
-        G.DrawString(texto, Fonte(fonte), b, new RectangleF((float)x, (float)y, (float)Math.Max(1, largura), 0), fmt);
-        G.Restore(estado);
+        Escrever(G, texto, Fonte(fonte), b, new RectangleF((float)x, (float)y, (float)Math.Max(1, largura), 0), fmt, Escala);
+    }
+
+    /// <summary>
+    /// DrawString, under libgdiplus (Mono) scaled by <see cref="EscalaTexto"/> and not clipped to
+    /// its box, which libgdiplus would clip in device units.
+    /// </summary>
+    internal static void Escrever(G g, string texto, Font fonte, Brush b, RectangleF r, StringFormat fmt, SizeF escala) {
+        var estado = g.Save();
+        if (Mono) { g.ScaleTransform(escala.Width, escala.Height); fmt.FormatFlags |= StringFormatFlags.NoClip; }
+        g.DrawString(texto, fonte, b, r, fmt);
+        g.Restore(estado);
     }
 
     public void Retangulo(double x, double y, double largura, double altura, System.Drawing.Color? fundo, System.Drawing.Color? borda = null, double espessura = 0.6) {

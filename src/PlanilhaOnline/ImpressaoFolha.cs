@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
+using BrinoNor.Impressao;
 
 namespace BrinoNor.PlanilhaOnline;
 
@@ -23,6 +24,7 @@ internal sealed class ImpressaoFolha : PrintDocument
     private readonly List<int> ordem = [];
     private readonly Dictionary<(string, float, bool, bool, bool), Font> fontes = [];
     private readonly Dictionary<Folha, AvaliadorCondicional?> avaliadores = [];
+    private SizeF escalaTexto;
 
     private AvaliadorCondicional? Avaliador(Folha f)
         => avaliadores.TryGetValue(f, out var a) ? a : avaliadores[f] = AvaliadorCondicional.Para(f);
@@ -238,6 +240,7 @@ internal sealed class ImpressaoFolha : PrintDocument
     {
         base.OnPrintPage(e);
         var g = e.Graphics!;
+        escalaTexto = PincelGdi.EscalaTexto(g);
         // Pagination happens on the first page only, when MarginBounds from the printer is known;
         // the list is cleared at the end so a reprint paginates again.
         if (pagina == 0 && paginas.Count == 0)
@@ -342,8 +345,8 @@ internal sealed class ImpressaoFolha : PrintDocument
         if (extCab > 0)
             using (var fnt = new Font("Segoe UI", 10, FontStyle.Bold))
             using (var sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Near, Trimming = StringTrimming.EllipsisCharacter, FormatFlags = StringFormatFlags.NoWrap })
-                g.DrawString(Campos(cfg.Cabecalho, f.Nome, DocumentName, idx + 1, paginas.Count, agora),
-                    fnt, Brushes.Black, new RectangleF(e.MarginBounds.Left, e.MarginBounds.Top, e.MarginBounds.Width, extCab), sf);
+                PincelGdi.Escrever(g, Campos(cfg.Cabecalho, f.Nome, DocumentName, idx + 1, paginas.Count, agora),
+                    fnt, Brushes.Black, new RectangleF(e.MarginBounds.Left, e.MarginBounds.Top, e.MarginBounds.Width, extCab), sf, escalaTexto);
         var rodape = cfg.RodapeModo == 1 ? $"Página {idx + 1} de {paginas.Count}"
                : cfg.RodapeModo == 2 ? null
                : cfg.RodapeModo == 3 ? Campos(cfg.RodapeTexto ?? "", f.Nome, DocumentName, idx + 1, paginas.Count, agora)
@@ -351,8 +354,8 @@ internal sealed class ImpressaoFolha : PrintDocument
         if (!string.IsNullOrWhiteSpace(rodape))
             using (var rf = new Font("Segoe UI", 8))
             using (var rs = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Far, Trimming = StringTrimming.EllipsisCharacter, FormatFlags = StringFormatFlags.NoWrap })
-                g.DrawString(rodape,
-                    rf, Brushes.Gray, new RectangleF(e.MarginBounds.Left, e.MarginBounds.Bottom - extRod, e.MarginBounds.Width, extRod), rs);
+                PincelGdi.Escrever(g, rodape,
+                    rf, Brushes.Gray, new RectangleF(e.MarginBounds.Left, e.MarginBounds.Bottom - extRod, e.MarginBounds.Width, extRod), rs, escalaTexto);
 
         pagina++;
         e.HasMorePages = pagina < ordem.Count;
@@ -385,7 +388,7 @@ internal sealed class ImpressaoFolha : PrintDocument
                 if (!est.Quebrar) sfr.FormatFlags |= StringFormatFlags.NoWrap;
                 // After rotating by -90 the width and height of the cell swap, so the text box is
                 // Height by Width with 3 units of padding.
-                g.DrawString(s, fonte, pin, new RectangleF(3, 0, r.Height - 6, r.Width), sfr);
+                PincelGdi.Escrever(g, s, fonte, pin, new RectangleF(3, 0, r.Height - 6, r.Width), sfr, escalaTexto);
                 return;
             }
             var area = new RectangleF(r.X + 3, r.Y + 1, r.Width - 6, r.Height - 2);
@@ -434,7 +437,7 @@ internal sealed class ImpressaoFolha : PrintDocument
                 Trimming = StringTrimming.None
             };
             if (!est.Quebrar) sf.FormatFlags |= StringFormatFlags.NoWrap;
-            g.DrawString(s, fonte, pin, area, sf);
+            PincelGdi.Escrever(g, s, fonte, pin, area, sf, escalaTexto);
         }
         finally { g.Restore(estado); }
     }
