@@ -155,6 +155,19 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Boleto_sicoob_registrado_mostra_a_linha_digitavel()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            int id = Convert.ToInt32(NovoBoleto(NovoCliente("EMPORIO LINHA"), "60,00")["Id"]);
+            Clicar(Relatorio(id), "RegistrarBoletoToolStripMenuItem");
+            Assert.True(Ate(() => Status(id) == 1), Avisos());
+            var info = new InformasçoesBoleto(id);
+            Abertas.Add(info);
+            Assert.Equal(47, info.LstInfor.Items.Cast<ListViewItem>().Single(i => i.Text == "Linha digitável").SubItems[1].Text.Length);
+        }
+
+        [Fact]
         public void Boleto_bradesco_registrado_e_baixado_e_outro_cancelado()
         {
             Cedente(Bancos.Bradesco);
@@ -222,6 +235,29 @@ namespace BrinoNor.Tests
             Clicar(pago, "BtMarcarPago");
             Assert.Equal(40m, Convert.ToDecimal(Um($"select VlPago from vendasPed where Codigo = {ped}")));
             Assert.Equal(0, Convert.ToInt32(Um($"select count(*) from vendasItens where Codigo = {ped} and not pg")));
+        }
+
+        [Fact]
+        public void Media_de_precos_dos_pedidos_selecionados()
+        {
+            int cliente = NovoCliente("SACOLAO MEDIA");
+            long prod = Inserir("insert into produtos(descricao,unidade,preco) values('CEBOLA MEDIA','KG',3)");
+            var peds = new[] { (4, 3), (6, 5) }.Select(q =>
+            {
+                long p = Inserir($"insert into vendasPed(IdCliente,VlNota,DataVenda) values({cliente},{q.Item1 * q.Item2},curdate())");
+                Inserir($"insert into vendasItens(Codigo,IdProd,Quant,Preco) values({p},{prod},{q.Item1},{q.Item2})");
+                return p;
+            }).ToList();
+            var tela = Abrir(new Acertos.Acertos(new Panel()));
+            Campo<ComboBox>(tela, "CbPeriodo").SelectedIndex = 1;   // HOJE
+            var pedidos = Campo<Panel>(tela, "PanelControles").Controls.OfType<Acertos.Pedidos>().Single();
+            var grid = Campo<DataGridView>(pedidos, "dataGridView1");
+            bool Nosso(DataGridViewRow r) => peds.Contains(Convert.ToInt64(r.Cells["CodVenda"].Value));
+            Assert.True(Ate(() => Linhas(grid).Count(Nosso) == 2), Avisos());
+            grid.ClearSelection();
+            foreach (var r in Linhas(grid).Where(Nosso)) r.Selected = true;
+            var linha = Ui.NoModal<Acertos.MediaPreços>(() => Clicar(pedidos, "MediaPreçoToolStripMenuItem")).Tabela.Rows[0];
+            Assert.Equal("CEBOLA MEDIA 10.00 4.20 3.00 5.00", string.Join(" ", linha.ItemArray.Select(v => Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture))));
         }
 
         [Fact]

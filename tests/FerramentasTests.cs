@@ -67,6 +67,15 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Outras_ferramentas_de_nfe_so_oferecem_telas_que_trabalham()
+        {
+            var f = AbrirFerramentas(out var janela);
+            using var _ = janela;
+            var outras = Abrir<Ferramentas.Nfe.FerramentasNfe>(f, "BtNfeFerramentas");
+            Assert.Equal(["Manifesto do destinatário"], outras.Controls[0].Controls.Cast<Control>().Select(b => b.Text));
+        }
+
+        [Fact]
         public void Lancar_gastos_o_relatorio_marca_pago_e_resume_por_categoria()
         {
             var f = AbrirFerramentas(out var janela);

@@ -231,6 +231,25 @@ namespace BrinoNor.Tests
             }
         }
 
+        [Fact]
+        public void Emitente_novo_guarda_a_uf_da_nfe_e_a_mantem_ao_editar()
+        {
+            using var lista = new Usuarios();
+            lista.Show();
+            string Uf() { var n = new ACBrNFe(Path.Combine(pasta, $"ACBrLib{MySql.ReadMySql("select max(Id) from usuarios", 0).Rows[0][0]}.ini"), ""); n.ConfigLer(""); return n.Config.DFe.UF; }
+            Ui.NoModal<CadastroUsuario>(() => Campo<Button>(lista, "BtCadastar").PerformClick(), c =>
+            {
+                c.TxtApelido.Text = "EMISSOR UF";
+                Campo<ComboBox>(c, "cmbUfDestino").SelectedItem = "MT";
+                Campo<Button>(c, "BtSalvar").PerformClick();
+            });
+            Assert.Equal("MT", Uf());
+            var grid = Campo<DataGridView>(lista, "dataGridView1");
+            Ui.NoModal<CadastroUsuario>(() => typeof(Usuarios).GetMethod("Editar", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(lista, [grid.RowCount - 1]),
+                c => Campo<Button>(c, "BtSalvar").PerformClick());
+            Assert.Equal("MT", Uf());
+        }
+
         // ---------- rules ----------
 
         [Fact]

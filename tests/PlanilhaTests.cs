@@ -151,6 +151,22 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Inserir_linha_pelo_menu_leva_o_intervalo_da_formula()
+        {
+            var (tela, grade, pasta, aba) = Abrir();
+            try
+            {
+                foreach (var v in new[] { "1", "2", "3", "=SOMA(A1:A3)" }) Digitar(grade, v);
+                grade.IrPara(0, 0);
+                ((ToolStripMenuItem)Menu(tela, "Inserir", "Linha acima")).PerformClick();
+                Assert.Equal(6.0, grade.Folha.Celula(4, 0).Valor);
+                Ui.Esperar(1200);
+                Assert.Equal("=SOMA(A2:A4)", NoBanco(pasta, aba).EntradaEm(4, 0));
+            }
+            finally { tela.Close(); }
+        }
+
+        [Fact]
         public void Mudanca_de_outra_pessoa_chega_na_tela_aberta_e_fica_marcada()
         {
             var (tela, grade, pasta, aba) = Abrir();

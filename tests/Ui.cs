@@ -61,6 +61,29 @@ namespace BrinoNor.Tests
             MySql.Conexão = true;
         }
 
+        /// <summary>Runs abrir; once the modal T it opens is loaded and idle, does what the user does in it (acao), closes it and returns it;
+        /// other modal boxes get Resposta.</summary>
+        public static T NoModal<T>(Action abrir, Action<T> acao = null) where T : Form
+        {
+            T achado = null;
+            vigia.Stop();
+            using var t = new System.Windows.Forms.Timer { Interval = 50 };
+            t.Tick += (_, _) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f is not T).ToList())
+                { Fechados.Add(f.GetType().Name + ": " + f.Text); f.DialogResult = Resposta; f.Close(); }
+            };
+            // Application.Idle comes from the dialog's own loop, not from a DoEvents inside its Load.
+            EventHandler ocioso = (_, _) =>
+            {
+                if (achado == null && Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Modal) is T x) { achado = x; acao?.Invoke(x); x.Close(); }
+            };
+            t.Start();
+            Application.Idle += ocioso;
+            try { abrir(); } finally { Application.Idle -= ocioso; vigia.Start(); }
+            return achado;
+        }
+
         /// <summary>Runs the message loop for a while, so timers and BeginInvoke calls run.</summary>
         public static void Esperar(int ms)
         {

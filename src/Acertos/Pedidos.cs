@@ -784,7 +784,7 @@ namespace BrinoNor.Acertos
         private void MediaPreçoToolStripMenuItem_Click(object sender, EventArgs e)
         {
             if (dataGridView1.SelectedRows.Count == 0) return;
-            MediaPreços MPs = new(ListaCodigos(LinhasSelecionadas()), Venda);
+            MediaPreços MPs = new(string.Join(",", LinhasSelecionadas().Select(r => Convert.ToInt32(r.Cells["CodVenda"].Value))), Venda);
             Sombra.ShowDialogComSombra(MPs, this);
         }
 

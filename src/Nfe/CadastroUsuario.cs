@@ -110,7 +110,7 @@ namespace BrinoNor.Nfe
             // unboxes, so the column must come back as Int32.
             if (IdUsuario < 1)
             {
-                DataTable dx = MySql.ReadMySql("select max(codigo) from usuarios",1);
+                DataTable dx = MySql.ReadMySql("select max(Id) from usuarios",1);
                 if (dx.Rows.Count == 0) return;
                 IdUsuario = (int)dx.Rows[0][0];
             }
@@ -399,7 +399,6 @@ namespace BrinoNor.Nfe
                 n.Config.PathSchemas = "";
                 n.Config.IdCSC = "";
                 n.Config.CSC = "";
-                n.Config.DFe.UF = cmbUfDestino.Text;
                 n.Config.SSLType = ACBrLib.Core.DFe.SSLType.LT_TLSv1_2;
                 n.Config.Timeout = 5000;
                 n.Config.Visualizar = false;

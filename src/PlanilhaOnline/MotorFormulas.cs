@@ -468,7 +468,7 @@ internal static class MotorFormulas {
                     int pa = cres ? na : nb, pb = cres ? nb : na;
                     sb.Append(eixo == 'L' ? RefTexto(pa, c1, t[i].AbsL, t[i].AbsC) : RefTexto(l1, pa, t[i].AbsL, t[i].AbsC));
                     // Copies the original text between the corners, spaces included.
-                    sb.Append(formula, t[i].Fim, t[i + 1].Inicio - t[i].Fim); // o ":"
+                    sb.Append(formula, t[i].Fim, outro.Inicio - t[i].Fim); // o ":"
                     sb.Append(eixo == 'L' ? RefTexto(pb, c2, outro.AbsL, outro.AbsC) : RefTexto(l2, pb, outro.AbsL, outro.AbsC));
                 }
                 p = outro.Fim; i += 2;

@@ -1,4 +1,4 @@
-// Stands in for the ACBrLib.Boleto wrapper (not served): only the enums the slip code uses, stored as ints.
+// Stands in for the ACBrLib .NET wrappers (not served): NF-e building, signing and SEFAZ's answers, DF-e and e-mail (the NFe files), and here the boleto enums the slip code uses, stored as ints.
 namespace ACBrLib.Boleto
 {
     public enum TipoDesconto { tdNaoConcederDesconto, ValorFixoAteDataInformada, PercentualAteDataInformada }

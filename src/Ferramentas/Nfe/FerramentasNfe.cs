@@ -11,7 +11,6 @@ namespace BrinoNor.Ferramentas.Nfe
             foreach (var (texto, criar) in new (string, Func<Form>)[]
             {
                 ("Manifesto do destinatário", () => new BrinoNor.Nfe.ManifestoDest()),
-                ("Enviar XML", () => new BrinoNor.Nfe.EnviarXml()),
             })
             {
                 var bt = new Button { Text = texto, Width = 280, Height = 40 };

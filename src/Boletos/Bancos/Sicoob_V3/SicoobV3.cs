@@ -139,13 +139,16 @@ namespace BrinoNor.Boletos.Bancos.Sicoob_V3
                 if (!Ok(status)) return new RetornoRegistroPadrao { MsgErro = Erro(status, texto) };
                 var r = JsonSerializer.Deserialize<RetornoBoletoSicoobV3>(texto, Json)?.Resultado;
                 if (r == null) return new RetornoRegistroPadrao { MsgErro = "Resposta do Sicoob sem resultado: " + Resumo(texto, 300) };
+                var pdf = GravarPdf(titulo, r, config, Num(titulo.NumeroDocumento).ToString());
+                string pathIni = Path.Combine(config.Webservice.PathArquivoIni, "BoletosIni", "Boleto" + titulo.NumeroDocumento + ".txt");
+                if (File.Exists(pathIni)) File.WriteAllText(pathIni, Newtonsoft.Json.JsonConvert.SerializeObject(titulo));
                 return new RetornoRegistroPadrao
                 {
                     Valor = r.Valor,
                     CodigoBarras = r.CodigoBarras ?? "",
                     LinhaDigitavel = r.LinhaDigitavel ?? "",
                     QrCode = r.QrCode ?? "",
-                    PdfBoleto = GravarPdf(titulo, r, config, Num(titulo.NumeroDocumento).ToString())
+                    PdfBoleto = pdf
                 };
             }
             catch (HttpRequestException ex) { return new RetornoRegistroPadrao { MsgErro = "Não foi possível conectar ao Sicoob: " + MotivoDe(ex) }; }
