@@ -158,6 +158,7 @@ namespace BrinoNor.Tests
         public void Boleto_sicoob_registrado_mostra_a_linha_digitavel()
         {
             Cedente(Bancos.Sicoob_V3);
+            MySql.WriteMySql("update user_boletos set NumBoleto = 5000", 0);   // a number no other slip of the run registers
             Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
             int id = Convert.ToInt32(NovoBoleto(NovoCliente("EMPORIO LINHA"), "60,00")["Id"]);
             Clicar(Relatorio(id), "RegistrarBoletoToolStripMenuItem");

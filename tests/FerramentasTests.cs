@@ -62,17 +62,10 @@ namespace BrinoNor.Tests
             };
             foreach (var (botao, tela) in esperado)
                 Assert.IsType(tela, Abrir<Form>(f, botao));
+            // Outras ferramentas offers only tools that work.
+            Assert.Equal(["Manifesto do destinatário"], Abrir<Ferramentas.Nfe.FerramentasNfe>(f, "BtNfeFerramentas").Controls[0].Controls.Cast<Control>().Select(b => b.Text));
             Campo<Panel>(f, "PanelMenu").Controls.OfType<Button>().Single(b => b.Text.Trim() == "Pedidos automáticos").PerformClick();
             Assert.IsType<GetPedidos>(Campo<Panel>(f, "PanelFormularios").Controls.OfType<Form>().Single());
-        }
-
-        [Fact]
-        public void Outras_ferramentas_de_nfe_so_oferecem_telas_que_trabalham()
-        {
-            var f = AbrirFerramentas(out var janela);
-            using var _ = janela;
-            var outras = Abrir<Ferramentas.Nfe.FerramentasNfe>(f, "BtNfeFerramentas");
-            Assert.Equal(["Manifesto do destinatário"], outras.Controls[0].Controls.Cast<Control>().Select(b => b.Text));
         }
 
         [Fact]
