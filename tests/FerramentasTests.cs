@@ -62,6 +62,8 @@ namespace BrinoNor.Tests
             };
             foreach (var (botao, tela) in esperado)
                 Assert.IsType(tela, Abrir<Form>(f, botao));
+            // Outras ferramentas offers only tools that work.
+            Assert.Equal(["Manifesto do destinatário"], Abrir<Ferramentas.Nfe.FerramentasNfe>(f, "BtNfeFerramentas").Controls[0].Controls.Cast<Control>().Select(b => b.Text));
             Campo<Panel>(f, "PanelMenu").Controls.OfType<Button>().Single(b => b.Text.Trim() == "Pedidos automáticos").PerformClick();
             Assert.IsType<GetPedidos>(Campo<Panel>(f, "PanelFormularios").Controls.OfType<Form>().Single());
         }
