@@ -69,7 +69,7 @@ namespace BrinoNor
                 && n[13] - '0' == Digito(n, 13, new[] { 6, 5, 4, 3, 2, 9, 8, 7, 6, 5, 4, 3, 2 });
         }
 
-        public static bool ValidaCpf(string cpf)
+        public static bool ValidaCPF(string cpf)
         {
             string n = new string((cpf ?? "").Where(char.IsDigit).ToArray());
             if (n.Length != 11 || n.Distinct().Count() == 1) return false;
@@ -80,7 +80,7 @@ namespace BrinoNor
         /// <summary>CPF (11 dígitos) ou CNPJ (14 dígitos).</summary>
         public static bool ValidaDocumento(string documento)
         {
-            return ValidaCpf(documento) || ValidaCnpj(documento);
+            return ValidaCPF(documento) || ValidaCnpj(documento);
         }
 
         private static int Digito(string numeros, int quantos, int[] pesos)

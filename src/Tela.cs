@@ -147,7 +147,7 @@ namespace BrinoNor
         }
 
         /// <summary>Cabeçalho e linhas da grelha no padrão CalteNia (cinza).</summary>
-        public static void EstilizarGrid(DataGridView dgv, bool zebrado = false, bool leituraEscrita = false, bool resumo = false, bool comSeleçao = false)
+        public static void EstilizarGrid(DataGridView dgv, bool zebrado = false, bool leituraEscrita = false, bool resumo = false, bool comSeleçao = false, bool topo = false)
         {
             dgv.EnableHeadersVisualStyles = false;
             dgv.BackgroundColor = FundoPainel;
@@ -185,6 +185,8 @@ namespace BrinoNor
                 dgv.DefaultCellStyle.SelectionBackColor = dgv.DefaultCellStyle.BackColor;
                 dgv.DefaultCellStyle.SelectionForeColor = dgv.DefaultCellStyle.ForeColor;
             }
+            // topo: the text of each cell sits at the top of its row.
+            if (topo) dgv.DefaultCellStyle.Alignment = DataGridViewContentAlignment.TopLeft;
         }
 
         /// <summary>Duas cores alternadas a cada grupo, de forma a

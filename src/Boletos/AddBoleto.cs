@@ -266,7 +266,7 @@ namespace BrinoNor.Boletos
         }
         private void IniciarArquivoIni()
         {
-            if (ValidaCpf(Titulo.Pagador.CNPJCPF))
+            if (ValidaCPF(Titulo.Pagador.CNPJCPF))
             {
                 CbPessoaFisica.Checked = true;
             }

@@ -617,4 +617,6 @@ internal sealed partial class GradeFolha
     }
 
     public void LimparFormatacao() => AplicarEstilo(_ => EstiloCelula.Padrao);
+    public void AjustarColunas() => AjustarLargura();
+    public void AjustarLinha() => AjustarAltura();
 }

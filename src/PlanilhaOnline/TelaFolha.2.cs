@@ -214,8 +214,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         // kept per tab and can differ from the last time the menu was shown.
         enter.DropDownOpening += (_, _) => { for (int i = 0; i < 4; i++) direcoes[i].Checked = grade.Folha.Impressao.EnterVai == i; };
         var ajusta = Menu("Ajustar", "Largura e altura pelo conteúdo", "move-horizontal");
-        ajusta.DropDownItems.Add(Item("Largura da coluna pelo conteúdo", (_, _) => grade.AjustarLargura()));
-        ajusta.DropDownItems.Add(Item("Altura da linha pelo conteúdo", (_, _) => grade.AjustarAltura()));
+        ajusta.DropDownItems.Add(Item("Largura da coluna pelo conteúdo", (_, _) => grade.AjustarColunas()));
+        ajusta.DropDownItems.Add(Item("Altura da linha pelo conteúdo", (_, _) => grade.AjustarLinha()));
         Sep();
         // FORMATAÇÃO CONDICIONAL: a célula muda de cor/barra conforme o valor (igualzinho no Excel)
         MontarMenuCondicional(Menu("Condicional", "Formatação condicional: a célula muda de cor conforme o valor (como no Excel e no Google Planilhas)", "highlighter"));

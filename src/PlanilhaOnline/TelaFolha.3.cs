@@ -519,6 +519,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
         grade.AplicarEstilo(e => e with { Cor = argb });
     }
 
+    private void LimparFormatacao() => grade.LimparFormatacao();
+
     /// <summary>"Mais cores…": o seletor de cores do sistema (null se cancelou).</summary>
     private Color? TelaFolhaCoresFolha(Image icone)
     {

@@ -245,7 +245,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		// target with that value.
 		Opcao("Preencher para baixo (Ctrl+D)", grade.PreencherAbaixo, new AlvoMenu[1]);
 		Opcao("Apagar o conteúdo (Delete)", grade.Limpar, cs);
-		Opcao("Limpar a formatação", grade.LimparFormatacao, cs);
+		Opcao("Limpar a formatação", LimparFormatacao, cs);
 		Opcao("Limpar tudo (conteúdo e visual)", grade.LimparTudo, cs);
 		Separador(cs);
 		Opcao("Ajustar a largura da coluna", grade.AjustarLargura, new[] { AlvoMenu.Celula, AlvoMenu.Coluna });

@@ -84,7 +84,7 @@ internal sealed class TelaAparelhos : Form
 		Grade.MultiSelect = false;
 		Grade.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 		Grade.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-		Tela.EstilizarGrid(Grade);
+		Tela.EstilizarGrid(Grade, topo: true);
 		Grade.Columns.Add(new DataGridViewTextBoxColumn
 		{
 			Name = "Funcionario",
