@@ -64,7 +64,7 @@ namespace BrinoNor.WhatsApp
                 // With known-contacts-only on, groups are always silent. An unknown number is only
                 // silenced once the contact book is loaded, so before loading every private chat
                 // still sounds.
-                if (p.SoCadastrados && (c.EhGrupo || (AgendaContatos.Carregada && AgendaContatos.Classificar(c.Numero).Tipo == TipoContato.Desconhecido))) return;
+                if (p.SoCadastrados && (c.EhGrupo || (AgendaContatos.Carregada && AgendaContatos.Classificar(c.Numero).Tipo == TipoContatoAgenda.Desconhecido))) return;
                 Tocar(p);
             }
             catch { }

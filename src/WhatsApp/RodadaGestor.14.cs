@@ -273,7 +273,7 @@ internal sealed partial class RodadaGestor
             string fim = numero[^8..];
             long agora = Agora();
             foreach (Conversas conv in host.Cache.Conversas.Values.Where(v => !v.EhGrupo && PedidoServico.SoDigitos(v.Numero).EndsWith(fim)))
-                foreach (Mensagens m in conv.Mensagens.Where(m => !m.Minha && m.Tipo == TipoMensagem.Texto && Math.Abs(agora - m.Timestamp) <= 600))
+                foreach (Mensagens m in conv.Mensagens.Where(m => !m.Minha && m.Tipo == Tipomensagem.texto && Math.Abs(agora - m.Timestamp) <= 600))
                     if (LojaDoTitulo(m.Mensagem, lojas) is var (cod, _)) ach.Add(cod);
         }
         catch { }

@@ -1,3 +1,6 @@
+global using TipoContatoAgenda = BrinoNor.WhatsApp.TipoContato;
+global using Tipomensagem = BrinoNor.WhatsApp.TipoMensagem;
+
 namespace BrinoNor.WhatsApp;
 
 /// <summary>Tipo da mensagem; vai como número no conversas.json, então a ordem não muda.</summary>
@@ -5,7 +8,7 @@ public enum TipoMensagem
 {
     Texto, Imagem, Video, Audio, Voz, Documento, Figurinha, Localizacao, Contato, Outro, Sistema,
     // nomes do Whapi usados nas rodadas: são os mesmos tipos
-    Text = Texto, Gif = Video, Voice = Voz, Ptt = Voz, PTT = Voz
+    Text = Texto, texto = Texto, Gif = Video, Voice = Voz, Ptt = Voz, PTT = Voz
 }
 
 /// <summary>Como o número aparece nos cadastros; Desconhecido é o mesmo que Novo (não cadastrado).</summary>
