@@ -422,7 +422,7 @@ internal sealed partial class GradeFolha : Control
                 return;
             }
             // Depois o que veio de fora: só o texto, sem visual.
-            if (modo is ModoColar.Formatos or ModoColar.SoCondicional)
+            if (modo is ModoColar.Formatos or ModoColar.FormatacaoCondicional)
             {
                 MessageBox.Show("O que está copiado não veio da planilha, então não tem visual nem formatação condicional para colar.\n\nCopie as células aqui da planilha (Ctrl+C) e escolha de novo.", "Colar especial", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;

@@ -286,8 +286,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, Gastos.ITelaCom
         })
             destacar.DropDownItems.Add(Item(nome, (_, _) => NovaRegra(tipo)));
         ToolStripMenuItem extremos = Submenu("Maiores e menores", "chart-bar-big");
-        extremos.DropDownItems.Add(Item("Os 10 maiores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.Maiores, Valor1 = "" })));
-        extremos.DropDownItems.Add(Item("Os 10 menores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.Menores, Valor1 = "" })));
+        extremos.DropDownItems.Add(Item("Os 10 maiores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.MaioresDez, Valor1 = "" })));
+        extremos.DropDownItems.Add(Item("Os 10 menores…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.MenoresDez, Valor1 = "" })));
         extremos.DropDownItems.Add(Item("Acima da média…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.AcimaMedia, Valor1 = "" })));
         extremos.DropDownItems.Add(Item("Abaixo da média…", (_, _) => RegraRapida(new RegraCondicional { Tipo = TipoRegra.AbaixoMedia, Valor1 = "" })));
         ToolStripMenuItem escalas = Submenu("Escalas de cor", "palette");

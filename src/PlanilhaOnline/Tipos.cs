@@ -5,6 +5,7 @@ internal enum TipoRegra
 {
     Maior, MaiorIgual, Menor, MenorIgual, Entre, ForaDe, Igual, Diferente, Contem, NaoContem, ComecaCom, TerminaCom,
     Vazia, NaoVazia, Duplicados, Unicos, Maiores, Menores, AcimaMedia, AbaixoMedia, Escala, Barra, Formula,
+    MaioresDez = Maiores, MenoresDez = Menores,
 }
 
 /// <summary>Tipos dos pedaços de uma fórmula lida por <see cref="MotorFormulas"/>.</summary>
@@ -26,7 +27,7 @@ internal enum TipoBorda { Todas, Externa, ExternaGrossa, Baixo, Nenhuma }
 internal enum TipoLinhaQuebra { Quebra, Inicio, Fim }
 
 /// <summary>O que entra ao colar.</summary>
-internal enum ModoColar { Tudo, Valores, Formulas, Formatos, SoCondicional }
+internal enum ModoColar { Tudo, Valores, Formulas, Formatos, SoCondicional, FormatacaoCondicional = SoCondicional }
 
 /// <summary>O papel de uma célula nas áreas de entrada: cliente, produto ou nenhum.</summary>
 internal enum TipoCadastro { Nenhum, Cliente, Produto }
