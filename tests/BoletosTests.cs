@@ -152,6 +152,18 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Tarefa_gera_registra_e_imprime_o_boleto_do_pedido()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            MySql.WriteMySql("update user_boletos set NumBoleto = 700", 0);   // a number the bank stand-in has not registered
+            int cliente = NovoCliente("TAREFA BOLETO");
+            Inserir($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cliente}, now(), 70)");
+            var r = Fim(Tarefas.ExecutorTarefas.Executar(new() { IdCliente = cliente, Acoes = [Tarefas.AcaoTarefa.GerarBoleto, Tarefas.AcaoTarefa.ImprimirBoleto] }, null));
+            Assert.True(r.ok, r.log);
+        }
+
+        [Fact]
         public void Boleto_registrado_sai_no_envio_programado_pelo_whatsapp()
         {
             using var whapi = WhapiServidor.Iniciar();

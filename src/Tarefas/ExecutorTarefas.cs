@@ -626,7 +626,7 @@ namespace BrinoNor.Tarefas
         {
             var tab = MySql.ReadMySql($"select CaminhoTitulo,IdEmissor from boletos where NumBoleto = {p.NumBoleto} order by Id desc limit 1");
             if (tab.Columns.Count == 0 || tab.Rows.Count == 0) return "boleto não encontrado";
-            string caminhoTitulo = (tab.Rows[0]["CaminhoTitulo"]?.ToString() ?? "").Replace("/", "\\");
+            string caminhoTitulo = tab.Rows[0]["CaminhoTitulo"]?.ToString() ?? "";
             int idEmissor = Convert.ToInt32(tab.Rows[0]["IdEmissor"]);
             if (!File.Exists(caminhoTitulo)) return "arquivo do boleto não encontrado";
 
@@ -658,8 +658,8 @@ namespace BrinoNor.Tarefas
             if (Convert.ToInt32(r["Status"]) == 0) return null;
             p.NumBoleto = Convert.ToInt32(r["NumBoleto"]);
 
-            string pdf = (r["CaminhoPdf"]?.ToString() ?? "").Replace("/", "\\");
-            string titulo = (r["CaminhoTitulo"]?.ToString() ?? "").Replace("/", "\\");
+            string pdf = r["CaminhoPdf"]?.ToString() ?? "";
+            string titulo = r["CaminhoTitulo"]?.ToString() ?? "";
             if (pdf.Length == 0 || pdf.Length > 259)
             {
                 var cedente = BrinoNor.Boletos.Boletos.GetConfigCendente(Convert.ToInt32(r["IdEmissor"])) ?? new ConfigCedenteBoleto();
