@@ -164,6 +164,34 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Contato_de_envio_cadastrado_pelo_menu_de_clientes_entra_na_lista()
+        {
+            int cliente = NovoCliente("CLIENTE CONTATO");
+            var clientes = Abrir(new Cliente.Clientes(new Panel()));
+            var g = Campo<DataGridView>(clientes, "dataGridView1");
+            Assert.True(Ate(() => Linhas(g).Any(r => Convert.ToString(r.Cells["Codigo"].Value) == cliente.ToString())), Avisos());
+            g.ClearSelection();
+            Linhas(g).First(r => Convert.ToString(r.Cells["Codigo"].Value) == cliente.ToString()).Selected = true;
+            var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+            vigia.Stop();   // the contacts window is filled in, not answered
+            DataGridView d = null;
+            using var t = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
+            t.Tick += (_, _) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    if (f is not Cliente.EnviosDeArquivos e || d != null) f.Close();
+                    else
+                    {
+                        Campo<TextBox>(e, "TxtPessoa").Text = "MARIA";
+                        Campo<TextBox>(e, "TxtEmail").Text = "maria@teste.com.br";
+                        e.BeginInvoke(new Action(() => { d = Campo<DataGridView>(e, "DgvPessoas"); Clicar(e, "BtCadastrar"); }));
+                    }
+            };
+            try { Clicar(clientes, "CadastrarContatosToolStripMenuItem"); } finally { vigia.Start(); }
+            Assert.Equal("maria@teste.com.br", d.Rows[0].Cells["Email"].Value);
+        }
+
+        [Fact]
         public void Boleto_registrado_sai_no_envio_programado_pelo_whatsapp()
         {
             using var whapi = WhapiServidor.Iniciar();

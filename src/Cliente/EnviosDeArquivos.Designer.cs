@@ -299,7 +299,7 @@ namespace BrinoNor.Cliente
             EMAIL.HeaderText = "Email";
             EMAIL.MaxInputLength = 128;
             EMAIL.MinimumWidth = 6;
-            EMAIL.Name = "EMAIL";
+            EMAIL.Name = "Email";
             EMAIL.ReadOnly = true;
             EMAIL.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.NotSortable;
             EMAIL.Width = 230;
