@@ -152,6 +152,46 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Tarefa_gera_registra_e_imprime_o_boleto_do_pedido()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            MySql.WriteMySql("update user_boletos set NumBoleto = 700", 0);   // a number the bank stand-in has not registered
+            int cliente = NovoCliente("TAREFA BOLETO");
+            Inserir($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cliente}, now(), 70)");
+            var r = Fim(Tarefas.ExecutorTarefas.Executar(new() { IdCliente = cliente, Acoes = [Tarefas.AcaoTarefa.GerarBoleto, Tarefas.AcaoTarefa.ImprimirBoleto] }, null));
+            Assert.True(r.ok, r.log);
+        }
+
+        [Fact]
+        public void Contato_de_envio_cadastrado_pelo_menu_de_clientes_entra_na_lista()
+        {
+            int cliente = NovoCliente("CLIENTE CONTATO");
+            var clientes = Abrir(new Cliente.Clientes(new Panel()));
+            var g = Campo<DataGridView>(clientes, "dataGridView1");
+            Assert.True(Ate(() => Linhas(g).Any(r => Convert.ToString(r.Cells["Codigo"].Value) == cliente.ToString())), Avisos());
+            g.ClearSelection();
+            Linhas(g).First(r => Convert.ToString(r.Cells["Codigo"].Value) == cliente.ToString()).Selected = true;
+            var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+            vigia.Stop();   // the contacts window is filled in, not answered
+            DataGridView d = null;
+            using var t = new System.Windows.Forms.Timer { Interval = 50, Enabled = true };
+            t.Tick += (_, _) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    if (f is not Cliente.EnviosDeArquivos e || d != null) f.Close();
+                    else
+                    {
+                        Campo<TextBox>(e, "TxtPessoa").Text = "MARIA";
+                        Campo<TextBox>(e, "TxtEmail").Text = "maria@teste.com.br";
+                        e.BeginInvoke(new Action(() => { d = Campo<DataGridView>(e, "DgvPessoas"); Clicar(e, "BtCadastrar"); }));
+                    }
+            };
+            try { Clicar(clientes, "CadastrarContatosToolStripMenuItem"); } finally { vigia.Start(); }
+            Assert.Equal("maria@teste.com.br", d.Rows[0].Cells["Email"].Value);
+        }
+
+        [Fact]
         public void Boleto_registrado_sai_no_envio_programado_pelo_whatsapp()
         {
             using var whapi = WhapiServidor.Iniciar();
