@@ -80,6 +80,8 @@ namespace BrinoNor.Tests
                 Clicar(lancar, "BtAdd");
             }
             Assert.True(lancar.TemPendencias);
+            var lista = Campo<DataGridView>(lancar, "dataGridView1");      // an invalid Valor typed in the list is put back
+            lista.CurrentCell = lista["Valor", 0]; lista.BeginEdit(true); lista.EditingControl.Text = "x"; lista.EndEdit();
             Clicar(lancar, "BtSalvar");
             Assert.False(lancar.TemPendencias);
             Assert.Equal(47.5m, Convert.ToDecimal(Ler($"select sum(Valor) from gastos where Obs like '%{Marca}' and Pago = 0")));

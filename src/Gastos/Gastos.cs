@@ -58,6 +58,9 @@ namespace BrinoNor.Gastos
             // Keeps the cell's value from before the edit so CellValueChanged can put it back when
             // the new value is rejected.
             dataGridView1.CellBeginEdit += (s, e) => ValorAntes = dataGridView1[e.ColumnIndex, e.RowIndex].Value;
+            // Mono parses an edited Valor by the type of the value it holds (decimal), so text like "x"
+            // raises DataError instead of reaching CellValueChanged and the cell would stay in edit mode.
+            dataGridView1.DataError += (s, e) => { dataGridView1.CancelEdit(); Global.Aviso("Valor inválido. Use, por exemplo, 12,50."); };
             LbDica.Text = "Enter na descrição adiciona  •  Delete remove a linha  •  F7 marca como pago  •  dá para corrigir valor e descrição na lista";
         }
 
