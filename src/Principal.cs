@@ -189,8 +189,10 @@ namespace BrinoNor
                             {
                                 int IdUsuario = (int)rowNFe["IdUsuario"];
                                 string Cliente = (string)rowNFe["Nome"];
-                                // A missing XML skips both channels without counting an attempt.
-                                string CaminhoXml = (string)rowNFe["CaminhoXml"];
+                                // The stored path may use "/" and is normalized to "\" before
+                                // File.Exists. A missing XML skips both channels without counting
+                                // an attempt.
+                                string CaminhoXml = ((string)rowNFe["CaminhoXml"]).Replace("/", Path.DirectorySeparatorChar.ToString());
                                 string Cel = viewContato.WhatsApp.Contato.ToString().Replace("(", "").Replace(")", "").Replace("-", "");
 
                                 if (File.Exists(CaminhoXml))
@@ -925,7 +927,7 @@ namespace BrinoNor
         {
             try
             {
-                XDocument xml = XDocument.Load(caminhoXml);
+                XDocument xml = XDocument.Load(new MemoryStream(File.ReadAllBytes(caminhoXml)));
                 // Elements are looked up in the NF-e namespace. dhEmi is used when present,
                 // otherwise dEmi, and the SQL date part is left out if neither parses.
                 XNamespace ns = "http://www.portalfiscal.inf.br/nfe";
@@ -954,7 +956,7 @@ namespace BrinoNor
         /// </summary>
         private static bool VerificaNotaProdutor(string caminhoXml)
         {
-            XDocument xml = XDocument.Load(caminhoXml);
+            XDocument xml = XDocument.Load(new MemoryStream(File.ReadAllBytes(caminhoXml)));
             XNamespace ns = "http://www.portalfiscal.inf.br/nfe";
             IEnumerable<XElement> itensProds = xml.Descendants(ns + "det");
             bool notaProdutor = true;

@@ -186,7 +186,7 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Rodada_do_servidor_traz_e_manifesta_a_nota_de_compra_e_agenda_a_proxima_consulta()
+        public void Rodada_do_servidor_traz_e_manifesta_a_nota_de_compra_agenda_a_proxima_consulta_e_o_manifesto_imprime_o_danfe()
         {
             // The buyer: a second user (own ini, NSU already started, query due) that is also the issuer's customer.
             string cnpj = "99" + new Random().Next(100000000, 999999999) + "000";
@@ -225,6 +225,20 @@ namespace BrinoNor.Tests
                 var u = MySql.ReadMySql($"select UltNsu, timestampdiff(minute, now(), dhProxConsulta) from usuarios where Id = {idComprador}", 0).Rows[0];
                 Assert.Equal(Convert.ToInt64(n["NSU"]), Convert.ToInt64(u[0]));                     // next query from the note's NSU
                 Assert.InRange(Convert.ToInt32(u[1]), 60, 65);                                       // last document reached: 1 hour with slack
+
+                // MANIFESTO › IMPRIMIR DANF prints the downloaded note: its DANFE carries the item and the total.
+                Config.AtualizarEmissoresNfe();
+                using var tela = new ManifestoDest();
+                tela.Show();
+                Campo<ComboBox>(tela, "CbEmissorNfe").SelectedIndex = Config.ListEmissorNfe.FindIndex(x => x.Id == idComprador);
+                var grid = Campo<DataGridView>(tela, "DgvManif");
+                var linha = Esperar(grid, r => r.Cells["ChaveDF"].Value?.ToString() == chave);
+                grid.ClearSelection();
+                linha.Selected = true;
+                string pdf = Ui.NoModal<Boletos.VisualizadorPdf>(() => Campo<Button>(tela, "BtImprimirDanf").PerformClick()).ListcaminhosPdf.Single();
+                using var doc = UglyToad.PdfPig.PdfDocument.Open(pdf);
+                string texto = string.Join(" ", doc.GetPages().SelectMany(p => p.GetWords()).Select(w => w.Text));
+                Assert.True(texto.Contains("BANANA") && texto.Contains("22,50"), texto);
             }
             finally
             {

@@ -17,7 +17,7 @@ namespace BrinoNor.Nfe
         public static void GerarPdf(string CaminhoXml, string CaminhoPdf)
         {
             CustomFontResolver.Registrar();
-            XDocument xml = XDocument.Load(CaminhoXml);
+            XDocument xml = XDocument.Load(new MemoryStream(File.ReadAllBytes(CaminhoXml)));
             XElement inf = xml.Descendants(Ns + "infNFe").First();
             XElement prot = xml.Descendants(Ns + "infProt").FirstOrDefault();
             string chave = ((string)inf.Attribute("Id") ?? "").Replace("NFe", "");

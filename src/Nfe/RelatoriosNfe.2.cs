@@ -173,9 +173,10 @@ namespace BrinoNor.Nfe
         List<DataGridViewRow> Selecionadas() =>
             dataGridView1.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index).ToList();
 
-        /// <summary>Caminho do XML como está no banco.</summary>
+        /// <summary>Caminho do XML como está no banco. Há caminho antigo com barra "/"
+        /// (o Windows não achava o arquivo) — vira "\" antes de usar.</summary>
         static string CaminhoXml(DataRow r) =>
-            (r["CaminhoXml"]?.ToString() ?? "");
+            (r["CaminhoXml"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
 
         /// <summary>
         /// The number arrives as the raw database value and is only formatted into the message.

@@ -48,9 +48,10 @@ internal static class DanfeApp
 
     /// <summary>
     /// O XML da nota, no caminho gravado em <c>NfeRelatorios.CaminhoXml</c>.
+    /// O banco guarda com <c>/</c> — aqui vira <c>\</c>.
     /// O teste troca isto para o PC de teste poder ler o XML que esta na pasta do teste.
     /// </summary>
-    internal static Func<string, string> CaminhoDoXml = caminho => caminho;
+    internal static Func<string, string> CaminhoDoXml = caminho => caminho.Replace('/', Path.DirectorySeparatorChar);
 
     /// <summary>
     /// Clock used for the batch folder name, the file names and the greeting hour, so a test can

@@ -365,7 +365,9 @@ namespace BrinoNor.Tarefas
                 $" where nv.CodVenda = {p.CodVenda} and nr.Status = 100" +
                 " order by nr.Id desc limit 1");
             if (tabela.Columns.Count == 0 || tabela.Rows.Count == 0) return false;
-            p.CaminhoXml = tabela.Rows[0]["CaminhoXml"]?.ToString() ?? "";
+            // Paths are stored with forward slashes and turned back into Windows separators before
+            // use; the boletos paths follow the same rule.
+            p.CaminhoXml = (tabela.Rows[0]["CaminhoXml"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
             p.ChaveNfe = tabela.Rows[0]["ChaveNfe"]?.ToString() ?? "";
             p.NumNfe = tabela.Rows[0]["nNfe"]?.ToString() ?? "";
             // Success depends on the XML path alone; a row with an empty path counts as "no note"
@@ -626,7 +628,7 @@ namespace BrinoNor.Tarefas
         {
             var tab = MySql.ReadMySql($"select CaminhoTitulo,IdEmissor from boletos where NumBoleto = {p.NumBoleto} order by Id desc limit 1");
             if (tab.Columns.Count == 0 || tab.Rows.Count == 0) return "boleto não encontrado";
-            string caminhoTitulo = tab.Rows[0]["CaminhoTitulo"]?.ToString() ?? "";
+            string caminhoTitulo = (tab.Rows[0]["CaminhoTitulo"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
             int idEmissor = Convert.ToInt32(tab.Rows[0]["IdEmissor"]);
             if (!File.Exists(caminhoTitulo)) return "arquivo do boleto não encontrado";
 
@@ -658,8 +660,8 @@ namespace BrinoNor.Tarefas
             if (Convert.ToInt32(r["Status"]) == 0) return null;
             p.NumBoleto = Convert.ToInt32(r["NumBoleto"]);
 
-            string pdf = r["CaminhoPdf"]?.ToString() ?? "";
-            string titulo = r["CaminhoTitulo"]?.ToString() ?? "";
+            string pdf = (r["CaminhoPdf"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
+            string titulo = (r["CaminhoTitulo"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
             if (pdf.Length == 0 || pdf.Length > 259)
             {
                 var cedente = BrinoNor.Boletos.Boletos.GetConfigCendente(Convert.ToInt32(r["IdEmissor"])) ?? new ConfigCedenteBoleto();

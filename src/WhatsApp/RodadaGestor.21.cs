@@ -318,7 +318,7 @@ namespace BrinoNor.WhatsApp
                 // holds more.
                 if (emissao.Date != diaMaisRecente) break;   // só as do dia mais recente
                 if (achadas.Count >= 3) break;
-                string caminho = r["CaminhoXml"]?.ToString() ?? "";
+                string caminho = (r["CaminhoXml"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
                 // The note's recipient tax ID must equal the one on the customer record. A missing
                 // XML or an unreadable one gives "" from DestinoDoXml and is refused, so a note
                 // whose file is gone is never sent.
@@ -354,7 +354,7 @@ namespace BrinoNor.WhatsApp
                 if (t.Columns.Count == 0) { porque = "deu erro ao procurar a nota"; return new(); }
                 if (t.Rows.Count == 0) { semNota.Add($"nº {p.Codigo}"); continue; }
                 var r = t.Rows[0];
-                string caminho = r["CaminhoXml"]?.ToString() ?? "";
+                string caminho = (r["CaminhoXml"]?.ToString() ?? "").Replace("/", Path.DirectorySeparatorChar.ToString());
                 // One note that fails the check rejects the whole request, not just that order.
                 // The empty list plus `porque` sends the case to staff, while notes already
                 // checked for earlier orders are dropped.

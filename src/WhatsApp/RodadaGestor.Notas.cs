@@ -97,7 +97,7 @@ internal sealed partial class RodadaGestor
 
         var notas = dt.Rows.Cast<DataRow>().Select(r => (
             nNfe: Convert.ToInt32(r["nNfe"]),
-            xml: Convert.ToString(r["CaminhoXml"]) ?? "",
+            xml: (Convert.ToString(r["CaminhoXml"]) ?? "").Replace('/', Path.DirectorySeparatorChar),   // caminho gravado com "/"
             emissao: Convert.ToDateTime(r["DataEmissao"]),
             valor: D(r["vl"]),
             cliente: Convert.ToString(r["ape"])?.Trim() ?? "",     // Apelido — igual ao do Cad. de Clientes

@@ -95,7 +95,7 @@ namespace ACBrLib.NFe
 
         public void LimparLista() => notas.Clear();
         public void CarregarINI(string eArquivoOuIni) => notas.Add(NFeXml.DoIni(File.Exists(eArquivoOuIni) ? File.ReadAllText(eArquivoOuIni) : eArquivoOuIni));
-        public void CarregarXML(string eArquivoOuXml) => notas.Add(File.Exists(eArquivoOuXml) ? XDocument.Load(eArquivoOuXml) : XDocument.Parse(eArquivoOuXml));
+        public void CarregarXML(string eArquivoOuXml) => notas.Add(File.Exists(eArquivoOuXml) ? XDocument.Load(new MemoryStream(File.ReadAllBytes(eArquivoOuXml))) : XDocument.Parse(eArquivoOuXml));
         public string ObterXml(int aIndex) => Nota(aIndex).ToString(SaveOptions.DisableFormatting);
 
         XDocument Nota(int i) => i >= 0 && i < notas.Count ? notas[i] : throw new ACBrLibException($"Índice {i} inválido: há {notas.Count} NF-e carregada(s)");
@@ -206,7 +206,7 @@ namespace ACBrLib.NFe
 
         public ConsultaNFeResposta Consultar(string eChaveOuNFe, bool AExtrairEventos = false)
         {
-            string chave = File.Exists(eChaveOuNFe) ? Chave(XDocument.Load(eChaveOuNFe)) : NFeXml.Digitos(eChaveOuNFe);
+            string chave = File.Exists(eChaveOuNFe) ? Chave(XDocument.Load(new MemoryStream(File.ReadAllBytes(eChaveOuNFe)))) : NFeXml.Digitos(eChaveOuNFe);
             if (chave.Length != 44) return new ConsultaNFeResposta { CStat = 236, XMotivo = "Rejeição: Chave de Acesso com dígito verificador inválido" };
             var (cStat, motivo, prot) = Sefaz.Situacao(chave);
             return new ConsultaNFeResposta { CStat = cStat, XMotivo = motivo, NProt = prot, Resposta = $"[Consulta]\nCStat={cStat}\nXMotivo={motivo}\nchNFe={chave}\nnProt={prot}\n" };
