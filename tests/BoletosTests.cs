@@ -192,6 +192,38 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Cadastro_de_cliente_toma_com_enter_a_cidade_da_lista()
+        {
+            string apelido = "NITER " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            var clientes = Abrir(new Cliente.Clientes(new Panel()));
+            var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+            vigia.Stop();   // the register is filled in, not answered
+            int passo = 0;
+            using var t = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
+            t.Tick += (_, _) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    if (f is not Cliente.Cadastro c) f.Close();
+                    else if (++passo == 1)
+                    {
+                        Campo<TextBox>(c, "TxtNome").Text = Campo<TextBox>(c, "TxtApelido").Text = apelido;
+                        var cidade = Campo<TextBox>(c, "TxtCidade");
+                        cidade.Focus();
+                        cidade.Text = "NITER";             // the list of cities opens
+                        // Enter as the dialog's message loop gets it from the keyboard: the highlighted city, not SALVAR.
+                        var xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+                        var msg = xplat.Assembly.GetType("System.Windows.Forms.Msg");
+                        xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)!
+                            .Invoke(null, new object[] { cidade.Handle, Enum.ToObject(msg, 0x100), (IntPtr)Keys.Enter, IntPtr.Zero });
+                    }
+                    else if (passo == 2) c.BeginInvoke(new Action(() => { Clicar(c, "BtSalvar"); c.Close(); }));
+            };
+            try { Clicar(clientes, "BtCadastar"); } finally { vigia.Start(); }
+            var r = Sql($"select cidade, estado, cMun from clientes where apelido = '{apelido}'").Rows[0];
+            Assert.Equal(("NITEROI", "RJ", "3303302"), ((string)r[0], (string)r[1], (string)r[2]));
+        }
+
+        [Fact]
         public void Boleto_registrado_sai_no_envio_programado_pelo_whatsapp()
         {
             using var whapi = WhapiServidor.Iniciar();

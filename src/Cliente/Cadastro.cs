@@ -28,6 +28,8 @@ namespace BrinoNor.Cliente
             InitializeComponent();
             Tela.EstilizarDialogo(this, BtSalvar);
             Tela.EstilizarBotao(BtSair);
+            // Enter in the city reaches TxtCidade_KeyDown (takes the highlighted city) before SALVAR, the AcceptButton.
+            TxtCidade.PreviewKeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) e.IsInputKey = true; };
             KeyDown += (s, e) =>
             {
                 if (e.KeyCode != Keys.Escape) return;
