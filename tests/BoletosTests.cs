@@ -357,6 +357,42 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Pedidos_importam_a_planilha_do_programa_escolhida_no_sistema()
+        {
+            int cliente = NovoCliente("PLANILHA PROGRAMA");
+            long prod = Inserir("insert into produtos(descricao,unidade,preco) values('ALFACE PROGRAMA','UN',2)");
+            using (var sistema = new ConfigVendaCompra())                      // Configurações › SISTEMA
+            {
+                sistema.Show();
+                Campo<ComboBox>(sistema, "CbOrigemPlanilha").SelectedIndex = 2;  // the program's spreadsheet
+            }
+            ConfigGerais.ConfigGeral = new ConfigGerais();
+            Assert.True(ConfigGerais.GetConfigGeral());                          // read back as at the next start
+            // Today's sheet in Planilhas: product code on the first row, the client's code and quantity below.
+            DateTime dia = Config.ConfvendaCompra.ProximoDiaPlanilha ? DateTime.Today.AddDays(1) : DateTime.Today;
+            var (pasta, aba) = PlanilhaOnline.BancoFolha.CriarPasta("PEDIDOS " + dia.ToString("dddd", new System.Globalization.CultureInfo("pt-BR")).ToUpper() + " " + Guid.NewGuid().ToString("N")[..6]);
+            try
+            {
+                var folha = new PlanilhaOnline.BancoFolha(aba, pasta);
+                folha.Carregar();
+                folha.Guardar([.. new[] { (0, 2, prod.ToString()), (1, 0, cliente.ToString()), (1, 2, "4") }
+                    .Select(c => new PlanilhaOnline.MudancaCelula(c.Item1, c.Item2, "", PlanilhaOnline.EstiloCelula.Padrao, c.Item3, PlanilhaOnline.EstiloCelula.Padrao))]);
+                folha.Gravar();
+                var pedidos = Campo<Panel>(Abrir(new Acertos.Acertos(new Panel())), "PanelControles").Controls.OfType<Acertos.Pedidos>().Single();
+                Ui.Resposta = DialogResult.Yes;                                  // "Tem certeza que deseja importar a planilha de …?"
+                Clicar(pedidos, "BtImportarPlanilha");
+                string q = $"select i.Quant from vendasPed p join vendasItens i on i.Codigo = p.Codigo where p.IdCliente = {cliente}";
+                Assert.True(Ate(() => Sql(q).Rows.Count > 0), Avisos());
+                Assert.Equal(4m, Convert.ToDecimal(Um(q)));
+            }
+            finally
+            {
+                Ui.Resposta = DialogResult.Cancel;
+                PlanilhaOnline.BancoFolha.ExcluirPasta(pasta);
+            }
+        }
+
+        [Fact]
         public void Media_de_precos_dos_pedidos_selecionados()
         {
             int cliente = NovoCliente("SACOLAO MEDIA");

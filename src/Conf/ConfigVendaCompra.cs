@@ -35,6 +35,7 @@ public class ConfigVendaCompra : Form
     private Label label3;
     private TextBox TxtCaminhoPdf;
     private Button BtCaminhoPdf;
+    private ComboBox CbOrigemPlanilha;
     private GroupBox groupBox7;
     private CheckBox CbProdOrdemAlfabetica;
     private CheckBox CbMostrarTotalDia;
@@ -101,6 +102,7 @@ public class ConfigVendaCompra : Form
         TxtCaminhoPdf.Text = Config.ConfigSistema.CaminhoPdf;
         TxtEmail.Text = Config.ConfGerais.Email;
         TxtIpEsp32.Text = ConfigGerais.ConfigGeral.TabCompras.IpEsp32;
+        CbOrigemPlanilha.SelectedIndex = ConfigGerais.ConfigGeral.ConfigPlanilha.OrigemEfetiva;
 
         if (Config.ConfvendaCompra.PlanOrientacaoVertical)
             RbPlanilhaVertical.Checked = true;
@@ -224,6 +226,21 @@ public class ConfigVendaCompra : Form
             v => ConfigGerais.ConfigGeral.Config_Impressao.MostrarTotalDia = v);
         Geral(BtWhatsAppBrinoNor, c => c.Config_CompraVenda.WhatsAppBrinoNor,
             v => ConfigGerais.ConfigGeral.Config_CompraVenda.WhatsAppBrinoNor = v);
+
+        // Where Pedidos' IMPORTAR PLANILHA takes the day's sheet from: 0 the Excel file in the
+        // spreadsheet folder, 1 the Google Sheet of the saved link, 2 the program's spreadsheet.
+        CbOrigemPlanilha.SelectedIndexChanged += (_, _) =>
+        {
+            if (Carregando) return;
+            if (ConfigGerais.SetConfigGeral(c => c.ConfigPlanilha.Origem, CbOrigemPlanilha.SelectedIndex))
+                ConfigGerais.ConfigGeral.ConfigPlanilha.Origem = CbOrigemPlanilha.SelectedIndex;
+            else
+            {
+                Carregando = true;
+                CbOrigemPlanilha.SelectedIndex = ConfigGerais.ConfigGeral.ConfigPlanilha.OrigemEfetiva;
+                Carregando = false;
+            }
+        };
 
         var cbFiltro = new[] { CbFiltro1, CbFiltro2, CbFiltro3 };
         var txtFiltro = new[] { TxtFiltro1, TxtFiltro2, TxtFiltro3 };
@@ -453,6 +470,7 @@ public class ConfigVendaCompra : Form
         label3 = new Label();
         TxtCaminhoPdf = new TextBox();
         BtCaminhoPdf = new Button();
+        CbOrigemPlanilha = new ComboBox();
         groupBox7 = new GroupBox();
         CbProdOrdemAlfabetica = new CheckBox();
         CbMostrarTotalDia = new CheckBox();
@@ -816,6 +834,7 @@ public class ConfigVendaCompra : Form
         groupBox4.Controls.Add(label3);
         groupBox4.Controls.Add(TxtCaminhoPdf);
         groupBox4.Controls.Add(BtCaminhoPdf);
+        groupBox4.Controls.Add(CbOrigemPlanilha);
         groupBox4.Font = new Font("Segoe UI", 10F);
         groupBox4.ForeColor = Color.FromArgb(110, 170, 255);
         groupBox4.Location = new Point(9, 584);
@@ -894,6 +913,16 @@ public class ConfigVendaCompra : Form
         BtCaminhoPdf.Text = "...";
         BtCaminhoPdf.UseVisualStyleBackColor = false;
         BtCaminhoPdf.Click += BtCaminhoPdf_Click;
+        // 
+        // CbOrigemPlanilha
+        // 
+        CbOrigemPlanilha.DropDownStyle = ComboBoxStyle.DropDownList;
+        CbOrigemPlanilha.Font = new Font("Segoe UI", 9F);
+        CbOrigemPlanilha.Items.AddRange(new object[] { "IMPORTAR DO EXCEL DA PASTA", "IMPORTAR DO GOOGLE SHEETS", "IMPORTAR DA PLANILHA DO PROGRAMA" });
+        CbOrigemPlanilha.Location = new Point(120, 18);
+        CbOrigemPlanilha.Name = "CbOrigemPlanilha";
+        CbOrigemPlanilha.Size = new Size(302, 28);
+        CbOrigemPlanilha.TabIndex = 4;
         // 
         // groupBox7
         // 
