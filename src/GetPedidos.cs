@@ -1184,6 +1184,7 @@ namespace BrinoNor
             else if (e.KeyCode == Keys.Down && DgvPessoa.SelectedRows.Count > 0)
             {
                 int rowIndex = DgvPessoa.SelectedRows[0].Index;
+                DgvPessoa.ClearSelection();
                 if (rowIndex < DgvPessoa.Rows.Count - 1)
                 {
                     DgvPessoa.Rows[rowIndex + 1].Selected = true;
@@ -1196,6 +1197,7 @@ namespace BrinoNor
             else if (e.KeyCode == Keys.Up && DgvPessoa.SelectedRows.Count > 0)
             {
                 int rowIndex = DgvPessoa.SelectedRows[0].Index;
+                DgvPessoa.ClearSelection();
                 if (rowIndex == 0)
                 {
                     DgvPessoa.Rows[DgvPessoa.Rows.Count - 1].Selected = true;

@@ -195,6 +195,7 @@ namespace BrinoNor
             if (Lista.Visible && Lista.Rows.Count > 0)
             {
                 int i = Lista.SelectedRows.Count > 0 ? Lista.SelectedRows[0].Index : 0;
+                if (e.KeyCode == Keys.Down || e.KeyCode == Keys.Up) Lista.ClearSelection();
                 switch (e.KeyCode)
                 {
                     case Keys.Down: Lista.Rows[(i + 1) % Lista.Rows.Count].Selected = true; e.Handled = e.SuppressKeyPress = true; break;

@@ -192,9 +192,9 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
-        public void Cadastro_de_cliente_toma_com_enter_a_cidade_da_lista()
+        public void Cadastro_de_cliente_toma_com_setas_e_enter_a_cidade_da_lista()
         {
-            string apelido = "NITER " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            string apelido = "PETRO " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
             var clientes = Abrir(new Cliente.Clientes(new Panel()));
             var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
             vigia.Stop();   // the register is filled in, not answered
@@ -209,18 +209,19 @@ namespace BrinoNor.Tests
                         Campo<TextBox>(c, "TxtNome").Text = Campo<TextBox>(c, "TxtApelido").Text = apelido;
                         var cidade = Campo<TextBox>(c, "TxtCidade");
                         cidade.Focus();
-                        cidade.Text = "NITER";             // the list of cities opens
-                        // Enter as the dialog's message loop gets it from the keyboard: the highlighted city, not SALVAR.
+                        cidade.Text = "PETRO";             // the list of cities opens, its first row highlighted
+                        // Down, Down, Up, Enter as the dialog's message loop gets them from the keyboard: the second row, not SALVAR.
                         var xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
                         var msg = xplat.Assembly.GetType("System.Windows.Forms.Msg");
-                        xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)!
-                            .Invoke(null, new object[] { cidade.Handle, Enum.ToObject(msg, 0x100), (IntPtr)Keys.Enter, IntPtr.Zero });
+                        foreach (var tecla in new[] { Keys.Down, Keys.Down, Keys.Up, Keys.Enter })
+                            xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)!
+                                .Invoke(null, new object[] { cidade.Handle, Enum.ToObject(msg, 0x100), (IntPtr)tecla, IntPtr.Zero });
                     }
                     else if (passo == 2) c.BeginInvoke(new Action(() => { Clicar(c, "BtSalvar"); c.Close(); }));
             };
             try { Clicar(clientes, "BtCadastar"); } finally { vigia.Start(); }
             var r = Sql($"select cidade, estado, cMun from clientes where apelido = '{apelido}'").Rows[0];
-            Assert.Equal(("NITEROI", "RJ", "3303302"), ((string)r[0], (string)r[1], (string)r[2]));
+            Assert.Equal(("PETROLINA", "PE", "2611101"), ((string)r[0], (string)r[1], (string)r[2]));
         }
 
         [Fact]

@@ -462,6 +462,7 @@ namespace BrinoNor.Boletos
             else if (e.KeyCode == Keys.Down && DgvCidades.SelectedRows.Count > 0)
             {
                 int index = DgvCidades.SelectedRows[0].Index;
+                DgvCidades.ClearSelection();
                 if (index < DgvCidades.Rows.Count - 1)
                 {
                     DgvCidades.Rows[index + 1].Selected = true;
@@ -475,6 +476,7 @@ namespace BrinoNor.Boletos
             {
 
                 int index = DgvCidades.SelectedRows[0].Index;
+                DgvCidades.ClearSelection();
                 if (index == 0)
                 {
                     DgvCidades.Rows[DgvCidades.Rows.Count - 1].Selected = true;

@@ -122,6 +122,7 @@ namespace BrinoNor.Boletos
             {
                 // Down and Up wrap around between the first and last rows.
                 var i = DgvClientes.SelectedRows[0].Index;
+                DgvClientes.ClearSelection();
                 if (i < DgvClientes.Rows.Count - 1)
                     DgvClientes.Rows[i + 1].Selected = true;
                 else
@@ -130,6 +131,7 @@ namespace BrinoNor.Boletos
             else if (e.KeyCode == Keys.Up && DgvClientes.SelectedRows.Count > 0)
             {
                 var i = DgvClientes.SelectedRows[0].Index;
+                DgvClientes.ClearSelection();
                 if (i == 0)
                     DgvClientes.Rows[DgvClientes.Rows.Count - 1].Selected = true;
                 else

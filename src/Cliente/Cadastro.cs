@@ -399,6 +399,7 @@ namespace BrinoNor.Cliente
             else if (e.KeyCode == Keys.Down && DgvCidades.SelectedRows.Count > 0)
             {
                 int i = DgvCidades.SelectedRows[0].Index;
+                DgvCidades.ClearSelection();
                 if (i < DgvCidades.Rows.Count - 1)
                     DgvCidades.Rows[i + 1].Selected = true;
                 else
@@ -407,6 +408,7 @@ namespace BrinoNor.Cliente
             else if (e.KeyCode == Keys.Up && DgvCidades.SelectedRows.Count > 0)
             {
                 int i = DgvCidades.SelectedRows[0].Index;
+                DgvCidades.ClearSelection();
                 if (i == 0)
                     DgvCidades.Rows[^1].Selected = true;
                 else

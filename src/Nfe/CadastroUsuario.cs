@@ -819,6 +819,7 @@ namespace BrinoNor.Nfe
             {
                 // Down and Up wrap around, from the last row to the first and back.
                 int linha = DgvCidades.SelectedRows[0].Index;
+                DgvCidades.ClearSelection();
                 if (linha < DgvCidades.Rows.Count - 1)
                 {
                     DgvCidades.Rows[linha + 1].Selected = true;
@@ -833,6 +834,7 @@ namespace BrinoNor.Nfe
             if (e.KeyCode == Keys.Up && DgvCidades.SelectedRows.Count > 0)
             {
                 int linha = DgvCidades.SelectedRows[0].Index;
+                DgvCidades.ClearSelection();
                 if (linha == 0)
                 {
                     DgvCidades.Rows[DgvCidades.Rows.Count - 1].Selected = true;

@@ -204,6 +204,7 @@ namespace BrinoNor.TabCompra
             else if (e.KeyCode == Keys.Down && DgvFornecedor.SelectedRows.Count > 0)
             {
                 int TemIndex = DgvFornecedor.SelectedRows[0].Index;
+                DgvFornecedor.ClearSelection();
                 if (TemIndex < DgvFornecedor.Rows.Count - 1)
                 {
                     DgvFornecedor.Rows[TemIndex + 1].Selected = true;
@@ -216,6 +217,7 @@ namespace BrinoNor.TabCompra
             else if (e.KeyCode == Keys.Up && DgvFornecedor.SelectedRows.Count > 0)
             {
                 int mMoVe = DgvFornecedor.SelectedRows[0].Index;
+                DgvFornecedor.ClearSelection();
                 if (mMoVe == 0)
                 {
                     DgvFornecedor.Rows[DgvFornecedor.Rows.Count - 1].Selected = true;
@@ -343,6 +345,7 @@ namespace BrinoNor.TabCompra
             else if (e.KeyCode == Keys.Down && DgvProdutos.SelectedRows.Count > 0)
             {
                 int TemIndex = DgvProdutos.SelectedRows[0].Index;
+                DgvProdutos.ClearSelection();
                 if (TemIndex < DgvProdutos.Rows.Count - 1)
                 {
                     DgvProdutos.Rows[TemIndex + 1].Selected = true;
@@ -355,6 +358,7 @@ namespace BrinoNor.TabCompra
             else if (e.KeyCode == Keys.Up && DgvProdutos.SelectedRows.Count > 0)
             {
                 int mMoVe = DgvProdutos.SelectedRows[0].Index;
+                DgvProdutos.ClearSelection();
                 if (mMoVe == 0)
                 {
                     DgvProdutos.Rows[DgvProdutos.Rows.Count - 1].Selected = true;

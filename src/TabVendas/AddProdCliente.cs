@@ -282,6 +282,7 @@ namespace BrinoNor.TabVendas
             int indice = dgv.SelectedRows[0].Index;
             int total = dgv.Rows.Count;
             indice = e.KeyCode == Keys.Down ? (indice + 1) % total : (indice - 1 + total) % total;
+            dgv.ClearSelection();
 
             dgv.Rows[indice].Selected = true;
             txt.Select(txt.TextLength, 0);
