@@ -1213,6 +1213,8 @@ namespace BrinoNor
 
         private void DgvPessoa_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvPessoa.ClearSelection();
+            DgvPessoa.Rows[e.RowIndex].Selected = true;
             BloquearText = true;
             TxtPessoa.PlaceholderText = (string)DgvPessoa.SelectedRows[0].Cells[0].Value;
             TxtPessoa.Text = (string)DgvPessoa.SelectedRows[0].Cells[1].Value;

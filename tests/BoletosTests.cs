@@ -211,17 +211,50 @@ namespace BrinoNor.Tests
                         cidade.Focus();
                         cidade.Text = "PETRO";             // the list of cities opens, its first row highlighted
                         // Down, Down, Up, Enter as the dialog's message loop gets them from the keyboard: the second row, not SALVAR.
-                        var xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
-                        var msg = xplat.Assembly.GetType("System.Windows.Forms.Msg");
-                        foreach (var tecla in new[] { Keys.Down, Keys.Down, Keys.Up, Keys.Enter })
-                            xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)!
-                                .Invoke(null, new object[] { cidade.Handle, Enum.ToObject(msg, 0x100), (IntPtr)tecla, IntPtr.Zero });
+                        foreach (var tecla in new[] { Keys.Down, Keys.Down, Keys.Up, Keys.Enter }) Ui.Tecla(cidade, tecla);
                     }
                     else if (passo == 2) c.BeginInvoke(new Action(() => { Clicar(c, "BtSalvar"); c.Close(); }));
             };
             try { Clicar(clientes, "BtCadastar"); } finally { vigia.Start(); }
             var r = Sql($"select cidade, estado, cMun from clientes where apelido = '{apelido}'").Rows[0];
             Assert.Equal(("PETROLINA", "PE", "2611101"), ((string)r[0], (string)r[1], (string)r[2]));
+        }
+
+        [Fact]
+        public void Novo_boleto_toma_com_enter_a_cidade_e_o_estado_da_lista_sem_enviar()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            int cliente = NovoCliente("MERCADO CIDADE");   // in CUIABA, MT
+            var relatorio = Abrir(new RelatoriosBoletos(new Panel()));
+            var vigia = (System.Windows.Forms.Timer)typeof(Ui).GetField("vigia", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+            vigia.Stop();   // the slip is filled in, not answered
+            AddBoleto add = null!;
+            int passo = 0;
+            using var t = new System.Windows.Forms.Timer { Interval = 100, Enabled = true };
+            t.Tick += (_, _) =>
+            {
+                foreach (var f in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                    if (f is LocalizarCliente l)
+                    {
+                        Campo<TextBox>(l, "TxtCliente").PlaceholderText = cliente.ToString();   // as choosing from its list sets it
+                        Clicar(l, "BtContinar");
+                    }
+                    else if (f is not AddBoleto a) f.Close();
+                    else if (++passo == 1)
+                    {
+                        add = a;
+                        Campo<TextBox>(a, "TxtVlBoleto").Text = "60,00";
+                        var cidade = Campo<TextBox>(a, "TxtCidade");
+                        cidade.Focus();
+                        cidade.Text = "NITER";             // the list of cities opens, NITEROI highlighted
+                        Ui.Tecla(cidade, Keys.Enter);      // as the slip's message loop gets it from the keyboard
+                    }
+                    else if (passo == 2) a.Close();
+            };
+            try { Clicar(relatorio, "NovoBoletoToolStripMenuItem"); } finally { vigia.Start(); }
+            Assert.Equal(("NITEROI", "3303302", "RJ"), (Campo<TextBox>(add, "TxtCidade").Text, Campo<TextBox>(add, "TxtCidade").PlaceholderText, Campo<ComboBox>(add, "CbUf").Text));
+            Assert.False(add.Editou);
         }
 
         [Fact]

@@ -84,6 +84,25 @@ namespace BrinoNor.Tests
             return achado;
         }
 
+        /// <summary>Posts a window message to c, as the X display delivers a key press or a mouse button to the program.</summary>
+        public static void Postar(Control c, int msg, IntPtr w, IntPtr l)
+        {
+            var xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+            var tipo = xplat.Assembly.GetType("System.Windows.Forms.Msg");
+            xplat.GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(IntPtr), tipo, typeof(IntPtr), typeof(IntPtr) }, null)!
+                .Invoke(null, new object[] { c.Handle, Enum.ToObject(tipo, msg), w, l });
+        }
+
+        /// <summary>A key pressed in c.</summary>
+        public static void Tecla(Control c, Keys k) => Postar(c, 0x100, (IntPtr)k, IntPtr.Zero);
+
+        /// <summary>A left click at p, in c's coordinates.</summary>
+        public static void Clique(Control c, Point p)
+        {
+            Postar(c, 0x201, (IntPtr)1, (IntPtr)(p.Y << 16 | p.X));
+            Postar(c, 0x202, IntPtr.Zero, (IntPtr)(p.Y << 16 | p.X));
+        }
+
         /// <summary>Runs the message loop for a while, so timers and BeginInvoke calls run.</summary>
         public static void Esperar(int ms)
         {

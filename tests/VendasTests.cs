@@ -131,6 +131,34 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Tabela_de_compras_adiciona_o_fornecedor_clicado_na_lista()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            string tag = "ZZ" + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper();
+            int rota = Inserir($"insert into rotasforn (Nome) values ('ROTA {tag}')");
+            foreach (var nome in new[] { "ALFA", "BETA", "GAMA", "OMEGA" })
+                Inserir($"insert into fornecedores (nome, rota) values ('{tag} {nome}', {rota})");
+            int p = Inserir("insert into produtos (descricao, preco) values ('RUCULA TAB', 1)");
+            Conf.Config.AtualizarRotasForn();
+            using var tab = new BrinoNor.TabCompra.TabCompras();
+            tab.Show();
+            string clicado = null;
+            Ui.NoModal<BrinoNor.TabCompra.AddProdForn>(() => Chamar(tab, "Adicionar"), f =>
+            {
+                Campo<TextBox>(f, "TxtForn").Text = tag;      // the list opens, its first row highlighted
+                var grid = Campo<DataGridView>(f, "DgvFornecedor");
+                clicado = (string)grid[0, 2].Value;
+                var celula = grid.GetCellDisplayRectangle(1, 2, false);
+                Ui.Clique(grid, new Point(celula.X + 5, celula.Y + celula.Height / 2));
+                Ui.Esperar(300);
+                Campo<TextBox>(f, "TxtProd").PlaceholderText = p.ToString();   // as choosing from its list sets it
+                Campo<Button>(f, "BtSalvar").PerformClick();
+            });
+            Assert.Equal(clicado, Ler($"select IdForn from tabcompras where IdProd = {p}").Rows[0][0].ToString());
+        }
+
+        [Fact]
         public void Tabela_de_compras_gera_um_pedido_por_fornecedor()
         {
             Banco();

@@ -327,6 +327,8 @@ namespace BrinoNor.Boletos
         {
             Tela.EstilizarDialogo(this, BtEnviar);
             Tela.EstilizarBotao(BtSair);
+            // Enter in the city reaches TxtCidade_KeyDown (takes the highlighted city) before ENVIAR, the AcceptButton.
+            TxtCidade.PreviewKeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) e.IsInputKey = true; };
 
             KeyDown += (s, e) =>
             {
@@ -490,9 +492,13 @@ namespace BrinoNor.Boletos
         }
         private void DgvCidades_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvCidades.ClearSelection();
+            DgvCidades.Rows[e.RowIndex].Selected = true;
             BloquearText = true;
+            string Uf = DgvCidades.SelectedRows[0].Cells[2].Value.ToString();
             TxtCidade.PlaceholderText = DgvCidades.SelectedRows[0].Cells[0].Value.ToString();
             TxtCidade.Text = DgvCidades.SelectedRows[0].Cells[1].Value.ToString();
+            CbUf.SelectedIndex = ListUf.FindIndex(x => x.Nome.Equals(Uf));
             BloquearText = false;
             DgvCidades.Visible = false;
             TxtCidade.Focus();

@@ -142,6 +142,8 @@ namespace BrinoNor.Boletos
 
         private void DataGridView1_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvClientes.ClearSelection();
+            DgvClientes.Rows[e.RowIndex].Selected = true;
             BloquearText = true;
             
             TxtCliente.PlaceholderText = DgvClientes.SelectedRows[0].Cells[0].Value.ToString();

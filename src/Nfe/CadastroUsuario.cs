@@ -854,9 +854,14 @@ namespace BrinoNor.Nfe
         /// </summary>
         private void DgvCidades_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvCidades.ClearSelection();
+            DgvCidades.Rows[e.RowIndex].Selected = true;
             BloquearText = true;
+            string Uf = DgvCidades.SelectedRows[0].Cells[2].Value.ToString();
             TxtCidade.PlaceholderText = DgvCidades.SelectedRows[0].Cells[0].Value.ToString();
             TxtCidade.Text = DgvCidades.SelectedRows[0].Cells[1].Value.ToString();
+            CbUf.SelectedIndex = Global.ListUf.FindIndex(x => x.Nome.Equals(Uf));
+            TxtCodMun.Text = TxtCidade.PlaceholderText;
             BloquearText = false;
             DgvCidades.Visible = false;
             TxtCidade.Focus();

@@ -234,6 +234,8 @@ namespace BrinoNor.TabCompra
 
         private void DgvFornecedor_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvFornecedor.ClearSelection();
+            DgvFornecedor.Rows[e.RowIndex].Selected = true;
             BloquearText = true;
             TxtForn.PlaceholderText = (string)DgvFornecedor.SelectedRows[0].Cells[0].Value;
             TxtForn.Text = (string)DgvFornecedor.SelectedRows[0].Cells[1].Value;
@@ -375,6 +377,8 @@ namespace BrinoNor.TabCompra
 
         private void DgvProdutos_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvProdutos.ClearSelection();
+            DgvProdutos.Rows[e.RowIndex].Selected = true;
             int codProd = (int)DgvProdutos.SelectedRows[0].Cells[0].Value;
             int RotaForn = (int)DgvProdutos.SelectedRows[0].Cells[4].Value;
             BloquearText = true;

@@ -143,6 +143,8 @@ namespace BrinoNor.TabVendas
 
         private void DgvClientes_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvClientes.ClearSelection();
+            DgvClientes.Rows[e.RowIndex].Selected = true;
             if (e.RowIndex >= 0) EscolherCliente();
         }
 
@@ -217,6 +219,8 @@ namespace BrinoNor.TabVendas
 
         private void DgvProdutos_CellClick(object sender, DataGridViewCellEventArgs e)
         {
+            DgvProdutos.ClearSelection();
+            DgvProdutos.Rows[e.RowIndex].Selected = true;
             if (e.RowIndex >= 0) EscolherProduto();
         }
 
