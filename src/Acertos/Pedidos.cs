@@ -207,7 +207,7 @@ namespace BrinoNor.Acertos
             // filters. Only the "not cancelled" condition is added to it.
             if (NotasDoArquivo.Length > 0)
             {
-                Filtro = $"where nNfe in({NotasDoArquivo})";
+                Filtro = $"where nNfe in({NotasDoArquivo}) and cancelado = false";
                 NotasDoArquivo = "";
                 _ = CarregarAsync();
                 return;
