@@ -81,7 +81,7 @@ namespace BrinoNor
                 AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill,
                 BorderStyle = BorderStyle.FixedSingle,
                 BackgroundColor = SystemColors.Window,
-                ScrollBars = ScrollBars.None,
+                ScrollBars = ScrollBars.Vertical,
                 StandardTab = true,
                 DefaultCellStyle = new DataGridViewCellStyle
                 {
