@@ -115,9 +115,14 @@ namespace BrinoNor.Boletos
             Titulo.MultaValorFixo = CbMultaVlFixo.Checked;
             Titulo.DataMulta = DataMulta.Value.Date;
 
-            Titulo.DiasDeProtesto = Convert.ToInt32(TxtProtestoDias.Text);
+            Titulo.DiasDeProtesto = int.TryParse(TxtProtestoDias.Text, out int DiasProtesto) ? DiasProtesto : 0;
             Titulo.DataProtesto = DataProtesto.Value;
             Titulo.TipoDiasProtesto = (TipoDiasIntrucao)(CmbTpDiasProtesto.SelectedItem ?? TipoDiasIntrucao.diUteis);
+
+            Titulo.DiasDeNegativacao = int.TryParse(TxtDiasNegativaçao.Text, out int DiasNegativacao) ? DiasNegativacao : 0;
+            Titulo.DataNegativacao = DataNegativaçao.Value;
+            Titulo.CodigoNegativacao = (CodigoNegativacao)(CmbCodNegativaçao.SelectedItem ?? Titulo.CodigoNegativacao);
+            Titulo.TipoDiasNegativacao = (TipoDiasIntrucao)(CmbTpDiasNegativaçao.SelectedItem ?? TipoDiasIntrucao.diUteis);
 
             Titulo.Especie = "DM";
             Titulo.EspecieMod = "R$";
