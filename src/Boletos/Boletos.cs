@@ -32,8 +32,8 @@ namespace BrinoNor.Boletos
            
 
             // The stored setting uses "#*#" in place of backslashes, and this restores them. A
-            // DBNull PathBoletos would throw on this cast.
-            return new InfBoleto { Config = iniStr?.ToString()?.Replace("#*#" ,"\\") ?? "" , Path = (string)dt.Rows[0]["PathBoletos"]};
+            // DBNull PathBoletos gives an empty Path.
+            return new InfBoleto { Config = iniStr?.ToString()?.Replace("#*#" ,"\\") ?? "" , Path = dt.Rows[0]["PathBoletos"]?.ToString() ?? ""};
         }
 
         public static ConfigCedenteBoleto? GetConfigCendente(int Id = -1)
