@@ -193,6 +193,7 @@ public partial class EmitirBoleto : Form
             // ImportRow copies the row, so each client gets its own editable copy, even when
             // several clients share the default row.
             row["IdCliente"] = CodCliente;
+            if (!CbUnicoBoleto.Checked) row["IdVenda"] = rowCliente["IdVenda"];
             TbInfBoletos.ImportRow(row);
         }
         if (TbClientes.Rows.Count == 0)
