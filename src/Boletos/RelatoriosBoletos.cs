@@ -852,13 +852,13 @@ namespace BrinoNor.Boletos
                     }
 
                     //NÃO FOI CRIADO, SENDO BOLETO É REALIZADO CONSULTA E PDF É CRIADO ISSO É NECESSARIO COMO NÃO SABEMOS COMO O USUARIO INSTALOU O PROGRAMA EM SUAS PASTAS GRAVAMOS BASE DE DADOS
-                    if (!File.Exists(PathPdf) && !File.Exists(PathIni))
+                    if (!File.Exists(PathPdf))
                     {
                         RetornoRegistroPadrao Boleto = await Boletos.Consular2ViaBoleto(NumBoleto.ToString(), PathIni, configCedenteBoleto);
                         if (Boleto.MsgErro.Length > 0)
                         {
                             Global.Aviso("Não foi possivel consultar o boleto para gerar a 2 via.\n\n" + Boleto.MsgErro);
-                            continue;
+                            if (!File.Exists(PathIni)) continue;
                         }
                     }
 
