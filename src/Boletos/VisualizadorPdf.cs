@@ -394,6 +394,7 @@ public class VisualizadorPdf : Form
 
                 if (documentosParaImprimir.Count > 0)
                 {
+                    var falhasImpressao = new List<string>();
                     // Roda o loop de impressão em segundo plano para liberar a tela
                     await Task.Run(() =>
                     {
@@ -422,11 +423,12 @@ public class VisualizadorPdf : Form
                                     docParaImprimir.Print();
                                 }
                             }
-                            catch
+                            catch (Exception exImpressao)
                             {
+                                falhasImpressao.Add($"Arquivo {i + 1}: {exImpressao.Message}");
                             }
                             // Progress still advances when a document fails, because errors from
-                            // one print are swallowed and the loop goes on. For 4 files the third
+                            // one print are recorded and the loop goes on. For 4 files the third
                             // gives 75.
                             int progressoAtual = (int)(((double)(i + 1) / documentosParaImprimir.Count) * 100);
 
@@ -442,6 +444,10 @@ public class VisualizadorPdf : Form
                     });
                     // Short pause so the full bar is seen before the panel is removed.
                     await Task.Delay(500);
+                    if (falhasImpressao.Count > 0)
+                    {
+                        MessageBox.Show("Falha ao imprimir:" + Environment.NewLine + string.Join(Environment.NewLine, falhasImpressao), "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
             }
             catch (Exception ex)
