@@ -111,19 +111,15 @@ namespace BrinoNor.Cliente
                 + $"('{nome}','{apelido}','{bairro}','{ender}','{cidade}','{compl}','{cel}',"
                 + $"'{cep}','{ie}','{email}','{tel}','{uf}','{cpf}',{CbKg.Checked},{rota},{UpDownPrazo.Value},"
                 + $"'{numero}','{cMun}',{idEmissor},{CbFiltro1.Checked},{CbFiltro2.Checked},"
-                + $"{CbFiltro3.Checked},{idRede},{descPadrao});"
-                + "insert into precosClientes(IdProd) select codigo from produtos;"
-                + "update precosClientes set IdCliente = (select max(codigo) from clientes) where IdCliente is null;";
-            if (!MySql.WriteMySql(sql)) return;
+                + $"{CbFiltro3.Checked},{idRede},{descPadrao});";
+            long idNovo = MySql.WriteMySqlGetId(sql);
+            if (idNovo <= 0) return;
+            if (!MySql.WriteMySql($"insert into precosClientes(IdProd,IdCliente) select codigo, {idNovo} from produtos;"
+                + "update precosClientes set IdCliente = (select max(codigo) from clientes) where IdCliente is null;")) return;
 
             Modificou = true;
             if (CbTambemForn.Checked)
-            {
-                DataTable dt = MySql.ReadMySql("select max(codigo) from clientes");
-                if (!MySql.Error && dt.Rows.Count > 0
-                    && int.TryParse(dt.Rows[0][0]?.ToString(), out int idNovo))
-                    LigarAoFornecedor(idNovo);
-            }
+                LigarAoFornecedor((int)idNovo);
             Limpar_inf();
             Global.Aviso("Cadastrado com sucesso.");
             TxtNome.Focus();
