@@ -167,12 +167,15 @@ namespace BrinoNor.Cliente
         private void EdtarDataGrid(int rowIndex, string CodCliente)
         {
             DataTable dt = MySql.ReadMySql(MontarQuery(CodCliente), 1);
-            // The grid may have been reloaded while the dialog was open. The row is left untouched
-            // if the index is now past the end.
-            if (MySql.Error || dt.Rows.Count == 0 || rowIndex >= dataGridView1.RowCount) return;
+            // The grid may have been reloaded while the dialog was open. The row is located by its
+            // code and left untouched if that client is no longer listed.
+            if (MySql.Error || dt.Rows.Count == 0) return;
 
             DataRow r = dt.Rows[0];
-            DataGridViewRow Row = dataGridView1.Rows[rowIndex];
+            DataGridViewRow? Row = rowIndex < dataGridView1.RowCount && dataGridView1["Codigo", rowIndex].Value?.ToString() == CodCliente
+                ? dataGridView1.Rows[rowIndex]
+                : dataGridView1.Rows.Cast<DataGridViewRow>().FirstOrDefault(x => x.Cells["Codigo"].Value?.ToString() == CodCliente);
+            if (Row == null) return;
             Row.Cells["Codigo"].Value = r["Codigo"].ToString();
             Row.Cells["Apelido"].Value = r["Apelido"].ToString();
             Row.Cells["Nome"].Value = r["Nome"].ToString();
