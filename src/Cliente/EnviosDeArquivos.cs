@@ -173,6 +173,8 @@ namespace BrinoNor.Cliente
         {
             // Remembers the grid row and database Id so that saving updates this same row instead
             // of inserting a new one.
+            if (e.RowIndex < 0)
+                return;
             RowDgvPessoa = e.RowIndex;
             IdEditar = (int)DgvPessoas["Id", e.RowIndex].Value;
             Editar = true;
