@@ -237,7 +237,7 @@ public class CompraPadrão : Form, ITelaResponsiva
             if (hoje.Day <= 7) vencFinal = new DateTime(hoje.Year, hoje.Month, 14);
             else if (hoje.Day <= 14) vencFinal = new DateTime(hoje.Year, hoje.Month, 21);
             else if (hoje.Day <= 21) vencFinal = inicioMesSeguinte.AddDays(-1);
-            else vencFinal = inicioMesSeguinte.AddDays(7);
+            else vencFinal = inicioMesSeguinte.AddDays(6);
         }
         else if (Config.ConfvendaCompra.FormaPagCompra == 3) vencFinal = inicioMesSeguinte;
 
