@@ -105,6 +105,7 @@ namespace BrinoNor.Conf {
         private static bool AlterarNoServidor(string novaSenha, out string erro) {
             erro = "";
             string usr = Config.ConfigSistema.Usuario;
+            bool alterado = false;
             // The connection uses the current saved password, so the account must still accept it
             // for the change to run.
             string cs = $"Server={Config.ConfigSistema.Host};Port={Config.ConfigSistema.Porta};User Id={usr};{ParteConexao}";
@@ -132,13 +133,14 @@ namespace BrinoNor.Conf {
                     string u = usr.Replace("\\", "\\\\").Replace("'", "''");
                     using var cmd = new MySqlCommand($"ALTER USER '{u}'@'{h}' IDENTIFIED BY '{esc}'", con);
                     cmd.ExecuteNonQuery();
+                    alterado = true;
                 }
 
                 using var fp = new MySqlCommand("FLUSH PRIVILEGES", con);
                 fp.ExecuteNonQuery();
-            } catch (Exception ex) { erro = ex.Message; return false; }
+            } catch (Exception ex) { erro = ex.Message; if (alterado) Salvar(novaSenha); return false; }
 
-            // The new password is saved locally only after every ALTER USER and the FLUSH succeed.
+            // The new password is saved locally once any ALTER USER has run, even if a later step fails.
             Salvar(novaSenha);
             return true;
         }
