@@ -48,7 +48,7 @@ public static class SqlRemotoSeguro
                 motivo = "palavra não permitida (" + proibido.Value.ToUpperInvariant() + "): " + Resumo(comando);
                 return null;
             }
-            if (analise.TrimStart().StartsWith("UPDATE", StringComparison.OrdinalIgnoreCase) && !UpdateComWhere.IsMatch(analise))
+            if (analise.TrimStart().StartsWith("UPDATE", StringComparison.OrdinalIgnoreCase) && !UpdateComWhere.IsMatch(ForaDeParenteses(analise)))
             {
                 motivo = "UPDATE sem WHERE: " + Resumo(comando);
                 return null;
@@ -202,6 +202,22 @@ public static class SqlRemotoSeguro
                 sb.Append(c);
                 i++;
             }
+        }
+        return sb.ToString();
+    }
+
+    /// Só o que está fora de parênteses (o WHERE de uma subconsulta não vale para o UPDATE).
+    private static string ForaDeParenteses(string analise)
+    {
+        var sb = new StringBuilder(analise.Length);
+        var nivel = 0;
+        foreach (var c in analise)
+        {
+            if (c == '(')
+                nivel++;
+            sb.Append(nivel == 0 ? c : ' ');
+            if (c == ')' && nivel > 0)
+                nivel--;
         }
         return sb.ToString();
     }
