@@ -28,8 +28,8 @@ namespace BrinoNor.Exel
         {
             valor = 0;
             if (cell.Value.IsNumber) { valor = cell.Value.GetNumber(); return true; }
-            return double.TryParse(cell.Value.ToString().Trim(), NumberStyles.Any,
-                new CultureInfo("pt-BR"), out valor);
+            return double.TryParse(cell.Value.ToString().Trim().Replace(',', '.'), NumberStyles.Any,
+                CultureInfo.InvariantCulture, out valor);
         }
 
         //======================================================================
