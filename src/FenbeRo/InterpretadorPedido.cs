@@ -209,6 +209,7 @@ public static class InterpretadorPedido {
     public string TextoUnidade = "";
     public GetProdutos? Produto;
     public double Certeza;
+    public int FimProduto;       // produto, sem a unidade absorvida
   }
 
   private enum Tipo { Quantidade, Produto, Separador, Desconhecida }
@@ -599,6 +600,7 @@ public static class InterpretadorPedido {
       if (Unidade(j, out TipoUnidade tipo, out string texto, out int fim)) {
         prod.Unidade = tipo;
         prod.TextoUnidade = texto;
+        prod.FimProduto = prod.Fim;
         prod.Fim = fim;
       }
     }
@@ -712,6 +714,7 @@ public static class InterpretadorPedido {
             if (it.TextoUnidade.Length == 0 && el.TextoUnidade.Length > 0) {
               it.Unidade = el.Unidade;
               it.TextoUnidade = el.TextoUnidade;
+              it.TextoProduto = Texto(el.Inicio, el.FimProduto);
             }
           }
           itens.Add(it);
