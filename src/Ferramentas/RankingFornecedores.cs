@@ -58,7 +58,7 @@ internal static class RankingFornecedores
             // Loads the file only on the first call; later calls return the dictionary already in
             // memory.
             Carregar();
-            return Cache != null && Cache.TryGetValue(idFornecedor, out var r) ? r : null;
+            return Cache != null && BancoDoCache == IdBanco() && Cache.TryGetValue(idFornecedor, out var r) ? r : null;
         }
         catch
         {
