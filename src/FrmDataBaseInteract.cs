@@ -90,7 +90,7 @@ namespace BrinoNor
                 using var conn = new MySqlConnection(ender_mysql);
                 conn.Open();
 
-                var schema = conn.GetSchema("Tables");
+                var schema = conn.GetSchema("Tables", new string?[] { null, conn.Database });
 
                 Invoke((MethodInvoker)(() =>
                 {
@@ -108,7 +108,7 @@ namespace BrinoNor
             {
                 Invoke((MethodInvoker)(() =>
                 {
-                    txtQuery.AppendText(ender_mysql);
+                    txtQuery.AppendText($"Server={Conf.Config.ConfigSistema.Host};Port={Conf.Config.ConfigSistema.Porta};Database={Conf.Config.ConfigSistema.DataBase};Uid={Conf.Config.ConfigSistema.Usuario}");
                     txtQuery.AppendText($"\n\nErro ao carregar tabelas: {ex.Message}");
                     LbStatus.Visible = false;
                 }));
