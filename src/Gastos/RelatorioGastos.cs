@@ -278,7 +278,7 @@ public partial class RelatorioGastos : Form, ITelaResponsiva, ITelaComPendencias
     /// As linhas selecionadas, na ordem em que aparecem na tela.
     /// </summary>
     private List<DataGridViewRow> LinhasSelecionadas() =>
-        [.. DgvGastos.SelectedRows.Cast<DataGridViewRow>().OrderBy(r => r.Index)];
+        [.. DgvGastos.SelectedRows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).OrderBy(r => r.Index)];
 
     private void MARCARPAGOToolStripMenuItem_Click(object? sender, EventArgs e) => MarcarPago(true);
     private void ESTORNARPAGAMENTOToolStripMenuItem_Click(object? sender, EventArgs e) => MarcarPago(false);
