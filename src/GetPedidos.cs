@@ -300,7 +300,7 @@ namespace BrinoNor
             _ = Task.Run(async () =>
             {
                 var respotas = await VerificarIaAsync(Texto);
-                Texto = respotas;
+                Texto = respotas ?? "";
                 // A failed or empty reply comes back as "", which leaves the order box empty
                 // because it was cleared before the call.
                 string[] linhas = Texto.Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
@@ -828,7 +828,8 @@ namespace BrinoNor
                 {
                     Mean = -1,
                     StdDev = -1,
-                    Tipo = "sem_dados"
+                    Tipo = "sem_dados",
+                    IdProduto = id
                 });
 
             if (productIds == null || productIds.Count == 0)
