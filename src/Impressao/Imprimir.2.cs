@@ -87,7 +87,7 @@ namespace BrinoNor.Impressao
 
             // Items are loaded only when the current order has none left. Continuation pages of
             // the same order reuse the rows that remain.
-            if (TbProdutos.Rows.Count == 0)
+            if (TbProdutos.Rows.Count == 0 && !ImprimirTotal)
             {
                 if (!ImpressaoRapida && !Cancelar)
                 {
@@ -318,6 +318,7 @@ namespace BrinoNor.Impressao
             //---------------------
             //Caso contrário imprimir e apagar linha atual------
             //--------------------
+            ImprimirTotal = false;
             e.Graphics.DrawRectangle(new Pen(brush), 5, inicioRec, Width, alturaRecProds - alturaTotal);
 
             // From here on alturaRecProds is used as the top Y of the totals row, and no longer as
@@ -450,8 +451,8 @@ namespace BrinoNor.Impressao
 
                 ImpressaoAtual = 1;
                 QntImpressao = TbClientes.Rows.Count;
-                // Volumes adds up item quantities across all pages and customers of the job, and
-                // is reset only at its start.
+                // Volumes adds up item quantities across all pages of a customer, and is reset
+                // when that customer's items are loaded.
                 Volumes = 0;
             }
 
@@ -507,6 +508,7 @@ namespace BrinoNor.Impressao
 
                 TbProdutos = MySql.ReadMySql(qProd, Venda);
                 if (MySql.Error) return;
+                Volumes = 0;
                 if (ListIdProd.Length > 0)
                     VlTotal = TbProdutos.AsEnumerable().Sum(row => row.Field<decimal>("SubTotal"));
 
@@ -697,8 +699,8 @@ namespace BrinoNor.Impressao
                 e.HasMorePages = true;
             else
             {
-                // With a product filter, the total printed is "total", which is summed from the
-                // rows drawn on this last page only.
+                // With a product filter, the total printed is VlTotal, which is summed from all
+                // filtered rows of this customer.
                 if (ListIdProd.Length > 0)//Imprimir o Total de Itens Pesquisados
                 {
                     vlNota = VlTotal;
@@ -709,7 +711,7 @@ namespace BrinoNor.Impressao
                 {
                     //Imprimir Quantidades
                     point = new Point(Map(1, Width), Y);
-                    // VOL shows the quantity accumulated in Volumes since the job started.
+                    // VOL shows the quantity accumulated in Volumes for this customer.
                     e.Graphics.DrawString("VOL: " + String.Format("{0:0.00}", Volumes), font, brush, point);
                 }
 
@@ -717,7 +719,7 @@ namespace BrinoNor.Impressao
 
                 if (ListIdProd.Length > 0)//Imprimir o Total de Itens Pesquisados
                 {
-                    string strTotal = $"TOTAL: {total}";
+                    string strTotal = $"TOTAL: {VlTotal}";
 
                     point = new Point(Map(100, Width), Y);
                     e.Graphics.DrawString(strTotal, font, brush, point, stringFormat);
@@ -729,7 +731,7 @@ namespace BrinoNor.Impressao
                     {
                         string strTotais = $"TOTAL BRUTO R$: {vlNota}\n" +
                         $"DESCONTO R$: {vlDesc}\n" +
-                        $"TOTAL PAGO R$: {vlLarga}";
+                        $"TOTAL A PAGAR R$: {vlLarga}";
 
                         point = new Point(Map(100, Width), Y);
                         e.Graphics.DrawString(strTotais, font, brush, point, stringFormat);
