@@ -293,6 +293,7 @@ namespace BrinoNor.Impressao
 
             // The client is finished; dropping the row moves the queue on to the next one. Leaving
             // HasMorePages unset ends the document.
+            ImprimirTotal = false;
             TbClientes.Rows.Remove(linha);
             if (TbClientes.Rows.Count > 0)
             {
