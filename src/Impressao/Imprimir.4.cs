@@ -275,6 +275,7 @@ namespace BrinoNor.Impressao
                 // With a product filter, the shown total is the sum of the printed lines, and
                 // discount and paid are cleared so the discount layout is not used.
                 VlNota = VlTotal;
+                Total = "Total: " + VlNota.ToString();
                 VlDesc = 0;
                 VlPago = 0;
             }
