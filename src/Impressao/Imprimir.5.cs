@@ -173,7 +173,7 @@ namespace BrinoNor.Impressao
                         }));
                         progressBar1.Invoke(new MethodInvoker(() =>
                         {
-                            progressBar1.Value = (int)((ImpressaoAtual / QntImpressao) * 100);
+                            progressBar1.Value = Math.Min((int)((float)ImpressaoAtual / QntImpressao * 100f), progressBar1.Maximum);
                         }));
                     }
                 }
