@@ -76,7 +76,7 @@ namespace BrinoNor.Impressao
             int x = 10;
             SolidBrush brush = new SolidBrush(Color.Black);
 
-            string _path = i.PathLogo;
+            string _path = i.PathLogo.Replace("#*#", "\\");
             if (File.Exists(_path))
             {
                 // The logo is scaled so its longer side is 100, which keeps the text column to its
@@ -283,28 +283,27 @@ namespace BrinoNor.Impressao
 
             if (configImpr.TipoPapel == TipoPapel.Papel_A5)
             {
-                if (image.Height > 100)
+                if (h > 100)
                 {
+                    // The width is scaled by the ratio of the height after the width fit.
+                    w = (int)(w * (100.0f / h));
                     h = 100;
-                    // The width is scaled by the original height's ratio, not the height after the
-                    // width fit.
-                    w = (int)(w * (100.0f / image.Height));
                 }
             }
             else if (configImpr.TipoPapel == TipoPapel.Papel_A4)
             {
-                if (image.Height > 150)
+                if (h > 150)
                 {
+                    w = (int)(w * (150.0f / h));
                     h = 150;
-                    w = (int)(w * (150.0f / image.Height));
                 }
             }
             else if (configImpr.TipoPapel == TipoPapel.Térmica)
             {
-                if (image.Height > 100)
+                if (h > 100)
                 {
+                    w = (int)(w * (100.0f / h));
                     h = 100;
-                    w = (int)(w * (100.0f / image.Height));
                 }
             }
 
@@ -358,6 +357,14 @@ namespace BrinoNor.Impressao
             else if (RbSomenteQntCompleta.Checked)
             {
                 ConfigImpr.TpImpr_Ter_A4_A5.SomenteQntCompl = _IdTipo;
+            }
+            else if (RbOutrosTiposImpr.Checked && IdOutrosTipoImpressao == 1)
+            {
+                ConfigImpr.TpImpr_Ter_A4_A5.SomaProdutos = _IdTipo;
+            }
+            else if (RbOutrosTiposImpr.Checked && IdOutrosTipoImpressao == 2)
+            {
+                ConfigImpr.TpImpr_Ter_A4_A5.TotalCliente = _IdTipo;
             }
             // Saved on every change, so the choice holds even if the form is closed without
             // confirming.
