@@ -205,6 +205,7 @@ internal sealed class LayoutTermico
             Resumo = doc.Resumo,
             Pago = doc.Pago,
             Assinatura = doc.Assinatura,
+            Obs = doc.Obs,
             Colunas = [.. doc.Colunas.Where((_, i) => i != idx).Select(c => new ColunaDoc(c.Titulo, c.Alinha, c.Flex))]
         };
         for(int i = 0; i < doc.Linhas.Count; i++)
