@@ -590,11 +590,13 @@ public class PDF : Form
         if (!SaidaGlobal.EnfileirarArquivo(msg, Cel, Path, Venda, true))
         {
             AdicionarErro("Não foi possivel colocar na fila o whatsApp do cliente " + Apelido + "\n");
+
+            return false;
         }
 
         await Task.CompletedTask;
 
-        return false;
+        return true;
     }
 
     protected override void Dispose(bool disposing)
