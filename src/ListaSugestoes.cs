@@ -203,6 +203,9 @@ namespace BrinoNor
                     case Keys.Enter: e.Handled = e.SuppressKeyPress = true; SelecionarLinha(i); break;
                     case Keys.Escape: e.Handled = e.SuppressKeyPress = true; Esconder(); break;
                 }
+                // a lista não tem barra de rolagem: rola até a linha escolhida quando ela sai da parte visível
+                int j = Lista.SelectedRows.Count > 0 ? Lista.SelectedRows[0].Index : 0, cabem = Math.Max(1, Lista.Height / Lista.RowTemplate.Height), primeira = Lista.FirstDisplayedScrollingRowIndex;
+                if ((e.KeyCode == Keys.Down || e.KeyCode == Keys.Up) && (j < primeira || j >= primeira + cabem)) Lista.FirstDisplayedScrollingRowIndex = j < primeira ? j : j - cabem + 1;
             }
             else if (e.KeyCode == Keys.Enter)
             { e.Handled = e.SuppressKeyPress = true; EnterSemLista?.Invoke(); }   // sem lista aberta, o Enter confirma o cadastro digitado
