@@ -111,7 +111,7 @@ namespace BrinoNor
             else
             {
                 // Verifica qual é o campo que vai ser calculado (PAGO OU DESCONTO)
-                decimal vlRest = Convert.ToDecimal(TxtPago.Text);
+                decimal vlRest = Global.E_numero(TxtPago.Text) ? Convert.ToDecimal(TxtPago.Text) : 0;
                 decimal vlPendente = Convert.ToDecimal(TxtPendente.Text);
                 string desc = vlDesc.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
