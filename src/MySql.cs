@@ -121,26 +121,37 @@ namespace BrinoNor
 				Global.Aviso("Não há conexão com o banco de dados.");
 				return false;
 			}
-			using MySqlConnection mySqlConnection = new MySqlConnection(ender_mysql);
-			mySqlConnection.Open();
-			using MySqlTransaction mySqlTransaction = mySqlConnection.BeginTransaction();
 			try
 			{
-				using MySqlCommand mySqlCommand = mySqlConnection.CreateCommand();
-				mySqlCommand.Transaction = mySqlTransaction;
-				mySqlCommand.CommandText = "SET SQL_SAFE_UPDATES=0;";
-				mySqlCommand.ExecuteNonQuery();
-				foreach (string query in queries)
+				using MySqlConnection mySqlConnection = new MySqlConnection(ender_mysql);
+				mySqlConnection.Open();
+				using MySqlTransaction mySqlTransaction = mySqlConnection.BeginTransaction();
+				try
 				{
-					mySqlCommand.CommandText = query;
+					using MySqlCommand mySqlCommand = mySqlConnection.CreateCommand();
+					mySqlCommand.Transaction = mySqlTransaction;
+					mySqlCommand.CommandText = "SET SQL_SAFE_UPDATES=0;";
 					mySqlCommand.ExecuteNonQuery();
+					foreach (string query in queries)
+					{
+						mySqlCommand.CommandText = query;
+						mySqlCommand.ExecuteNonQuery();
+					}
+					mySqlTransaction.Commit();
+					return true;
 				}
-				mySqlTransaction.Commit();
-				return true;
+				catch (Exception ex)
+				{
+					mySqlTransaction.Rollback();
+					if (MostrarError == 1)
+					{
+						MessageBox.Show(ex.Message);
+					}
+					return false;
+				}
 			}
 			catch (Exception ex)
 			{
-				mySqlTransaction.Rollback();
 				if (MostrarError == 1)
 				{
 					MessageBox.Show(ex.Message);
