@@ -162,12 +162,13 @@ public class ConfigNfe : Form
             ACBrNFe.Config.DANFe.TipoDANFE = TipoDANFE.tiRetrato;
             ACBrNFe.Config.ValidarDigest = false;
             // All assignments above only change memory. This call writes them to the ini, so an
-            // exception earlier leaves the file as it was, and the catch hides it.
+            // exception earlier leaves the file as it was, and the catch reports it.
             ACBrNFe.ConfigGravar("");
             Application.DoEvents();
         }
-        catch
+        catch (Exception e2)
         {
+            MessageBox.Show(e2.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
     }
 
@@ -195,7 +196,9 @@ public class ConfigNfe : Form
 
     private void BtnSelectLog_Click(object sender, EventArgs e)
     {
-        txtLogomarca.Text = OpenFile("Image files (*.bmp, *.jpeg, *.png) | *.bmp; *.jpeg; *.png", "Abrir");
+        string text = OpenFile("Image files (*.bmp, *.jpeg, *.png) | *.bmp; *.jpeg; *.png", "Abrir");
+        if (!File.Exists(text)) return;
+        txtLogomarca.Text = text;
         Image image = Image.FromFile(txtLogomarca.Text);
         ACBrNFe.Config.DANFe.LogoMarca.Altura = image.Height;
         ACBrNFe.Config.DANFe.LogoMarca.Largura = image.Width;
@@ -300,6 +303,7 @@ public class ConfigNfe : Form
         BtnLogoMarca.TabIndex = 81;
         BtnLogoMarca.Text = "...";
         BtnLogoMarca.UseVisualStyleBackColor = true;
+        BtnLogoMarca.Click += new EventHandler(BtnSelectLog_Click);
         label2.AutoSize = true;
         label2.Font = new Font("Microsoft Sans Serif", 9.75f);
         label2.Location = new Point(15, 16);
