@@ -140,7 +140,7 @@ namespace BrinoNor.Nfe
 
                     if (Perguntar.GerarNovaNotaFiscal == false)
                     {
-                        ListCodVenda = ListCodVenda.Replace("," + codVendaStr, "").Replace(codVendaStr + ",", "").Replace(codVendaStr, "");
+                        ListCodVenda = string.Join(",", ListCodVenda.Split(',').Select(c => c.Trim()).Where(c => c.Length > 0 && c != codVendaStr));
                         ListNfeImp.Add(new InfEnvioNfe { CaminhoXml = CaminhoXml });
                     }
                 }
@@ -182,11 +182,10 @@ namespace BrinoNor.Nfe
 
             DataTable ListNotas = MySql.ReadMySql(sql);
             DataTable DadosEmitente = MySql.ReadMySql($"SELECT * FROM Usuarios where Id={IdEmissor}");
-            if (DadosEmitente.Rows.Count != 1 && ListNotas.Rows.Count != 1)
+            if (DadosEmitente.Rows.Count != 1 || ListNotas.Rows.Count == 0)
             {
                 Avisar(Form, "Tente novamente.", "Erro interno");
-                if (Automatico)
-                    return;
+                return;
             }
             bool Mei = (int)DadosEmitente.Rows[0]["crt"] == 4;
 
@@ -682,7 +681,7 @@ namespace BrinoNor.Nfe
                     int nNfe = ListNfe[i].NNfe;
                     int idCliente = ListNfe[i].IdCliente;
                     string codVenda = ListNfe[i].CodVenda;
-                    int Email = ListNfe[i].Email.Length > 0 ? 1 : 0;
+                    int Email = ListNfe[i].Email.Length > 0 && !(Automatico && SemEnvioAutomatico) ? 1 : 0;
                     string UfDestino = ListNfe[i].UfDestino;
                     int cNfe = ListNfe[i].cNfe;
 
