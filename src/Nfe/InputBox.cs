@@ -65,7 +65,7 @@ namespace BrinoNor.Nfe
             {
                 if (type.IsEnum || (type.IsGenericType && type.GetGenericArguments()[0].IsEnum))
                 {
-                    value = (T)Enum.Parse(type, textBox.Text);
+                    value = (T)Enum.Parse(Nullable.GetUnderlyingType(type) ?? type, textBox.Text);
                 }
                 else
                 {
