@@ -381,6 +381,8 @@ namespace BrinoNor.Nfe
                 MostrarCarregando(true, "CONSULTANDO...");
                 Task.Run(async () =>
                 {
+                    try
+                    {
                     // Keys get a "|" prefix; the map records which selected invoices were found at
                     // SEFAZ.
                     var visto = new Dictionary<string, bool>(); // '|chave' -> já existe na SEFAZ
@@ -462,9 +464,18 @@ namespace BrinoNor.Nfe
                             }
                         }
                     }
+                    }
+                    catch (Exception erro)
+                    {
+                        NaTela(() => MessageBox.Show(erro.Message, "Erro ao inutilizar",
+                            MessageBoxButtons.OK, MessageBoxIcon.Error));
+                    }
+                    finally
+                    {
                     // The grid is reloaded from the database at the end, replacing the per-row
                     // updates made during the run.
                     NaTela(() => { Ocupado = false; MostrarCarregando(false, "CARREGANDO..."); Pesquisar(); });
+                    }
                 });
             }
         }
@@ -580,8 +591,8 @@ namespace BrinoNor.Nfe
                     }
                     else
                     {
-                        MySql.WriteMySql("update NfeRelatorios set Status=105 where ChaveNfe = '"
-                            + Chave + "'"); // Aguarde...
+                        MySql.WriteMySql("update NfeRelatorios set Status=" + resp.CStat + " where ChaveNfe = '"
+                            + Chave + "'"); // situação consultada antes do cancelamento
                         string Mensagem = (x.XMotivo ?? "").ToUpper();
                         NaTela(() => Global.Aviso(Mensagem));
                     }
