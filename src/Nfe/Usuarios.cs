@@ -158,14 +158,14 @@ namespace BrinoNor.Nfe
             CadastroUsuario cadastro = new()
             {
                 CbCstSimplesNacional = { DataSource = TiposCstIcms.CstSimpleNacional },
-                CbCstNormal = { DataSource = TiposCstIcms.CstNormal, Visible = true },
-                CbMdIcms = {SelectedItem = MotivoDesoneracaoICMS.mdiOutros}
+                CbCstNormal = { DataSource = TiposCstIcms.CstNormal, Visible = true }
             };
             cadastro.CbTribPis.Items.AddRange([.. TiposCstIcms.CST_PIS_COFINS]);
             cadastro.CbTribCofins.Items.AddRange([.. TiposCstIcms.CST_PIS_COFINS]);
 
             cadastro.CbCrt.DataSource = Enum.GetValues(typeof(CRT));
             cadastro.CbMdIcms.DataSource = Enum.GetValues(typeof(MotivoDesoneracaoICMS));
+            cadastro.CbMdIcms.SelectedItem = MotivoDesoneracaoICMS.mdiOutros;
             cadastro.CbCstIpi.DataSource = Enum.GetValues(typeof(CSTIPI));
             cadastro.CmbCstIbsCbs.DataSource = Enum.GetValues(typeof(CSTIBSCBS));
 
