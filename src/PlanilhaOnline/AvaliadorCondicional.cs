@@ -229,8 +229,10 @@ internal sealed class AvaliadorCondicional
         s = s.Trim().Replace("R$", "").Replace("%", "").Trim();
         if (s.Length == 0) return null;
         // Brazilian format is tried first, so "1.234,5" is 1234,5; the invariant parse then
-        // catches "1234.5".
-        if (double.TryParse(s, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Valores.Br, out var n)) return n;
+        // catches "1234.5". A single dot with no comma and not followed by exactly three digits
+        // is read as a decimal point, so it skips the Brazilian parse.
+        bool pontoDecimal = !s.Contains(',') && s.Count(ch => ch == '.') == 1 && s.Length - s.IndexOf('.') - 1 != 3;
+        if (!pontoDecimal && double.TryParse(s, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, Valores.Br, out var n)) return n;
         if (double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var n2)) return n2;
         // Dates become OLE Automation numbers so they compare with date cells through Numero.
         if (DateTime.TryParse(s, Valores.Br, System.Globalization.DateTimeStyles.None, out var d)) return d.ToOADate();
