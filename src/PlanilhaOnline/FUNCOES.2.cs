@@ -142,6 +142,9 @@ internal static class Funcoes
             case "AVERAGE":
             case "COUNT":
                 var nums = new List<double>();
+                if (nome == "COUNT") // COUNT ignora erros e o que não é número
+                    return (double)ValoresDosArgs(a, f).Count(x => x.Item1 is double or DateTime
+                        || (!x.Item2 && x.Item1 is not (null or "" or ErroFolha) && Valores.ParaNumero(x.Item1) is not null));
                 // The first error met ends the call, even if later arguments are fine.
                 if (Numeros(a, f, nums) is ErroFolha erro) return erro;
                 return nome switch
