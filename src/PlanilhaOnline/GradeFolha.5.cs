@@ -353,6 +353,8 @@ namespace BrinoNor.PlanilhaOnline
         private void TrocarColagem(ModoColar modo, bool transpor)
         {
             if (ultimaColagem is not { } u || (u.Modo == modo && u.Transpor == transpor)) return;
+            // A refused mode shows its notice and leaves the earlier paste in place.
+            if (modo == ModoColar.SoCondicional && (u.R.Ls != null || u.R.Cs != null)) { ColarRecorte(u.R, modo, transpor); return; }
             // Undo the previous attempt only if it recorded one. Redo is cleared so the discarded
             // paste cannot come back.
             if (u.Registrou) { Desfazer(); pilhaRefazer.Clear(); }
