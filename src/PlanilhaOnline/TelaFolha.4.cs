@@ -278,8 +278,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 
 		grade.MouseDown += (_, e) =>
 		{
-			if (e.Button == MouseButtons.Right)
-				grade.IrPara(grade.LinhaAtual, grade.ColunaAtual);   // o menu é sempre sobre UMA célula, nunca sobre a seleção maior
+			if (e.Button == MouseButtons.Right && !grade.VariasSelecoes && grade.Selecao is var (s1, t1, s2, t2) && s1 == s2 && t1 == t2)
+				grade.IrPara(grade.LinhaAtual, grade.ColunaAtual);   // com uma seleção maior, o menu age sobre ela inteira
 		};
 		// With no connection the menu does not open, so edits cannot be made while offline.
 		menu.Opening += (_, e) => { if (semConexao) e.Cancel = true; };
@@ -369,6 +369,8 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 			AtualizarLista();
 			return;
 		}
+		var (pastaAntes, nomeAntes, versaoAntes, abasAntes, abaAntes) = (idPasta, nomePasta, versaoPasta, abas, idAba);
+		bool inicioAntes = painelInicio.Visible, editorAntes = painelEditor.Visible;
 		// Sync is stopped before the ids change, so old sync work does not write into the new
 		// folder.
 		PararSincronia(true);
@@ -382,6 +384,16 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
 		painelEditor.Visible = true;
 		// The requested tab is used only if it is in this folder; otherwise the first tab opens.
 		AbrirAba(aba.HasValue && abas.Any(x => x.Id == aba.Value) ? aba.Value : abas[0].Id);
+		// If the tab did not open, the previous folder is put back as it was.
+		if (idAba == 0)
+		{
+			PararSincronia(true);
+			(idPasta, nomePasta, versaoPasta, abas, idAba) = (pastaAntes, nomeAntes, versaoAntes, abasAntes, abaAntes);
+			painelInicio.Visible = inicioAntes;
+			painelEditor.Visible = editorAntes;
+			if (inicioAntes) timerLista.Start();
+			else IniciarSincronia();
+		}
 	}
 
 	private void AbrirAba(int id)
