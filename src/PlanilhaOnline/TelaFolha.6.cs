@@ -334,9 +334,9 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
         if (gravar && b.Pendentes > 0)
         {
             // On a structure change the tab is reloaded keeping the pending edits, and the save is
-            // tried once more. A second failure is silently lost.
+            // tried once more. A second failure is reported to the user.
             try { b.Gravar(); }
-            catch (EstruturaMudouException) { try { b.RecarregarComPendentes(); b.Gravar(); } catch { } }
+            catch (EstruturaMudouException) { try { b.RecarregarComPendentes(); b.Gravar(); } catch (Exception ex) { MessageBox.Show($"Ficaram {b.Pendentes} alteração(ões) sem salvar:\n\n{ex.Message}", "Planilha", MessageBoxButtons.OK, MessageBoxIcon.Warning); } }
             catch (Exception ex) { MessageBox.Show($"Ficaram {b.Pendentes} alteração(ões) sem salvar (sem conexão com o banco):\n\n{ex.Message}", "Planilha", MessageBoxButtons.OK, MessageBoxIcon.Warning); }
         }
         // Leaving is best effort, and a failure here never blocks closing.
