@@ -295,7 +295,7 @@ namespace BrinoNor.PlanilhaOnline
                 // Products take the neighbour's style whole. Clients keep their own background and
                 // take everything else from the model.
                 EstiloCelula? eModelo = f.EstiloEm(lm, cm) is { } em
-                    ? (tipo == TipoCadastro.Produto ? em : em with { Fundo = eAtual.Fundo })
+                    ? (tipo == TipoCadastro.Produto ? em : em with { Fundo = eAtual is { } ea ? ea.Fundo : default })
                     : null;
                 // Fórmula do vizinho é copiada, deslocada para o novo cadastro
                 if (!ehCodigo && !ehNome && valor.Length == 0 && f.Celula(lm, cm) is { } fm && fm.EhFormula)
