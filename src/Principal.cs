@@ -60,8 +60,8 @@ namespace BrinoNor
                     $" and NfeRelatorios.Status = 100" +
                     $" and JSON_UNQUOTE(JSON_EXTRACT(Contato, '$.IdTransmissor')) = '{BrinoNor.Conf.Config.OpçaoAcess.IdUnico}' limit 0,3");
 
-                // This is the only normal exit: the loop ends once no claimed row is due. A failed
-                // write in the condition above also ends it.
+                // The loop ends once no claimed row is due, or after a pass that sends and counts
+                // nothing. A failed write in the condition above also ends it.
                 if (TbContatos.Rows.Count == 0)
                 {
                     break;
@@ -72,6 +72,7 @@ namespace BrinoNor
                 // cannot make a message go early or be held back.
                 DataTable hrAtual = MySql.ReadMySql($"select now()");
                 DateTime HoraAtual = (DateTime)hrAtual.Rows[0][0];
+                bool mudou = false;
 
                 //Está verificando os boletos
                 foreach (DataRow item in TbContatos.Rows)
@@ -105,6 +106,7 @@ namespace BrinoNor
                                 if (!File.Exists(CaminhoPdf) && !File.Exists(CaminhoTitulo))
                                 {
                                     MySql.WriteMySql($"DELETE FROM EnviosProgramados WHERE id = {Id}");
+                                    mudou = true;
                                     continue;
                                 }
                                 // A missing PDF is regenerated from the title JSON before sending.
@@ -142,6 +144,7 @@ namespace BrinoNor
                                 // minutes and resets the counter.
                                 if (HoraAtual > viewContato.WhatsApp.DhProximoEnvio && viewContato.WhatsApp.Contato.Length > 0)
                                 {
+                                    mudou = true;
                                     if (await WatsApp.SendPdfMensage(Assunto, Cel, CaminhoPdf, true))
                                     {
                                         MySql.WriteMySql($"UPDATE EnviosProgramados SET Contato = JSON_SET(Contato,'$.WhatsApp.Contato', '') WHERE Id = {Id}");
@@ -156,6 +159,7 @@ namespace BrinoNor
                                 }
                                 if (HoraAtual > viewContato.Email.DhProximoEnvio && viewContato.Email.Contato.Length > 0)
                                 {
+                                    mudou = true;
                                     if (Boletos.RelatoriosBoletos.EnviarEmail(viewContato.Email.Contato, Assunto, $"Boleto cobrança {BrinoNor.Conf.Config.ConfGerais.Nome} numero {NumBoleto}.", CaminhoPdf))
                                     {
                                         MySql.WriteMySql($"UPDATE EnviosProgramados SET Contato = JSON_SET(Contato,'$.Email.Contato', '') WHERE Id = {Id}");
@@ -231,6 +235,7 @@ namespace BrinoNor
 
                                     if (HoraAtual > viewContato.WhatsApp.DhProximoEnvio && viewContato.WhatsApp.Contato.Length > 0)
                                     {
+                                        mudou = true;
                                         // An empty phone after cleanup counts as a failed attempt
                                         // rather than being skipped, so it climbs toward the
                                         // 4-attempt postponement like any other failure.
@@ -251,6 +256,7 @@ namespace BrinoNor
                                     }
                                     if (HoraAtual > viewContato.Email.DhProximoEnvio && viewContato.Email.Contato.Length > 0)
                                     {
+                                        mudou = true;
                                         if (EmissaoNfe.EnviarEmailAuto(CaminhoXml, viewContato.Email.Contato, IdUsuario))
                                         {
                                             MySql.WriteMySql($"UPDATE EnviosProgramados SET Contato = JSON_SET(Contato,'$.Email.Contato', '') WHERE Id = {Id}");
@@ -265,6 +271,10 @@ namespace BrinoNor
                         }
                     }
                 }
+                if (!mudou)
+                {
+                    break;
+                }
             }
         }
         /// <summary>
@@ -275,6 +285,8 @@ namespace BrinoNor
         private async void EnviarMsgWhatsApp()
         {
             EnviandoMsg = true;
+            try
+            {
             // The count query runs first so an idle queue or a database error returns before the
             // internet check and the claim loop.
             DataTable Tb = MySql.ReadMySql("SELECT count(*) from MsgEnviarWhatsApp");
@@ -388,6 +400,12 @@ namespace BrinoNor
                         return;
                     }
                 }
+            }
+            }
+            catch (Exception) { }
+            finally
+            {
+                EnviandoMsg = false;
             }
         }
 
@@ -1247,19 +1265,19 @@ namespace BrinoNor
             try
             {
                 // Only the server PC queries the tax service, so several PCs on one database never
-                // use the same certificate's quotas.
+                // use the same certificate's quotas. It alone sends the note e-mails too: they are
+                // not claimed per PC, so every PC would send each one.
                 if (!BrinoNor.Conf.Config.ConfigSistema.PcServidor)
                 {
                     return;
                 }
                 DataTable Tb = MySql.ReadMySql("select id from usuarios where UltNsu > 0");
-                if (MySql.Error || Tb.Rows.Count == 0)
+                if (!MySql.Error && Tb.Rows.Count > 0)
                 {
-                    return;
+                    VerificarDistrNsu();
+                    Manifestar();
+                    BaixarXmlCompleto();
                 }
-                VerificarDistrNsu();
-                Manifestar();
-                BaixarXmlCompleto();
             }
             catch (Exception ex)
             {
