@@ -116,8 +116,9 @@ namespace BrinoNor.Prod
                     // The same happens to rows with a non-numeric product code.
                     if (classe.Length != 6) continue;
                     // Only digits are kept and then padded to three, so "1" becomes "001" and "CST
-                    // 10" becomes "010". An empty cell becomes "000".
-                    string cst = colCst > 0 ? new string(row.Cell(colCst).GetString().Where(char.IsDigit).ToArray()).PadLeft(3, '0') : "";
+                    // 10" becomes "010". An empty cell stays empty.
+                    string cst = colCst > 0 ? new string(row.Cell(colCst).GetString().Where(char.IsDigit).ToArray()) : "";
+                    if (cst.Length > 0) cst = cst.PadLeft(3, '0');
                     // If the spreadsheet CST is not recognised, it is derived from the cClassTrib
                     // instead. This also covers a missing CST column.
                     if (BrinoNor.Nfe.TributacaoIbsCbs.CstOrdinal(cst) < 0) cst = BrinoNor.Nfe.TributacaoIbsCbs.CstDaClasse(classe);
