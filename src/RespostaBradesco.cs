@@ -45,7 +45,7 @@ public class RespostaBradesco
     public int cepSacado10 { get; set; } = 0;
     public string cepcSacado10 { get; set; }
     public string aceite10 { get; set; }
-    public int cnpjSacador10 { get; set; } = 0;
+    public long cnpjSacador10 { get; set; } = 0;
     public int cepSacador10 { get; set; } = 0;
     public int cepcSacador10 { get; set; } = 0;
     public int tp08Reg2 { get; set; } = 0;
