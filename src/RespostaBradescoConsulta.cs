@@ -36,7 +36,7 @@ public class RespostaBradescoConsulta
     public string cebp { get; set; }
     public string debitoAuto { get; set; }
     public string aceite { get; set; }
-    public int cnpjSacador { get; set; } = 0;
+    public long cnpjSacador { get; set; } = 0;
     public string nomeSacador { get; set; }
     public string endSacador { get; set; }
     public int cepSacador { get; set; } = 0;
