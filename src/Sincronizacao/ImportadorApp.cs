@@ -576,7 +576,11 @@ namespace BrinoNor.Sincronizacao
                 if ((Inteiro(c, null, "select count(*) from " + tab + " where Id = @i and (GuidApp is null or GuidApp = '')",
                     ("@i", ndxLivre.Value)) ?? 0) == 0)
                     return Erro("Este produto já está na tabela deste " + nomePessoa + ".");
-                Exec(c, null, "update " + tab + " set GuidApp = @g where Id = @i", ("@g", guid), ("@i", ndxLivre.Value));
+                var vLivre = new List<(string, object?)>();
+                if (CamposDaTabela(c, d, venda, null, vLivre) is Resultado erroLivre) return erroLivre;
+                vLivre.Add(("GuidApp", guid));
+                Atualizar(c, tab, "Id", ndxLivre.Value, vLivre);
+                AvisarEsp32(c);
                 return Ok(ndxLivre.Value);
             }
 
