@@ -390,6 +390,7 @@ namespace BrinoNor.TabCompra
             {
                 CbRota.SelectedIndex = Config.ListRotasForn.FindIndex(x => x.Id.Equals(RotaForn));
             }
+            BloquearText = false;
             DgvProdutos.Visible = false;
 
             TxtProd.SelectAll();
