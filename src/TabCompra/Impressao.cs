@@ -183,7 +183,7 @@ public class Impressao : Form
         MenuWhatsApp.Items.Add("  ENVIAR COMO PDF", null!, (_, _) => EnviarWhatsApp(FormatoWhats.Pdf));
     }
 
-    private void BtImprimir_Click(object sender, EventArgs e)
+    private async void BtImprimir_Click(object sender, EventArgs e)
     {
         ImageCarregando.BringToFront();
 
@@ -280,12 +280,20 @@ public class Impressao : Form
         ImageCarregando.Visible = true;
 
         // Imprimir
-        if (ImprTermica && !ImprDoisDiasTermica)
-            Task.Run(() => ImprimirTermica(ListRota, ListDiaSemana));
-        else if (ImprTermica && ImprDoisDiasTermica)
-            Task.Run(() => ImprimirDoisDiasTermica(ListRota));
-        else
-            Task.Run(() => ImprimirNormal(ListRota, ListDiaSemana));
+        try
+        {
+            if (ImprTermica && !ImprDoisDiasTermica)
+                await Task.Run(() => ImprimirTermica(ListRota, ListDiaSemana));
+            else if (ImprTermica && ImprDoisDiasTermica)
+                await Task.Run(() => ImprimirDoisDiasTermica(ListRota));
+            else
+                await Task.Run(() => ImprimirNormal(ListRota, ListDiaSemana));
+        }
+        catch (Exception ex)
+        {
+            ImageCarregando.Visible = false;
+            Global.Aviso("Erro ao imprimir: " + ex.Message);
+        }
     }
 
     private void BtWhatsApp_Click(object sender, EventArgs e)
