@@ -132,7 +132,7 @@ namespace BrinoNor.Tarefas
             var tabela = MySql.ReadMySql(
                 "select v.codigo 'CodVenda',v.IdCliente,v.DataVenda,c.apelido,c.cel,c.estado,coalesce(c.IdEmissorNfe,0) 'IdEmissor'" +
                 " from vendasPed v join clientes c on v.IdCliente = c.codigo" +
-                $" where v.codigo = {codVenda} and v.Cancelado = 0");
+                $" where v.codigo = {codVenda} and coalesce(v.Cancelado, 0) = 0");
             // An empty column set is how ReadMySql's failure shows here; both failure and "not
             // found or cancelled" return null.
             if (tabela.Columns.Count == 0 || tabela.Rows.Count == 0) return null;
