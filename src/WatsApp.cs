@@ -131,7 +131,18 @@ namespace BrinoNor
             if (Cel.Length < 10)
                 return false;
 
-            string base64 = ConvertPdfToBase64(CaminhoExel);
+            if (!File.Exists(CaminhoExel))
+                return false;
+
+            string base64;
+            try
+            {
+                base64 = ConvertPdfToBase64(CaminhoExel);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
 
             FileInfo fileInfo = new FileInfo(CaminhoExel);
 
