@@ -252,7 +252,7 @@ public static class AbasDaPlanilha
 
             if (t.All(char.IsDigit))                            // "2", "aba 3", "aba 2026"
             {
-                int num = int.Parse(t);
+                int num = int.TryParse(t, out int lido) ? lido : 0;
                 // A number from 1 to the tab count is a 1-based position; "3" with five tabs
                 // selects index 2.
                 if (num >= 1 && num <= n) { idx.Add(num - 1); continue; }
