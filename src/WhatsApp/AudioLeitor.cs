@@ -37,6 +37,7 @@ internal sealed class LeitorAudio : IDisposable
         Carregando = id;
         Mudou?.Invoke();
         WaveStream f;
+        bool vigente;
         try
         {
             // Opening runs on the thread pool; if Abrir throws, the exception reaches the caller
@@ -47,11 +48,12 @@ internal sealed class LeitorAudio : IDisposable
         {
             // Cleared only if no newer call has taken over Carregando; a later TocarAsync
             // overwrites it with its own id.
-            if (Carregando == id) Carregando = null;
+            vigente = Carregando == id;
+            if (vigente) Carregando = null;
         }
-        // A newer request won while this one was decoding (something is already loaded, or another
-        // id is loading), so this stream is dropped instead of playing over it.
-        if (Id != null || (Carregando != null && Carregando != id))
+        // A newer request won while this one was decoding (something is already loaded, another
+        // id is loading, or the player was stopped), so this stream is dropped instead of playing.
+        if (Id != null || !vigente)
         {
             f.Dispose();
             return;
@@ -107,6 +109,7 @@ internal sealed class LeitorAudio : IDisposable
         saida = null;
         fonte = null;
         Id = null;
+        Carregando = null;
         // Stop can throw on a device already in a bad state; disposal must still happen.
         try { s?.Stop(); } catch { }
         s?.Dispose();
