@@ -292,7 +292,7 @@ namespace BrinoNor.WhatsApp
             for (int i = 0; i < DiasSemana.Length; i++)
                 if (Regex.IsMatch(n, @"\b" + DiasSemana[i] + @"\b"))
                     achados.Add(hoje.AddDays((i - (int)hoje.DayOfWeek + 7) % 7));
-            foreach (Match m in Regex.Matches(n, @"\bdia (\d{1,2})\b"))
+            foreach (Match m in Regex.Matches(n, @"\bdia (\d{1,2})\b(?!/\d)"))
             {
                 int d = int.Parse(m.Groups[1].Value);
                 for (int mes = 0; mes <= 1; mes++)
