@@ -96,7 +96,7 @@ internal sealed partial class RodadaGestor
         // ReadMySql returning no columns is treated as a database error, unlike zero rows, which
         // means no price is registered.
         if (dt.Columns.Count == 0) { EnviarPara(chat, "Responsável", "⚠️ Não consegui ler os preços agora (erro no banco)."); return true; }
-        var linhas = dt.Rows.Cast<System.Data.DataRow>().Select(r => "• " + Convert.ToString(r["descricao"])?.Trim() + ": " + Reais(Convert.ToDecimal(r["Preco"]))).ToList();
+        var linhas = dt.Rows.Cast<System.Data.DataRow>().Where(r => r["Preco"] != DBNull.Value).Select(r => "• " + Convert.ToString(r["descricao"])?.Trim() + ": " + Reais(Convert.ToDecimal(r["Preco"]))).ToList();
         string resp = linhas.Count == 0
             ? $"🔎 {nome} (#{cod}) não tem preço cadastrado" + (achados.Count > 0 ? " para esse(s) produto(s)." : ".")
             : $"🔎 Preços de {nome} (#{cod}):\n" + string.Join("\n", linhas);
@@ -135,7 +135,7 @@ internal sealed partial class RodadaGestor
             // Invariant culture keeps the decimal point in the SQL, e.g. 2.5, whatever the
             // machine's locale.
             string sets = novo.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            bool ok = antes == null
+            bool ok = cur.Rows.Count == 0
                 ? MySql.WriteMySql($"insert into precosClientes(IdCliente, IdProd, Preco) values({cod}, {pc}, {sets});")
                 : MySql.WriteMySql($"update precosClientes set Preco = {sets} where IdCliente = {cod} and IdProd = {pc};");
             if (ok) linhas.Add($"• {pn}: {(antes != null ? Reais(antes.Value) + " → " : "")}{Reais(novo)}");
