@@ -312,7 +312,7 @@ internal sealed partial class RodadaGestor
             }
             // An "already sent" reply must not push the time window forward. Otherwise repeated
             // requests would keep the half hour from ever running out.
-            if (acao != "já tinha mandado")
+            if (acao != "já tinha mandado" && !p.SoTexto)
                 notasMandadas[chave] = Agora();
             it.UltimaAcao = "Pediu " + oQue + " — " + acao;
             Registrar($"{c.Apelido} pediu {oQue} → {acao}.");
