@@ -39,7 +39,7 @@ namespace BrinoNor.WhatsApp
         {
             // Only the first capture group that succeeded carries the number, depending on which
             // of the three forms ("r$ 15,90", "20 reais", "por 5") matched.
-            var vistos = Regex.Matches(BrinoNor.FenbeRo.InterpretadorPedido.Norm(texto ?? ""), @"r\$\s*(\d+(?:[.,]\d{1,2})?)|(\d+(?:[.,]\d{1,2})?)\s*(?:reais|real|conto|pila|o maco|a caixa|o kg|o quilo|cada|a unidade)\b|\b(?:por|a|preco|valor)\s+(\d+(?:[.,]\d{1,2})?)\b")
+            var vistos = Regex.Matches(BrinoNor.FenbeRo.InterpretadorPedido.Norm(texto ?? ""), @"r\$\s*(\d{1,3}(?:\.\d{3})+(?:,\d{1,2})?|\d+(?:[.,]\d{1,2})?)|(\d{1,3}(?:\.\d{3})+(?:,\d{1,2})?|\d+(?:[.,]\d{1,2})?)\s*(?:reais|real|conto|pila|o maco|a caixa|o kg|o quilo|cada|a unidade)\b|\b(?:por|a|preco|valor)\s+(\d{1,3}(?:\.\d{3})+(?:,\d{1,2})?|\d+(?:[.,]\d{1,2})?)\b")
                 .Select(m => (m.Groups[1].Success ? m.Groups[1] : m.Groups[2].Success ? m.Groups[2] : m.Groups[3]).Value)
                 .SelectMany(Valores).Distinct().ToList();
             // Two different prices in one text are ambiguous, so null is returned; the same price
