@@ -258,6 +258,7 @@ internal sealed partial class RodadaGestor
         // the default rule in DiaParaRepetir.
         string r = t.Contains("anteontem") ? "anteontem"
             : t.Contains("ontem") ? "ontem"
+            : t.Contains("retrasada") ? "semana_retrasada"
             : t.Contains("semana") ? "semana_passada"
             : t.Contains("hoje") ? "hoje"
             : t.Contains("ultim") ? "ultimo" : "";
