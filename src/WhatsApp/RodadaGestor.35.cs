@@ -149,6 +149,8 @@ namespace BrinoNor.WhatsApp
                 _preco = Preco;
                 _quantTxt = QuantTxt;
                 _precoTxt = PrecoTxt;
+                this.QuantTxt = QuantTxt;
+                this.PrecoTxt = PrecoTxt;
             }
 
             public string Produto
