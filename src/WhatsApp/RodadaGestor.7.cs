@@ -185,13 +185,13 @@ limit 15";
         if (f.Cliente.Length > 0)
             return CaixasDoCliente(cv, where, string.Join(" • ", quais), acao, texto, j);
 
-        // The inner join drops boxes whose current holder is missing from the names list, which
-        // includes returned boxes with no current client. Atraso is the age of the oldest reading
-        // per holder, so results are ordered by the worst case.
+        // The inner join drops boxes whose current holder is missing from the names list; returned
+        // boxes have no current client, so they use a left join instead. Atraso is the age of the
+        // oldest reading per holder, so results are ordered by the worst case.
         var t = MySql.ReadMySql("SET SESSION group_concat_max_len = 1000000;" + // estoura com muita caixa
-            "select x.Id, x.Nome, count(*) Quant, datediff(curdate(), min(cx.DhUltimaLeitura)) Atraso, " +
+            "select x.Id, coalesce(x.Nome,'na empresa') Nome, count(*) Quant, datediff(curdate(), min(cx.DhUltimaLeitura)) Atraso, " +
             "group_concat(cx.codigo order by cx.DhUltimaLeitura, cx.codigo) Ids from caixas cx " +
-            $"join ({SqlNomesCaixas}) x on x.Id = cx.IdClienteAtual{where} group by x.Id, x.Nome order by Atraso desc, x.Nome");
+            $"{(porData ? "left " : "")}join ({SqlNomesCaixas}) x on x.Id = cx.IdClienteAtual{where} group by x.Id, x.Nome order by Atraso desc, x.Nome");
         if (MySql.Error || t.Columns.Count == 0)
         {
             EnviarPara(from, "Responsável", "⚠️ Não consegui ler as caixas agora (erro no banco).");
