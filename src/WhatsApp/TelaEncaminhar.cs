@@ -80,6 +80,9 @@ namespace BrinoNor.WhatsApp {
             CancelButton = btCancelar;
 
             txtBusca.TextChanged += (_, _) => Filtrar();
+            txtBusca.PreviewKeyDown += (_, e) => {
+                if (e.KeyCode == Keys.Enter && Destinos.Count == 0 && itens.Count > 0) e.IsInputKey = true;
+            };
             txtBusca.KeyDown += (_, e) => {
                 if (e.KeyCode == Keys.Down && lista.Items.Count > 0) {
                     e.SuppressKeyPress = true;
@@ -91,6 +94,9 @@ namespace BrinoNor.WhatsApp {
                 }
             };
             lista.DrawItem += Desenhar;
+            lista.PreviewKeyDown += (_, e) => {
+                if (e.KeyCode == Keys.Enter && lista.SelectedIndex >= 0) e.IsInputKey = true;
+            };
             lista.MouseClick += (_, e) => {
                 int i = lista.IndexFromPoint(e.Location);
                 // IndexFromPoint returns -1 below the last row. The bound on itens also guards
