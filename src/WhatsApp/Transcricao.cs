@@ -276,10 +276,11 @@ namespace BrinoNor.WhatsApp
                 // Latin-1. Latin-1 maps every byte, so the second decoding always gives some text.
                 if (csv.Contains('�'))
                     csv = System.Text.Encoding.Latin1.GetString(bytes);
-                // Only the first 300 non-empty lines are kept. Both ';' and ',' become '|', so a
-                // decimal comma such as 2,5 is also split into separate columns.
+                // Only the first 300 non-empty lines are kept. A file with ';' uses it as the
+                // separator and keeps decimal commas such as 2,5; otherwise ',' becomes '|'.
+                var separador = csv.Contains(';') ? ';' : ',';
                 foreach (var l in csv.Split(['\n', '\r'], StringSplitOptions.RemoveEmptyEntries).Take(300))
-                    sb.AppendLine(l.Replace(';', '|').Replace(',', '|'));
+                    sb.AppendLine(l.Replace(separador, '|'));
             }
             else
             {
