@@ -203,6 +203,7 @@ namespace BrinoNor.WhatsApp
 
         private static async Task Laco()
         {
+            var liberado = false;
             try
             {
                 while (true)
@@ -210,7 +211,11 @@ namespace BrinoNor.WhatsApp
                     SaidaItem it;
                     // The head item stays in the queue while it is sent, so a save during the send
                     // still includes it.
-                    lock (trava) it = fila.FirstOrDefault();
+                    lock (trava)
+                    {
+                        it = fila.FirstOrDefault();
+                        if (it == null) { rodando = false; liberado = true; }
+                    }
                     if (it == null) break;
                     it.Enviando = true;
                     var ok = false;
@@ -260,9 +265,9 @@ namespace BrinoNor.WhatsApp
             }
             finally
             {
-                // Cleared before the warning is shown; items added after the loop's last check
-                // start a new loop on their own.
-                lock (trava) rodando = false;
+                // Cleared before the warning is shown, under the same lock as the loop's last
+                // check, so items added afterwards start a new loop on their own.
+                if (!liberado) lock (trava) rodando = false;
                 AvisarFalhas();
             }
         }
