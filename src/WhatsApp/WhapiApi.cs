@@ -28,8 +28,13 @@ static class PuxarMensagens {
                 return (puxadas, $"O Whapi não deixou puxar mais do que {puxadas.Count} mensagens; pode faltar o começo do período.");
             }
             primeiroAnterior = lote.PrimeiroId;
-            foreach (var m in lote.Lista)
+            bool chegouAoInicio = false;
+            foreach (var m in lote.Lista) {
                 if (m.Id.Length > 0 && m.Timestamp >= desde) puxadas.TryAdd(m.Id, m);
+                else if (m.Id.Length > 0) chegouAoInicio = true;
+            }
+            // Páginas vêm da mais nova para a mais antiga: achar uma mensagem anterior a "desde" encerra o período.
+            if (chegouAoInicio) return (puxadas, aviso);
             // The offset advances by the raw page size, not by how many messages were kept, so
             // filtering never makes a page repeat.
             posicao += lote.Bruto;
