@@ -152,6 +152,23 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Novo_boleto_guarda_a_negativacao_escolhida_com_protesto_em_branco()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            int cliente = NovoCliente("MERCADO NEGATIVA");
+            var add = Abrir(new AddBoleto(cliente));
+            Campo<TextBox>(add, "TxtVlBoleto").Text = "80,00";
+            Campo<TextBox>(add, "TxtProtestoDias").Text = "";
+            Campo<TextBox>(add, "TxtDiasNegativaçao").Text = "15";
+            Clicar(add, "BtEnviar");
+            Assert.True(add.Editou, Avisos());
+            var caminho = Sql($"select CaminhoTitulo from boletos where IdCliente = {cliente} order by Id desc").Rows[0][0].ToString();
+            var titulo = Newtonsoft.Json.JsonConvert.DeserializeObject<Titulo>(File.ReadAllText(caminho))!;
+            Assert.Equal(15, titulo.DiasDeNegativacao);
+        }
+
+        [Fact]
         public void Tarefa_gera_registra_e_imprime_o_boleto_do_pedido()
         {
             Cedente(Bancos.Sicoob_V3);
