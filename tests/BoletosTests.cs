@@ -347,6 +347,27 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Boleto_por_venda_leva_a_mensagem_dada_ao_proprio_boleto()
+        {
+            Cedente(Bancos.Sicoob_V3);
+            Clicar(Abrir(new ConfigBoleto()), "BtSalvar");
+            ConfigGerais.ConfigGeral.Config_Boleto.UnicoBoletoMesmoCliente = false;   // one slip per sale
+            int cliente = NovoCliente("ATACADO MENSAGEM");
+            long v1 = Inserir($"insert into vendasPed(IdCliente,VlNota) values({cliente},100)");
+            long v2 = Inserir($"insert into vendasPed(IdCliente,VlNota) values({cliente},200)");
+            var tela = Abrir(new EmitirBoleto($"{v1},{v2}"));
+            var clientes = (DataTable)typeof(EmitirBoleto).GetProperty("TbClientes", BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(tela)!;
+            string segunda = clientes.Rows[1]["IdVenda"].ToString();
+            Campo<NumericUpDown>(tela, "UpDownBoleto").Value = 2;
+            Campo<TextBox>(tela, "TxtMsg2").Text = "ENTREGAR NA PORTARIA";
+            typeof(EmitirBoleto).GetMethod("TxtMsg2_Leave", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tela, new object[] { null, EventArgs.Empty });   // focus leaves the box
+            Clicar(tela, "BtEnviar");
+            var caminho = Um($"select CaminhoTitulo from boletos where IdVenda = '{segunda}'").ToString();
+            var titulo = Newtonsoft.Json.JsonConvert.DeserializeObject<Titulo>(File.ReadAllText(caminho))!;
+            Assert.Contains("ENTREGAR NA PORTARIA", titulo.Mensagem);
+        }
+
+        [Fact]
         public void Acertos_lista_marca_pago_media_de_precos_e_itens()
         {
             int cliente = NovoCliente("QUITANDA ACERTO");
