@@ -111,6 +111,19 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Configuracao_geral_sem_a_linha_do_conf_e_semeada_ao_abrir()
+        {
+            InicioTests.Banco();
+            AtualizarBanco.Rodar();
+            Assert.True(MySql.WriteMySql("delete from conf", 0));
+
+            Config.AtualizarConfVendaCompra();      // as Principal opens
+            var t = MySql.ReadMySql("select ConfigGerais from conf where id = 1", 0);
+            Assert.Equal(ConfigGerais.ConfigGeral.ConfigPlanilha.Origem,
+                Newtonsoft.Json.JsonConvert.DeserializeObject<ConfigGerais>((string)t.Rows[0][0])!.ConfigPlanilha.Origem);
+        }
+
+        [Fact]
         public void Configuracoes_internas_salvam_a_conexao()
         {
             using var f = new ConfigInternas();
