@@ -124,6 +124,18 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Sql_remoto_com_where_so_na_subconsulta_nao_reescreve_a_tabela()
+        {
+            InicioTests.Banco();
+            AtualizarBanco.Rodar();
+            var nome = "ROTA " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int rota = (int)MySql.WriteMySqlGetId($"insert into rotasclientes (Nome) values ('{nome}')", 0);
+
+            Assert.False(SqlRemotoSeguro.Executar("update rotasclientes set Nome = (select Nome from usuarios where Id = 1)"));
+            Assert.Equal(nome, MySql.ReadMySql($"select Nome from rotasclientes where Codigo = {rota}", 0).Rows[0][0]);
+        }
+
+        [Fact]
         public void Configuracoes_internas_salvam_a_conexao()
         {
             using var f = new ConfigInternas();
