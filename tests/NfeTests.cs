@@ -110,6 +110,38 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Nota_emitida_sem_envio_automatico_nao_fica_marcada_para_email()
+        {
+            int cliente = (int)MySql.WriteMySqlGetId("insert into clientes(nome,apelido,cpf,tel,ender,compl,numero,bairro,cidade,estado,ie,cep,cMun,email)" +
+                "value('MARIA SOUZA','MARIA','529.982.247-25','1133334444','RUA B','','10','CENTRO','SAO PAULO','SP','','01001-000','3550308','maria@exemplo.com.br');", 0);
+            var nota = Emitir(out var erros, cliente);       // the automatic path, without automatic sending
+
+            Assert.True(erros.Count == 0, string.Join("\n", erros));
+            Assert.Equal(0, Convert.ToInt32(nota["EnviarEmail"]));   // EnviarNotasEmail mails every note marked 1
+        }
+
+        [Fact]
+        public void Pedidos_com_e_sem_nota_emitidos_juntos_so_o_sem_nota_recebe_uma_nota()
+        {
+            var nota = Emitir(out _);
+            long comNota = Convert.ToInt64(MySql.ReadMySql($"select CodVenda from NfeCodVendas where IdNfe = {nota["Id"]}", 0).Rows[0][0]);
+            long semNota = long.Parse(comNota + "1");        // a code that holds the other's digits, as 12 and 121
+            MySql.WriteMySql($"insert into vendasPed(Codigo,IdCliente,VlNota,VlDesc)value({semNota},{idCliente},25.00,0);" +
+                $"insert into vendasItens(Codigo,IdProd,Quant,Preco)value({semNota},{idProd},2,12.50);", 0);
+            using var form = new Form();
+            form.Show();
+
+            // As Acertos' ENVIAR NF-E runs it; the question about the existing note is answered
+            // with Cancel (keep it and print it).
+            var emissao = Task.Run(() => EmissaoNfe.EmitirNfe($"{semNota},{comNota}", form, idEmissor, "SP", new OutrasInforNfe()));
+            for (int i = 0; i < 600 && !emissao.IsCompleted; i++) Ui.Esperar(50);
+            emissao.Wait();
+
+            Assert.Equal(1, Convert.ToInt32(MySql.ReadMySql($"select count(*) from NfeCodVendas where CodVenda = {semNota}", 0).Rows[0][0]));
+            Assert.Equal(nota["Id"].ToString(), MySql.ReadMySql($"select IdNfe from NfeCodVendas where CodVenda = {comNota}", 0).Rows[0][0].ToString());
+        }
+
+        [Fact]
         public void Danfe_em_pdf_lido_de_volta_traz_chave_produto_e_total()
         {
             var nota = Emitir(out _);
