@@ -222,7 +222,7 @@ public static class AbasDaPlanilha
         // Intervalos antes das palavras soltas: "1 a 3" é faixa, e o "a" sozinho é enchimento.
         foreach (Match m in Regex.Matches(seg, @"(\d+)\s*(?:-|a|ate|ao)\s*(\d+)"))
         {
-            int a = int.Parse(m.Groups[1].Value), b = int.Parse(m.Groups[2].Value);
+            int a = Quantos(m.Groups[1].Value), b = Quantos(m.Groups[2].Value);
             // Reversed ranges are accepted: "3 a 1" becomes 1 to 3.
             if (a > b) (a, b) = (b, a);
             if (a < 1 || b > n) return null;
