@@ -223,6 +223,13 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Entrega_escrita_dia_e_mes_vale_a_data_escrita()
+        {
+            // "dia 20/06" is one date, not the next 20th plus 20/06
+            Assert.Equal(new DateTime(2026, 6, 20), LeitorMidia.DiaNoTexto("manda pra entrega dia 20/06", new DateTime(2026, 3, 2)));
+        }
+
+        [Fact]
         public void Oferta_pronta_vai_aos_clientes_quando_o_responsavel_responde_ENVIAR()
         {
             var cli = Cliente("RODADA OFERTA " + Guid.NewGuid().ToString("N").Substring(0, 4).ToUpper());
