@@ -230,6 +230,20 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Oferta_com_preco_acima_de_mil_vai_com_o_preco_escrito()
+        {
+            // the Gemini stand-in understands nothing, so the offer goes out in the robot's own words
+            using var gemini = new GeminiServidor();
+            Transcricao.EnderecoGemini = gemini.Endereco;
+            Directory.CreateDirectory(Path.GetDirectoryName(Transcricao.ArquivoChave)!);
+            File.WriteAllText(Transcricao.ArquivoChave, "AIzaSyTeste0123456789abcdefghijklmnopq");
+            var lida = (Task<(bool Todos, List<string> Clientes, string Msg, string Produto)>)typeof(RodadaGestor)
+                .GetMethod("LerOferta", BindingFlags.NonPublic | BindingFlags.Static)!
+                .Invoke(null, new object[] { "oferece o palete de tomate por r$ 1.250,00", false, null });
+            Assert.Contains("R$ 1.250,00", Fim(lida).Msg);
+        }
+
+        [Fact]
         public void Oferta_pronta_vai_aos_clientes_quando_o_responsavel_responde_ENVIAR()
         {
             var cli = Cliente("RODADA OFERTA " + Guid.NewGuid().ToString("N").Substring(0, 4).ToUpper());
