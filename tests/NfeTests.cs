@@ -188,6 +188,25 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Envio_programado_da_nota_cujo_xml_nao_esta_neste_pc_nao_prende_a_rodada()
+        {
+            int cliente = (int)MySql.WriteMySqlGetId("insert into clientes(nome,apelido,cpf,tel,ender,compl,numero,bairro,cidade,estado,ie,cep,cMun,email)" +
+                "value('MARIA DA SILVA','MARIA','529.982.247-25','1133334444','RUA B','','10','CENTRO','SAO PAULO','SP','','01001-000','3550308','');", 0);
+            MySql.WriteMySql("delete from EnviosProgramados; insert into ContatosClientesAuto(IdCliente,Contato) values(" + cliente + ",'{\"Danf\":true,\"WhatsApp\":\"(66) 97777-5555\"}')", 0);
+            long venda = MySql.WriteMySqlGetId($"insert into vendasPed(IdCliente,VlNota,VlDesc)value({cliente},25.00,2.50);", 0);
+            MySql.WriteMySql($"insert into vendasItens(Codigo,IdProd,Quant,Preco)value({venda},{idProd},2,12.50);", 0);
+            using (var form = new Form())
+                Assert.Empty(EmissaoNfe.EmitirNfeAutomatico(venda.ToString(), form, idEmissor, "SP"));   // the DANFE goes into the scheduled sends
+            Assert.Equal(1, Convert.ToInt32(MySql.ReadMySql("select count(*) from EnviosProgramados where Tipo = 'nf'", 0).Rows[0][0]));
+            // The note was issued on another PC of the same database: its XML is not on this one.
+            File.Delete((string)MySql.ReadMySql($"select CaminhoXml from NfeRelatorios where IdCliente = {cliente}", 0).Rows[0][0]);
+            Ui.Esperar(1000);   // due once the server's clock passes the time the send was scheduled
+
+            var rodada = Task.Run(() => (Task)typeof(Principal).GetMethod("EnviarArquivoAutomatico", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null)!);
+            Assert.True(rodada.Wait(30000));
+        }
+
+        [Fact]
         public void Produto_cadastrado_aparece_na_lista_com_precos_dos_clientes()
         {
             MySql.WriteMySql("insert into grupoProd(Nome) select 'FRUTAS' from dual where not exists(select 1 from grupoProd);", 0);
