@@ -966,10 +966,13 @@ namespace BrinoNor.Impressao
             // The message is only queued here. A false return from EnfileirarArquivo is the only
             // failure this method can detect.
             if (!SaidaGlobal.EnfileirarArquivo(Saudacao, Cel, Path, Venda, true))
+            {
                 AdicionarErro("Não foi possivel colocar na fila o whatsApp do cliente " + Apelido + "\n");
+                return false;
+            }
 
             await Task.CompletedTask;
-            return false;
+            return true;
         }
     }
 }
