@@ -242,6 +242,59 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Pedidos_em_A4_no_modelo_antigo_saem_todos_com_seus_itens()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            var tipo = ConfigImpr.TpImpr_Ter_A4_A5;
+            (bool antigo, int papel, string impressora) = (tipo.ModeloAntigo, tipo.Pedidos, ConfigImpr.ImprNormal.NomeImpressora);
+            // the old model on A4, on the CUPS-PDF printer
+            (tipo.ModeloAntigo, tipo.Pedidos, ConfigImpr.ImprNormal.NomeImpressora) = (true, 1, "PDF");
+            try
+            {
+                int cli = Inserir("insert into clientes (nome, apelido, ender, bairro, cidade, estado, numero) values ('Horta A4', 'HORTA A4', 'RUA B', 'CENTRO', 'SINOP', 'MT', '10')");
+                int chuchu = Inserir("insert into produtos (descricao, preco, unidade) values ('CHUCHU A4', 1, 'UN')");
+                int pepino = Inserir("insert into produtos (descricao, preco, unidade) values ('PEPINO A4', 2, 'UN')");
+                var pedidos = new List<int>();
+                // Orders of 70 to 90 items: one of them fills its page exactly, so its total goes on a page of its own.
+                for (int n = 70; n <= 90; n++)
+                {
+                    int ped = Inserir($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cli}, now(), {n})");
+                    MySql.WriteMySql("insert into vendasitens (Codigo, IdProd, Quant, Preco) values " + string.Join(",", Enumerable.Repeat($"({ped}, {chuchu}, 1, 1)", n)), 0);
+                    pedidos.Add(ped);
+                }
+                int ultimo = Inserir($"insert into vendasped (IdCliente, DataVenda, VlNota) values ({cli}, now(), 2)");
+                MySql.WriteMySql($"insert into vendasitens (Codigo, IdProd, Quant, Preco) values ({ultimo}, {pepino}, 1, 2)", 0);
+                pedidos.Add(ultimo);
+                var pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+                var antes = Directory.Exists(pasta) ? Directory.GetFiles(pasta).ToHashSet() : new HashSet<string>();
+
+                // as a task's "Imprimir pedido" prints, then the PDF that CUPS-PDF writes
+                var impressao = Task.Run(() =>
+                {
+                    using (var imp = new Imprimir { ListPedidos = string.Join(",", pedidos) }) imp.ImprimirPedidosSemTela();
+                    for (int i = 0; i < 300; i++, Thread.Sleep(100))
+                        foreach (var arquivo in Directory.Exists(pasta) ? Directory.GetFiles(pasta).Where(f => !antes.Contains(f)) : [])
+                            try
+                            {
+                                using var pdf = UglyToad.PdfPig.PdfDocument.Open(arquivo);
+                                var texto = string.Join(" ", pdf.GetPages().Select(p => p.Text));
+                                if (texto.Contains("HORTA A4")) return texto;
+                            }
+                            catch (Exception) { }   // still being written
+                    return "";
+                });
+
+                Assert.True(impressao.Wait(60000), "the print never ends");
+                Assert.Contains("PEPINO A4", impressao.Result);
+            }
+            finally
+            {
+                (tipo.ModeloAntigo, tipo.Pedidos, ConfigImpr.ImprNormal.NomeImpressora) = (antigo, papel, impressora);
+            }
+        }
+
+        [Fact]
         public void Foto_do_pedido_traz_o_nome_do_cliente()
         {
             using var com = GeradorDocumento.GerarFoto(new DocumentoImpressao { Destinatario = "MERCADO TINTA" }, 2);
