@@ -11,7 +11,7 @@ namespace BrinoNor.WhatsApp
     internal sealed partial class RodadaGestor
     {
         // Kept out of the build, here and below: copies of local functions (AvancarEtapa is Etapa in
-        // RodadaGestor.2.cs) taking types and a JTxt that exist nowhere in the code; none is called.
+        // RodadaGestor.Agente.cs) taking types and a JTxt that exist nowhere in the code; none is called.
 #if false
         private void AvancarEtapa(string proxima, ref RodadaGestor.EstadoEtapas estado)
         {

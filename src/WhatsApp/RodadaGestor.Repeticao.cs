@@ -164,7 +164,7 @@ internal sealed partial class RodadaGestor
         return na ?? UltimoDoHistorico();
     }
 
-    // Kept out of the build: RodadaGestor.41.cs holds the fuller RepetirPedido; this one calls members
+    // Kept out of the build: RodadaGestor.LancarOrdens.cs holds the fuller RepetirPedido; this one calls members
     // that exist nowhere in the code.
 #if false
     private async Task<bool> RepetirPedido(ClienteRodada c, RodadaItem it, Entendimento e, string chat, string textoNovo)
@@ -266,7 +266,7 @@ internal sealed partial class RodadaGestor
         return e with { Tipo = "REPETIR", Repetir = r };
     }
 
-    // Kept out of the build: RodadaGestor.42.cs holds the fuller ReprocessarDesde; this one calls members
+    // Kept out of the build: RodadaGestor.Reprocessar.cs holds the fuller ReprocessarDesde; this one calls members
     // that exist nowhere in the code.
 #if false
     public async Task<(bool ok, string msg)> ReprocessarDesde(DateTime desde)
