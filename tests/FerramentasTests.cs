@@ -6,7 +6,7 @@ using BrinoNor.Ferramentas;
 
 namespace BrinoNor.Tests
 {
-    /// <summary>FERRAMENTAS (expenses, vehicles, boxes, scanner, ranking), the start page's box summary, keep-alive and memory upkeep (issue 10).</summary>
+    /// <summary>FERRAMENTAS (expenses, vehicles, boxes, scanner, ranking), the start page's box summary, keep-alive and memory upkeep.</summary>
     public class FerramentasTests
     {
         static readonly string Marca = "T" + Guid.NewGuid().ToString("N")[..6].ToUpper();

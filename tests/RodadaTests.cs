@@ -7,7 +7,7 @@ using ClosedXML.Excel;
 
 namespace BrinoNor.Tests
 {
-    /// <summary>The WhatsApp order robot (issue 5), driven as the chat screen drives it, against the Whapi stand-in and MariaDB.</summary>
+    /// <summary>The WhatsApp order robot, driven as the chat screen drives it, against the Whapi stand-in and MariaDB.</summary>
     public class RodadaTests : IDisposable
     {
         private readonly WhapiServidor whapi = WhapiServidor.Iniciar();

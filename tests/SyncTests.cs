@@ -10,7 +10,7 @@ using Newtonsoft.Json.Linq;
 
 namespace BrinoNor.Tests
 {
-    /// <summary>Order sheets, Excel import, phone-app sync, tasks and tools (issue 10), on the MariaDB of the build.</summary>
+    /// <summary>Order sheets, Excel import, phone-app sync, tasks and tools, on the MariaDB of the build.</summary>
     public class SyncTests : IDisposable
     {
         static readonly AppSyncServidor App = AppSyncServidor.Iniciar();

@@ -5,7 +5,7 @@ using BrinoNor.Impressao;
 
 namespace BrinoNor.Tests
 {
-    /// <summary>Sales, purchases and printing (issue 8), on the MariaDB the program's own code creates.</summary>
+    /// <summary>Sales, purchases and printing, on the MariaDB the program's own code creates.</summary>
     public class VendasTests
     {
         private static bool pronto;
