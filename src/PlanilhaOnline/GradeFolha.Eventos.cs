@@ -317,7 +317,7 @@ namespace BrinoNor.PlanilhaOnline
                 var tt = new ToolStripMenuItem("Transpor (linhas viram colunas)") { Tag = "transpor" };
                 tt.Click += (_, _) => { if (ultimaColagem is { } a) TrocarColagem(a.Modo, !a.Transpor); };
                 menuOpcoesColar.Items.Add(tt);
-                menuOpcoesColar.Opening += csp;
+                menuOpcoesColar.Opening += MenuOpcoesColarAbrindo;
                 IconesMenuFolha.Aplicar(menuOpcoesColar.Items, IconesFolha.Px(this.DeviceDpi, 16), Color.FromArgb(50, 60, 75)!);
                 btOpcoesColar.Click += (_, _) => menuOpcoesColar.Show(btOpcoesColar, new Point(0, btOpcoesColar.Height));
                 Controls.Add(btOpcoesColar);

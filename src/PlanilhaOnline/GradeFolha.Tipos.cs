@@ -9,7 +9,7 @@ namespace BrinoNor.PlanilhaOnline;
 
 internal sealed partial class GradeFolha : Control 
 {
-    private void csp(object s, CancelEventArgs e)
+    private void MenuOpcoesColarAbrindo(object s, CancelEventArgs e)
     {
         foreach (var mi in menuOpcoesColar.Items.OfType<ToolStripMenuItem>())
         {
