@@ -73,16 +73,16 @@ namespace BrinoNor.ControleCaixas
             double largura = 0, y = 0, limite = 0;
 
             // ---------------- DDT ----------------
-            ddt();
+            NovaPagina();
 
             // ---------------- LINHAS ----------------
             foreach (DataGridViewRow r in DgvCaixas.Rows)
             {
                 // Each row takes 12 points; when the next one would pass the page limit a fresh
-                // page with header and column titles is started, and ddt resets y.
+                // page with header and column titles is started, and NovaPagina resets y.
                 if (y + 12 > limite)
                 {
-                    ddt();
+                    NovaPagina();
                 }
 
                 string ultimaLeitura = r.Cells["DhUltimaLeitura"].Value is DateTime d
@@ -101,7 +101,7 @@ namespace BrinoNor.ControleCaixas
             // onto a new page.
             if (y + 22 > limite)
             {
-                ddt();
+                NovaPagina();
             }
 
             graphics.DrawString("-----------------", font, PdfSharp.Drawing.XBrushes.Black, largura * 0.05, y + 3);
@@ -139,7 +139,7 @@ namespace BrinoNor.ControleCaixas
 
             // Starts a page and sets graphics, font, largura, y and limite for the caller; it must
             // run before any row is drawn, since those begin null or zero.
-            void ddt()
+            void NovaPagina()
             {
                 // ---------------- PÁGINA ----------------
                 var page = document.AddPage();
