@@ -304,8 +304,7 @@ namespace BrinoNor
         {
 
             byte[] pdfBytes = File.ReadAllBytes(pdfPath);
-            string base64String = Convert.ToBase64String(pdfBytes);
-            return base64String;
+            return Convert.ToBase64String(pdfBytes);
         }
 
         public static async Task<bool> GetMensagesAsync()
