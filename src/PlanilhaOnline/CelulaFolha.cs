@@ -77,16 +77,15 @@ internal sealed record ConfigImpressaoAba
         // A rule whose own Andar returns null is discarded.
         var cond = this.Condicionais is null ? null : this.Condicionais.Select(r => r.Andar(eixo, pos, qtd)).OfType<RegraCondicional>().ToArray();
         // An empty rule list is stored as null so it is left out of the JSON.
-        var r2 = this with { Area = a,
+        return this with { Area = a,
             RepetirLinhas = eixo == 'L' && RepetirLinhas is > 0 and var j ? Rep(j, pos, qtd) : RepetirLinhas,
             RepetirColunas = eixo == 'C' && RepetirColunas > 0 ? Rep(RepetirColunas, pos, qtd) : RepetirColunas,
-            QuebrasLinhas = eixo == 'L' ? Kys(QuebrasLinhas) : QuebrasLinhas,
-            QuebrasColunas = eixo == 'C' ? Kys(QuebrasColunas) : QuebrasColunas,
+            QuebrasLinhas = eixo == 'L' ? QuebrasMovidas(QuebrasLinhas) : QuebrasLinhas,
+            QuebrasColunas = eixo == 'C' ? QuebrasMovidas(QuebrasColunas) : QuebrasColunas,
             Condicionais = cond is { Length: > 0 } ? cond : null };
-        return r2;
         // Breaks at position 0 or below are dropped. Breaks that merge after a delete are
         // deduplicated and the list is kept sorted.
-        int[] Kys(int[] l) => l.Select(i => Folha.NovaPosicao(eixo, i, pos, qtd)).Where(i => i > 0).Distinct().Order().ToArray();
+        int[] QuebrasMovidas(int[] l) => l.Select(i => Folha.NovaPosicao(eixo, i, pos, qtd)).Where(i => i > 0).Distinct().Order().ToArray();
     }
 }
 /// <summary>Erro de avaliação de célula.</summary>
