@@ -439,7 +439,7 @@ internal sealed partial class GradeFolha : Control
                         int dr = r + lin, dc = c + col;
                         // Cells beyond the last row (99999) or column (701) are dropped; the rest
                         // still get pasted.
-                        if (dr >= 100000 || dc >= 702) continue;
+                        if (dr >= Folha.MaxLinhas || dc >= Folha.MaxColunas) continue;
                         var cel = Folha.Celula(dr, dc);
                         // Text from outside changes only the entry. The target keeps its style,
                         // and even cells that stay the same are added to undo.

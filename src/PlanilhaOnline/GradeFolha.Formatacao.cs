@@ -129,7 +129,7 @@ partial class GradeFolha
                     if (Folha.Celula(l, c) == null)
                         mudC.Add(new MudancaCelula(l, c, "", EstiloCelula.Padrao, "", r.est));
                 }
-            int padrao = eixo == 'L' ? 21 : 88;
+            int padrao = eixo == 'L' ? Folha.AlturaPadrao : Folha.LarguraPadrao;
             int refTam = eixo == 'L' ? Folha.Altura(refIdx) : Folha.Largura(refIdx);
             // Sizes are recorded as changes only when the reference differs from the default,
             // which is 21 px per row and 88 px per column.

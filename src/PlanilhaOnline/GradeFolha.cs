@@ -279,7 +279,7 @@ internal sealed partial class GradeFolha : Control
         int posVao = anim?.Pos ?? 0;
         // Column 702 is the hard upper bound, matching the clamp in CrescerLimites and the 701
         // scroll limit.
-        for (int c = Math.Max(esq, Folha.CongelarColunas); c < 702 && x < fim; c++)
+        for (int c = Math.Max(esq, Folha.CongelarColunas); c < Folha.MaxColunas && x < fim; c++)
         {
             // The animation gap is inserted once, before the first column at or after its
             // position, and only if that position is not scrolled off to the left.
@@ -315,7 +315,7 @@ internal sealed partial class GradeFolha : Control
         int posVao = anim?.Pos ?? 0;
         // The row bound is 100000, matching the clamp in CrescerLimites and the 99999 scroll
         // limit.
-        for (int l = Math.Max(topo, Folha.CongelarLinhas); l < 100000 && y < fim; l++)
+        for (int l = Math.Max(topo, Folha.CongelarLinhas); l < Folha.MaxLinhas && y < fim; l++)
         {
             if (vao > 0 && l >= posVao && posVao >= topo)
             {
@@ -356,15 +356,15 @@ internal sealed partial class GradeFolha : Control
     private void CrescerLimites()
     {
         var (usadasL, usadasC) = Folha.Usado();
-        int visiveisL = Math.Max(10, AreaBaixo / Math.Max(1, Px(21)));
-        int visiveisC = Math.Max(5, AreaDireita / Math.Max(1, Px(88)));
+        int visiveisL = Math.Max(10, AreaBaixo / Math.Max(1, Px(Folha.AlturaPadrao)));
+        int visiveisC = Math.Max(5, AreaDireita / Math.Max(1, Px(Folha.LarguraPadrao)));
         // The scroll range is the largest of: used rows + 100, a floor of 200, and the current
         // position plus two screens. It grows as the user moves and is capped at 100000.
-        int linhas = Math.Clamp(Math.Max(Math.Max(usadasL + 100, 200), Math.Max(topo, LinhaAtual) + visiveisL * 2), 1, 100000);
+        int linhas = Math.Clamp(Math.Max(Math.Max(usadasL + 100, 200), Math.Max(topo, LinhaAtual) + visiveisL * 2), 1, Folha.MaxLinhas);
         // Columns work the same way: used + 10, a floor of 30, or position plus two screens,
         // capped at 702. Screens are estimated from a 21 px row and an 88 px column at the current
         // scale.
-        int colunas = Math.Clamp(Math.Max(Math.Max(usadasC + 10, 30), Math.Max(esq, ColunaAtual) + visiveisC * 2), 1, 702);
+        int colunas = Math.Clamp(Math.Max(Math.Max(usadasC + 10, 30), Math.Max(esq, ColunaAtual) + visiveisC * 2), 1, Folha.MaxColunas);
         if (linhas != limiteLinhas || colunas != limiteColunas)
         {
             limiteLinhas = linhas;
