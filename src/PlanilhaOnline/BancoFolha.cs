@@ -845,7 +845,7 @@ internal sealed class BancoFolha
 
             var c0 = eixo == 'L' ? "Linha" : "Coluna";
             // o teto do eixo: ao inserir, o que passaria dele some
-            var total = eixo == 'L' ? 100000 : 702;
+            var total = eixo == 'L' ? Folha.MaxLinhas : Folha.MaxColunas;
             if (qtd > 0)
             {
                 // Anything that would be pushed past the end of the axis is removed first. With

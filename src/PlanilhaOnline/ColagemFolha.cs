@@ -57,7 +57,7 @@ internal static class ColagemFolha
                         int l = sel.lin + ar * th + a, k = sel.col + ac * tw + b;
                         // Cells past the sheet limits are skipped while the rest of the block is
                         // still pasted.
-                        if (l >= 100_000 || k >= 702) { continue; }
+                        if (l >= Folha.MaxLinhas || k >= Folha.MaxColunas) { continue; }
                         // With transpose on, the destination (a, b) reads source cell (b, a), so
                         // ks indexes the source row and km the source column.
                         int ks = transpor ? b : a, km = transpor ? a : b;

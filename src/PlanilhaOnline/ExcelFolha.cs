@@ -48,7 +48,7 @@ internal static class ExcelFolha
                 int linha = cel.Address.RowNumber - 1, coluna = cel.Address.ColumnNumber - 1;
                 // Cells beyond row 100000 or column 702 are skipped. Column 702 is ZZ, and the
                 // same limits cap the size loops and the condition areas.
-                if (linha >= 100000 || coluna >= 702) continue;
+                if (linha >= Folha.MaxLinhas || coluna >= Folha.MaxColunas) continue;
                 var entrada = Entrada(cel);
                 var estilo = Estilo(cel, wb);
                 // A cell with no content and the default style is not stored, so formatting
@@ -62,7 +62,7 @@ internal static class ExcelFolha
         // Tamanhos: larguras e alturas que diferem do padrão (as escondidas ficam negativas).
         var larguraPadrao = ws.ColumnWidth;
         // The loop runs at least once, so an empty sheet still reads the width of column A.
-        for (int c = 1; c <= Math.Min(702, Math.Max(maxColuna, 1)); c++)
+        for (int c = 1; c <= Math.Min(Folha.MaxColunas, Math.Max(maxColuna, 1)); c++)
         {
             var col = ws.Column(c);
             var w = col.Width;
@@ -75,7 +75,7 @@ internal static class ExcelFolha
                 folha.DefinirLargura(c - 1, px);
         }
         var alturaPadrao = ws.RowHeight;
-        for (int l = 1; l <= Math.Min(100000, Math.Max(maxLinha, 1)); l++)
+        for (int l = 1; l <= Math.Min(Folha.MaxLinhas, Math.Max(maxLinha, 1)); l++)
         {
             var row = ws.Row(l);
             // Row heights come in points and become pixels at 96/72; 15 pt gives 20 px. Exportar
@@ -109,9 +109,9 @@ internal static class ExcelFolha
         int l1 = area.FirstAddress.RowNumber - 1, c1 = area.FirstAddress.ColumnNumber - 1;
         // The end of the area is clamped to the grid limits, but a start beyond them rejects the
         // whole rule.
-        int l2 = Math.Min(100000, area.LastAddress.RowNumber) - 1,
-            c2 = Math.Min(702, area.LastAddress.ColumnNumber) - 1;
-        if (l1 < 0 || c1 < 0 || l1 >= 100000 || c1 >= 702
+        int l2 = Math.Min(Folha.MaxLinhas, area.LastAddress.RowNumber) - 1,
+            c2 = Math.Min(Folha.MaxColunas, area.LastAddress.ColumnNumber) - 1;
+        if (l1 < 0 || c1 < 0 || l1 >= Folha.MaxLinhas || c1 >= Folha.MaxColunas
             || l2 < l1 || c2 < c1) return null;
         var r = new RegraCondicional { Area = [l1, c1, l2, c2] };
         // For the text rule types, a bare value stays literal text and is never parsed as a number

@@ -478,13 +478,13 @@ internal sealed partial class GradeFolha
         // Duplo clique na divisa: ajusta pelo conteúdo; logo depois de uma oculta: reexibe; na célula: edita.
         if (BordaColuna(e.Location, cols) is int bc and >= 0)
         {
-            if (bc + 1 < 702 && Folha.ColunaOculta(bc + 1)) Reexibir('C', bc + 1, bc + 1);
+            if (bc + 1 < Folha.MaxColunas && Folha.ColunaOculta(bc + 1)) Reexibir('C', bc + 1, bc + 1);
             else AplicarTamanhos(Ajustes('C', [bc]), true);
             return;
         }
         if (BordaLinha(e.Location, rows) is int bl and >= 0)
         {
-            if (bl + 1 < 100000 && Folha.LinhaOculta(bl + 1)) Reexibir('L', bl + 1, bl + 1);
+            if (bl + 1 < Folha.MaxLinhas && Folha.LinhaOculta(bl + 1)) Reexibir('L', bl + 1, bl + 1);
             else AjustarAltura(bl);
             return;
         }

@@ -19,7 +19,7 @@ partial class GradeFolha
         {
             // Cells outside the 100000 by 702 grid are skipped. Edges of the selection can reach
             // row or column -1 or the last index + 1 when clearing the neighbour's facing side.
-            if (l < 0 || c < 0 || l >= 100000 || c >= 702) return;
+            if (l < 0 || c < 0 || l >= Folha.MaxLinhas || c >= Folha.MaxColunas) return;
             var ch = Folha.Chave(l, c); var ant = Folha.EntradaEm(l, c);
             // The first touch of a cell in this batch fixes its "before" style. Later passes on
             // the same cell start from the style already queued, so stacked edges add up and undo

@@ -132,7 +132,7 @@ internal sealed class ImpressaoFolha : PrintDocument
     public static (int n, bool repetido) Titulos(Folha f, bool linhas, int ini, int fim)
     {
         var n = f.Impressao is { } c ? (linhas ? c.RepetirLinhas ?? f.CongelarLinhas : c.RepetirColunas) : 0;
-        n = Math.Min(n, linhas ? 100000 : 702);
+        n = Math.Min(n, linhas ? Folha.MaxLinhas : Folha.MaxColunas);
         if (n <= 0) return (0, false);
         // When the range starts at the top, the titles are just the first rows of the body, so
         // they are not repeated, and they are capped at the range size (e.g. n=3, fim=1 gives 2).

@@ -427,7 +427,7 @@ internal static class MotorFormulas {
             sb.Append(formula, p, t.Inicio - p);
             // 702 columns is "ZZ" and 100000 rows is the limit here; a reference past them, or
             // before row 1 or column A, becomes "#REF!".
-            sb.Append(idl < 0 || idc < 0 || idl >= 100000 || idc >= 702 ? "#REF!" : RefTexto(idl, idc, t.AbsL, t.AbsC));
+            sb.Append(idl < 0 || idc < 0 || idl >= Folha.MaxLinhas || idc >= Folha.MaxColunas ? "#REF!" : RefTexto(idl, idc, t.AbsL, t.AbsC));
             p = t.Fim;
         }
         sb.Append(formula, p, formula.Length - p);

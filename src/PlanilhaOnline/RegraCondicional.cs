@@ -149,7 +149,7 @@ internal sealed record RegraCondicional
             // 25, "AA" is 26, and "ZZ" is 701, so three letters from "AAA" on give 702 or more.
             static int Coluna(string s) { int c = 0; foreach (char ch in s) c = c * 26 + (ch - 'A' + 1); return c - 1; }
             int col1 = Coluna(partes[0]), col2 = Coluna(partes[^1]);
-            if (col1 >= 702 || col2 >= 702) return false;
+            if (col1 >= Folha.MaxColunas || col2 >= Folha.MaxColunas) return false;
             // A column-only range covers rows 0 to 99999, the same values Intervalo checks to
             // print it back as "A:C".
             area = [0, Math.Min(col1, col2), 99999, Math.Max(col1, col2)]; // até a última linha que couber
@@ -331,7 +331,7 @@ internal sealed record RegraCondicional
     {
         if (Area.Length != 4) return null;
         int ixA = eixo == 'L' ? 0 : 1, ixB = eixo == 'L' ? 2 : 3;
-        int max = eixo == 'L' ? 100000 : 702;
+        int max = eixo == 'L' ? Folha.MaxLinhas : Folha.MaxColunas;
         int a, b;
         // On insert, only ends at or after pos move. An area that starts before pos and ends after
         // it grows by qtd.

@@ -251,7 +251,7 @@ internal sealed partial class TelaFolha : Form, ITelaResponsiva, ITelaComPendenc
             return false;
         // The sheet has 100000 rows and 702 columns. Inserting at or past the end is refused, but
         // deleting is not checked against this limit.
-        int limite = eixo == 'L' ? 100000 : 702;
+        int limite = eixo == 'L' ? Folha.MaxLinhas : Folha.MaxColunas;
         if (qtd > 0 && pos >= limite)
             return false;
         int fim;
