@@ -64,11 +64,11 @@ namespace BrinoNor.WhatsApp
                 if (codigo == null) return true;
                 // The query asks for 301 rows on purpose. Getting more than 300 back is how the
                 // next check detects "too many" without running a separate count.
-                ids = Ler("select vp.Codigo cod from vendasPed vp join clientes c on vp.IdCliente = c.codigo" + PorProduto(codigo, idsProducao) + " order by " + (nUlt > 0 ? "vp.Codigo desc limit " + nUlt : "vp.Ordem, vp.Codigo limit " + 301), f.Compra).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["cod"])).ToList();
+                ids = Ler("select vp.Codigo cod from vendasPed vp join clientes c on vp.IdCliente = c.codigo" + PorProduto(codigo, idsProducao) + " order by " + (nUlt > 0 ? "vp.Codigo desc limit " + nUlt : "vp.Ordem, vp.Codigo limit " + (MaxImprimir + 1)), f.Compra).Rows.Cast<DataRow>().Select(r => Convert.ToInt32(r["cod"])).ToList();
             }
             string periodo = string.Join(" • ", partes);
             if (ids.Count == 0) { EnviarPara(telaR, "Responsável", $"🔎 Nenhum pedido ({periodo})."); return true; }
-            if (ids.Count > 300) { EnviarPara(telaR, "Responsável", $"🤔 São mais de {300} pedidos ({periodo}). Mande um período ou cliente menor."); return true; }
+            if (ids.Count > MaxImprimir) { EnviarPara(telaR, "Responsável", $"🤔 São mais de {MaxImprimir} pedidos ({periodo}). Mande um período ou cliente menor."); return true; }
             // Product ids filter only the reports listed per order. Aggregate totals ignore them
             // and get an empty list.
             string listId = string.Join(",", ids), idProds = tipoP is TipoRelatorioImpressao.Pedidos or TipoRelatorioImpressao.SomenteQnt or TipoRelatorioImpressao.ProdDetalhado ? string.Join(",", idsProducao) : "";
