@@ -131,13 +131,13 @@ namespace BrinoNor.WhatsApp {
                 bruto += b; desc += D(r["dsc"]); pago += D(r["pago"]);
                 // Rows past 80 are still added to the totals but not listed, so TOTAL always
                 // covers every row.
-                if (n++ >= 80) continue;
+                if (n++ >= MaxLinhasConsulta) continue;
                 // abertos is a SUM of booleans that can come back as decimal or null, so it goes
                 // through D before the int conversion.
                 var qtd = Convert.ToInt32(r["n"]); var abertos = Convert.ToInt32(D(r["abertos"]));
                 sb.Append($"• {Convert.ToString(r["ape"])?.Trim()} (#{r["codigo"]}) — {(qtd > 1 ? qtd + " pedidos — " : "")}{EstiloDoc.Moeda(b)}{(abertos == 0 ? " ✅" : "")}\n");
             }
-            if (dt.Rows.Count > 80) sb.Append($"… e mais {dt.Rows.Count - 80}\n");
+            if (dt.Rows.Count > MaxLinhasConsulta) sb.Append($"… e mais {dt.Rows.Count - MaxLinhasConsulta}\n");
             sb.Append('\n').Append(Totais(bruto, desc, pago));
             return sb.ToString();
         }
@@ -156,12 +156,12 @@ namespace BrinoNor.WhatsApp {
             foreach (DataRow r in dt.Rows) {
                 var b = D(r["bruto"]); var d = D(r["dsc"]); var p = D(r["pago"]);
                 bruto += b; desc += d; pago += p;
-                if (n++ >= 80) continue;
+                if (n++ >= MaxLinhasConsulta) continue;
                 bool pg = Convert.ToBoolean(r["pg"]);
                 var obs = Convert.ToString(r["obs"])?.Trim() ?? "";
                 sb.Append($"{Convert.ToDateTime(r["dt"]):dd/MM/yy}  nº {r["cod"]}  {EstiloDoc.Moeda(b)} {(pg ? "✅" : p > 0 ? "⏳ parcial" : "⏳")}" + (outros ? " — " + Convert.ToString(r["ape"])?.Trim() : "") + (obs.Length > 0 ? " — obs: " + Resumo1(obs) : "") + "\n");
             }
-            if (dt.Rows.Count > 80) sb.Append($"… e mais {dt.Rows.Count - 80}\n");
+            if (dt.Rows.Count > MaxLinhasConsulta) sb.Append($"… e mais {dt.Rows.Count - MaxLinhasConsulta}\n");
             sb.Append("\n✅ pago  ⏳ pendente\n").Append(Totais(bruto, desc, pago));
             return sb.ToString();
         }
@@ -211,11 +211,11 @@ namespace BrinoNor.WhatsApp {
             foreach (DataRow r in dt.Rows) {
                 // Here the loop breaks, which is safe because vol and tot were summed over all
                 // rows above.
-                if (n++ >= 80) break;
+                if (n++ >= MaxLinhasConsulta) break;
                 sb.Append(Convert.ToInt32(r["cod"]).ToString().PadLeft(6, '0') + " • " + Convert.ToDateTime(r["dt"]).ToString("dd/MM") + " • " + Convert.ToString(r["ape"])?.Trim() + " • " + EstiloDoc.Qtd(D(r["q"])) + " " + Convert.ToString(r["d"])?.Trim() +
                     " • " + EstiloDoc.Moeda(D(r["pr"])) + " = " + EstiloDoc.Moeda(D(r["st"])) + (Convert.ToBoolean(r["pg"]) ? " ✅" : "") + "\n");
             }
-            if (dt.Rows.Count > 80) sb.Append($"… e mais {dt.Rows.Count - 80} (peça \"em pdf\")\n");
+            if (dt.Rows.Count > MaxLinhasConsulta) sb.Append($"… e mais {dt.Rows.Count - MaxLinhasConsulta} (peça \"em pdf\")\n");
             sb.Append("\nVolumes " + EstiloDoc.Qtd(vol) + "\n*TOTAL " + EstiloDoc.Moeda(tot) + "*");
             EnviarPara(chat, "Responsável", sb.ToString());
             Registrar($"Responsável consultou {(f.Compra ? "compras" : "vendas")} (produtos detalhado: {titulo}).");
@@ -232,12 +232,12 @@ namespace BrinoNor.WhatsApp {
             foreach (DataRow r in dt.Rows) {
                 var q = D(r["q"]); var t = D(r["t"]);
                 vol += q; tot += t;
-                if (n++ >= 80) continue;
+                if (n++ >= MaxLinhasConsulta) continue;
                 // The average price is only shown when the quantity is positive, to avoid dividing
                 // by zero. Example: 12 units for 60.00 gives a "média" of 5.00.
                 sb.Append($"• {Convert.ToString(r["d"])?.Trim()}: {EstiloDoc.Qtd(q)} — {EstiloDoc.Moeda(t)}{(q > 0 ? " (média " + EstiloDoc.Moeda(Math.Round(t / q, 2)) + ")" : "")}\n");
             }
-            if (dt.Rows.Count > 80) sb.Append($"… e mais {dt.Rows.Count - 80}\n");
+            if (dt.Rows.Count > MaxLinhasConsulta) sb.Append($"… e mais {dt.Rows.Count - MaxLinhasConsulta}\n");
             sb.Append($"\nVolumes {EstiloDoc.Qtd(vol)}\n*TOTAL {EstiloDoc.Moeda(tot)}*");
             return sb.ToString();
         }

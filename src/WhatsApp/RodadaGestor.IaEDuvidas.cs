@@ -431,7 +431,7 @@ internal sealed partial class RodadaGestor
             var lojas = PedidoServico.ClientesDoNumero(ListaClientes(), numero);
             // Zero stores, or more than six, is treated as "cannot ask". An empty list means the
             // client will not be offered a choice.
-            if (lojas.Count < 1 || lojas.Count > 6)
+            if (lojas.Count < 1 || lojas.Count > MaxLojasDoTelefone)
             {
                 return new();
             }

@@ -85,7 +85,7 @@ internal sealed partial class RodadaGestor
             var lojas = PedidoServico.ClientesDoNumero(ListaClientes(), tel);
             // A single store needs no split, and more than 6 stores on one number is treated as
             // too wide a group to split safely.
-            return lojas.Count is >= 2 and <= 6
+            return lojas.Count is >= 2 and <= MaxLojasDoTelefone
                 ? lojas : new List<(int, string, string)>();
         }
         catch { return new List<(int, string, string)>(); }

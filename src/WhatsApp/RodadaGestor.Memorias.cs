@@ -147,7 +147,7 @@ namespace BrinoNor.WhatsApp
                 if (!prog && !eco && m.Timestamp >= ts - 1 && BrinoNor.FenbeRo.InterpretadorPedido.Norm(txt).Trim() == atualN) { eco = true; continue; }
                 if (txt.Length > MaxCharsFala) txt = txt[..MaxCharsFala] + "…";
                 falas.Add(new FalaResp(prog, txt, m.Timestamp));
-                if (falas.Count >= 8) break;
+                if (falas.Count >= MaxFalasMemoria) break;
             }
             // The loop walks newest first so the cap of eight keeps the most recent messages.
             // Reversing puts them back in chronological order.
