@@ -114,8 +114,8 @@ namespace BrinoNor.Cliente
                 + $"{CbFiltro3.Checked},{idRede},{descPadrao});";
             long idNovo = MySql.WriteMySqlGetId(sql);
             if (idNovo <= 0) return;
-            if (!MySql.WriteMySql($"insert into precosClientes(IdProd,IdCliente) select codigo, {idNovo} from produtos;"
-                + "update precosClientes set IdCliente = (select max(codigo) from clientes) where IdCliente is null;")) return;
+            if (!TabVendas.TabVendas.Executar("insert into precosClientes(IdProd,IdCliente) select codigo, @id from produtos", new MySqlParameter("@id", idNovo))
+                || !MySql.WriteMySql("update precosClientes set IdCliente = (select max(codigo) from clientes) where IdCliente is null;")) return;
 
             Modificou = true;
             if (CbTambemForn.Checked)

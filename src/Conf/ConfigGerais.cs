@@ -17,17 +17,8 @@ namespace BrinoNor.Conf
             // A missing row or a null column is seeded with the current in-memory defaults and the method returns
             // the write result without reading anything back.
             if (dt.Rows.Count == 0)
-            {
-                try
-                {
-                    using var con = new MySqlConnector.MySqlConnection(MySql.ender_mysql);
-                    con.Open();
-                    using var cmd = new MySqlConnector.MySqlCommand("insert into conf (id, nome, L1, L2, email, ConfigGerais) values (1, '', '', '', '', @c)", con);
-                    cmd.Parameters.AddWithValue("@c", JsonConvert.SerializeObject(ConfigGeral));
-                    return cmd.ExecuteNonQuery() == 1;
-                }
-                catch { return false; }
-            }
+                return BrinoNor.TabVendas.TabVendas.Executar("insert into conf (id, nome, L1, L2, email, ConfigGerais) values (1, '', '', '', '', @c)",
+                    new MySqlConnector.MySqlParameter("@c", JsonConvert.SerializeObject(ConfigGeral)));
             if (dt.Rows[0]["ConfigGerais"] == DBNull.Value)
                 return MySql.WriteMySql($"update conf set ConfigGerais = '{LiteralJson(ConfigGeral)}' where id = 1");
             // When the stored text deserializes to null (e.g. the JSON literal null), the defaults
