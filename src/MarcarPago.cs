@@ -124,7 +124,7 @@ namespace BrinoNor
                     if (!MySql.WriteMySql($@" UPDATE vendasPed SET  VlPago = VlPago + (VlNota * {per}),
                                           VlDesc = {desc},DataPag = '{DtPag}' WHERE codigo IN ({ListPedidos});
 
-                            UPDATE vendasItens SET pg=true,DtPag='{DtPag}' WHERE codigo IN ({ListPedidos});", Venda))
+                            UPDATE vendasItens SET pg=true,DtPag='{DtPag}' WHERE codigo IN ({ListPedidos}) AND codigo IN (SELECT codigo FROM vendasPed WHERE Pago);", Venda))
                     {
                         return;
                     }

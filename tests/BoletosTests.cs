@@ -401,6 +401,24 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Pagamento_parcial_deixa_pedido_e_itens_pendentes()
+        {
+            int cliente = NovoCliente("QUITANDA PARCIAL");
+            long prod = Inserir("insert into produtos(descricao,unidade,preco) values('ALFACE PARCIAL','MC',5)");
+            long ped = Inserir($"insert into vendasPed(IdCliente,VlNota,DataVenda) values({cliente},40,curdate())");
+            Inserir($"insert into vendasItens(Codigo,IdProd,Quant,Preco) values({ped},{prod},2,5),({ped},{prod},6,5)");
+
+            var pago = Abrir(new MarcarPago { ListPedidos = ped.ToString(), Venda = true });
+            Campo<CheckBox>(pago, "CbQuitar").Checked = false;                 // the rest stays pending
+            Campo<TextBox>(pago, "TxtPago").Text = "10,00";
+            Assert.Equal("30,00", Campo<TextBox>(pago, "TxtPendente").Text);
+            Clicar(pago, "BtMarcarPago");
+            Assert.Equal(10m, Convert.ToDecimal(Um($"select VlPago from vendasPed where Codigo = {ped}")));
+            Assert.False(Convert.ToBoolean(Um($"select Pago from vendasPed where Codigo = {ped}")));
+            Assert.Equal(0, Convert.ToInt32(Um($"select count(*) from vendasItens where Codigo = {ped} and pg")));
+        }
+
+        [Fact]
         public void Pedidos_importam_a_planilha_do_dia_pelo_link_salvo()
         {
             int cliente = NovoCliente("LINK DO DIA");
