@@ -132,11 +132,18 @@ namespace BrinoNor.FenbeRo
             return Executar(caminho, aba, clienteId, (ws, ultima, lin, col, prodCol) =>
             {
                 var linhas = new List<string>();
+                // Every product of the batch is checked before any cell is written: a workbook
+                // already open in the user's Excel is edited in place and never reverted, so a
+                // later unknown product must not leave the earlier adjustments applied there.
+                foreach (var (idProd, _, _) in ajustes)
+                    if (col(idProd) == 0 || !validos.Contains(idProd))
+                        return $"O produto {idProd} não tem {Orientacao.OndeProduto} nessa aba.";
                 foreach (var (idProd, acao, qtd) in ajustes)
                 {
                     int c = col(idProd);
-                    // The first unknown or invalid product stops the whole batch, and nothing is
-                    // saved because the message is non-empty.
+                    // The first unknown or invalid product stops the whole batch before any cell
+                    // is written (checked above), and nothing is saved because the message is
+                    // non-empty.
                     if (c == 0 || !validos.Contains(idProd))
                         return $"O produto {idProd} não tem {Orientacao.OndeProduto} nessa aba.";
 
