@@ -316,6 +316,34 @@ namespace BrinoNor.Tests
             Assert.Equal("MT", Uf());
         }
 
+        /// <summary>NOVO EMITENTE opened from the issuers' list (Configurações › NF-e), with acao done in it.</summary>
+        static void NovoEmitente(Action<CadastroUsuario> acao)
+        {
+            using var lista = new Usuarios();
+            lista.Show();
+            Ui.NoModal<CadastroUsuario>(() => Campo<Button>(lista, "BtCadastar").PerformClick(), acao);
+        }
+
+        static int UltimoEmitente() => Convert.ToInt32(MySql.ReadMySql("select max(Id) from usuarios", 0).Rows[0][0]);
+
+        static NFeConfig IniDe(int id) { var n = new ACBrNFe(Path.Combine(pasta, $"ACBrLib{id}.ini"), ""); n.ConfigLer(""); return n.Config; }
+
+        [Fact]
+        public void Emitente_novo_que_o_banco_recusa_deixa_o_ini_do_ultimo_emitente_como_estava()
+        {
+            int ultimo = (int)MySql.WriteMySqlGetId("insert into usuarios(Nome,NomeFantasia)value('ULTIMO EMITENTE','ULTIMO');", 0);
+            Ini(ultimo);
+            string ini = Path.Combine(pasta, $"ACBrLib{ultimo}.ini"), antes = File.ReadAllText(ini);
+            NovoEmitente(c =>
+            {
+                c.TxtApelido.Text = "EMISSOR RECUSADO";
+                c.TxtPis.Text = "1.000,65";     // a number to the form (the point groups thousands in pt-BR), not to the SQL
+                Campo<Button>(c, "BtSalvar").PerformClick();
+            });
+            Assert.Equal(ultimo, UltimoEmitente());     // no row was inserted
+            Assert.Equal(antes, File.ReadAllText(ini));
+        }
+
         // ---------- rules ----------
 
         [Fact]

@@ -102,8 +102,8 @@ namespace BrinoNor.Nfe
 
             if (Edicao)
                 SalvarEdiçao();
-            else
-                SalvarCadastro();
+            else if (!SalvarCadastro())
+                return;
 
             // A new issuer has no id until its row exists, and the ini file name is built from the
             // id. So the id must be read back here, before Salvar_ArquivoIni runs. The cast
@@ -117,7 +117,7 @@ namespace BrinoNor.Nfe
             Salvar_ArquivoIni();
         }
 
-        private void SalvarCadastro()
+        private bool SalvarCadastro()
         {
             string Nome = MySqlHelper.EscapeString(TxtNome.Text.ToUpper().TrimEnd());
             string Apelido = MySqlHelper.EscapeString(TxtApelido.Text.ToUpper().TrimEnd());
@@ -204,7 +204,7 @@ namespace BrinoNor.Nfe
                 $"update produtos set vlPis = {TxtPis} where vlPis = {vlPisAnt};"+
                 $"update produtos set vlCofins = {TxtCofins} where vlCofins = {vlCofinsAnt};"
                 ,1))
-            return;
+            return false;
 
             // Limpar_inf clears only the identification and address fields. The tax and
             // certificate values carry over to the next registration.
@@ -212,6 +212,7 @@ namespace BrinoNor.Nfe
             Limpar_inf();
             Global.Aviso("Cadastrado com sucesso.");
             TxtCpf.Focus();
+            return true;
         }
 
         /// <summary>
