@@ -344,6 +344,24 @@ namespace BrinoNor.Tests
             Assert.Equal(antes, File.ReadAllText(ini));
         }
 
+        [Fact]
+        public void Dois_emitentes_cadastrados_na_mesma_tela_guardam_cada_um_o_seu_certificado()
+        {
+            var ids = new List<int>();
+            NovoEmitente(c =>
+            {
+                foreach (string nome in new[] { "EMISSOR UM", "EMISSOR DOIS" })
+                {
+                    c.TxtApelido.Text = nome;
+                    Campo<TextBox>(c, "txtCertPath").Text = Path.Combine(pasta, nome + ".pfx");
+                    Campo<Button>(c, "BtSalvar").PerformClick();
+                    ids.Add(UltimoEmitente());
+                }
+            });
+            Assert.Equal(Path.Combine(pasta, "EMISSOR UM.pfx"), IniDe(ids[0]).DFe.ArquivoPFX);
+            Assert.Equal(Path.Combine(pasta, "EMISSOR DOIS.pfx"), IniDe(ids[1]).DFe.ArquivoPFX);
+        }
+
         // ---------- rules ----------
 
         [Fact]

@@ -106,9 +106,9 @@ namespace BrinoNor.Nfe
                 return;
 
             // A new issuer has no id until its row exists, and the ini file name is built from the
-            // id. So the id must be read back here, before Salvar_ArquivoIni runs. The cast
-            // unboxes, so the column must come back as Int32.
-            if (IdUsuario < 1)
+            // id. So the id of each new issuer must be read back here, before Salvar_ArquivoIni
+            // runs. The cast unboxes, so the column must come back as Int32.
+            if (!Edicao)
             {
                 DataTable dx = MySql.ReadMySql("select max(Id) from usuarios",1);
                 if (dx.Rows.Count == 0) return;
