@@ -362,6 +362,18 @@ namespace BrinoNor.Tests
             Assert.Equal(Path.Combine(pasta, "EMISSOR DOIS.pfx"), IniDe(ids[1]).DFe.ArquivoPFX);
         }
 
+        [Fact]
+        public void Emitente_novo_guarda_o_email()
+        {
+            NovoEmitente(c =>
+            {
+                c.TxtApelido.Text = "EMISSOR EMAIL";
+                c.TxtEmail.Text = "nfe@emissor.com.br";
+                Campo<Button>(c, "BtSalvar").PerformClick();
+            });
+            Assert.Equal("NFE@EMISSOR.COM.BR", MySql.ReadMySql($"select Email from usuarios where Id = {UltimoEmitente()}", 0).Rows[0][0]);
+        }
+
         // ---------- rules ----------
 
         [Fact]

@@ -127,6 +127,7 @@ namespace BrinoNor.Nfe
             string Cep = MySqlHelper.EscapeString(TxtCep.Text.ToUpper().TrimEnd().Replace("-", ""));
             string Ie = MySqlHelper.EscapeString(TxtIncrissaoEstadual.Text.ToUpper().TrimEnd());
             string Tel = MySqlHelper.EscapeString(TxtTel.Text.ToUpper().TrimEnd());
+            string Email = MySqlHelper.EscapeString(TxtEmail.Text.ToUpper().TrimEnd());
             string Uf = MySqlHelper.EscapeString(CbUf.Text.ToUpper().TrimEnd());
             string Cmun = MySqlHelper.EscapeString(TxtCodMun.Text.ToUpper().TrimEnd());
             string Numero = MySqlHelper.EscapeString(TxtNumero.Text.ToUpper().TrimEnd());
@@ -194,9 +195,9 @@ namespace BrinoNor.Nfe
             // every product whose vlPis or vlCofins still equals the value captured at load is
             // moved to the new rate. Numbers go in unquoted and text goes in single-quoted after
             // escaping.
-            if (!MySql.WriteMySql($"insert into Usuarios(nome,nomeFantasia,bairro,ender,municipio,cep,ie,tel,Uf,cpf_cnpj,numero,cMun,cUf,crt,CstIcms,Md_Icms,tPis,tCofins,CstIpi,Serie,vlPis,vlCofins,Beneficio,Alicota,vlCbs,vlIbs,CstIbsCbs,classeIbsCbs)value" +
+            if (!MySql.WriteMySql($"insert into Usuarios(nome,nomeFantasia,bairro,ender,municipio,cep,ie,email,tel,Uf,cpf_cnpj,numero,cMun,cUf,crt,CstIcms,Md_Icms,tPis,tCofins,CstIpi,Serie,vlPis,vlCofins,Beneficio,Alicota,vlCbs,vlIbs,CstIbsCbs,classeIbsCbs)value" +
                 $"('{Nome}','{Apelido}','{Bairro}','{Ender}','{Cidade}'," +
-                $"'{Cep}','{Ie}','{Tel}','{Uf}','{Cpf_cnpj}','{Numero}','{Cmun}',"+
+                $"'{Cep}','{Ie}','{Email}','{Tel}','{Uf}','{Cpf_cnpj}','{Numero}','{Cmun}',"+
                 $"{n1},{(int)crt},'{cst}',{(int)mdicms},{IdTrPis},{IdTrCofins},"+
                 $"{(int)cstipi},'{serie}',{TxtPis},{TxtCofins},'{Beneficio}',{TxtAlicota},"+
                 $"{TxtAlicotaCbs},{TxtAlicotaIsb},{(int)cstIbsCbs},'{ClasseIbsCbs}');"+
