@@ -35,9 +35,6 @@ internal sealed class EditarPedidoDuplo : Form
         ShowInTaskbar = false;
         MaximizeBox = MinimizeBox = false;
         ClientSize = new Size(816, 724);
-        // Scaling runs before the child controls are added, so the fixed positions and sizes below
-        // are in unscaled units.
-        Tela.EscalarPorDpi(this);
         Font = new Font("Segoe UI", 10F);
         BackColor = Tela.Azul;
 
@@ -81,6 +78,9 @@ internal sealed class EditarPedidoDuplo : Form
 
         rodape.Controls.AddRange(new Control[] { lbVenda, lbCompra, lbSaldo, btSalvar, btCancelar });
         Controls.AddRange(new Control[] { abas, rodape });
+        // Scaling runs after the child controls are added, so their fixed positions and sizes,
+        // written in 96-DPI units, are scaled with the form.
+        Tela.EscalarPorDpi(this);
 
         FormClosing += (_, e) =>
         {
