@@ -31,9 +31,6 @@ public class ResumoGastosForm : Form
         FormBorderStyle = FormBorderStyle.None;
         StartPosition = FormStartPosition.CenterParent;
         ClientSize = new Size(560, 620);
-        // Scales the fixed pixel sizes below for the current DPI; sizes set after this call are
-        // not scaled.
-        Tela.EscalarPorDpi(this);
         Padding = new Padding(2);
         BackColor = Tela.Azul;
 
@@ -79,6 +76,9 @@ public class ResumoGastosForm : Form
         var btnFechar = Botao("FECHAR", new(430, 576), new(114, 36), null);
 
         painel.Controls.AddRange(new Control[] { lbTitulo, lbPeriodo, Grid, LbTotal, btnEditar, btnCopiar, btnFechar });
+        // Scales the fixed pixel sizes above for the current DPI; it runs after the controls are
+        // added, so they are scaled with the form.
+        Tela.EscalarPorDpi(this);
         Tela.EstilizarDialogo(this, null, btnFechar, null, false, true);
 
         btnFechar.Click += (_, _) => Close();
