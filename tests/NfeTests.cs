@@ -363,6 +363,19 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Emitente_novo_guarda_a_logomarca_escolhida()
+        {
+            string logo = Path.Combine(pasta, "logo.png");
+            NovoEmitente(c =>
+            {
+                c.TxtApelido.Text = "EMISSOR LOGO";
+                Campo<TextBox>(c, "txtLogomarca").Text = logo;      // as the "..." button's file dialog leaves it
+                Campo<Button>(c, "BtSalvar").PerformClick();
+            });
+            Assert.Equal(logo, IniDe(UltimoEmitente()).DANFe.PathLogo);
+        }
+
+        [Fact]
         public void Emitente_novo_guarda_o_email()
         {
             NovoEmitente(c =>

@@ -363,6 +363,7 @@ namespace BrinoNor.Nfe
                 n.Config.PathInu = txtArqNFe.Text;
                 n.Config.PathEvento = txtArqNFe.Text;
                 n.Config.DANFe.TipoDANFE = ACBrLib.Core.NFe.TipoDANFE.tiRetrato;
+                n.Config.DANFe.PathLogo = txtLogomarca.Text;
                 n.Config.ValidarDigest = false;
 
                 // An empty path writes back to the file opened by ConfigLer above.
