@@ -414,7 +414,6 @@ namespace BrinoNor
             f.Padding = new Padding(2);
             f.ShowInTaskbar = false;
             f.Font = new Font("Segoe UI", 10f);
-            Tela.EscalarPorDpi(f);
             Panel p = new() { Dock = DockStyle.Fill, BackColor = Tela.Fundo };
             f.Controls.Add(p);
             Label titulo = new()
@@ -450,6 +449,7 @@ namespace BrinoNor
                 rbRede, rbLocal, cbAdmin,
                 btnCriar, btnCancelar
             });
+            Tela.EscalarPorDpi(f);
             Tela.EstilizarDialogo(f, btnCriar, btnCancelar);
             btnCancelar.Click += (s, ev) => f.Close();
             btnCriar.Click += (s, ev) =>
@@ -572,7 +572,6 @@ namespace BrinoNor
             f.Padding = new Padding(2);
             f.ShowInTaskbar = false;
             f.Font = new Font("Segoe UI", 10f);
-            Tela.EscalarPorDpi(f);
             Panel p = new() { Dock = DockStyle.Fill, BackColor = Tela.Fundo };
             f.Controls.Add(p);
             Label titulo2 = new()
@@ -594,6 +593,7 @@ namespace BrinoNor
             Button ok = new() { Text = "OK", Location = new Point(246, y), Size = new Size(110, 40) };
             Button cancelar = new() { Text = "CANCELAR", Location = new Point(366, y), Size = new Size(110, 40) };
             p.Controls.AddRange(new Control[] { titulo2, ajuda, l1, t1, l2, t2, ok, cancelar });
+            Tela.EscalarPorDpi(f);
             Tela.EstilizarDialogo(f, ok, cancelar);
             string? resultado = null;
             cancelar.Click += (s, ev) => f.Close();

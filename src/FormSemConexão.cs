@@ -20,11 +20,11 @@ namespace BrinoNor
             StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(560, 270);
             Font = new Font("Segoe UI", 10f);
-            Tela.EscalarPorDpi(this);
             Label titulo = new() { Text = "SEM CONEXÃO COM O BANCO DE DADOS", Font = new Font("Segoe UI", 14f, FontStyle.Bold), ForeColor = Color.White, AutoSize = true, Location = new Point(20, 16) };
             Label onde = new() { Text = $"Servidor {Config.ConfigSistema.Host}, porta {Config.ConfigSistema.Porta}, banco {Config.ConfigSistema.DataBase}.", ForeColor = Tela.TextoSuave, AutoSize = true, Location = new Point(20, 56) };
             LbErro.Text = erro;
             Controls.AddRange(new Control[] { titulo, onde, LbErro, BtTentar, BtFechar });
+            Tela.EscalarPorDpi(this);
             Tela.EstilizarDialogo(this, BtTentar, BtFechar);
             BtFechar.Click += (s, e) => Close();
             BtTentar.Click += (s, e) => Program.Reiniciar();

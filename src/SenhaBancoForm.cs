@@ -26,10 +26,10 @@ namespace BrinoNor
             ClientSize = new Size(530, 345);
             ShowInTaskbar = false;
             Font = new Font("Segoe UI", 10f);
-            Tela.EscalarPorDpi(this);
             Label titulo = new() { Text = "SENHA DO BANCO", Font = new Font("Segoe UI", 14f, FontStyle.Bold), ForeColor = Color.White, AutoSize = true, Location = new Point(20, 16) };
             Label usuario = new() { Text = $"Usuário {Config.ConfigSistema.Usuario} em {Config.ConfigSistema.Host}:{Config.ConfigSistema.Porta}" + (SenhaBanco.Personalizada ? " (senha própria)" : " (senha padrão)"), ForeColor = Tela.TextoSuave, AutoSize = true, Location = new Point(20, 46) };
             Controls.AddRange(new Control[] { titulo, usuario, TxtSenha, CbMostrar, BtGerar, BtTestar, BtUsar, BtTrocar, BtPadrao, LbStatus, BtFechar });
+            Tela.EscalarPorDpi(this);
             Tela.EstilizarDialogo(this, BtUsar, BtFechar);
             Tela.EstilizarBotao(BtGerar);
             Tela.EstilizarBotao(BtTestar);

@@ -51,7 +51,6 @@ internal sealed class AcertoDuplo : Form {
     StartPosition = FormStartPosition.CenterParent;
     ShowInTaskbar = MaximizeBox = MinimizeBox = false;
     ClientSize = new Size(640, 600);
-    Tela.EscalarPorDpi(this);
     Font = new Font("Segoe UI", 10F);
 
     var vendas = par.TotalVendas();
@@ -122,6 +121,7 @@ internal sealed class AcertoDuplo : Form {
       titulo, nome, sep, rotuloSaldo, saldoValor, aviso, btAcertarTudo, btSoEste, btFechar,
     });
     Controls.Add(painel);
+    Tela.EscalarPorDpi(this);
 
     Tela.EstilizarDialogo(this, btAcertarTudo, btFechar);
   }

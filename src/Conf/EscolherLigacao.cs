@@ -36,9 +36,6 @@ namespace BrinoNor.Conf {
             ShowInTaskbar = false;
             MaximizeBox = MinimizeBox = false;
             ClientSize = new Size(560, 380);
-            // DPI scaling runs after the client size is set so the base size is scaled; the card
-            // and controls below use unscaled coordinates.
-            Tela.EscalarPorDpi(this);
             Font = new Font("Segoe UI", 10F);
             KeyPreview = true;
 
@@ -84,6 +81,9 @@ namespace BrinoNor.Conf {
 
             card.Controls.AddRange(new Control[] { titulo, explica, lista, ligar, criar, cancelar });
             Controls.Add(card);
+            // DPI scaling runs after the client size is set and the card is added, so the base
+            // size and the card and controls, written in unscaled coordinates, are scaled together.
+            Tela.EscalarPorDpi(this);
             BackColor = Tela.Azul;
             // Makes Esc close the dialog as Cancel; KeyPreview lets the form see keys before the
             // list does.

@@ -12,7 +12,7 @@ public class CategoriasGastoForm : Form
     {
         Text = "Categorias de gasto"; FormBorderStyle = FormBorderStyle.None;
         StartPosition = FormStartPosition.CenterParent; ClientSize = new(640, 560);
-        EscalarPorDpi(this); Padding = new(2); BackColor = Azul;
+        Padding = new(2); BackColor = Azul;
         Panel cx = new() { Dock = DockStyle.Fill, BackColor = Fundo, Padding = new(16) };
         Controls.Add(cx);
         Label titulo = new() { Text = "CATEGORIAS DE GASTO", Font = new("Segoe UI", 14, FontStyle.Bold), ForeColor = Color.White, AutoSize = true, Location = new(16, 14) };
@@ -26,6 +26,7 @@ public class CategoriasGastoForm : Form
         var excluir = Botao("EXCLUIR LINHA", new(176, 512), new(150, 36), Color.FromArgb(185, 60, 60));
         var fechar = Botao("FECHAR", new(510, 512), new(114, 36));
         cx.Controls.AddRange(new Control[] { titulo, dica, Grid, salvar, excluir, fechar });
+        EscalarPorDpi(this);
         EstilizarDialogo(this, null, fechar);
         fechar.Click += (_, _) => { DialogResult = DialogResult.Cancel; Close(); };
         salvar.Click += (_, _) => Salvar();

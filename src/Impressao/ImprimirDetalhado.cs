@@ -61,7 +61,6 @@ namespace BrinoNor.Impressao
             ShowInTaskbar = false;
             MaximizeBox = MinimizeBox = false;
             ClientSize = new Size(620, 430);
-            Tela.EscalarPorDpi(this);
             Font = new Font("Segoe UI", 10F);
 
             var corpo = new Panel { BackColor = Tela.FundoPainel, Location = new Point(2, 2), Size = new Size(616, 426) };
@@ -114,6 +113,7 @@ namespace BrinoNor.Impressao
             corpo.Controls.AddRange(new Control[] { tituloJanela, pessoa, vendaCompra, saldoLabel, aviso, papelTitulo,
                 rbTermica, rbA4, rbA5, cbVisualizar, btImprimir, btPdf, btFoto, btSair });
             Controls.Add(corpo);
+            Tela.EscalarPorDpi(this);
 
             Tela.EstilizarDialogo(this, btImprimir, btSair, null, true, true);
         }

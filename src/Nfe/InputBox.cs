@@ -46,8 +46,8 @@ namespace BrinoNor.Nfe
             buttonCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
 
             form.ClientSize = new Size(396, 107);
-            Tela.EscalarPorDpi(form);
             form.Controls.AddRange(new Control[] { label, textBox, buttonOk, buttonCancel });
+            Tela.EscalarPorDpi(form);
             // The width is at least 300, or the label's right edge plus 10. The height adds the
             // prompt height to the scaled height.
             form.ClientSize = new Size(Math.Max(300, label.Right + 10), form.ClientSize.Height + (int)textSize.Height);

@@ -263,8 +263,6 @@ namespace BrinoNor.Nfe
                 ForeColor = Color.White
             };
 
-            Tela.EscalarPorDpi(f);
-
             var fPainel = new Panel()
             {
                 BackColor = Tela.FundoPainel,
@@ -317,6 +315,7 @@ namespace BrinoNor.Nfe
 
             fPainel.Controls.AddRange(new Control[] { fTitulo, fLbTexto, fTxtChaves, fBtBuscar, fBtCancelar });
             f.Controls.Add(fPainel);
+            Tela.EscalarPorDpi(f);
             Tela.EstilizarDialogo(f, fBtBuscar, fBtCancelar);
 
             fBtBuscar.Click += (s, e) => { f.DialogResult = DialogResult.OK; f.Close(); };

@@ -38,9 +38,6 @@ namespace BrinoNor.Nfe
             StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
             ClientSize = new Size(620, 470);
-            // Scaling runs before any child control is added, so it applies to the form size set
-            // just above, not to the panel and fields built below.
-            Tela.EscalarPorDpi(this);
 
             // The 2-pixel inset on every side (620x470 client, 616x466 panel) leaves the form
             // background showing as a thin frame around the borderless dialog.
@@ -110,6 +107,9 @@ namespace BrinoNor.Nfe
             var btOk = new Button { Text = "INUTILIZAR", Font = new Font("Segoe UI", 10f, FontStyle.Bold), Size = new Size(160, 44), Location = new Point(442, 406) };
             var btCancel = new Button { Text = "CANCELAR", Font = new Font("Segoe UI", 10f, FontStyle.Bold), Size = new Size(150, 44), Location = new Point(14, 406) };
             painel.Controls.AddRange(new Control[] { lblJ, txtJust, cbWhats, btOk, btCancel });
+            // Scaling runs after every child control is added, so it applies to the panel and
+            // fields built above as well as to the form size.
+            Tela.EscalarPorDpi(this);
             Tela.EstilizarDialogo(this, btOk, btCancel, Tela.Laranja, false, true);
             btOk.Click += (_, _) => Confirmar();
             btCancel.Click += (_, _) => Close();

@@ -48,7 +48,6 @@ internal sealed class TelaAparelhos : Form
 		Font = new Font("Segoe UI", 10f);
 		FormBorderStyle = FormBorderStyle.None;
 		ClientSize = new Size(784, 560);
-		Tela.EscalarPorDpi(this);
 		StartPosition = FormStartPosition.CenterParent;
 		ShowInTaskbar = false;
 		MaximizeBox = false;
@@ -148,6 +147,7 @@ internal sealed class TelaAparelhos : Form
 		LbMsg.Location = new Point(14, 494);
 		LbMsg.Size = new Size(752, 50);
 		panel.Controls.Add(LbMsg);
+		Tela.EscalarPorDpi(this);
 		Tela.EstilizarDialogo(this, null, BtFechar);
 		Tela.EstilizarBotao(BtGerar, Tela.Verde);
 		Tela.EstilizarBotao(BtRemover, Tela.Vermelho);

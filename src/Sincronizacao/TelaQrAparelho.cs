@@ -56,7 +56,6 @@ namespace BrinoNor.Sincronizacao
 
             BackColor = Tela.Azul; ForeColor = Color.White; Font = new Font("Segoe UI", 10F);
             FormBorderStyle = FormBorderStyle.None; ClientSize = new Size(424, 620);
-            Tela.EscalarPorDpi(this);
             StartPosition = FormStartPosition.CenterParent; ShowInTaskbar = false; MaximizeBox = false; MinimizeBox = false;
 
             var moldura = new Panel { BackColor = Tela.FundoPainel, Location = new Point(2, 2), Size = new Size(420, 616) };
@@ -125,6 +124,7 @@ namespace BrinoNor.Sincronizacao
             // FECHAR.
             BtOutro.Click += (s, e) => { QuerOutro = true; Close(); };
             moldura.Controls.Add(BtOutro);
+            Tela.EscalarPorDpi(this);
 
             Tela.EstilizarDialogo(this, null, BtFechar, null, true, true);
             Tela.EstilizarBotao(BtOutro, Tela.Verde);
@@ -231,9 +231,9 @@ namespace BrinoNor.Sincronizacao
             LbTempo.ForeColor = Tela.ValorVermelho; LbTempo.Text = "Venceu";
             LbSituacao.ForeColor = Tela.TextoSuave;
             LbSituacao.Text = "Ninguém leu a tempo. Gere outro QR code para tentar de novo.";
-            // Fechar shrinks to the left half (14 + 194 = 208), leaving room for GERAR OUTRO,
-            // which starts at x 212 in the same row.
-            BtFechar.Width = 194;
+            // Fechar shrinks to GERAR OUTRO's width, the left half (14 + 194 = 208 before DPI
+            // scaling), leaving room for GERAR OUTRO, which starts at x 212 in the same row.
+            BtFechar.Width = BtOutro.Width;
             BtOutro.Visible = true;
             BtOutro.Focus();
         }

@@ -193,7 +193,6 @@ public partial class ChatWhatsApp : Form, IMessageFilter, IRodadaHost
             MaximizeBox = false, MinimizeBox = false, ClientSize = new Size(380, 130),
             BackColor = Color.FromArgb(28, 28, 28)
         };
-        Tela.EscalarPorDpi(janela);
         Label lb = new() { Text = rotulo, ForeColor = Color.White, Location = new Point(14, 14), Size = new Size(350, 22) };
         TextBox tb = new() { Location = new Point(14, 42), Size = new Size(350, 26), Font = new Font("Segoe UI", 11f) };
         Button ok = new() { Text = "Abrir", DialogResult = DialogResult.OK, Location = new Point(188, 84), Size = new Size(84, 32) };
@@ -201,6 +200,7 @@ public partial class ChatWhatsApp : Form, IMessageFilter, IRodadaHost
         Tela.EstilizarBotao(ok, Tela.Verde);
         Tela.EstilizarBotao(cancelar, null);
         janela.Controls.AddRange([lb, tb, ok, cancelar]);
+        Tela.EscalarPorDpi(janela);
         janela.AcceptButton = ok;
         janela.CancelButton = cancelar;
         return janela.ShowDialog() == DialogResult.OK ? tb.Text : null;

@@ -174,8 +174,6 @@ internal static class RegistrarNumero
             Text = "Registrar número";
             StartPosition = FormStartPosition.CenterParent;
             Size = new Size(500, 640);
-            // Called after Size is set so that the scaling applies to the intended size.
-            Tela.EscalarPorDpi(this);
             BackColor = Color.FromArgb(28, 28, 28);
             KeyPreview = true;
             ok.FlatAppearance.BorderSize = 0;
@@ -193,6 +191,9 @@ internal static class RegistrarNumero
             Controls.Add(tipos);
             Controls.Add(aviso);
             Controls.Add(ok);
+            // Called after Size is set and the controls are added so that the scaling applies to
+            // the intended size and to the bars and list.
+            Tela.EscalarPorDpi(this);
 
             rbCliente.Checked = inicial == AlvoCadastro.Cliente;
             rbForn.Checked = inicial == AlvoCadastro.Fornecedor;

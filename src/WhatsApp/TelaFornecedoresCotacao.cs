@@ -26,7 +26,6 @@ internal sealed class TelaFornecedoresCotacao : Form
         lbConta = new Label { AutoSize = true, ForeColor = Tela.TextoSuave };
         Text = "Fornecedores da cotação";
         Size = new Size(560, 640);
-        Tela.EscalarPorDpi(this);
         MinimumSize = new Size(420, 400);
         StartPosition = FormStartPosition.CenterParent;
         MinimizeBox = MaximizeBox = false;
@@ -60,6 +59,7 @@ internal sealed class TelaFornecedoresCotacao : Form
         // WinForms docks the last added control first, so aviso sits above topo and meio, added
         // first, fills what is left.
         Controls.Add(meio); Controls.Add(rodape); Controls.Add(topo); Controls.Add(aviso);
+        Tela.EscalarPorDpi(this);
         AcceptButton = ok; CancelButton = cancelar;
 
         txtProcurar.TextChanged += (_, _) => Preencher();

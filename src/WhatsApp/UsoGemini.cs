@@ -138,13 +138,13 @@ internal sealed class JanelaUsoGemini : Form
     {
         Text = "Consumo do Google (transcrição de áudio e foto)";
         StartPosition = FormStartPosition.CenterParent; BackColor = Color.FromArgb(17, 27, 33);
-        ClientSize = new Size(640, 430); Tela.EscalarPorDpi(this);
+        ClientSize = new Size(640, 430);
         MinimizeBox = false; MaximizeBox = false; FormBorderStyle = FormBorderStyle.FixedDialog;
         var painel = new Button { Text = "Abrir o painel do Google (uso e limites reais)", Height = 36, Dock = DockStyle.Bottom, FlatStyle = FlatStyle.Flat, ForeColor = Color.White, BackColor = Color.FromArgb(0, 128, 105) };
         painel.Click += (s, e) => UsoGemini.AbrirPainelGoogle();
         var atualizar = new Button { Text = "Atualizar", Height = 30, Dock = DockStyle.Bottom, FlatStyle = FlatStyle.Flat, ForeColor = Color.White, BackColor = Color.FromArgb(32, 44, 51) };
         atualizar.Click += (s, e) => Montar();
-        Controls.Add(texto); Controls.Add(atualizar); Controls.Add(painel);
+        Controls.Add(texto); Controls.Add(atualizar); Controls.Add(painel); Tela.EscalarPorDpi(this);
         Montar();
     }
 

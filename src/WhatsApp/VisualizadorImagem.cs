@@ -46,9 +46,6 @@ internal sealed class VisualizadorImagem : Form
         BackColor = Color.Black;
         StartPosition = FormStartPosition.CenterScreen;
         Size = new Size(1000, 760);
-        // Scales the form to the screen DPI before MinimumSize is set, so the minimum stays as
-        // written in pixels.
-        Tela.EscalarPorDpi(this);
         MinimumSize = new Size(560, 420);
         // KeyPreview lets the arrow and Escape keys reach the form even when a button has focus.
         KeyPreview = true;
@@ -59,6 +56,9 @@ internal sealed class VisualizadorImagem : Form
         barra.Controls.AddRange([rotulo, btAnterior, btProxima, btSalvar, btExterno]);
         Controls.Add(figura);
         Controls.Add(barra);
+        // Scales the form, the minimum size and the bar with its buttons to the screen DPI once
+        // they are all in place, before the buttons are first positioned.
+        Tela.EscalarPorDpi(this);
         barra.Resize += (_, _) => PosicionarBotoes();
         // Runs once by hand because Resize may not fire before the bar first gets its width.
         PosicionarBotoes();

@@ -50,7 +50,6 @@ internal sealed class VisualizadorVideo : Form
         BackColor = Color.Black;
         StartPosition = FormStartPosition.CenterScreen;
         Size = new Size(1000, 700);
-        Tela.EscalarPorDpi(this);
         MinimumSize = new Size(560, 420);
         KeyPreview = true;
         Tela.EstilizarBotao(btSalvar, Tela.Azul);
@@ -58,6 +57,7 @@ internal sealed class VisualizadorVideo : Form
         rotulo.Text = titulo + "   ·   " + Path.GetFileName(caminho);
         barra.Controls.AddRange([rotulo, btSalvar, btExterno]);
         Controls.Add(barra);
+        Tela.EscalarPorDpi(this);
         // Reflows the two buttons when the bar changes width; the call after it places them the
         // first time.
         barra.Resize += (_, _) => Posicionar();
