@@ -301,8 +301,7 @@ namespace BrinoNor.Nfe
 
         /// <summary>
         /// This loads this issuer's ini file, overwrites the fixed settings and the values from the
-        /// NFe tab, and writes the file back. Any exception is swallowed, so nothing is reported
-        /// when writing fails.
+        /// NFe tab, and writes the file back. An exception while doing so is shown in a message box.
         /// </summary>
         private void Salvar_ArquivoIni()
         {
@@ -372,15 +371,16 @@ namespace BrinoNor.Nfe
                 n.Dispose();
                 Application.DoEvents();
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 
         /// <summary>
         /// This runs on every load, including for a new issuer. It writes only the fixed settings
         /// and leaves the certificate, environment and folder values already in the file as they
-        /// are. Errors are swallowed here too.
+        /// are. Errors are swallowed here.
         /// </summary>
         private void CarregarInicio()
         {
