@@ -103,6 +103,13 @@ namespace BrinoNor.Tests
             Postar(c, 0x202, IntPtr.Zero, (IntPtr)(p.Y << 16 | p.X));
         }
 
+        /// <summary>A right click at p, in c's coordinates.</summary>
+        public static void CliqueDireito(Control c, Point p)
+        {
+            Postar(c, 0x204, (IntPtr)2, (IntPtr)(p.Y << 16 | p.X));
+            Postar(c, 0x205, IntPtr.Zero, (IntPtr)(p.Y << 16 | p.X));
+        }
+
         /// <summary>Runs the message loop for a while, so timers and BeginInvoke calls run.</summary>
         public static void Esperar(int ms)
         {

@@ -414,6 +414,51 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Clique_esquerdo_liga_e_o_direito_abre_o_menu_da_cotacao_e_do_agente()
+        {
+            using var principal = new Form { Size = new Size(1200, 800) };
+            var aba = new Panel { Dock = DockStyle.Fill };
+            principal.Controls.Add(aba);
+            principal.Show();
+            using var tela = AbrirAba(aba);
+            var r = Robo(tela);
+            var cotacao = Campo<Button>(tela, "BtCotacao");
+            Assert.True(cotacao.Visible);   // the Vendas account shows the quotation button
+            bool ligada = r.Config.CotacaoLigada;
+            Ui.Clique(cotacao, new Point(10, 10));
+            Ate(() => r.Config.CotacaoLigada != ligada, 3000);
+            Assert.NotEqual(ligada, r.Config.CotacaoLigada);
+            Ui.CliqueDireito(cotacao, new Point(10, 10));
+            Ate(() => MenuAberto("Ligada: ler as tabelas de preços dos fornecedores") != null, 3000);
+            var menu = MenuAberto("Ligada: ler as tabelas de preços dos fornecedores");
+            Assert.NotNull(menu);
+            menu.Items[0].PerformClick();   // its first entry switches it back
+            menu.Close();
+            Assert.Equal(ligada, r.Config.CotacaoLigada);
+
+            Campo<ComboBox>(tela, "CmbConta").SelectedIndex = 1;   // Compras: the agent button in the same place
+            var auto = Campo<Button>(tela, "BtAuto");
+            Ate(() => auto.Visible, 3000);
+            var rc = Robo(tela);
+            bool agente = rc.Config.AgenteAuto;
+            Ui.Clique(auto, new Point(10, 10));
+            Ate(() => rc.Config.AgenteAuto != agente, 3000);
+            Assert.NotEqual(agente, rc.Config.AgenteAuto);
+            Ui.CliqueDireito(auto, new Point(10, 10));
+            Ate(() => MenuAberto("Ligada: a IA responde e lança os pedidos sozinha") != null, 3000);
+            menu = MenuAberto("Ligada: a IA responde e lança os pedidos sozinha");
+            Assert.NotNull(menu);
+            menu.Items[0].PerformClick();
+            menu.Close();
+            Assert.Equal(agente, rc.Config.AgenteAuto);
+        }
+
+        /// <summary>The shown context menu whose first entry has this text (Mono's ToolStripManager keeps every strip).</summary>
+        private static ContextMenuStrip MenuAberto(string item)
+            => ((List<WeakReference>)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)).ToList()
+                .Select(w => w.Target).OfType<ContextMenuStrip>().FirstOrDefault(m => m.Visible && m.Items.Count > 0 && m.Items[0].Text == item);
+
+        [Fact]
         public void Janelas_da_IA_gravam_os_ajustes_e_mostram_o_consumo_de_hoje()
         {
             using var principal = new Form { Size = new Size(1200, 800) };

@@ -107,15 +107,17 @@ namespace BrinoNor.WhatsApp
             BtAuto = new Button { Font = new Font("Segoe UI", 9F, FontStyle.Bold), Size = new Size(118, 25), AutoEllipsis = true };
             PnlTopoEsq.Controls.Add(BtAuto);
             BtAuto.BringToFront();
-            BtAuto.Click += (_, _) =>
+            BtAuto.MouseUp += (_, e) =>
             {
-                // SuprimirClique blocks the click so a toggle does not also fire in that case.
-                if (SuprimirClique) return;
-                // Click is raised with the mouse state still readable, so the same event separates
-                // a left click, which toggles the agent, from a right click, which opens the menu.
-                if (MouseButtons == MouseButtons.Left)
+                // SuprimirClique blocks the click so a toggle does not also fire in that case; a
+                // release outside the button is no click, as for Click.
+                if (SuprimirClique || !BtAuto.ClientRectangle.Contains(e.Location)) return;
+                // MouseUp carries the released button (Click comes after the release and never for
+                // the right one), so the same event separates a left click, which toggles the
+                // agent, from a right click, which opens the menu.
+                if (e.Button == MouseButtons.Left)
                     ObterRodada().DefinirAgente(!ObterRodada().Config.AgenteAuto);
-                else if (MouseButtons == MouseButtons.Right)
+                else if (e.Button == MouseButtons.Right)
                     MostrarMenuIaAuto();
             };
 
@@ -132,13 +134,13 @@ namespace BrinoNor.WhatsApp
             BtCotacao = new Button { Font = new Font("Segoe UI", 9F, FontStyle.Bold), Size = new Size(110, 25), AutoEllipsis = true, TabStop = false };
             PnlTopoEsq.Controls.Add(BtCotacao);
             BtCotacao.BringToFront();
-            BtCotacao.Click += (_, _) =>
+            BtCotacao.MouseUp += (_, e) =>
             {
-                if (SuprimirClique) return;
+                if (SuprimirClique || !BtCotacao.ClientRectangle.Contains(e.Location)) return;
                 // The config flag is read inside the handler, so each click flips whatever state
                 // is current at that moment.
-                if (MouseButtons == MouseButtons.Left) { var r = ObterRodada(); r.DefinirCotacao(!r.Config.CotacaoLigada); }
-                else if (MouseButtons == MouseButtons.Right) MostrarMenuCotacao();
+                if (e.Button == MouseButtons.Left) { var r = ObterRodada(); r.DefinirCotacao(!r.Config.CotacaoLigada); }
+                else if (e.Button == MouseButtons.Right) MostrarMenuCotacao();
             };
 
             PnlTopoEsq.Resize += (_, _) => ReposicionarTopo();
