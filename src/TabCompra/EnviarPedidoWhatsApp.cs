@@ -230,9 +230,9 @@ public partial class EnviarPedidoWhatsApp : Form
 		DateTime hoje = DateTime.Now;
 		DateTime hora = DateTimerEnvio.Value;
 
-		// After 19h, a chosen time between 0h and 5h59 is taken as the next day; any other time is
-		// placed on today's date.
-		if (hoje.Hour > 18 && (hora.Hour >= 0 && hora.Hour < 6))
+		// From 18h, when the load shows the next day's morning order, a chosen time between 0h and
+		// 5h59 is taken as the next day; any other time is placed on today's date.
+		if (hoje.Hour >= 18 && (hora.Hour >= 0 && hora.Hour < 6))
 		{
 			hoje = hoje.AddDays(1);
 			hoje = new DateTime(hoje.Year, hoje.Month, hoje.Day, hora.Hour, hora.Minute, hora.Second);
