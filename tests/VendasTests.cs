@@ -159,6 +159,31 @@ namespace BrinoNor.Tests
         }
 
         [Fact]
+        public void Editar_na_tabela_de_compras_grava_a_opcao_primaria_escolhida()
+        {
+            Banco();
+            Ui.FecharDialogos();
+            int rota = Inserir("insert into rotasforn (Nome) values ('ROTA EDITAR " + Guid.NewGuid().ToString("N").Substring(0, 6).ToUpper() + "')");
+            int f = Inserir("insert into fornecedores (nome) values ('SITIO EDITAR')");
+            int p = Inserir("insert into produtos (descricao, preco) values ('CHICORIA EDITAR', 1)");
+            int id = Inserir($"insert into tabcompras (IdProd, IdForn, Preco, manha, tarde, sec, IdRota) values ({p},{f},2.00,1,1,1,{rota})");
+            Conf.Config.AtualizarRotasForn();
+            using var tab = new BrinoNor.TabCompra.TabCompras();
+            tab.Show();
+            Ui.Esperar(200);
+            var linha = tab.Dgv.Rows.Cast<DataGridViewRow>().Single(r => Convert.ToInt32(r.Cells["Id"].Value) == id);
+            tab.Dgv.ClearSelection();
+            linha.Selected = true;
+            Ui.NoModal<BrinoNor.TabCompra.EditarInfor>(() => Chamar(tab, "Editar"), e =>
+            {
+                Assert.True(e.RbSecundario.Checked);   // the row is a secondary order
+                e.RbPrimario.Checked = true;
+                Campo<Button>(e, "BtSalvar").PerformClick();
+            });
+            Assert.False(Convert.ToBoolean(Ler($"select sec from tabcompras where Id = {id}").Rows[0][0]));
+        }
+
+        [Fact]
         public void Tabela_de_compras_gera_um_pedido_por_fornecedor()
         {
             Banco();
