@@ -112,9 +112,8 @@ namespace BrinoNor.WhatsApp
                 // SuprimirClique blocks the click so a toggle does not also fire in that case; a
                 // release outside the button is no click, as for Click.
                 if (SuprimirClique || !BtAuto.ClientRectangle.Contains(e.Location)) return;
-                // MouseUp carries the released button (Click comes after the release and never for
-                // the right one), so the same event separates a left click, which toggles the
-                // agent, from a right click, which opens the menu.
+                // MouseUp carries the released button, so the same event separates a left click,
+                // which toggles the agent, from a right click, which opens the menu.
                 if (e.Button == MouseButtons.Left)
                     ObterRodada().DefinirAgente(!ObterRodada().Config.AgenteAuto);
                 else if (e.Button == MouseButtons.Right)
